@@ -7,8 +7,6 @@ namespace LosSantosHeists
     using System;
     using NAudio.Wave;
     using System.Windows.Forms;
-    using Slide;
-    using LosSantosHeists;
     using Control = GTA.Control;
     using Screen = GTA.UI.Screen;
 

@@ -11,7 +11,6 @@ using System.Drawing;
 using LanviTec.Scaleforms;
 using LanviTec.Heists;
 using LanviTec.Anims;
-using LanviTec.Vehicles;
 using NAudio.Wave;
 
 namespace LosSantosHeists

@@ -11,8 +11,6 @@ using LanviTec.Scaleforms;
 using NAudio.Wave;
 using NAudio.Wave.SampleProviders;
 using System.Threading.Tasks;
-using static LanviTec.Fx.TalmeraPtfxStuff;
-using LanviTec.Fx;
 using TrafficController;
 using GTA.NaturalMotion;
 namespace LosSantosHeists 

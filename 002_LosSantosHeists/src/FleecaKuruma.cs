@@ -8,7 +8,6 @@ using GTA.Native;
 using GTA.UI;
 using LanviTec.Scaleforms;
 using LanviTec.Heists;
-using LanviTec.Other;
 
 namespace LosSantosHeists {
     /// <summary>

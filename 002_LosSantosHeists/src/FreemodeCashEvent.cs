@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using LanviTec.Heists;
-using LanviTec.Scaleforms.TalmeraScaleforms;
+using static LanviTec.Scaleforms.TalmeraScaleforms;
 using GTA;
 using GTA.Math;
 using GTA.Native;

@@ -7,13 +7,7 @@ using GTA.UI;
 using System.Windows.Forms;
 using Control = GTA.Control;
 using static LosSantosHeists.Bar;
-using static LosSantosHeists.Utility;
 using static LosSantosHeists.LosSantosHeists;
-using static LosSantosHeists.Saving;
-using static LosSantosHeists.ModVehicle;
-using static LosSantosHeists.FleecaHeist;
-using static LosSantosHeists.BankPower;
-using static LosSantosHeists.BankVault;
 
 namespace LosSantosHeists
 {

@@ -10,13 +10,11 @@ using GTA.Math;
 using GTA.Native;
 using GTA.UI;
 using LanviTec.Heists;
-using LanviTec.Heists.ECLIPSE_TOWERS.The_Luxury_Job_Pack;
 using LanviTec.Scaleforms;
 using static System.Windows.Forms.Keys;
 using System.Runtime.Remoting.Messaging;
 using static LosSantosHeists.LosSantosHeists;
 using System.Runtime.CompilerServices;
-using LanviTec.Heists.APARTMENT;
 
 namespace LosSantosHeists
 {
@@ -293,7 +291,7 @@ namespace LosSantosHeists
         /// <summary>
         /// A fixed 2 is inserted between facecamera and rotate in the native argument list.
         /// </summary>
-        public static void DrawArrow(int markertype, float x, float y, float z, float x2, float y2, float z2, float rotx, float roty, float rotz, float scalex, float scaley, float scalez, int r, int g, int b, int alpha, bool bobupanddown, bool facecamera, bool rotate, string texturedict, string texturename, bool drawonents)
+        public static void DrawArrow(int markertype, float x, float y, float z, float x2, float y2, float z2, float rotx, float roty, float rotz, float scalex, float scaley, float scalez, int r, int g, int b, int alpha, bool bobupanddown, bool facecamera, bool rotate, string texturedict = null, string texturename = null, bool drawonents = false)
         {
             Function.Call((Hash)0x28477EC23D892089, markertype, x, y, z, x2, y2, z2, rotx, roty, rotz, scalex, scaley, scalez, r, g, b, alpha, bobupanddown, facecamera, 2, rotate, texturedict, texturename, drawonents);
         }

@@ -5,6 +5,7 @@ using GTA.Native;
 using LanviTec.Scaleforms;
 using System;
 using System.Windows.Forms;
+using UI = GTA.UI;
 using System.Drawing;
 using System.Xml.Serialization;
 using NAudio.Wave;

@@ -10,6 +10,7 @@ using System.Media;
 using NAudio;
 using NAudio.Wave;
 using System.Windows.Forms;
+using Screen = GTA.UI.Screen;
 using System.Runtime;
 using GTA.NaturalMotion;
 using LanviTec.Scaleforms;

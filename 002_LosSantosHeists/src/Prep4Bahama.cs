@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using Screen = GTA.UI.Screen;
+using Control = GTA.Control;
 using System.Drawing;
 using GTA;
 using GTA.Native;

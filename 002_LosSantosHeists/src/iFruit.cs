@@ -192,7 +192,7 @@ namespace LosSantosHeists
 
             // The phone prop's screen is drawn through this named render target, and CLOSE_PHONE
             // releases it.
-            RenderTarget.CreateNamedRenderTargetForModel("npcphone", Game.GenerateHash("prop_npc_phone"));
+            Apartments.CreateNamedRenderTargetForModel("npcphone", Game.GenerateHash("prop_npc_phone"));
 
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_SLEEP_MODE", false);
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_SOFT_KEYS", 2.0f, 1.0f, 2.0f, -1.0f, -1.0f, "CELL_205", 0, 0, 0, 0);

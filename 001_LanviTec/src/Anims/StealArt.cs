@@ -5,7 +5,6 @@ using GTA;
 using GTA.Math;
 using GTA.Native;
 using GTA.UI;
-using LanviTec.Notifications;
 using LanviTec.Scaleforms;
 namespace LanviTec.Anims
 {

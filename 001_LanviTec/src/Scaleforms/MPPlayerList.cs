@@ -140,4 +140,14 @@ namespace LanviTec.Scaleforms
             Function.Call(Hash.SET_SCRIPT_GFX_DRAW_ORDER, 4);
         }
     }
+
+    public enum BannerIconType
+    {
+        HeistPrep
+    }
+
+    public enum RightIconType
+    {
+        NONE
+    }
 }

@@ -559,7 +559,7 @@ namespace LanviTec.Scaleforms
             /// Blocks the calling script for about 10.5 s: a 500 ms load delay, 8000 ms on screen,
             /// then 2000 ms for the out-animation. SHARD_COMPLETE is false for that whole time.
             /// </summary>
-            public void Shard_In(string ShardName, string ShardDescription, int shardcolor, float speed, int shardoutcolor = 1)
+            public void Shard_In(string ShardName, string ShardDescription, int shardcolor = 2, float speed = 0.3f, int shardoutcolor = 1)
             {
                 SHARD_COMPLETE = false;
                 // Releases any earlier shard first, so back-to-back calls never leave an old
@@ -750,7 +750,7 @@ namespace LanviTec.Scaleforms
             Function.Call((Hash)0xBA7148484BD90365, text);
         }
 
-        public static void PlayAnimPostFX(string animpostfxname, int duration, bool looped)
+        public static void PlayAnimPostFX(string animpostfxname, int duration = 0, bool looped = false)
         {
             Function.Call((Hash)0x2206BF9A37B7F724, animpostfxname, duration, looped);
         }

@@ -574,7 +574,7 @@ namespace LosSantosHeists.PrisonBreak
                                     Score.STOP_GTAO_SCORE();
                                     Velum.BringToHalt(2f, -1, false);
                                     Script.Wait(1000);
-                                    HudandRadar(false, false);
+                                    TalmeraScaleforms.HudandRadar(false, false);
                                     Script.Wait(4000);
                                     Cutscenes.LoadCutscene("mph_pri_pla_ext");
                                     // The plane is registered under the handle "PLANE" so that the

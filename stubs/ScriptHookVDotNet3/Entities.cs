@@ -1,0 +1,341 @@
+// Stand-in of the game's script API (ScriptHookVDotNet v3): the world's objects, kept in memory.
+// What the code sets on them is stored and read back; nothing moves by itself.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GTA.Math;
+
+namespace GTA
+{
+    public abstract class PoolObject
+    {
+        public int Handle { get; protected set; }
+        internal PoolObject(int handle) { Handle = handle; }
+        public abstract bool Exists();
+        public abstract void Delete();
+    }
+
+    public abstract class Entity : PoolObject
+    {
+        internal Entity(Model model, Vector3 position, float heading) : base(World.NewHandle())
+        {
+            Model = model;
+            Position = position;
+            Heading = heading;
+        }
+
+        public Model Model { get; internal set; }
+        public virtual Vector3 Position { get; set; }
+        public Vector3 Rotation { get; set; }
+        public float Heading { get => Rotation.Z; set => Rotation = new Vector3(Rotation.X, Rotation.Y, value); }
+        public Vector3 Velocity { get; set; }
+        public bool IsVisible { get; set; } = true;
+        public bool IsPositionFrozen { get; set; }
+        public bool IsCollisionEnabled { get; set; } = true;
+        public bool IsInvincible { get; set; }
+        public bool IsPersistent { get; set; }
+        public int Opacity { get; set; } = 255;
+        public int Health { get; set; } = 200;
+        public int MaxHealth { get; set; } = 200;
+        public bool IsDead => Health <= 0;
+        public bool IsAlive => !IsDead;
+        public Entity AttachedEntity { get; private set; }
+        public Blip AttachedBlip => World.blips.FirstOrDefault(b => b.Entity == this);
+        public EntityBoneCollection Bones => new EntityBoneCollection(this);
+
+        public Vector3 ForwardVector
+        {
+            get
+            {
+                double h = Heading * System.Math.PI / 180.0;
+                return new Vector3((float)-System.Math.Sin(h), (float)System.Math.Cos(h), 0f);
+            }
+        }
+
+        public Vector3 RightVector
+        {
+            get
+            {
+                double h = Heading * System.Math.PI / 180.0;
+                return new Vector3((float)System.Math.Cos(h), (float)System.Math.Sin(h), 0f);
+            }
+        }
+
+        public Vector3 UpVector => Vector3.WorldUp;
+
+        /// <summary>A point given in the entity's own frame (right, forward, up), in the world.</summary>
+        public Vector3 GetOffsetPosition(Vector3 offset) => Position + RightVector * offset.X + ForwardVector * offset.Y + UpVector * offset.Z;
+
+        public Vector3 GetPositionOffset(Vector3 worldCoords)
+        {
+            Vector3 d = worldCoords - Position;
+            return new Vector3(Vector3.Dot(d, RightVector), Vector3.Dot(d, ForwardVector), d.Z);
+        }
+
+        public Blip AddBlip() => World.AddBlip(Position, this);
+
+        public void AttachTo(Entity entity, Vector3 position = default, Vector3 rotation = default)
+        {
+            AttachedEntity = entity;
+            Position = entity.Position + position;
+        }
+
+        public void AttachTo(EntityBone bone, Vector3 position = default, Vector3 rotation = default) => AttachTo(bone.Owner, position, rotation);
+
+        public void Detach() => AttachedEntity = null;
+        public bool IsAttached() => AttachedEntity != null;
+        public bool IsAttachedTo(Entity entity) => AttachedEntity == entity;
+        public bool HasBeenDamagedBy(Entity entity) => false;
+        public bool HasBeenDamagedBy(WeaponHash weapon) => false;
+        public bool IsInRange(Vector3 position, float range) => Position.DistanceTo(position) <= range;
+
+        public void Kill() => Health = 0;
+        public void MarkAsNoLongerNeeded() => IsPersistent = false;
+        public override bool Exists() => World.entities.Contains(this);
+        public override void Delete() => World.entities.Remove(this);
+
+        public static implicit operator int(Entity e) => e?.Handle ?? 0;
+    }
+
+    public sealed class EntityBone
+    {
+        internal EntityBone(Entity owner, int index) { Owner = owner; Index = index; }
+        public Entity Owner { get; }
+        public int Index { get; }
+        public Vector3 Position => Owner.Position;
+    }
+
+    public class EntityBoneCollection
+    {
+        readonly Entity owner;
+        internal EntityBoneCollection(Entity owner) { this.owner = owner; }
+        public EntityBone this[int index] => new EntityBone(owner, index);
+        public EntityBone this[string name] => new EntityBone(owner, name.GetHashCode());
+        public EntityBone this[Bone bone] => new EntityBone(owner, (int)bone);
+    }
+
+    public sealed class Prop : Entity
+    {
+        internal Prop(Model model, Vector3 position, float heading) : base(model, position, heading) { }
+    }
+
+    public sealed class Ped : Entity
+    {
+        internal Ped(Model model, Vector3 position, float heading) : base(model, position, heading)
+        {
+            Task = new TaskInvoker(this);
+            Weapons = new WeaponCollection(this);
+        }
+
+        public TaskInvoker Task { get; }
+        public WeaponCollection Weapons { get; }
+        public Vehicle CurrentVehicle { get; internal set; }
+        public RelationshipGroup RelationshipGroup { get; set; }
+        public bool CanSwitchWeapons { get; set; } = true;
+        public bool AlwaysKeepTask { get; set; }
+        public bool BlockPermanentEvents { get; set; }
+        public bool CanBeTargetted { get; set; } = true;
+        public bool CanBeShotInVehicle { get; set; } = true;
+        public bool CanBeDraggedOutOfVehicle { get; set; } = true;
+        public int Accuracy { get; set; } = 50;
+        public int Armor { get; set; }
+        public float SeeingRange { get; set; }
+        public float HearingRange { get; set; }
+        public float VisualFieldPeripheralRange { get; set; }
+        public bool IsEnemy { get; set; }
+        public IntPtr MemoryAddress => IntPtr.Zero;
+        public bool IsShooting => false;
+        public bool IsTryingToEnterALockedVehicle => false;
+
+        public bool IsInVehicle() => CurrentVehicle != null;
+        public bool IsInVehicle(Vehicle vehicle) => CurrentVehicle == vehicle;
+        public bool IsSittingInVehicle() => CurrentVehicle != null;
+        public bool IsSittingInVehicle(Vehicle vehicle) => CurrentVehicle == vehicle;
+        public bool IsInCombatAgainst(Ped target) => false;
+
+        public void SetIntoVehicle(Vehicle vehicle, VehicleSeat seat)
+        {
+            CurrentVehicle = vehicle;
+            if (vehicle != null)
+            {
+                vehicle.seats[seat] = this;
+                Position = vehicle.Position;
+            }
+        }
+    }
+
+    public sealed class Vehicle : Entity
+    {
+        internal readonly Dictionary<VehicleSeat, Ped> seats = new Dictionary<VehicleSeat, Ped>();
+
+        internal Vehicle(Model model, Vector3 position, float heading) : base(model, position, heading)
+        {
+            Mods = new VehicleModCollection();
+        }
+
+        public override Vector3 Position
+        {
+            get => base.Position;
+            set
+            {
+                base.Position = value;
+                if (seats != null)
+                    foreach (Ped p in seats.Values) if (p.CurrentVehicle == this) p.Position = value;
+            }
+        }
+
+        public VehicleModCollection Mods { get; }
+        public VehicleLockStatus LockStatus { get; set; }
+        public bool IsRadioEnabled { get; set; } = true;
+        public bool IsEngineRunning { get; set; }
+        public float EngineHealth { get; set; } = 1000f;
+        public bool IsConsideredDestroyed => IsDead;
+        public Ped Driver => GetPedOnSeat(VehicleSeat.Driver);
+
+        public Ped GetPedOnSeat(VehicleSeat seat) => seats.TryGetValue(seat, out Ped p) && p.CurrentVehicle == this ? p : null;
+
+        public Ped CreatePedOnSeat(VehicleSeat seat, Model model)
+        {
+            Ped p = World.CreatePed(model, Position);
+            p.SetIntoVehicle(this, seat);
+            return p;
+        }
+
+        public float ForwardSpeed { get; set; }
+        public float Acceleration => 0f;
+        public bool IsBringingToHalt { get; private set; }
+        public void BringToHalt(float distance = 1f, int duration = 1, bool unknown = false) { IsBringingToHalt = true; Velocity = Vector3.Zero; ForwardSpeed = 0f; }
+        public void StopBringingToHalt() => IsBringingToHalt = false;
+        public CargobobHook? Hook { get; private set; }
+        public void DropCargobobHook(CargobobHook hook) => Hook = hook;
+        public void RetractCargobobHook() => Hook = null;
+        public Vehicle MagnetVehicle { get; private set; }
+        public void CargoBobMagnetGrabVehicle() => MagnetVehicle = World.GetNearbyVehicles(Position, 10f).FirstOrDefault(v => v != this);
+        public void CargoBobMagnetReleaseVehicle() => MagnetVehicle = null;
+
+        public void Repair() { Health = MaxHealth; EngineHealth = 1000f; }
+        public void Explode() => Health = 0;
+    }
+
+    public sealed class VehicleModCollection
+    {
+        public VehicleColor PrimaryColor { get; set; }
+        public VehicleColor SecondaryColor { get; set; }
+        public string LicensePlate { get; set; } = "";
+        public void InstallModKit() { }
+    }
+
+    public sealed class Player
+    {
+        internal Player(Ped character) { Character = character; }
+        public int Handle => 0;
+        public Ped Character { get; internal set; }
+        public string Name { get; set; } = "Player";
+        public int WantedLevel { get; set; }
+        public int Money { get; set; }
+        public bool CanControlCharacter { get; set; } = true;
+        public bool IsDead => Character.IsDead;
+        public bool IsAlive => Character.IsAlive;
+    }
+
+    public sealed class Blip : PoolObject
+    {
+        internal Blip(Vector3 position, Entity entity) : base(World.NewHandle())
+        {
+            this.position = position;
+            Entity = entity;
+        }
+
+        Vector3 position;
+        public Entity Entity { get; }
+        public Vector3 Position { get => Entity?.Position ?? position; set => position = value; }
+        public BlipSprite Sprite { get; set; } = BlipSprite.Standard;
+        public BlipColor Color { get; set; }
+        public string Name { get; set; }
+        public float Scale { get; set; } = 1f;
+        public int Alpha { get; set; } = 255;
+        public bool IsShortRange { get; set; }
+        public bool ShowRoute { get; set; }
+        public bool IsFlashing { get; set; }
+        public int Priority { get; set; }
+        public int FlashTimeLeft { get; set; }
+
+        public override bool Exists() => World.blips.Contains(this);
+
+        public override void Delete()
+        {
+            if (World.blips.Remove(this)) Runtime.Show("blip deleted", Describe());
+        }
+
+        internal string Describe() => $"#{Handle} {Name ?? Sprite.ToString()} at {Position}";
+    }
+
+    public sealed class Camera : PoolObject
+    {
+        internal Camera(Vector3 position, Vector3 rotation, float fov) : base(World.NewHandle())
+        {
+            Position = position;
+            Rotation = rotation;
+            FieldOfView = fov;
+        }
+
+        public Vector3 Position { get; set; }
+        public Vector3 Rotation { get; set; }
+        public float NearDepthOfField { get; set; }
+        public float FarDepthOfField { get; set; }
+        public float DepthOfFieldStrength { get; set; }
+        public float FieldOfView { get; set; }
+        public bool IsActive { get; set; }
+        public float Direction { get; set; }
+        public bool IsShaking { get; private set; }
+
+        public void PointAt(Vector3 target, Vector3 offset = default) { }
+        public void PointAt(Entity target, Vector3 offset = default) { }
+        public void StopPointing() { }
+        public void Shake(CameraShake shakeType, float amplitude) => IsShaking = true;
+        public void StopShaking() => IsShaking = false;
+        public void AttachTo(Entity entity, Vector3 offset) => Position = entity.Position + offset;
+        public void Detach() { }
+        public void InterpTo(Camera to, int duration, int easePosition, int easeRotation) { }
+        public override bool Exists() => World.cameras.Contains(this);
+        public override void Delete() => World.cameras.Remove(this);
+    }
+
+    public struct RelationshipGroup
+    {
+        internal RelationshipGroup(int hash) { Hash = hash; }
+        public int Hash { get; }
+        public void SetRelationshipBetweenGroups(RelationshipGroup target, Relationship relationship, bool bidirectionally = false) { }
+        public static implicit operator RelationshipGroup(int hash) => new RelationshipGroup(hash);
+        public static implicit operator RelationshipGroup(string name) => new RelationshipGroup(Game.GenerateHash(name));
+    }
+
+    public struct Model
+    {
+        public Model(int hash) { Hash = hash; }
+        public Model(string name) : this(Game.GenerateHash(name)) { }
+        public Model(PedHash hash) : this(unchecked((int)hash)) { }
+        public Model(VehicleHash hash) : this(unchecked((int)hash)) { }
+
+        public int Hash { get; }
+        public bool IsValid => Hash != 0;
+        public bool IsInCdImage => Hash != 0;
+        public bool IsLoaded => true;
+
+        public void Request() { }
+        public bool Request(int timeout) => true;
+        public void MarkAsNoLongerNeeded() { }
+
+        public static implicit operator Model(int hash) => new Model(hash);
+        public static implicit operator Model(string name) => new Model(name);
+        public static implicit operator Model(PedHash hash) => new Model(hash);
+        public static implicit operator Model(VehicleHash hash) => new Model(hash);
+        public static explicit operator PedHash(Model model) => (PedHash)model.Hash;
+        public static explicit operator VehicleHash(Model model) => (VehicleHash)model.Hash;
+        public static bool operator ==(Model a, Model b) => a.Hash == b.Hash;
+        public static bool operator !=(Model a, Model b) => a.Hash != b.Hash;
+        public override bool Equals(object obj) => obj is Model m && m.Hash == Hash;
+        public override int GetHashCode() => Hash;
+        public override string ToString() => "0x" + Hash.ToString("X8");
+    }
+}

@@ -1,0 +1,128 @@
+// Stand-in of the game's script API (ScriptHookVDotNet v3): calling the game's natives.
+// A call is noted and answers default(T) (an empty string for a string), but for the natives that tell whether something is
+// loaded, ready or finished (all of it is, at once), the requests that hand out a handle, the
+// controls that the host's input presses, and the text and scaleform natives, which are printed.
+using System;
+using System.Globalization;
+using System.Linq;
+using GTA.Math;
+
+namespace GTA.Native
+{
+    public class InputArgument
+    {
+        internal readonly object Value;
+
+        public InputArgument(object value) { Value = value; }
+
+        public static implicit operator InputArgument(bool value) => new InputArgument(value);
+        public static implicit operator InputArgument(int value) => new InputArgument(value);
+        public static implicit operator InputArgument(uint value) => new InputArgument(value);
+        public static implicit operator InputArgument(long value) => new InputArgument(value);
+        public static implicit operator InputArgument(ulong value) => new InputArgument(value);
+        public static implicit operator InputArgument(float value) => new InputArgument(value);
+        public static implicit operator InputArgument(double value) => new InputArgument((float)value);
+        public static implicit operator InputArgument(string value) => new InputArgument(value);
+        public static implicit operator InputArgument(Enum value) => new InputArgument(Convert.ToInt64(value));
+        public static implicit operator InputArgument(Model value) => new InputArgument(value.Hash);
+        public static implicit operator InputArgument(Entity value) => new InputArgument(value?.Handle ?? 0);
+        public static implicit operator InputArgument(Player value) => new InputArgument(value?.Handle ?? 0);
+        public static implicit operator InputArgument(Blip value) => new InputArgument(value?.Handle ?? 0);
+        public static implicit operator InputArgument(Camera value) => new InputArgument(value?.Handle ?? 0);
+        public static implicit operator InputArgument(RelationshipGroup value) => new InputArgument(value.Hash);
+        public static unsafe implicit operator InputArgument(void* value) => new InputArgument((long)value);
+
+        public override string ToString() => Value is string s ? "\"" + s + "\"" : Value is float f ? f.ToString(CultureInfo.InvariantCulture) : Convert.ToString(Value, CultureInfo.InvariantCulture);
+    }
+
+    public class OutputArgument : InputArgument
+    {
+        public OutputArgument() : base(0) { }
+        public T GetResult<T>() => default(T);
+    }
+
+    public static class Function
+    {
+        static int nextHandle = 1;
+
+        public static void Call(Hash hash, params InputArgument[] arguments) => Call<object>(hash, arguments);
+
+        public static T Call<T>(Hash hash, params InputArgument[] arguments)
+        {
+            string name = Enum.IsDefined(typeof(Hash), hash) ? hash.ToString() : "0x" + ((ulong)hash).ToString("X16");
+            string args = string.Join(", ", arguments.Select(a => a?.ToString() ?? "null"));
+            Runtime.TraceLine(name + "(" + args + ")");
+            if (IsShown(name))
+                Runtime.Show("text", name + " " + string.Join(", ", arguments.Where(a => a != null && !(a is OutputArgument)).Select(a => a.ToString())));
+            object answer = Answer(hash, arguments) ?? (typeof(T) == typeof(string) ? "" : null);
+            return answer is T t ? t : default(T);
+        }
+
+        static bool IsShown(string name) =>
+            name.StartsWith("BEGIN_TEXT_COMMAND_") || name.StartsWith("ADD_TEXT_COMPONENT_") || name.StartsWith("BEGIN_SCALEFORM_")
+            || name.StartsWith("SCALEFORM_MOVIE_METHOD_ADD_PARAM_") || name.StartsWith("CALL_SCALEFORM_MOVIE_METHOD");
+
+        static int Int(InputArgument a) => Convert.ToInt32(a.Value is bool b ? (b ? 1 : 0) : a.Value);
+
+        static object Answer(Hash hash, InputArgument[] a)
+        {
+            switch (hash)
+            {
+                case Hash.HAS_SCALEFORM_MOVIE_LOADED:
+                case Hash.HAS_STREAMED_TEXTURE_DICT_LOADED:
+                case Hash.HAS_ANIM_DICT_LOADED:
+                case Hash.HAS_NAMED_PTFX_ASSET_LOADED:
+                case Hash.HAS_PTFX_ASSET_LOADED:
+                case Hash.IS_SCALEFORM_MOVIE_METHOD_RETURN_VALUE_READY:
+                case Hash.HAS_SCALEFORM_SCRIPT_HUD_MOVIE_LOADED:
+                case Hash.BEGIN_SCALEFORM_SCRIPT_HUD_MOVIE_METHOD:
+                case Hash.HAS_MODEL_LOADED:
+                case Hash.REQUEST_SCRIPT_AUDIO_BANK:
+                case Hash.REQUEST_MISSION_AUDIO_BANK:
+                case Hash.HAS_SOUND_FINISHED:
+                case Hash.IS_PEDHEADSHOT_READY:
+                case Hash.HAS_ENTITY_ANIM_FINISHED:
+                case Hash.HAS_CUTSCENE_LOADED:
+                case Hash.HAS_THIS_CUTSCENE_LOADED:
+                case Hash.HAS_CUTSCENE_FINISHED:
+                case Hash.ROPE_ARE_TEXTURES_LOADED:
+                case Hash.IS_IPL_ACTIVE:
+                case Hash.IS_INTERIOR_READY:
+                case Hash.HAS_CLIP_SET_LOADED:
+                case Hash.HAS_ANIM_SET_LOADED:
+                    return true;
+                case Hash.REQUEST_SCALEFORM_MOVIE:
+                case Hash.REQUEST_SCALEFORM_MOVIE_INSTANCE:
+                case Hash.REQUEST_SCALEFORM_MOVIE_WITH_IGNORE_SUPER_WIDESCREEN:
+                case Hash.REQUEST_SCALEFORM_MOVIE_SKIP_RENDER_WHILE_PAUSED:
+                    return nextHandle++;
+                case Hash.CREATE_CAM:
+                case Hash.CREATE_CAM_WITH_PARAMS:
+                    return World.CreateCamera(Vector3.Zero, Vector3.Zero, 50f);
+                case Hash.IS_CONTROL_PRESSED:
+                case Hash.IS_DISABLED_CONTROL_PRESSED:
+                    return Runtime.IsPressed((Control)Int(a[1]));
+                case Hash.IS_CONTROL_JUST_PRESSED:
+                case Hash.IS_DISABLED_CONTROL_JUST_PRESSED:
+                    return Runtime.IsJustPressed((Control)Int(a[1]));
+                case Hash.IS_CONTROL_JUST_RELEASED:
+                case Hash.IS_DISABLED_CONTROL_JUST_RELEASED:
+                    return Runtime.IsJustReleased((Control)Int(a[1]));
+                case Hash.IS_CONTROL_RELEASED:
+                    return !Runtime.IsPressed((Control)Int(a[1]));
+                case Hash.DO_SCREEN_FADE_OUT:
+                    UI.Screen.FadeOut(Int(a[0]));
+                    return null;
+                case Hash.DO_SCREEN_FADE_IN:
+                    UI.Screen.FadeIn(Int(a[0]));
+                    return null;
+                case Hash.IS_SCREEN_FADED_OUT:
+                    return UI.Screen.IsFadedOut;
+                case Hash.IS_SCREEN_FADED_IN:
+                    return UI.Screen.IsFadedIn;
+                default:
+                    return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,123 @@
+// Stand-in of the game's script API (ScriptHookVDotNet v3): what the game shows on screen,
+// printed one line each with the game time.
+using System.Drawing;
+
+namespace GTA.UI
+{
+    public static class Screen
+    {
+        static bool fadedOut;
+        internal static void Reset() => fadedOut = false;
+
+        public static bool IsFadedOut => fadedOut;
+        public static bool IsFadedIn => !fadedOut;
+        public static bool IsFadingOut => false;
+        public static bool IsFadingIn => false;
+        public static bool IsHelpTextDisplayed { get; private set; }
+        public static float Width => 1280f;
+        public static float Height => 720f;
+
+        public static void FadeOut(int time)
+        {
+            fadedOut = true;
+            Runtime.Show("screen", "fade out");
+        }
+
+        public static void FadeIn(int time)
+        {
+            fadedOut = false;
+            Runtime.Show("screen", "fade in");
+        }
+
+        public static void ShowSubtitle(string message, int duration = 2500) => Runtime.Show("subtitle", message);
+
+        public static void ShowHelpText(string helpText, int duration = -1, bool beep = true, bool looped = false)
+        {
+            IsHelpTextDisplayed = true;
+            Runtime.Show("help", helpText);
+        }
+
+        public static void ShowHelpTextThisFrame(string helpText, bool beep = true) => ShowHelpText(helpText);
+        public static void ClearHelpText() => IsHelpTextDisplayed = false;
+    }
+
+    public static class Notification
+    {
+        static int next = 1;
+
+        public static int Show(string message, bool blinking = false)
+        {
+            Runtime.Show("notification", message);
+            return next++;
+        }
+
+        public static void Hide(int handle) { }
+    }
+
+    public static class Hud
+    {
+        public static bool IsVisible { get; set; } = true;
+        public static bool IsRadarVisible { get; set; } = true;
+    }
+
+    public enum LoadingSpinnerType { Clockwise1 = 1, SocialClubSaving = 5 }
+
+    public static class LoadingPrompt
+    {
+        public static bool IsActive { get; private set; }
+
+        public static void Show(string loadingText = null, LoadingSpinnerType spinnerType = LoadingSpinnerType.Clockwise1)
+        {
+            IsActive = true;
+            Runtime.Show("loading", loadingText ?? "");
+        }
+
+        public static void Hide()
+        {
+            if (IsActive) Runtime.Show("loading", "done");
+            IsActive = false;
+        }
+    }
+
+    public enum Font { ChaletLondon = 0, ChaletComprimeCologne = 4 }
+
+    public class TextElement
+    {
+        public TextElement(string caption, PointF position, float scale, Color color, Font font)
+        {
+            Caption = caption;
+            Position = position;
+            Scale = scale;
+        }
+
+        public string Caption { get; set; }
+        public PointF Position { get; set; }
+        public float Scale { get; set; }
+        public void Draw() => Runtime.Show("text", Caption);
+    }
+
+    public class Sprite
+    {
+        public Sprite(string textureDict, string textureName, SizeF size, PointF position)
+        {
+            TextureDict = textureDict;
+            TextureName = textureName;
+            Size = size;
+            Position = position;
+        }
+
+        public string TextureDict { get; }
+        public string TextureName { get; }
+        public SizeF Size { get; set; }
+        public PointF Position { get; set; }
+        public void Draw() => Runtime.Show("sprite", TextureDict + "/" + TextureName);
+    }
+    public enum Alignment { Center = 0, Left = 1, Right = 2 }
+}
+namespace GTA.NaturalMotion
+{
+    /// <summary>Only here so that the namespace exists for the project's using lines.</summary>
+    public sealed class Message
+    {
+    }
+}

@@ -1,0 +1,217 @@
+// Stand-in of the game's script API (ScriptHookVDotNet v3): the world, in memory. What is created
+// gets a fresh handle and stays until it is deleted; searches look through what was created.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using GTA.Math;
+
+namespace GTA
+{
+    public static class World
+    {
+        internal static readonly List<Entity> entities = new List<Entity>();
+        internal static readonly List<Blip> blips = new List<Blip>();
+        internal static readonly List<Camera> cameras = new List<Camera>();
+        static int nextHandle = 1;
+
+        internal static int NewHandle() => nextHandle++;
+
+        internal static void Reset()
+        {
+            entities.Clear();
+            blips.Clear();
+            cameras.Clear();
+            RenderingCamera = null;
+            Game.Player = new Player(new Ped(new Model(PedHash.FreemodeMale01), Vector3.Zero, 0f));
+            entities.Add(Game.Player.Character);
+        }
+
+        public static Camera RenderingCamera { get; set; }
+        public static bool Blackout { get; set; }
+        public static Weather Weather { get; set; }
+        public static TimeSpan CurrentTimeOfDay { get; set; } = new TimeSpan(12, 0, 0);
+
+        static T Add<T>(T e) where T : Entity
+        {
+            entities.Add(e);
+            return e;
+        }
+
+        public static Ped CreatePed(Model model, Vector3 position, float heading = 0f) => Add(new Ped(model, position, heading));
+        public static Vehicle CreateVehicle(Model model, Vector3 position, float heading = 0f) => Add(new Vehicle(model, position, heading));
+        public static Prop CreateProp(Model model, Vector3 position, bool dynamic, bool placeOnGround) => Add(new Prop(model, position, 0f));
+        public static Prop CreateProp(Model model, Vector3 position, Vector3 rotation, bool dynamic, bool placeOnGround) => Add(new Prop(model, position, 0f) { Rotation = rotation });
+        public static Prop CreatePropNoOffset(Model model, Vector3 position, bool dynamic) => CreateProp(model, position, dynamic, false);
+        public static Prop CreatePropNoOffset(Model model, Vector3 position, Vector3 rotation, bool dynamic) => CreateProp(model, position, rotation, dynamic, false);
+
+        internal static Blip AddBlip(Vector3 position, Entity entity)
+        {
+            var b = new Blip(position, entity);
+            blips.Add(b);
+            Runtime.Show("blip created", b.Describe());
+            return b;
+        }
+
+        public static Blip CreateBlip(Vector3 position) => AddBlip(position, null);
+        public static Blip CreateBlip(Vector3 position, float radius) => AddBlip(position, null);
+
+        public static Camera CreateCamera(Vector3 position, Vector3 rotation, float fov)
+        {
+            var c = new Camera(position, rotation, fov);
+            cameras.Add(c);
+            return c;
+        }
+
+        public static void DestroyAllCameras()
+        {
+            cameras.Clear();
+            RenderingCamera = null;
+        }
+
+        static IEnumerable<T> Near<T>(Vector3 position, float radius, Model[] models) where T : Entity =>
+            entities.OfType<T>().Where(e => e.Position.DistanceTo(position) <= radius && (models == null || models.Length == 0 || models.Contains(e.Model)));
+
+        public static Prop[] GetNearbyProps(Vector3 position, float radius, params Model[] models) => Near<Prop>(position, radius, models).ToArray();
+        public static Ped[] GetNearbyPeds(Vector3 position, float radius, params Model[] models) => Near<Ped>(position, radius, models).ToArray();
+        public static Vehicle[] GetNearbyVehicles(Vector3 position, float radius, params Model[] models) => Near<Vehicle>(position, radius, models).ToArray();
+        public static Prop[] GetAllProps(params Model[] models) => Near<Prop>(Vector3.Zero, float.MaxValue, models).ToArray();
+
+        public static float GetGroundHeight(Vector2 position) => 0f;
+        public static float GetGroundHeight(Vector3 position) => 0f;
+        /// <summary>What lies ten metres ahead of the player: the nearest created entity there, if any.</summary>
+        public static RaycastResult GetCrosshairCoordinates()
+        {
+            Vector3 at = Game.Player.Character.GetOffsetPosition(new Vector3(0f, 10f, 0f));
+            Entity hit = entities.Where(e => e != Game.Player.Character && e.Position.DistanceTo(at) <= 2f).OrderBy(e => e.Position.DistanceTo(at)).FirstOrDefault();
+            return new RaycastResult(hit, hit?.Position ?? at);
+        }
+
+        public static void AddExplosion(Vector3 position, ExplosionType type, float radius, float cameraShake, Ped owner = null, bool aubidble = true, bool invisible = false) { }
+        public static RelationshipGroup AddRelationshipGroup(string name) => new RelationshipGroup(Game.GenerateHash(name));
+        public static void TransitionToWeather(Weather weather, float duration) => Weather = weather;
+
+        public static void DrawMarker(MarkerType type, Vector3 pos, Vector3 dir, Vector3 rot, Vector3 scale, Color color, bool bobUpAndDown = false, bool faceCamera = false, bool rotateY = false, string textueDict = null, string textureName = null, bool drawOnEntity = false) { }
+    }
+
+    public struct RaycastResult
+    {
+        internal RaycastResult(Entity hitEntity, Vector3 hitPosition)
+        {
+            HitEntity = hitEntity;
+            HitPosition = hitPosition;
+        }
+
+        public Entity HitEntity { get; }
+        public Vector3 HitPosition { get; }
+        public bool DidHit => HitEntity != null;
+    }
+
+    public static class Game
+    {
+        public static Player Player { get; internal set; }
+        public static int GameTime => Runtime.GameTime;
+        public static float LastFrameTime => Runtime.FrameMs / 1000f;
+        public static bool IsCutsceneActive => false;
+        public static bool IsNightVisionActive { get; set; }
+        public static InputMethod LastInputMethod => InputMethod.MouseAndKeyboard;
+
+        static Game() { Runtime.Reset(); }
+
+        public static bool IsControlPressed(Control control) => Runtime.IsPressed(control);
+        public static bool IsControlJustPressed(Control control) => Runtime.IsJustPressed(control);
+        public static bool IsControlJustReleased(Control control) => Runtime.IsJustReleased(control);
+        public static bool IsKeyPressed(System.Windows.Forms.Keys key) => Runtime.IsKeyDown(key);
+        public static void DisableControlThisFrame(Control control) { }
+        public static void DisableAllControlsThisFrame() { }
+        public static void DoAutoSave() { }
+
+        /// <summary>The game's name hash: Jenkins one-at-a-time over the lower-cased name.</summary>
+        public static int GenerateHash(string input)
+        {
+            uint h = 0;
+            foreach (char c in (input ?? "").ToLowerInvariant())
+            {
+                h += (byte)c;
+                h += h << 10;
+                h ^= h >> 6;
+            }
+            h += h << 3;
+            h ^= h >> 11;
+            h += h << 15;
+            return unchecked((int)h);
+        }
+    }
+
+    public static class GameplayCamera
+    {
+        public static float FieldOfView { get; set; } = 50f;
+        public static float RelativeHeading { get; set; }
+        public static float RelativePitch { get; set; }
+        public static Vector3 Rotation { get; set; }
+        public static Vector3 Position => Game.Player.Character.Position;
+    }
+
+    public static class Audio
+    {
+        static int nextSound = 1;
+        public static int PlaySoundFrontend(string soundFile, string soundSet = null) => nextSound++;
+        public static void StopSound(int id) { }
+        public static void ReleaseSound(int id) { }
+        public static void SetAudioFlag(AudioFlags flag, bool toggle) { }
+    }
+
+    public sealed class TaskInvoker
+    {
+        readonly Ped ped;
+        internal TaskInvoker(Ped ped) { this.ped = ped; }
+
+        public void ClearAll() { }
+        public void ClearAllImmediately() { }
+        public void SlideTo(Vector3 position, float heading) { ped.Position = position; ped.Heading = heading; }
+        public void FightAgainst(Ped target, int duration = -1) { }
+        public void FightAgainstHatedTargets(float radius, int duration = -1) { }
+        public void PlayAnimation(string animDict, string animName, float speed, int duration, AnimationFlags flags) { }
+        public void EnterVehicle(Vehicle vehicle, VehicleSeat seat = VehicleSeat.Driver, int timeout = -1, float speed = 1f, EnterVehicleFlags flag = EnterVehicleFlags.None) => ped.SetIntoVehicle(vehicle, seat);
+        public void LeaveVehicle(LeaveVehicleFlags flags = LeaveVehicleFlags.None) => ped.SetIntoVehicle(null, VehicleSeat.Any);
+        public void Cower(int duration) { }
+        public void DriveTo(Vehicle vehicle, Vector3 target, float radius, float speed, DrivingStyle style = DrivingStyle.Normal) { }
+        public void WanderAround() { }
+        public void WanderAround(Vector3 position, float radius) { }
+        public void Wait(int duration) { }
+        public void StartHeliMission(Vehicle heli, Vector3 target, VehicleMissionType missionType, float cruiseSpeed, float targetReachedDist, int flightHeight, int minHeight, float unk = -1f, HeliMissionFlags missionFlags = HeliMissionFlags.None) { }
+        public void StartVehicleMission(Vehicle vehicle, Vector3 target, VehicleMissionType missionType, float cruiseSpeed, VehicleDrivingFlags drivingFlags, float targetReachedDist, float straightLineDist, bool driveAgainstTraffic = true) { }
+        public void StartVehicleMission(Vehicle vehicle, Ped target, VehicleMissionType missionType, float cruiseSpeed, VehicleDrivingFlags drivingFlags, float targetReachedDist, float straightLineDist, bool driveAgainstTraffic = true) { }
+        public void ShootAt(Ped target, int duration = -1, FiringPattern pattern = FiringPattern.Default) { }
+        public void AimAt(Entity target, int duration = -1) { }
+        public void RunTo(Vector3 position, bool ignorePaths = false, int timeout = -1) { }
+        public void FollowToOffsetFromEntity(Entity target, Vector3 offset, float movementSpeed, int timeout = -1, float distanceToFollow = 10f, bool persistFollowing = true) { }
+    }
+
+    public sealed class WeaponCollection
+    {
+        readonly Ped owner;
+        readonly Dictionary<WeaponHash, int> ammo = new Dictionary<WeaponHash, int>();
+        internal WeaponCollection(Ped owner) { this.owner = owner; }
+
+        public WeaponHash Current { get; private set; } = WeaponHash.Unarmed;
+
+        public void Give(WeaponHash weapon, int ammoCount, bool equipNow, bool isAmmoLoaded)
+        {
+            ammo[weapon] = (ammo.TryGetValue(weapon, out int a) ? a : 0) + ammoCount;
+            if (equipNow) Current = weapon;
+        }
+
+        public bool HasWeapon(WeaponHash weapon) => ammo.ContainsKey(weapon);
+
+        public bool Select(WeaponHash weapon, bool equipNow = true)
+        {
+            if (!HasWeapon(weapon) && weapon != WeaponHash.Unarmed) return false;
+            Current = weapon;
+            return true;
+        }
+
+        public void Remove(WeaponHash weapon) => ammo.Remove(weapon);
+        public void RemoveAll() { ammo.Clear(); Current = WeaponHash.Unarmed; }
+    }
+}

@@ -1,0 +1,118 @@
+// Host example: a stand-in of the game's script host (ScriptHookVDotNet v3). It creates each
+// script class of the loaded assemblies, raises Tick once a frame and KeyDown/KeyUp on keys, and
+// aborts a script whose handler throws, as the game's host does.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using GTA;
+
+namespace ScriptHost
+{
+    public class Host
+    {
+        readonly List<Script> scripts = new List<Script>();
+
+        public IReadOnlyList<Script> Scripts => scripts;
+
+        /// <summary>Creates every non-abstract class deriving from GTA.Script that has a parameterless constructor.</summary>
+        public Host(IEnumerable<Assembly> assemblies)
+        {
+            Runtime.KeyEvent = (key, down) => Each(s => s.RaiseKey(key, down));
+            foreach (Assembly assembly in assemblies)
+            {
+                Type[] types;
+                try { types = assembly.GetTypes(); }
+                catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                foreach (Type type in types.Where(t => typeof(Script).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null))
+                {
+                    try
+                    {
+                        var script = (Script)Activator.CreateInstance(type);
+                        script.Filename = assembly.Location;
+                        scripts.Add(script);
+                    }
+                    catch (TargetInvocationException e)
+                    {
+                        Runtime.Output($"[{Game.GameTime,8}] error: {type.FullName} could not start: {e.InnerException}");
+                    }
+                }
+            }
+        }
+
+        /// <summary>Loads every assembly in the game folder's scripts/ folder.</summary>
+        public static Host FromGameFolder(string gameFolder)
+        {
+            string dir = Path.Combine(gameFolder, "scripts");
+            var assemblies = Directory.GetFiles(dir, "*.dll").OrderBy(f => f, StringComparer.OrdinalIgnoreCase).Select(Assembly.LoadFrom);
+            return new Host(assemblies.ToList());
+        }
+
+        public T Get<T>() where T : Script => scripts.OfType<T>().FirstOrDefault();
+
+        /// <summary>Queues input actions (wait, goto, press, key), from the current game time on.</summary>
+        public void Input(params string[] lines) => Runtime.Load(lines);
+
+        /// <summary>Runs frame after frame until the input has ended.</summary>
+        public void Run()
+        {
+            try
+            {
+                while (true)
+                {
+                    Runtime.NextFrame();
+                    Each(s => s.RaiseTick());
+                }
+            }
+            catch (RunEndedException) { }
+        }
+
+        /// <summary>Ends the run: every running script's Aborted is raised.</summary>
+        public void Stop() => Each(s => s.Abort());
+
+        void Each(Action<Script> action)
+        {
+            foreach (Script script in scripts.Where(s => s.IsRunning).ToList())
+            {
+                try
+                {
+                    action(script);
+                }
+                catch (RunEndedException)
+                {
+                    throw;
+                }
+                catch (Exception e)
+                {
+                    Runtime.Output($"[{Game.GameTime,8}] error: {script.Name} aborted: {e}");
+                    script.Abort();
+                }
+            }
+        }
+    }
+
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string[] rest = args.Where(a => a != "--trace").ToArray();
+            if (rest.Length < 1)
+            {
+                Console.Error.WriteLine("usage: ScriptHost.exe GAME_FOLDER [INPUT_FILE] [--trace]");
+                return 2;
+            }
+            Runtime.Trace = args.Contains("--trace");
+            string[] input = rest.Length > 1 ? File.ReadAllLines(rest[1]) : Console.In.ReadToEnd().Split('\n');
+            Directory.SetCurrentDirectory(rest[0]);
+            Host host = Host.FromGameFolder(".");
+            Console.WriteLine($"[{Game.GameTime,8}] host: {host.Scripts.Count} scripts: {string.Join(", ", host.Scripts.Select(s => s.GetType().Name))}");
+            host.Input(input);
+            host.Run();
+            host.Stop();
+            Console.WriteLine($"[{Game.GameTime,8}] host: input ended");
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GTA;
+using ScriptHost;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace LosSantosHeists.Tests
+{
+    /// <summary>
+    /// Starts the mod's scripts in the host example, as the game would, in the test's game folder,
+    /// and keeps the lines that a player would see. The world and the clock go on from one test to
+    /// the next, as they do in the game when scripts are reloaded.
+    /// </summary>
+    public sealed class Play
+    {
+        public readonly List<string> Seen = new List<string>();
+        public readonly Host Host;
+
+        public Play()
+        {
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+            Runtime.Output = Seen.Add;
+            Host = new Host(new[] { Assembly.Load("LanviTec"), Assembly.Load("LosSantosHeists") });
+        }
+
+        /// <summary>Runs the given input actions (wait, goto, press, key) to their end.</summary>
+        public Play Run(params string[] input)
+        {
+            Host.Input(input);
+            Host.Run();
+            return this;
+        }
+
+        public bool Saw(string text) => Seen.Any(l => l.Contains(text));
+
+        public string Shown => string.Join("\n", Seen);
+    }
+}
