@@ -18,7 +18,7 @@ namespace LosSantosHeists
         public static bool CAN_DRAW_DETECT = false;
         public static bool DRAW_FLEECA_KURUMA = false;
 
-        public static int take = 0;
+        public static int take { get => LanviTec.Scaleforms.TalmeraScaleforms.take; set => LanviTec.Scaleforms.TalmeraScaleforms.take = value; }
         public static int lasttake = 0;
         public static int check1 = 0;
         public static int takebarint = 0;

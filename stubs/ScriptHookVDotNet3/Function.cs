@@ -1,7 +1,8 @@
 // Stand-in of the game's script API (ScriptHookVDotNet v3): calling the game's natives.
-// A call is noted and answers default(T) (an empty string for a string), but for the natives that tell whether something is
-// loaded, ready or finished (all of it is, at once), the requests that hand out a handle, the
-// controls that the host's input presses, and the text and scaleform natives, which are printed.
+// A call is noted and answers default(T) (an empty string for a string), except for: the natives
+// that tell whether something is loaded, ready or finished (all of it is, at once: a player switch
+// has ended, a cutscene lasts no time); a random number, which is the lowest in its range; the requests that hand out a handle; the controls that the
+// host's input presses; and the text and scaleform natives, which are also printed.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -44,6 +45,7 @@ namespace GTA.Native
     public static class Function
     {
         static int nextHandle = 1;
+        static int cutsceneStart;
 
         public static void Call(Hash hash, params InputArgument[] arguments) => Call<object>(hash, arguments);
 
@@ -53,7 +55,7 @@ namespace GTA.Native
             string args = string.Join(", ", arguments.Select(a => a?.ToString() ?? "null"));
             Runtime.TraceLine(name + "(" + args + ")");
             if (IsShown(name))
-                Runtime.Show("text", name + " " + string.Join(", ", arguments.Where(a => a != null && !(a is OutputArgument)).Select(a => a.ToString())));
+                Runtime.Show("text", name + " " + string.Join(", ", arguments.Skip(name.Contains("SCALEFORM_MOVIE_METHOD") && !name.Contains("ADD_PARAM") ? 1 : 0).Select(a => a?.ToString())));
             object answer = Answer(hash, arguments) ?? (typeof(T) == typeof(string) ? "" : null);
             return answer is T t ? t : default(T);
         }
@@ -110,6 +112,18 @@ namespace GTA.Native
                     return Runtime.IsJustReleased((Control)Int(a[1]));
                 case Hash.IS_CONTROL_RELEASED:
                     return !Runtime.IsPressed((Control)Int(a[1]));
+                case Hash.GET_RANDOM_INT_IN_RANGE:
+                    return Int(a[0]);
+                case Hash.GET_RANDOM_FLOAT_IN_RANGE:
+                    return Convert.ToSingle(a[0].Value);
+                case Hash.GET_PLAYER_SWITCH_STATE:
+                    return 12;
+                case Hash.START_CUTSCENE:
+                case Hash.START_CUTSCENE_AT_COORDS:
+                    cutsceneStart = Runtime.GameTime;
+                    return null;
+                case Hash.GET_CUTSCENE_TIME:
+                    return Runtime.GameTime - cutsceneStart;
                 case Hash.DO_SCREEN_FADE_OUT:
                     UI.Screen.FadeOut(Int(a[0]));
                     return null;

@@ -53,10 +53,13 @@ namespace GTA
 
         public static bool InputEnded => GameTime >= inputEnd && pending.Count == 0;
 
+        /// <summary>Set while the scripts are being aborted at the end: the clock still moves.</summary>
+        public static bool Stopping;
+
         /// <summary>Moves the clock one frame and delivers the input that falls due.</summary>
         public static void NextFrame()
         {
-            if (InputEnded) throw new RunEndedException();
+            if (InputEnded && !Stopping) throw new RunEndedException();
             GameTime += FrameMs;
             lastFrame = thisFrame;
             thisFrame = new HashSet<string>();

@@ -70,7 +70,12 @@ namespace ScriptHost
         }
 
         /// <summary>Ends the run: every running script's Aborted is raised.</summary>
-        public void Stop() => Each(s => s.Abort());
+        public void Stop()
+        {
+            Runtime.Stopping = true;
+            try { Each(s => s.Abort()); }
+            finally { Runtime.Stopping = false; }
+        }
 
         void Each(Action<Script> action)
         {
