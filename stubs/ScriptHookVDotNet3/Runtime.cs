@@ -10,7 +10,7 @@ using System.Windows.Forms;
 
 namespace GTA
 {
-    /// <summary>Thrown inside a waiting script once the input has ended: the run is over.</summary>
+    /// <summary>Thrown inside a script that still waits a minute of game time after the input has ended: the run is over.</summary>
     internal class RunEndedException : Exception
     {
         public RunEndedException() : base("the input has ended") { }
@@ -53,13 +53,13 @@ namespace GTA
 
         public static bool InputEnded => GameTime >= inputEnd && pending.Count == 0;
 
-        /// <summary>Set while the scripts are being aborted at the end: the clock still moves.</summary>
-        public static bool Stopping;
+        /// <summary>How long a script may go on waiting inside its handler once the input has ended.</summary>
+        public const int Grace = 60000;
 
         /// <summary>Moves the clock one frame and delivers the input that falls due.</summary>
-        public static void NextFrame()
+        public static void NextFrame(bool inWait = false)
         {
-            if (InputEnded && !Stopping) throw new RunEndedException();
+            if (inWait && InputEnded && GameTime >= inputEnd + Grace) throw new RunEndedException();
             GameTime += FrameMs;
             lastFrame = thisFrame;
             thisFrame = new HashSet<string>();

@@ -26,7 +26,7 @@ namespace GTA
         public static void Wait(int ms)
         {
             int end = Runtime.GameTime + ms;
-            do Runtime.NextFrame(); while (Runtime.GameTime < end);
+            do Runtime.NextFrame(true); while (Runtime.GameTime < end);
         }
 
         public static void Yield() => Wait(0);

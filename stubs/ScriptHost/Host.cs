@@ -60,7 +60,7 @@ namespace ScriptHost
         {
             try
             {
-                while (true)
+                while (!Runtime.InputEnded)
                 {
                     Runtime.NextFrame();
                     Each(s => s.RaiseTick());
@@ -72,9 +72,17 @@ namespace ScriptHost
         /// <summary>Ends the run: every running script's Aborted is raised.</summary>
         public void Stop()
         {
-            Runtime.Stopping = true;
-            try { Each(s => s.Abort()); }
-            finally { Runtime.Stopping = false; }
+            foreach (Script script in scripts.Where(s => s.IsRunning).ToList())
+            {
+                try
+                {
+                    script.Abort();
+                }
+                catch (Exception e)
+                {
+                    Runtime.Output($"[{Game.GameTime,8}] error: {script.Name} on abort: {e.Message}");
+                }
+            }
         }
 
         void Each(Action<Script> action)

@@ -36,6 +36,17 @@ namespace LosSantosHeists.Tests
             return this;
         }
 
+        /// <summary>Runs frame by frame until the condition holds, for at most maxMs of game time.</summary>
+        public bool Until(Func<bool> condition, int maxMs = 60000)
+        {
+            for (int waited = 0; !condition(); waited += Runtime.FrameMs)
+            {
+                if (waited >= maxMs) return false;
+                Run("wait " + Runtime.FrameMs);
+            }
+            return true;
+        }
+
         public bool Saw(string text) => Seen.Any(l => l.Contains(text));
 
         public string Shown => string.Join("\n", Seen);
