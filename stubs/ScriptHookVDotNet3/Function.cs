@@ -1,8 +1,12 @@
 // Stand-in of the game's script API (ScriptHookVDotNet v3): calling the game's natives.
-// A call is noted and answers default(T) (an empty string for a string), except for: the natives
-// that tell whether something is loaded, ready or finished (all of it is, at once: a player switch
-// has ended, a cutscene lasts no time); a random number, which is the lowest in its range; the requests that hand out a handle; the controls that the
-// host's input presses; and the text and scaleform natives, which are also printed.
+// A call is noted and answers default(T) (an empty string for a string), except for:
+// - the natives that tell whether something is loaded, ready or finished: all of it is, at once
+//   (a player switch has ended, a cutscene lasts no time, a scene or animation has played out);
+// - where an animation starts (at the scene's origin) and an entity's offset, computed;
+// - a random number, which is the lowest in its range;
+// - the requests that hand out a scaleform handle or a camera;
+// - the controls, which answer from the host's input;
+// - the text and scaleform natives, which are also printed.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -65,6 +69,7 @@ namespace GTA.Native
             || name.StartsWith("SCALEFORM_MOVIE_METHOD_ADD_PARAM_") || name.StartsWith("CALL_SCALEFORM_MOVIE_METHOD");
 
         static int Int(InputArgument a) => Convert.ToInt32(a.Value is bool b ? (b ? 1 : 0) : a.Value);
+        static float Float(InputArgument a) => Convert.ToSingle(a.Value);
 
         static object Answer(Hash hash, InputArgument[] a)
         {
@@ -93,6 +98,16 @@ namespace GTA.Native
                 case Hash.HAS_CLIP_SET_LOADED:
                 case Hash.HAS_ANIM_SET_LOADED:
                     return true;
+                case Hash.GET_SYNCHRONIZED_SCENE_PHASE:
+                case Hash.GET_ENTITY_ANIM_CURRENT_TIME:
+                    return 1f;
+                case Hash.GET_ANIM_INITIAL_OFFSET_POSITION:
+                    return new Vector3(Float(a[2]), Float(a[3]), Float(a[4]));
+                case Hash.GET_ANIM_INITIAL_OFFSET_ROTATION:
+                    return new Vector3(Float(a[5]), Float(a[6]), Float(a[7]));
+                case Hash.GET_OFFSET_FROM_ENTITY_IN_WORLD_COORDS:
+                    Entity entity = World.entities.FirstOrDefault(e => e.Handle == Int(a[0]));
+                    return entity?.GetOffsetPosition(new Vector3(Float(a[1]), Float(a[2]), Float(a[3]))) ?? Vector3.Zero;
                 case Hash.REQUEST_SCALEFORM_MOVIE:
                 case Hash.REQUEST_SCALEFORM_MOVIE_INSTANCE:
                 case Hash.REQUEST_SCALEFORM_MOVIE_WITH_IGNORE_SUPER_WIDESCREEN:
@@ -115,7 +130,7 @@ namespace GTA.Native
                 case Hash.GET_RANDOM_INT_IN_RANGE:
                     return Int(a[0]);
                 case Hash.GET_RANDOM_FLOAT_IN_RANGE:
-                    return Convert.ToSingle(a[0].Value);
+                    return Float(a[0]);
                 case Hash.GET_PLAYER_SWITCH_STATE:
                     return 12;
                 case Hash.START_CUTSCENE:

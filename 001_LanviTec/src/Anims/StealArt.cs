@@ -139,9 +139,10 @@ namespace LanviTec.Anims
                 {
                     if (art != null)
                     {                     
-                        if (Game.Player.Character.Position.DistanceTo(art.Position) < 2f)
+                        if (Game.Player.Character.Position.DistanceTo(art.Position) < 2f && (artPropsLooted.Contains(art) == false || ArtworkIndex != 0))
                         {
-                            // StealArtAnim runs once per tick for every painting within 2 m and
+                            // StealArtAnim runs once per tick for every painting within 2 m, but
+                            // a looted one only to finish its cut, never to set up again, and
                             // moves the shared ArtworkIndex forward by at most one step per call.
                             // The index is static and shared, so only one cutting sequence can be
                             // in progress at a time. The variant passed here is always "ver_02".
@@ -290,7 +291,7 @@ namespace LanviTec.Anims
                     Cab = World.CreateProp("ch_prop_ch_sec_cabinet_02a", realPOS[currentartnum], false, false);
                     Cab.Rotation = realROT[currentartnum];
                     // The increment comes after realPOS and realROT are read for the cabinet, so
-                    // any later read of currentartnum uses the next stored entry.
+                    // later steps read this painting's entry at currentartnum - 1.
                     currentartnum = currentartnum + 1;
                     // The tick passes false, so the anchor stays invisible. Collision is turned
                     // off as well, so it never blocks the player standing in front of the
@@ -315,8 +316,8 @@ namespace LanviTec.Anims
                         {
                             // The painting is moved from its spawn point to its stored real
                             // position, where the cabinet anchor was placed in step 0.
-                            Art.Position = realPOS[currentartnum];
-                            Art.Rotation = realROT[currentartnum];
+                            Art.Position = realPOS[currentartnum - 1];
+                            Art.Rotation = realROT[currentartnum - 1];
                             if (Art.AttachedBlip != null)
                             {
                                 // The marker is removed as soon as cutting starts, so a painting

@@ -930,10 +930,8 @@ namespace LanviTec.Scaleforms
                         CallFunction(MISSIONPASSED5, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , 0 , cash-cuttake , "100% CUT", "" , "" , "" , 3 ,3);
                         CallFunction(MISSIONPASSED6, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , 0 , cash-cuttake , "100% CUT", "" , "" , "" , 3 ,3);
                         
-                        // Only the minutes are compared, and sectime is used only in the label.
-                        // With mintime 10, a run of 9:59 earns the bonus, while any run of exactly
-                        // 10:xx does not.
-                        if(EliteMin < mintime)
+                        // A run under mintime:sectime earns the bonus, as the label says.
+                        if(EliteMin < mintime || (EliteMin == mintime && EliteSec < sectime))
                         {
                             // Worked example: cash 500000 and cuttake 100000 show 400000 as the
                             // actual take. With the elite bonus, the steps show 500000.
