@@ -45,6 +45,7 @@ namespace LosSantosHeists
             if(Game.IsKeyPressed(Ini_Key) && !Hei_Menu)
             {
                 Hei_Menu = true;
+                MISSION_TRIGGER = 0;
             }
             // Cancel stops the menu score before clearing the flag, so no music keeps playing once
             // the overlay stops drawing.

@@ -893,13 +893,12 @@ namespace LosSantosHeists
         }
 
         /// <summary>
-        /// Raising PreviousXP together with CurrentXP keeps them equal, so this alone does not
-        /// trigger the XP-changed redraw. The level-up check still sees the new CurrentXP. RP is
-        /// written and saved to the settings file on every call.
+        /// PreviousXP stays behind, so the next tick redraws the bar from the old RP to the new.
+        /// The level-up check sees the new CurrentXP. RP is written and saved to the settings file
+        /// on every call.
         /// </summary>
         public static void ADD_RP(int rp)
         {
-            PreviousXP += rp;
             CurrentXP += rp;
             scriptSettings.SetValue<int>("PROFILE", "RP", CurrentXP);
             scriptSettings.Save();

@@ -82,6 +82,7 @@ namespace GTA.Native
                 case Hash.HAS_PTFX_ASSET_LOADED:
                 case Hash.IS_SCALEFORM_MOVIE_METHOD_RETURN_VALUE_READY:
                 case Hash.HAS_SCALEFORM_SCRIPT_HUD_MOVIE_LOADED:
+                case Hash.IS_SCRIPTED_HUD_COMPONENT_ACTIVE:
                 case Hash.BEGIN_SCALEFORM_SCRIPT_HUD_MOVIE_METHOD:
                 case Hash.HAS_MODEL_LOADED:
                 case Hash.REQUEST_SCRIPT_AUDIO_BANK:

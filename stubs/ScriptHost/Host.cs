@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GTA;
 
@@ -42,9 +43,27 @@ namespace ScriptHost
             }
         }
 
+        /// <summary>
+        /// The mod names its files with backslashes (scripts\LosSantosHeists.ini), which Mono on
+        /// Linux takes as part of one file name: each file under scripts/ gets a link by that name.
+        /// </summary>
+        public static void LinkBackslashNames(string gameFolder)
+        {
+            if (Path.DirectorySeparatorChar == '\\') return;
+            string root = Path.GetFullPath(gameFolder).TrimEnd('/');
+            foreach (string file in Directory.GetFiles(Path.Combine(root, "scripts"), "*", SearchOption.AllDirectories))
+            {
+                symlink(file, root + "/" + file.Substring(root.Length + 1).Replace('/', '\\')); // an existing link stays
+            }
+        }
+
+        [DllImport("libc", SetLastError = true)]
+        static extern int symlink(string target, string linkpath);
+
         /// <summary>Loads every assembly in the game folder's scripts/ folder.</summary>
         public static Host FromGameFolder(string gameFolder)
         {
+            LinkBackslashNames(gameFolder);
             string dir = Path.Combine(gameFolder, "scripts");
             var assemblies = Directory.GetFiles(dir, "*.dll").OrderBy(f => f, StringComparer.OrdinalIgnoreCase).Select(Assembly.LoadFrom);
             return new Host(assemblies.ToList());

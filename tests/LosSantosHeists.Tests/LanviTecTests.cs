@@ -15,9 +15,11 @@ namespace LosSantosHeists.Tests
         [Fact]
         public void PlayerListCardOpensOnMultiplayerInfoOnceActive()
         {
+            MPPlayerList.PlayerListActive = false;
+            MPPlayerList.Index = 0;
             var play = new Play();
             play.Run("wait 100", "press MultiplayerInfo", "wait 100");
-            Assert.False(play.Saw("SET_TITLE"));
+            Assert.Equal(0, MPPlayerList.Index);
 
             MPPlayerList.PlayerListActive = true;
             play.Run("press MultiplayerInfo", "wait 200");

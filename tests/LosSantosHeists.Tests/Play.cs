@@ -24,6 +24,7 @@ namespace LosSantosHeists.Tests
         public Play()
         {
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+            Host.LinkBackslashNames(".");
             Runtime.Output = Seen.Add;
             Host = new Host(new[] { Assembly.Load("LanviTec"), Assembly.Load("LosSantosHeists") });
         }
