@@ -143,7 +143,17 @@ namespace GTA
         public float HearingRange { get; set; }
         public float VisualFieldPeripheralRange { get; set; }
         public bool IsEnemy { get; set; }
-        public IntPtr MemoryAddress => IntPtr.Zero;
+        IntPtr memory;
+        /// <summary>The ped's own block of memory, laid out as far as the code reads it: at +32 a pointer to the model info, which holds the model hash at +24.</summary>
+        public IntPtr MemoryAddress => memory != IntPtr.Zero ? memory : (memory = NewMemory(Model.Hash));
+
+        static IntPtr NewMemory(int modelHash)
+        {
+            IntPtr ped = System.Runtime.InteropServices.Marshal.AllocHGlobal(40), info = System.Runtime.InteropServices.Marshal.AllocHGlobal(32);
+            System.Runtime.InteropServices.Marshal.WriteIntPtr(ped, 32, info);
+            System.Runtime.InteropServices.Marshal.WriteInt64(info, 24, (uint)modelHash);
+            return ped;
+        }
         public bool IsShooting => false;
         public bool IsTryingToEnterALockedVehicle => false;
 

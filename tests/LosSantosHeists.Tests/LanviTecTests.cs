@@ -45,6 +45,8 @@ namespace LosSantosHeists.Tests
         [Fact]
         public void CuttingThePaintingOutAddsItsValueToTheTake()
         {
+            StealArt.artProps.Clear(); StealArt.artPropsLooted.Clear(); StealArt.realPOS.Clear(); StealArt.realROT.Clear();
+            StealArt.currentartnum = StealArt.ArtworkIndex = 0;
             var play = Start(() => { StealArt.SPAWN_ART(new Vector3(-1404.37f, -607.246f, 29.4f), 123.2611f); return false; });
             play.Run("goto 100 100 0", "wait 200");
             Assert.False(play.Saw("to cut the painting"), play.Shown);

@@ -1,0 +1,255 @@
+using System;
+using System.IO;
+using System.Linq;
+using GTA;
+using GTA.Math;
+using Keypad_Hacking;
+using LanviTec.Anims;
+using LanviTec.Heists;
+using LS_Heists;
+using OnTheGoLooting;
+using Xunit;
+using Stage = LosSantosHeists.FinBahama.MissionCase;
+
+namespace LosSantosHeists.Tests
+{
+    /// <summary>The Bahama Mamas finale, and the pieces it arms in the club and in the basement.</summary>
+    public class BahamaFinaleTests
+    {
+        /// <summary>Starts the finale as the heist board's exit scene does, and runs it past its start wall.</summary>
+        static Play StartFinale()
+        {
+            FinBahama.MissionProgress = Stage.NotOnFinLoud;
+            var play = new Play();
+            play.Run("goto 0 0 0", "wait 33");
+            trollygrabs.AddDuffel();
+            FinBahama.TriggerBahamaFinLoud = 1;
+            Assert.True(play.Until(() => FinBahama.MissionProgress == Stage.BZGas, 30000), play.Shown);
+            play.Run("wait 100");
+            return play;
+        }
+
+        /// <summary>Ends the finale as an abort does (its CleanUp), and leaves it idle.</summary>
+        static void EndFinale(Play play)
+        {
+            play.Host.Stop();
+            FinBahama.MissionProgress = Stage.NotOnFinLoud;
+        }
+
+        /// <summary>
+        /// Calls a per-tick piece between frames, as the finale's tick does, until done: first goes
+        /// to the first frame, each to every frame.
+        /// </summary>
+        static bool Drive(Play play, Action step, Func<bool> done, int maxMs, string first = null, string each = null)
+        {
+            for (int ms = 0; ms == 0 || !done(); ms += 33)
+            {
+                if (ms > maxMs) return false;
+                play.Run(new[] { ms == 0 ? first : null, each, "wait 33" }.Where(l => l != null).ToArray());
+                step();
+            }
+            return true;
+        }
+
+        static string At(Vector3 p) => $"goto {p.X} {p.Y} {p.Z}";
+
+        [Fact]
+        public void FinaleStartsFromTheBoardTriggerWithItsWallTakeObjectiveAndVentBlip()
+        {
+            var play = StartFinale();
+            try
+            {
+                Assert.True(play.Saw("\"The Bahama Mamas Heist\""), play.Shown);
+                Assert.Contains(play.Seen, l => l.Contains("blip created") && l.Contains("X:-1381.83 Y:-618 Z:48.76"));
+                Assert.True(play.Saw("subtitle: Go to the ~y~Bahama Mamas Nightclub."), play.Shown);
+                Assert.True(play.Saw("ADD_TEXT_COMPONENT_SUBSTRING_PLAYER_NAME \"TAKE\""), play.Shown);
+
+                play.Run("goto -1381.83 -618 48.76", "wait 200");
+                Assert.True(play.Saw("subtitle: Throw BZ Gas in the ~g~Air Vent."), play.Shown);
+                Assert.False(play.Saw("error:"), play.Shown);
+            }
+            finally { EndFinale(play); }
+        }
+
+        [Fact]
+        public void DeliveringTheLootBanksTheTakeAndResetsTheBahamaPreps()
+        {
+            var play = StartFinale();
+            string ini = File.ReadAllText("scripts/LosSantosHeists.ini");
+            try
+            {
+                foreach (string prep in new[] { "PREP1", "PREP2", "PREP3", "PREP4" })
+                    LosSantosHeists.scriptSettings.SetValue("BAHAMA", prep, true);
+                LosSantosHeists.scriptSettings.SetValue("HEIST", "CURRENT", 1);
+                LosSantosHeists.scriptSettings.Save();
+                Bar.take = 1000000;
+                int bank = MPCash.Bank;
+
+                // The club's vent and the basement's door scenes never end under the stand-in, so
+                // the finale is put where both of its exits put it: delivering the loot.
+                FinBahama.MissionProgress = Stage.Deliver;
+                play.Run("goto 1739.817 3284.7 40.14", "wait 100");
+                Assert.Equal(1050000, FinBahama.TotalCashEarned);
+                Assert.True(play.Until(() => FinBahama.MissionProgress == Stage.CelebCut2, 60000), play.Shown);
+                Assert.Equal(bank + 1050000, MPCash.Bank);
+                Assert.True(play.Until(() => FinBahama.MissionProgress == Stage.NotOnFinLoud, 60000), play.Shown);
+
+                Assert.True(play.Saw("\"ACTUAL TAKE\"") && play.Saw("ADD_TEXT_COMPONENT_FORMATTED_INTEGER 1000000"), play.Shown);
+                Assert.True(play.Saw("ADD_TEXT_COMPONENT_FORMATTED_INTEGER 1050000") && play.Saw("\"Total Cash Earned\""), play.Shown);
+                // CelebCut3 banks the take once more, as the passed screen left it: less the 50,000 cut.
+                Assert.Equal(bank + 1050000 + 950000, MPCash.Bank);
+                Assert.Equal(0, Bar.take);
+                Assert.Equal(0, FinBahama.TriggerBahamaFinLoud);
+                var saved = ScriptSettings.Load("scripts/LosSantosHeists.ini");
+                Assert.False(saved.GetValue("BAHAMA", "PREP1", true) || saved.GetValue("BAHAMA", "PREP4", true));
+                Assert.Equal(69, saved.GetValue("HEIST", "CURRENT", 0));
+                Assert.Equal("F10", saved.GetValue("HEIST", "MENUKEY", ""));
+                Assert.False(play.Saw("error:"), play.Shown);
+            }
+            finally
+            {
+                EndFinale(play);
+                File.WriteAllText("scripts/LosSantosHeists.ini", ini);
+            }
+        }
+
+        /// <summary>Places the keypad as the finale does, allowed once the DJ's tracks are stolen, and starts the hack.</summary>
+        static Play KeypadHackStarted(bool allowed = true)
+        {
+            var play = new Play();
+            KeyPad_Hacking.SPAWN_KEYPAD(new Vector3(-1385.948f, -628.54f, 31.4f), 121.696f);
+            KeyPad_Hacking.ExtraLootSwitch = 0;
+            KeyPad_Hacking.AllowKeyPadHack = allowed;
+            Bar.take = 0;
+            play.Run("goto -1385.948 -628.54 31.0", "wait 33", "press Context", "wait 33");
+            if (allowed) Assert.True(play.Until(() => KeyPad_Hacking.HackSwitch == 4, 10000), play.Shown);
+            return play;
+        }
+
+        const string FourRightDigits = "press Attack|wait 100|press Attack|wait 100|press Attack|wait 100|press Attack|wait 100|wait 5200";
+
+        [Fact]
+        public void KeypadHackEntersTheCodeReachesTwelveAndSkimsTheAccounts()
+        {
+            var play = KeypadHackStarted();
+            Assert.True(play.Saw("help: Press ~INPUT_CONTEXT~ to hack the ~g~Keypad"), play.Shown);
+
+            play.Run(FourRightDigits.Split('|'));
+            Assert.Equal(12, KeyPad_Hacking.HackSwitch);
+            Assert.False(KeyPad_Hacking.AllowKeyPadHack);
+            Assert.Equal(50000, Bar.take);
+            Assert.True(play.Saw("skimmed the club's accounts"), play.Shown);
+        }
+
+        [Fact]
+        public void KeypadWaitsForTheFinaleToAllowTheHack()
+        {
+            var play = KeypadHackStarted(allowed: false);
+            play.Run("wait 1500");
+            Assert.Equal(0, KeyPad_Hacking.HackSwitch);
+            Assert.False(play.Saw("to hack the ~g~Keypad"));
+        }
+
+        [Fact]
+        public void KeypadWrongDigitsCostTheSkimAndThreeLockThePlayerOut()
+        {
+            var play = KeypadHackStarted();
+            play.Run("wait 500", "press Attack", "wait 33");
+            Assert.Equal(1, KeyPad_Hacking.Strikes);
+            Assert.True(play.Until(() => KeyPad_Hacking.ShownDigit == 0, 5000));
+            play.Run(FourRightDigits.Split('|'));
+            Assert.Equal(12, KeyPad_Hacking.HackSwitch);
+            Assert.Equal(0, Bar.take);
+
+            play = KeypadHackStarted();
+            play.Run("wait 500", "press Attack", "wait 400", "press Attack", "wait 400", "press Attack", "wait 4200");
+            Assert.Equal(0, KeyPad_Hacking.HackSwitch);
+            Assert.Null(KeyPad_Hacking.USB);
+            int locked = play.Seen.FindIndex(l => l.Contains("subtitle: The ~g~Keypad ~w~locked you out. Try again."));
+            Assert.True(locked > 0, play.Shown);
+            Assert.Contains(play.Seen.Skip(locked), l => l.Contains("help: Press ~INPUT_CONTEXT~ to hack the ~g~Keypad"));
+            KeyPad_Hacking.AllowKeyPadHack = false;
+        }
+
+        [Fact]
+        public void PlasmaCutterOverheatsButCutsTheDisplayAndTakesThePinkDiamond()
+        {
+            var play = new Play();
+            FinBahama.PinkDiamondSpawn();
+            Prop disp = FinBahama.disp, diam = FinBahama.diam;
+            PlasmaCutter.CutIndex = 0;
+            Bar.take = 0;
+            play.Run(At(disp.Position), "wait 33");
+            Action step = () => PlasmaCutter.DoPlasmaCutter(disp, diam);
+
+            Assert.True(Drive(play, step, () => PlasmaCutter.CutIndex == 4, 5000, first: "press Context"), play.Shown);
+            bool overheated = false;
+            Assert.True(Drive(play, () => { step(); overheated |= PlasmaCutter.CutIndex == 5; }, () => PlasmaCutter.CutIndex == 7, 12000, each: "press Attack"), play.Shown);
+            Assert.True(overheated, "holding the trigger throughout overheats the cutter once; the cut goes on after it cools");
+            Assert.True(Drive(play, step, () => PlasmaCutter.CutIndex == 11, 8000), play.Shown);
+            Assert.True(Drive(play, step, () => PlasmaCutter.CutIndex == 14, 2000, first: "press Context"), play.Shown);
+            Assert.Equal(1300000, Bar.take);
+            Assert.False(diam.IsVisible);
+            Assert.True(play.Saw("stole the Pink Diamond"), play.Shown);
+        }
+
+        [Fact]
+        public void ContainerLockIsCutAndTheContainerOpens()
+        {
+            var play = new Play();
+            Prop con = World.CreateProp(new Model("tr_prop_tr_container_01a"), new Vector3(971.0000f, -3000.591f, -48.64703f), false, false);
+            Prop lockProp = World.CreateProp(new Model("tr_prop_tr_lock_01a"), new Vector3(971.0000f, -3001.9f, -48.64703f), false, false);
+            TunersAnim.containerswitch1 = 0;
+            play.Run(At(lockProp.Position), "wait 33");
+            Action step = () => TunersAnim.containerdrill1(con, lockProp);
+
+            Assert.True(Drive(play, step, () => TunersAnim.containerswitch1 == 1, 100, first: "press Context"), play.Shown);
+            Assert.True(Drive(play, step, () => TunersAnim.containerswitch1 == 3, 12000), play.Shown);
+            Assert.False(lockProp.IsVisible);
+            Assert.True(play.Saw("help: Press ~INPUT_CONTEXT~ to drill the lock off the container"), play.Shown);
+        }
+
+        /// <summary>Spawns a basement trolley with the finale's own spawner, and arms the grab as the finale does.</summary>
+        static (Play, Prop) TrolleyArmed()
+        {
+            var play = new Play();
+            FinBahama.trollylist.Clear();
+            play.Host.Get<FinBahama>().trollyrandspawner(new Vector3(972.8383f, -3005.692f, -48.54053f), new Vector3(0f, 0f, 302.0612f));
+            trollygrabs.mainindex = 0;
+            Bar.take = 0;
+            play.Run("goto 972.8383 -3005.2 -48.54053", "wait 33");
+            return (play, FinBahama.trollylist[0]);
+        }
+
+        [Fact]
+        public void TrolleyGrabBagsTenHandfulsOfGoldIntoTheTakeOnce()
+        {
+            var (play, trolly) = TrolleyArmed();
+            Assert.Equal(new Model("ch_prop_gold_trolly_01a"), trolly.Model);
+            play.Run("press Context", "wait 33");
+            Assert.Equal(1, trollygrabs.mainindex);
+            Assert.True(play.Until(() => trollygrabs.mainindex == 0, 15000), play.Shown);
+            Assert.Equal(10 * 60000, Bar.take);
+            Assert.Null(trolly.AttachedBlip);
+            Assert.True(play.Saw("help: Press ~INPUT_CONTEXT~ to grab the ~y~gold"), play.Shown);
+
+            play.Run("press Context", "wait 500");
+            Assert.Equal(0, trollygrabs.mainindex);
+            Assert.Equal(10 * 60000, Bar.take);
+        }
+
+        [Fact]
+        public void TrolleyRemovedByTheFinaleMidGrabEndsTheGrab()
+        {
+            var (play, trolly) = TrolleyArmed();
+            play.Run("press Context", "wait 3500");
+            Assert.Equal(4, trollygrabs.mainindex);
+            trolly.Delete();
+            play.Run("wait 33");
+            int take = Bar.take;
+            play.Run("wait 1500");
+            Assert.Equal(0, trollygrabs.mainindex);
+            Assert.Equal(take, Bar.take);
+        }
+    }
+}
