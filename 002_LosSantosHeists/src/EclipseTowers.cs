@@ -131,6 +131,7 @@ namespace LosSantosHeists
             if (CurrentHeist == 69)
             {
                 OGHeistBoard._START_SELECT_HEI();
+                IS_PLAN_FLEECA = IS_ON_FLEECA_FIN = IS_PLAN_BAHAMA = IS_ON_BAHAMA_FIN = false;
                 Script.Wait(500);
                 // Setting this again keeps 69 even if the selection setup changed it.
                 CurrentHeist = 69;
@@ -944,7 +945,7 @@ namespace LosSantosHeists
 
                             if (OGHeistBoard.Controls == 2)
                             {
-                                Prep3Bahama.FORCE_PREP3_START();
+                                Prep3Bahama.TriggerPrep3 = 1;
                                 index = 4;
                             }
 

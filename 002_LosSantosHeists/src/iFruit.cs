@@ -1456,6 +1456,7 @@ namespace LosSantosHeists
                                 });
                                 APP_OPEN = false;
                                 CONTACTS_OPEN = false;
+                                MESSAGES_OPEN = false;
                             }
 
                             // While Contacts is open, slot 3 (Lester, created in SHOW_PHONE) opens

@@ -6,6 +6,7 @@
 // - a random number, which is the lowest in its range;
 // - the requests that hand out a scaleform handle or a camera;
 // - the controls, which answer from the host's input;
+// - the int that a movie's method returns, which the game's movie works out: Runtime.MovieReturnInt;
 // - the text and scaleform natives, which are also printed.
 using System;
 using System.Globalization;
@@ -132,6 +133,8 @@ namespace GTA.Native
                     return Int(a[0]);
                 case Hash.GET_RANDOM_FLOAT_IN_RANGE:
                     return Float(a[0]);
+                case Hash.GET_SCALEFORM_MOVIE_METHOD_RETURN_VALUE_INT:
+                    return Runtime.MovieReturnInt;
                 case Hash.GET_PLAYER_SWITCH_STATE:
                     return 12;
                 case Hash.START_CUTSCENE:

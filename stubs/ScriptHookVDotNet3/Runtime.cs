@@ -24,6 +24,8 @@ namespace GTA
         public static Action<string> Output = Console.WriteLine;
         /// <summary>Raised for a key that goes down (true) or up (false) when it falls due.</summary>
         public static Action<Keys, bool> KeyEvent;
+        /// <summary>The int that a scaleform movie's method returns (e.g. the phone's highlighted item), which the game's movie works out; 0 unless set.</summary>
+        public static int MovieReturnInt;
 
         static readonly List<(int due, string verb, string arg)> pending = new List<(int, string, string)>();
         static int inputEnd = int.MaxValue;
