@@ -75,7 +75,7 @@ namespace LosSantosHeists
         /// mission fails, everything is removed and Progress goes back to NotOnPrep1 so it can be
         /// started again.
         /// </summary>
-        public static void Fail_Control()
+        public static bool Fail_Control()
         {
             if (Stockade != null)
             {
@@ -85,8 +85,10 @@ namespace LosSantosHeists
                     FailedShard.Shard_In("PREP FAILED", "The Stockade was destroyed stopping you from getting access to The Diamond Casino Loading Bay.", 2, 0.3f, 1);
                     CleanUp();
                     Progress = MissionProgress.NotOnPrep1;
+                    return true;
                 }
             }
+            return false;
         }
         public static int crateindex = 0;
         public static List<Prop> lootedCrates = new List<Prop>();
@@ -337,7 +339,7 @@ namespace LosSantosHeists
                     }
                     break;
                 case MissionProgress.GoToLSC:
-                    Fail_Control();
+                    if (Fail_Control()) break;
                     if (LSCBlip == null)
                     {
                         LSCBlip = World.CreateBlip(new Vector3(-371.5898f, -123.211f, 38f));
@@ -375,7 +377,7 @@ namespace LosSantosHeists
                     }
                     break;
                 case MissionProgress.Area:
-                    Fail_Control();
+                    if (Fail_Control()) break;
                     if (AreaBlip == null)
                     {
                         AreaBlip = Function.Call<Blip>(Hash.ADD_BLIP_FOR_RADIUS, -371.5898f, -123.211f, 38f, 100f);
@@ -397,7 +399,7 @@ namespace LosSantosHeists
                     }
                     break;
                 case MissionProgress.StealStock:
-                    Fail_Control();
+                    if (Fail_Control()) break;
                     if (StockadeBlip == null)
                     {
                         StockadeBlip = Stockade.AddBlip();
@@ -415,7 +417,7 @@ namespace LosSantosHeists
                     }
                     break;
                 case MissionProgress.GoCas:
-                    Fail_Control();
+                    if (Fail_Control()) break;
                     if (DeliverCasinoBlip == null)
                     {
                         // Bar.barperc starts full at 1 when the delivery begins.
@@ -531,7 +533,7 @@ namespace LosSantosHeists
                     }
                     break;
                 case MissionProgress.GetPast:
-                    Fail_Control();
+                    if (Fail_Control()) break;
                     if (StockDeliverBlip == null)
                     {
                         DeliverCasinoBlip.Delete(); DeliverCasinoBlip = null;

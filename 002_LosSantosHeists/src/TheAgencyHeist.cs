@@ -2098,6 +2098,12 @@ namespace LosSantosHeists
 				TGGPed.Delete();
 				TGGPed = null;
 			}
+			if (TGGCar != null)
+			{
+				TGGCar.Delete();
+				TGGCar = null;
+			}
+			PlayerEnterCar = 0;
 			// Destroying all cameras invalidates the references, so every field is nulled. The "==
 			// null" checks then create new cameras on the next run.
 			World.DestroyAllCameras();

@@ -86,7 +86,9 @@ namespace GTA
         public bool IsAttached() => AttachedEntity != null;
         public bool IsAttachedTo(Entity entity) => AttachedEntity == entity;
         public bool HasBeenDamagedBy(Entity entity) => false;
-        public bool HasBeenDamagedBy(WeaponHash weapon) => false;
+        /// <summary>The weapons that hit this entity: the player's part (e.g. a thrown molotov), set by a test.</summary>
+        internal readonly HashSet<WeaponHash> DamagedBy = new HashSet<WeaponHash>();
+        public bool HasBeenDamagedBy(WeaponHash weapon) => DamagedBy.Contains(weapon);
         public bool IsInRange(Vector3 position, float range) => Position.DistanceTo(position) <= range;
 
         public void Kill() => Health = 0;

@@ -1,14 +1,16 @@
 // Stand-in of the game's script API (ScriptHookVDotNet v3): calling the game's natives.
 // A call is noted and answers default(T) (an empty string for a string), except for:
 // - the natives that tell whether something is loaded, ready or finished: all of it is, at once
-//   (a player switch has ended, a cutscene lasts no time, a scene or animation has played out);
+//   (a player switch has ended, a cutscene lasts no time, a scene or animation has played out,
+//   unless the script has set the scene's phase);
 // - where an animation starts (at the scene's origin) and an entity's offset, computed;
 // - a random number, which is the lowest in its range;
-// - the requests that hand out a scaleform handle or a camera;
+// - the requests that hand out a scaleform or scene handle, a camera, a radius blip or a weapon prop;
 // - the controls, which answer from the host's input;
 // - the int that a movie's method returns, which the game's movie works out: Runtime.MovieReturnInt;
 // - the text and scaleform natives, which are also printed.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using GTA.Math;
@@ -51,6 +53,7 @@ namespace GTA.Native
     {
         static int nextHandle = 1;
         static int cutsceneStart;
+        static readonly Dictionary<int, float> scenePhases = new Dictionary<int, float>();
 
         public static void Call(Hash hash, params InputArgument[] arguments) => Call<object>(hash, arguments);
 
@@ -100,9 +103,19 @@ namespace GTA.Native
                 case Hash.HAS_CLIP_SET_LOADED:
                 case Hash.HAS_ANIM_SET_LOADED:
                     return true;
-                case Hash.GET_SYNCHRONIZED_SCENE_PHASE:
                 case Hash.GET_ENTITY_ANIM_CURRENT_TIME:
                     return 1f;
+                case Hash.CREATE_SYNCHRONIZED_SCENE:
+                    return nextHandle++;
+                case Hash.SET_SYNCHRONIZED_SCENE_PHASE:
+                    scenePhases[Int(a[0])] = Float(a[1]);
+                    return null;
+                case Hash.GET_SYNCHRONIZED_SCENE_PHASE:
+                    return scenePhases.TryGetValue(Int(a[0]), out float phase) ? phase : 1f;
+                case Hash.ADD_BLIP_FOR_RADIUS:
+                    return World.CreateBlip(new Vector3(Float(a[0]), Float(a[1]), Float(a[2])), Float(a[3]));
+                case Hash.CREATE_WEAPON_OBJECT:
+                    return World.CreateProp(new Model(Int(a[0])), new Vector3(Float(a[2]), Float(a[3]), Float(a[4])), false, false);
                 case Hash.GET_ANIM_INITIAL_OFFSET_POSITION:
                     return new Vector3(Float(a[2]), Float(a[3]), Float(a[4]));
                 case Hash.GET_ANIM_INITIAL_OFFSET_ROTATION:

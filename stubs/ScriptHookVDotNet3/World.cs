@@ -27,7 +27,10 @@ namespace GTA
             entities.Add(Game.Player.Character);
         }
 
-        public static Camera RenderingCamera { get; set; }
+        static Camera renderingCamera;
+        static readonly Camera gameplayCamera = new Camera(Vector3.Zero, Vector3.Zero, 50f);
+        /// <summary>Never null, as in the game: with no script camera set, the gameplay camera.</summary>
+        public static Camera RenderingCamera { get => renderingCamera ?? gameplayCamera; set => renderingCamera = value; }
         public static bool Blackout { get; set; }
         public static Weather Weather { get; set; }
         public static TimeSpan CurrentTimeOfDay { get; set; } = new TimeSpan(12, 0, 0);

@@ -474,7 +474,7 @@ namespace LosSantosHeists.PrisonBreak
                         // or not the guards were ever alerted. Setting vagosAttack to -1 makes the
                         // inner switch below match no case, so this tick shows no subtitle and
                         // stops the blip sweep for good.
-                        if (!pedlist[0].IsAlive && !pedlist[1].IsAlive && !pedlist[2].IsAlive && !pedlist[3].IsAlive && !pedlist[4].IsAlive && !pedlist[5].IsAlive && !pedlist[6].IsAlive && !pedlist[7].IsAlive && !pedlist[8].IsAlive && !pedlist[9].IsAlive && !pedlist[10].IsAlive && !pedlist[11].IsAlive)
+                        if (!pedlist[0].IsAlive && !pedlist[1].IsAlive && !pedlist[2].IsAlive && !pedlist[3].IsAlive && !pedlist[4].IsAlive && !pedlist[5].IsAlive && !pedlist[6].IsAlive && !pedlist[7].IsAlive && !pedlist[8].IsAlive && !pedlist[9].IsAlive && !pedlist[10].IsAlive)
                         {
                             vagosAttack = -1;
                             MissionCase = 4;
