@@ -77,8 +77,7 @@ namespace LosSantosHeists
         /// </summary>
         public static int voicecheck = 0;
         /// <summary>
-        /// Lets the VLSI app be opened only once per mission. Nothing in this file sets it back to
-        /// 0.
+        /// Lets the VLSI app be opened only once per mission. CleanUp sets it back to 0.
         /// </summary>
         public static int ifruitlescheck = 0;
         /// <summary>
@@ -381,6 +380,7 @@ namespace LosSantosHeists
             Gen9UIRemake.MISSION_TRIGGER = 0;
             FleecaFin.TriggerFleecaFin = 0;
             FleecaFin.voicecheck = 0;
+            FleecaFin.ifruitlescheck = 0; BANK_DOOR_OPENING = false;
             // The app and CCTV overlays are deleted only if their movies are loaded, so cleanup
             // works from any stage.
             if (GRAPHICS.HAS_SCALEFORM_MOVIE_LOADED(iFruit.APP_TRACKIFY))
@@ -1466,6 +1466,7 @@ namespace LosSantosHeists
                             LosSantosHeists.ADD_RP(15000);
                             LosSantosHeists.scriptSettings.SetValue<bool>("FLEECA", "SCOPEOUT", false);
                             LosSantosHeists.scriptSettings.SetValue<bool>("FLEECA", "KURUMA", false);
+                            LosSantosHeists.FleecaScopeOut = LosSantosHeists.FleecaKuruma = false;
                             // The HEIST/CURRENT entry is set to 69 and the settings are saved,
                             // together with clearing the two FLEECA flags.
                             LosSantosHeists.scriptSettings.SetValue<int>("HEIST", "CURRENT", 69);
@@ -1480,6 +1481,7 @@ namespace LosSantosHeists
                             LosSantosHeists.ADD_RP(15000);
                             LosSantosHeists.scriptSettings.SetValue<bool>("FLEECA", "SCOPEOUT", false);
                             LosSantosHeists.scriptSettings.SetValue<bool>("FLEECA", "KURUMA", false);
+                            LosSantosHeists.FleecaScopeOut = LosSantosHeists.FleecaKuruma = false;
                             LosSantosHeists.scriptSettings.SetValue<int>("HEIST", "CURRENT", 69);
                             LosSantosHeists.scriptSettings.Save();
                             MissionProgress = MissionCase.NotOnFleecaFin;
@@ -1495,6 +1497,7 @@ namespace LosSantosHeists
                         TalmeraScaleforms.missionfailedscale("The Fleeca Job", 200, 100, 0, "The Kuruma was destroyed");
                         if (TalmeraScaleforms.scaleformshowing == false)
                         {
+                            LosSantosHeists.ON_MISSION = false;
                             LanviTec.Heists.MPCash.ADD_BANK(200);
                             LosSantosHeists.ADD_RP(100);
                             this.CleanUp();
@@ -1506,6 +1509,7 @@ namespace LosSantosHeists
                         TalmeraScaleforms.missionfailedscale("The Fleeca Job", 2000, 1000, 0, "You did not reach the Cargobob in time");
                         if (TalmeraScaleforms.scaleformshowing == false)
                         {
+                            LosSantosHeists.ON_MISSION = false;
                             LanviTec.Heists.MPCash.ADD_BANK(2000);
                             LosSantosHeists.ADD_RP(1000);
                             this.CleanUp();

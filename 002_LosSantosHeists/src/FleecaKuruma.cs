@@ -357,9 +357,9 @@ namespace LosSantosHeists {
                     }
                 break;
                 case MissionCase.FleecaKurumaStart:
-                    PrepStartWall.Wallcreator("The Fleeca Job - Kuruma", "CELEB_HEIST", "HUD_COLOUR_HSHARD");
+                    PrepStartWall?.Wallcreator("The Fleeca Job - Kuruma", "CELEB_HEIST", "HUD_COLOUR_HSHARD");
                     // Nothing is spawned until the intro wall has finished.
-                    if (!PrepStartWall.IS_WALL_ACTIVE()) {
+                    if (PrepStartWall == null || !PrepStartWall.IS_WALL_ACTIVE()) {
                         PrepStartWall = null;
                         Function.Call((Hash)0xAA5F02DB48D704B9, 0);
                         Function.Call(Hash.TRIGGER_MUSIC_EVENT, "MP_MC_START_HEIST_PREP_NEW");

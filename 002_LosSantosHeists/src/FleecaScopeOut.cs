@@ -273,6 +273,7 @@ namespace LosSantosHeists
                     if (LesterCar.IsConsideredDestroyed)
                     {
                         Fail_Reason = "Lester's car was destroyed";
+                        TalmeraScaleforms.missionfailedscreen = 1;
                         MissionProgress = MissionCase.ScopeOutFail;
                     }
                 }
@@ -284,6 +285,7 @@ namespace LosSantosHeists
                     if (Granger.IsConsideredDestroyed)
                     {
                         Fail_Reason = "The Granger was destroyed";
+                        TalmeraScaleforms.missionfailedscreen = 1;
                         MissionProgress = MissionCase.ScopeOutFail;
                     }
                 }
