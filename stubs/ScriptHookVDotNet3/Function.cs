@@ -62,7 +62,7 @@ namespace GTA.Native
             string name = Enum.IsDefined(typeof(Hash), hash) ? hash.ToString() : "0x" + ((ulong)hash).ToString("X16");
             string args = string.Join(", ", arguments.Select(a => a?.ToString() ?? "null"));
             Runtime.TraceLine(name + "(" + args + ")");
-            if (IsShown(name))
+            if (IsShown(name) && !(arguments.Length > 1 && arguments[1].Value is string method && method.StartsWith("GET_")))
                 Runtime.Show("text", name + " " + string.Join(", ", arguments.Skip(name.Contains("SCALEFORM_MOVIE_METHOD") && !name.Contains("ADD_PARAM") ? 1 : 0).Select(a => a?.ToString())));
             object answer = Answer(hash, arguments) ?? (typeof(T) == typeof(string) ? "" : null);
             return answer is T t ? t : default(T);
