@@ -42,8 +42,8 @@ namespace GTA
             int at = GameTime;
             foreach (string raw in lines)
             {
-                string line = raw.Trim();
-                if (line.Length == 0 || line.StartsWith("#")) continue;
+                string line = (raw.IndexOf('#') >= 0 ? raw.Substring(0, raw.IndexOf('#')) : raw).Trim();
+                if (line.Length == 0) continue;
                 string[] parts = line.Split(new[] { ' ', '\t' }, 2, StringSplitOptions.RemoveEmptyEntries);
                 string verb = parts[0].ToLowerInvariant(), arg = parts.Length > 1 ? parts[1].Trim() : "";
                 if (verb == "wait") at += int.Parse(arg);
