@@ -1076,8 +1076,9 @@ namespace LosSantosHeists
                             GoToMainBlip.Delete();
                             GoToMainBlip = null;
                         }
-                        // Stops any playing voice lines before the hack begins.
+                        // Stops any playing voice lines, and their sequence, before the hack begins.
                         SoundPlayer.CleanUp();
+                        VoicelinesIndex = -1;
                         MissionProgress = MissionCase.HackPC;
                     }
                     break;
@@ -1333,6 +1334,7 @@ namespace LosSantosHeists
                     Game.Player.Character.Position = new Vector3(-777.8669f, 297.1473f, 85.7647f);
                     Game.Player.Character.Heading = -173.0000f;
                     CleanUp();
+                    ON_MISSION = false;
                     Script.Wait(1000);
                     UI.Screen.FadeIn(1000);
                     MissionProgress = MissionCase.NotOnPrep1;

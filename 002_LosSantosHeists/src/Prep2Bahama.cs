@@ -366,10 +366,8 @@ namespace LosSantosHeists
                         ON_MISSION = false;
                         Script.Wait(1000);
                         Screen.FadeIn(1000);
-                        // Leaving the index at -1 disables Fail_Control entirely. A later run of
-                        // this mission depends on something else setting FailControlIndex back to
-                        // 0.
-                        FailControlIndex = -1;
+                        // Back to 0, so that the next run of this mission checks failures again.
+                        FailControlIndex = 0;
                     }
                     break;
             }
@@ -934,8 +932,9 @@ namespace LosSantosHeists
 
 
                     // The EMP prompt appears only within 25 m of the van. A single press stops the
-                    // driver and brakes the van to a halt.
-                    if (bandito.handle.Position.DistanceTo(PostOP.Position) < 25.0f)
+                    // driver and brakes the van to a halt. A fail reset in Mission_Controller has
+                    // already disposed the car's handle.
+                    if (bandito.handle != null && bandito.handle.Position.DistanceTo(PostOP.Position) < 25.0f)
                     {
                         #region GTAO Finale Start
                         Score.CasinoFinAction();

@@ -76,8 +76,8 @@ namespace LosSantosHeists
         /// <summary>
         /// Stepped state machine run each tick through Mission_Controller. 0 watches for the van
         /// being destroyed, 1 waits for the fail shard and then teleports the player out and cleans
-        /// up, 2 resets the mission, and -1 is idle. FailControlIndex starts at 0 and is never set
-        /// back to 0 here, so after one failure the fail check stays off.
+        /// up, 2 resets the mission and goes back to 0 for the next run, and -1 is idle. Steps 1
+        /// and 2 run from the top of the tick, not from a stage that CleanUp has emptied.
         /// </summary>
         public static void Fail_Control()
         {
@@ -113,7 +113,7 @@ namespace LosSantosHeists
                     break;
                 case 2:
                     MissionProgress = MissionCase.NotOnPrep3Loud;
-                    FailControlIndex = -1;
+                    FailControlIndex = 0;
                     break;
                 default:
                     break;
@@ -196,6 +196,7 @@ namespace LosSantosHeists
         /// </summary>
         private void Prep3BahamaSneaky_Tick(object sender, EventArgs e)
         {
+            if (FailControlIndex > 0) { Fail_Control(); return; }
             switch (MissionProgress)
             {
                 case MissionCase.NotOnPrep3Loud:
@@ -648,13 +649,13 @@ namespace LosSantosHeists
                     }
                     break;
                 // A new shard is created every tick while in this stage. The reward is paid only
-                // when drawShardSwitch is -1, and the stage then resets at once, so the payout and
+                // once that shard is complete, and the stage then resets at once, so the payout and
                 // the save happen once per completion.
                 case MissionCase.Passed:
                     PrepPassedShard = new TalmeraScaleforms.Midsized_Shard();
                     PrepPassedShard.Shard_In("PREP COMPLETE", "You delivered the Bugstars Equipment", 2, 0.3F, 1);
                     {
-                        if (TalmeraScaleforms.drawShardSwitch == -1)
+                        if (PrepPassedShard.IS_SHARD_COMPLETE())
                         {
                             MPCash.ADD_BANK(4000);
                             ADD_RP(2000);

@@ -5,6 +5,7 @@
 //   unless the script has set the scene's phase);
 // - where an animation starts (at the scene's origin) and an entity's offset, computed;
 // - a random number, which is the lowest in its range;
+// - an entity's blip, looked up in the world;
 // - the requests that hand out a scaleform or scene handle, a camera, a radius blip or a weapon prop;
 // - the controls, which answer from the host's input;
 // - the int that a movie's method returns, which the game's movie works out: Runtime.MovieReturnInt;
@@ -112,6 +113,8 @@ namespace GTA.Native
                     return null;
                 case Hash.GET_SYNCHRONIZED_SCENE_PHASE:
                     return scenePhases.TryGetValue(Int(a[0]), out float phase) ? phase : 1f;
+                case Hash.GET_BLIP_FROM_ENTITY:
+                    return World.blips.FirstOrDefault(b => b.Entity != null && b.Entity.Handle == Int(a[0]));
                 case Hash.ADD_BLIP_FOR_RADIUS:
                     return World.CreateBlip(new Vector3(Float(a[0]), Float(a[1]), Float(a[2])), Float(a[3]));
                 case Hash.CREATE_WEAPON_OBJECT:
