@@ -85,9 +85,9 @@ namespace LosSantosHeists.Tests
                 "goto 3086.832 -4698.77 26.28", "wait 300", "goto 3084.0205 -4686.083 26.9446", "wait 300", "press Context", "wait 300");
             See("subtitle: Go to the ~y~Aircraft Carrier.", "subtitle: Go to the ~y~top floor.", "subtitle: Take the ~y~stairs ~w~to the main deck.",
                 "subtitle: Hack the ~g~laptop ~w~to disable the air defenses.", "help: Press ~INPUT_CONTEXT~ to hack the Laptop");
-            Assert.True(P1.PCHackAnim == 1 && P1.USB != null && Game.Player.Character.IsInvincible); // the hack has begun
+            Assert.True(P1.PCHackAnim >= 1 && P1.USB != null); // the hack has begun
             NoErrors();
-            // The hack's scenes never finish under the stand-in, nor does it report the car hooked.
+            // The stand-in never reports the car hooked.
             LosSantosHeists.scriptSettings.SetValue("BAHAMA", "GETAWAY", 9);
             P1.MissionProgress = P1.MissionCase.ProtectCargobob;
             play.Run("wait 100");
@@ -153,14 +153,13 @@ namespace LosSantosHeists.Tests
             Assert.True(Game.Player.Character.Position.DistanceTo(new Vector3(5329.24f, -5183.677f, 82.7852f)) < 1f && Anims.JumpOutCrateActive);
             Anims.JumpOutCrateActive = false; // the crate scene never finishes
             play.Run("wait 100", "goto 5308.5645 -5221.63 83.5302", "wait 100");
-            Assert.Equal(P2.MissionCase.LoadInBank, P2.MissionProgress);
-            P2.MissionProgress = P2.MissionCase.DoVoltlabHack; // the gate scene never passes phase 0.8
+            Reach(() => P2.MissionProgress == P2.MissionCase.DoVoltlabHack, 5000);
             Anims.SignalBoxIndex = 0;
             play.Run("wait 100", "goto 5318.483 -5210.0 82.5186", "wait 100", "press Context", "wait 2500");
             See("subtitle: Intercept the ~b~Post OP van.", "help: Press ~INPUT_ATTACK~ to trigger ~g~EMP", "help: Press ~INPUT_ATTACK~ to leave RC Bandito mode",
                 "subtitle: Sneak inside the ~y~Post OP van.", "subtitle: Wait for the Post OP van to arrive at ~y~LSIA.", "subtitle: Head inside ~y~Bobcat Security Depot.",
                 "subtitle: Hack into the bank's ~g~power system.", "help: Press ~INPUT_CONTEXT~ to hack the ~g~Signal Box");
-            Assert.Equal(2, Anims.SignalBoxIndex);
+            Assert.True(Anims.SignalBoxIndex == 4 && Voltlab.Voltlab.Active); // the box's hack runs
             NoErrors();
         }
 
@@ -292,8 +291,7 @@ namespace LosSantosHeists.Tests
             Assert.Equal(3, Game.Player.WantedLevel);
             Game.Player.WantedLevel = 0; // lost them
             play.Run("wait 100", "goto -1372.57 -641.093 27.67537", "wait 100", "press Context", "wait 1200");
-            Assert.Equal(P4.MissionCase.WaitAnim, P4.MissionProgress);
-            P4.MissionProgress = P4.MissionCase.LeaveArea; // the stash scene never finishes
+            Reach(() => P4.MissionProgress == P4.MissionCase.LeaveArea, 5000);
             play.Run("wait 100", "goto -1000 -641 27", "wait 100");
             Reach(() => P4.MissionProgress == P4.MissionCase.NotOnPrep3Loud, 30000);
             See("subtitle: Enter the ~y~hideout.", "subtitle: Take out the ~r~bandits.", "subtitle: Search for the weapons.", "subtitle: Steal the ~g~weapons.", "subtitle: Lose the Cops.",
