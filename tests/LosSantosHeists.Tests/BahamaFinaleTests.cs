@@ -85,8 +85,10 @@ namespace LosSantosHeists.Tests
                 Bar.take = 1000000;
                 int bank = MPCash.Bank;
 
-                // The club's vent and the basement's door scenes never end under the stand-in, so
-                // the finale is put where both of its exits put it: delivering the loot.
+                // Nothing throws BZ Gas under the stand-in (the check for the grenade in the club's
+                // vent, IS_PROJECTILE_TYPE_WITHIN_DISTANCE, answers false), so the finale never
+                // gets past its BZGas stage: it is put where both of the basement's exits put it,
+                // delivering the loot.
                 FinBahama.MissionProgress = Stage.Deliver;
                 play.Run("goto 1739.817 3284.7 40.14", "wait 100");
                 Assert.Equal(1050000, FinBahama.TotalCashEarned);

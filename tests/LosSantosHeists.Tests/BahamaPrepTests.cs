@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using GTA;
 using GTA.Math;
+using GTA.Native;
 using LanviTec.Heists;
 using NAudio.Wave;
 using Xunit;
@@ -19,8 +20,9 @@ namespace LosSantosHeists.Tests
 {
     /// <summary>
     /// The Bahama Mamas preps, started as the heist board starts them (TriggerPrepN, FORCE_PREP3_START),
-    /// the Voltlab hack and a voice line. Where a step waits on a synchronized scene (its phase answers
-    /// 0 under the stand-in) or on something else the stand-in can't do, the test moves it on and says so.
+    /// the Voltlab hack and a voice line. Where a step waits on something the stand-in can't do (a car
+    /// hooked by the Cargobob, a vehicle driven or flown somewhere, a locked door tried, a scene that
+    /// the stand-in holds at the phase the script set), the test moves it on and says so.
     /// </summary>
     public class BahamaPrepTests : IDisposable
     {
@@ -124,8 +126,7 @@ namespace LosSantosHeists.Tests
 
         void RideBanditoToTheVan()
         {
-            play.Run("goto -679.5 -2203.4 6.1", "wait 100");
-            Anims.HeistSafehouseActive = false; Anims.HeistSafehouseIndex = 3; // its phone scene never finishes
+            play.Run("goto -679.5 -2203.4 6.1", "wait 100", "press Context", "wait 100"); // takes the RC Bandito from the phone
             Reach(() => P2.MissionProgress == P2.MissionCase.AttackTruck, 20000);
             play.Run("wait 100");
         }
@@ -138,10 +139,9 @@ namespace LosSantosHeists.Tests
             Assert.True(LosSantosHeists.ON_MISSION && SoundPlayer.waveout.PlaybackState == PlaybackState.Playing); // the briefing line
         }
 
-        [Fact]
-        public void Prep2RouteReachesNorthYanktonAndTheSignalBox()
+        /// <summary>Rides the RC Bandito to the van, the van to LSIA and on to North Yankton, and starts the signal box's hack.</summary>
+        void RideToTheSignalBoxAndStartItsHack()
         {
-            StartPrep2();
             RideBanditoToTheVan();
             P2.bandito.handle.Position = P2.PostOP.Position;
             play.Run("wait 100", "press Attack", "wait 100", "press Attack", "wait 7000");
@@ -151,11 +151,18 @@ namespace LosSantosHeists.Tests
             P2.PostOP.Position = new Vector3(-1033.22f, -2728.698f, 20.04528f);
             Reach(() => P2.MissionProgress == P2.MissionCase.LoadNorthYankton, 10000);
             Assert.True(Game.Player.Character.Position.DistanceTo(new Vector3(5329.24f, -5183.677f, 82.7852f)) < 1f && Anims.JumpOutCrateActive);
-            Anims.JumpOutCrateActive = false; // the crate scene never finishes
+            Reach(() => P2.MissionProgress == P2.MissionCase.GoInsideBank, 15000); // the player climbs out of the crate
             play.Run("wait 100", "goto 5308.5645 -5221.63 83.5302", "wait 100");
             Reach(() => P2.MissionProgress == P2.MissionCase.DoVoltlabHack, 5000);
             Anims.SignalBoxIndex = 0;
             play.Run("wait 100", "goto 5318.483 -5210.0 82.5186", "wait 100", "press Context", "wait 2500");
+        }
+
+        [Fact]
+        public void Prep2RouteReachesNorthYanktonAndTheSignalBox()
+        {
+            StartPrep2();
+            RideToTheSignalBoxAndStartItsHack();
             See("subtitle: Intercept the ~b~Post OP van.", "help: Press ~INPUT_ATTACK~ to trigger ~g~EMP", "help: Press ~INPUT_ATTACK~ to leave RC Bandito mode",
                 "subtitle: Sneak inside the ~y~Post OP van.", "subtitle: Wait for the Post OP van to arrive at ~y~LSIA.", "subtitle: Head inside ~y~Bobcat Security Depot.",
                 "subtitle: Hack into the bank's ~g~power system.", "help: Press ~INPUT_CONTEXT~ to hack the ~g~Signal Box");
@@ -186,8 +193,20 @@ namespace LosSantosHeists.Tests
         public void Prep2EscapeFromNorthYanktonPaysOutAndSavesPrep2()
         {
             StartPrep2();
-            P2.MissionProgress = P2.MissionCase.Escape; // the bank stages wait on scenes that never finish
-            play.Run("goto 5318.198 -5184.65 82.5385", "wait 100", "goto 4000 -4000 80", "wait 100");
+            RideToTheSignalBoxAndStartItsHack();
+            play.Run(Wiring[VL.RNG].Split(' ').SelectMany(c => new[] { "press Frontend" + c, "wait 33" }).ToArray());
+            Reach(() => P2.MissionProgress == P2.MissionCase.FindBag, 20000); // the power goes off 10 s after the hack
+            Vector3 bag = P2.PlasmaBag.Position;
+            play.Run(FormattableString.Invariant($"goto {bag.X} {bag.Y} {bag.Z}"), "wait 100", "press Context", "wait 100");
+            Reach(() => P2.MissionProgress == P2.MissionCase.LeaveBank, 5000);
+            play.Run("goto 5318.198 -5184.65 82.5385", "wait 100");
+            Reach(() => P2.MissionProgress == P2.MissionCase.Escape && P2.LSPDCut == 1, 10000);
+            // The police cut starts its shutter scene at phase 0.1, and the stand-in answers a phase the
+            // script set for good: the test plays the scene to its end, as the game would, or the cut
+            // would still run (LSPDCutActive, which CleanUp leaves) after the prep has ended.
+            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, P2.HitButton, 1f);
+            Reach(() => !P2.LSPDCutActive, 5000);
+            play.Run("goto 4000 -4000 80", "wait 100");
             See("subtitle: Escape North Yankton.");
             Reach(() => P2.MissionProgress == P2.MissionCase.NotOnPrep2);
             Ended(11000, "Prep2");

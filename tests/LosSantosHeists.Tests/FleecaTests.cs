@@ -180,7 +180,6 @@ namespace LosSantosHeists.Tests
             MapProps(("hei_prop_heist_sec_door", -2958.539f, 482.2706f, 15.83594f), ("hei_prop_bank_cctv_01", -2962.285f, 486.5173f, 15.69709f),
                 ("hei_prop_bank_cctv_01", -2959.599f, 476.3153f, 17.89691f), ("hei_prop_bank_cctv_01", -2960.813f, 476.3674f, 17.89693f),
                 ("hei_prop_bank_cctv_02", -2963.91f, 478.8936f, 15.69687f));
-            FleecaFin.OpenDoor = -1; // the door's animation never reports its end under the stand-in
             play.Run("press FrontendAccept");
             Until(() => play.Saw("subtitle: Go to ~y~Lester's Factory."));
         }
