@@ -380,7 +380,8 @@ namespace LosSantosHeists
             Gen9UIRemake.MISSION_TRIGGER = 0;
             FleecaFin.TriggerFleecaFin = 0;
             FleecaFin.voicecheck = 0;
-            FleecaFin.ifruitlescheck = 0; BANK_DOOR_OPENING = false;
+            FleecaFin.ifruitlescheck = 0;
+            BANK_DOOR_OPENING = false;
             // The app and CCTV overlays are deleted only if their movies are loaded, so cleanup
             // works from any stage.
             if (GRAPHICS.HAS_SCALEFORM_MOVIE_LOADED(iFruit.APP_TRACKIFY))

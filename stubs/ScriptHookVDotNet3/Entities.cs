@@ -28,48 +28,25 @@ namespace GTA
         public virtual Vector3 Position { get; set; }
         public Vector3 Rotation { get; set; }
         public float Heading { get => Rotation.Z; set => Rotation = new Vector3(Rotation.X, Rotation.Y, value); }
-        public Vector3 Velocity { get; set; }
         public bool IsVisible { get; set; } = true;
         public bool IsPositionFrozen { get; set; }
         public bool IsCollisionEnabled { get; set; } = true;
         public bool IsInvincible { get; set; }
-        public bool IsPersistent { get; set; }
-        public int Opacity { get; set; } = 255;
+        internal bool IsPersistent { get; set; }
         public int Health { get; set; } = 200;
         public int MaxHealth { get; set; } = 200;
         public bool IsDead => Health <= 0;
         public bool IsAlive => !IsDead;
-        public Entity AttachedEntity { get; private set; }
+        internal Entity AttachedEntity { get; private set; }
         public Blip AttachedBlip => World.blips.FirstOrDefault(b => b.Entity == this);
         public EntityBoneCollection Bones => new EntityBoneCollection(this);
 
-        public Vector3 ForwardVector
-        {
-            get
-            {
-                double h = Heading * System.Math.PI / 180.0;
-                return new Vector3((float)-System.Math.Sin(h), (float)System.Math.Cos(h), 0f);
-            }
-        }
-
-        public Vector3 RightVector
-        {
-            get
-            {
-                double h = Heading * System.Math.PI / 180.0;
-                return new Vector3((float)System.Math.Cos(h), (float)System.Math.Sin(h), 0f);
-            }
-        }
-
-        public Vector3 UpVector => Vector3.WorldUp;
-
         /// <summary>A point given in the entity's own frame (right, forward, up), in the world.</summary>
-        public Vector3 GetOffsetPosition(Vector3 offset) => Position + RightVector * offset.X + ForwardVector * offset.Y + UpVector * offset.Z;
-
-        public Vector3 GetPositionOffset(Vector3 worldCoords)
+        public Vector3 GetOffsetPosition(Vector3 offset)
         {
-            Vector3 d = worldCoords - Position;
-            return new Vector3(Vector3.Dot(d, RightVector), Vector3.Dot(d, ForwardVector), d.Z);
+            double h = Heading * System.Math.PI / 180.0;
+            float sin = (float)System.Math.Sin(h), cos = (float)System.Math.Cos(h);
+            return Position + new Vector3(cos * offset.X - sin * offset.Y, sin * offset.X + cos * offset.Y, offset.Z);
         }
 
         public Blip AddBlip() => World.AddBlip(Position, this);
@@ -83,13 +60,11 @@ namespace GTA
         public void AttachTo(EntityBone bone, Vector3 position = default, Vector3 rotation = default) => AttachTo(bone.Owner, position, rotation);
 
         public void Detach() => AttachedEntity = null;
-        public bool IsAttached() => AttachedEntity != null;
         public bool IsAttachedTo(Entity entity) => AttachedEntity == entity;
         public bool HasBeenDamagedBy(Entity entity) => false;
         /// <summary>The weapons that hit this entity: the player's part (e.g. a thrown molotov), set by a test.</summary>
         internal readonly HashSet<WeaponHash> DamagedBy = new HashSet<WeaponHash>();
         public bool HasBeenDamagedBy(WeaponHash weapon) => DamagedBy.Contains(weapon);
-        public bool IsInRange(Vector3 position, float range) => Position.DistanceTo(position) <= range;
 
         public void Kill() => Health = 0;
         public void MarkAsNoLongerNeeded() => IsPersistent = false;
@@ -126,7 +101,7 @@ namespace GTA
         internal Ped(Model model, Vector3 position, float heading) : base(model, position, heading)
         {
             Task = new TaskInvoker(this);
-            Weapons = new WeaponCollection(this);
+            Weapons = new WeaponCollection();
         }
 
         public TaskInvoker Task { get; }
@@ -199,33 +174,23 @@ namespace GTA
         public VehicleModCollection Mods { get; }
         public VehicleLockStatus LockStatus { get; set; }
         public bool IsRadioEnabled { get; set; } = true;
-        public bool IsEngineRunning { get; set; }
-        public float EngineHealth { get; set; } = 1000f;
         public bool IsConsideredDestroyed => IsDead;
         public Ped Driver => GetPedOnSeat(VehicleSeat.Driver);
 
         public Ped GetPedOnSeat(VehicleSeat seat) => seats.TryGetValue(seat, out Ped p) && p.CurrentVehicle == this ? p : null;
 
-        public Ped CreatePedOnSeat(VehicleSeat seat, Model model)
-        {
-            Ped p = World.CreatePed(model, Position);
-            p.SetIntoVehicle(this, seat);
-            return p;
-        }
-
         public float ForwardSpeed { get; set; }
         public float Acceleration => 0f;
-        public bool IsBringingToHalt { get; private set; }
-        public void BringToHalt(float distance = 1f, int duration = 1, bool unknown = false) { IsBringingToHalt = true; Velocity = Vector3.Zero; ForwardSpeed = 0f; }
-        public void StopBringingToHalt() => IsBringingToHalt = false;
-        public CargobobHook? Hook { get; private set; }
-        public void DropCargobobHook(CargobobHook hook) => Hook = hook;
-        public void RetractCargobobHook() => Hook = null;
-        public Vehicle MagnetVehicle { get; private set; }
-        public void CargoBobMagnetGrabVehicle() => MagnetVehicle = World.GetNearbyVehicles(Position, 10f).FirstOrDefault(v => v != this);
-        public void CargoBobMagnetReleaseVehicle() => MagnetVehicle = null;
+        public void BringToHalt(float distance = 1f, int duration = 1, bool unknown = false) => ForwardSpeed = 0f;
+        // Nothing moves by itself in the in-memory world: the driving and the Cargobob's hook
+        // are the game's.
+        public void StopBringingToHalt() { }
+        public void DropCargobobHook(CargobobHook hook) { }
+        public void RetractCargobobHook() { }
+        public void CargoBobMagnetGrabVehicle() { }
+        public void CargoBobMagnetReleaseVehicle() { }
 
-        public void Repair() { Health = MaxHealth; EngineHealth = 1000f; }
+        public void Repair() => Health = MaxHealth;
         public void Explode() => Health = 0;
     }
 
@@ -269,7 +234,6 @@ namespace GTA
         public bool IsShortRange { get; set; }
         public bool ShowRoute { get; set; }
         public bool IsFlashing { get; set; }
-        public int Priority { get; set; }
         public int FlashTimeLeft { get; set; }
 
         public override bool Exists() => World.blips.Contains(this);
@@ -298,14 +262,10 @@ namespace GTA
         public float DepthOfFieldStrength { get; set; }
         public float FieldOfView { get; set; }
         public bool IsActive { get; set; }
-        public float Direction { get; set; }
-        public bool IsShaking { get; private set; }
 
         public void PointAt(Vector3 target, Vector3 offset = default) { }
         public void PointAt(Entity target, Vector3 offset = default) { }
-        public void StopPointing() { }
-        public void Shake(CameraShake shakeType, float amplitude) => IsShaking = true;
-        public void StopShaking() => IsShaking = false;
+        public void Shake(CameraShake shakeType, float amplitude) { }
         public void AttachTo(Entity entity, Vector3 offset) => Position = entity.Position + offset;
         public void Detach() { }
         public void InterpTo(Camera to, int duration, int easePosition, int easeRotation) { }

@@ -10,29 +10,10 @@ namespace GTA.Math
         public Vector3(float x, float y, float z) { X = x; Y = y; Z = z; }
 
         public static Vector3 Zero => new Vector3(0f, 0f, 0f);
-        public static Vector3 WorldUp => new Vector3(0f, 0f, 1f);
 
         public float Length() => (float)System.Math.Sqrt(X * X + Y * Y + Z * Z);
-        public float LengthSquared() => X * X + Y * Y + Z * Z;
-
-        public Vector3 Normalized
-        {
-            get
-            {
-                float l = Length();
-                return l == 0f ? Zero : new Vector3(X / l, Y / l, Z / l);
-            }
-        }
-
-        public void Normalize() => this = Normalized;
 
         public float DistanceTo(Vector3 p) => (p - this).Length();
-        public float DistanceToSquared(Vector3 p) => (p - this).LengthSquared();
-        public float DistanceTo2D(Vector3 p) => new Vector2(p.X - X, p.Y - Y).Length();
-        public static float Distance(Vector3 a, Vector3 b) => (a - b).Length();
-        public static float Dot(Vector3 a, Vector3 b) => a.X * b.X + a.Y * b.Y + a.Z * b.Z;
-        public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.Y * b.Z - a.Z * b.Y, a.Z * b.X - a.X * b.Z, a.X * b.Y - a.Y * b.X);
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
 
         /// <summary>A point at the given distance, in a random direction on the ground plane.</summary>
         public Vector3 Around(float distance)
@@ -43,11 +24,6 @@ namespace GTA.Math
 
         /// <summary>The heading, in degrees, of this direction on the ground plane.</summary>
         public float ToHeading() => (float)((System.Math.Atan2(X, -Y) * 180.0 / System.Math.PI) + 180.0);
-
-        public float this[int index]
-        {
-            get => index == 0 ? X : index == 1 ? Y : index == 2 ? Z : throw new ArgumentOutOfRangeException(nameof(index));
-        }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.X + b.X, a.Y + b.Y, a.Z + b.Z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
@@ -68,13 +44,7 @@ namespace GTA.Math
 
         public Vector2(float x, float y) { X = x; Y = y; }
 
-        public static Vector2 Zero => new Vector2(0f, 0f);
         public float Length() => (float)System.Math.Sqrt(X * X + Y * Y);
-        public float DistanceTo(Vector2 p) => (p - this).Length();
-
-        public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.X + b.X, a.Y + b.Y);
-        public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.X - b.X, a.Y - b.Y);
-        public static Vector2 operator *(Vector2 a, float s) => new Vector2(a.X * s, a.Y * s);
         public override string ToString() => FormattableString.Invariant($"X:{X:0.###} Y:{Y:0.###}");
     }
 }

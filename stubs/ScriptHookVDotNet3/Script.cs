@@ -1,6 +1,5 @@
 // Stand-in of the game's script API (ScriptHookVDotNet v3): the base class of every script.
 using System;
-using System.IO;
 using System.Windows.Forms;
 
 namespace GTA
@@ -12,15 +11,8 @@ namespace GTA
         public event KeyEventHandler KeyUp;
         public event EventHandler Aborted;
 
-        public int Interval { get; set; }
-        public string Name => GetType().FullName;
-        public string Filename { get; internal set; }
-        public bool IsRunning { get; internal set; } = true;
-
-        ScriptSettings settings;
-        public ScriptSettings Settings => settings ?? (settings = ScriptSettings.Load(Path.ChangeExtension(Filename ?? GetType().Assembly.Location, ".ini")));
-
-        internal int nextTick;
+        internal string Name => GetType().FullName;
+        internal bool IsRunning { get; private set; } = true;
 
         /// <summary>Moves the game time, frame by frame, at least one frame.</summary>
         public static void Wait(int ms)
@@ -31,19 +23,14 @@ namespace GTA
 
         public static void Yield() => Wait(0);
 
-        public void Abort()
+        internal void Abort()
         {
             if (!IsRunning) return;
             IsRunning = false;
             RaiseAborted();
         }
 
-        internal void RaiseTick()
-        {
-            if (Runtime.GameTime < nextTick) return;
-            nextTick = Runtime.GameTime + Interval;
-            Tick?.Invoke(this, EventArgs.Empty);
-        }
+        internal void RaiseTick() => Tick?.Invoke(this, EventArgs.Empty);
 
         internal void RaiseKey(Keys key, bool down)
         {

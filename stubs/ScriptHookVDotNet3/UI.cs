@@ -10,12 +10,8 @@ namespace GTA.UI
         internal static void Reset() => fadedOut = false;
 
         public static bool IsFadedOut => fadedOut;
-        public static bool IsFadedIn => !fadedOut;
-        public static bool IsFadingOut => false;
-        public static bool IsFadingIn => false;
+        internal static bool IsFadedIn => !fadedOut;
         public static bool IsHelpTextDisplayed { get; private set; }
-        public static float Width => 1280f;
-        public static float Height => 720f;
 
         public static void FadeOut(int time)
         {
@@ -38,7 +34,6 @@ namespace GTA.UI
         }
 
         public static void ShowHelpTextThisFrame(string helpText, bool beep = true) => ShowHelpText(helpText);
-        public static void ClearHelpText() => IsHelpTextDisplayed = false;
     }
 
     public static class Notification
@@ -50,8 +45,6 @@ namespace GTA.UI
             Runtime.Show("notification", message);
             return next++;
         }
-
-        public static void Hide(int handle) { }
     }
 
     public static class Hud
@@ -83,36 +76,32 @@ namespace GTA.UI
 
     public class TextElement
     {
+        readonly string caption;
+
         public TextElement(string caption, PointF position, float scale, Color color, Font font)
         {
-            Caption = caption;
+            this.caption = caption;
             Position = position;
-            Scale = scale;
         }
 
-        public string Caption { get; set; }
         public PointF Position { get; set; }
-        public float Scale { get; set; }
-        public void Draw() => Runtime.Show("text", Caption);
+        public void Draw() => Runtime.Show("text", caption);
     }
 
     public class Sprite
     {
+        readonly string texture;
+
         public Sprite(string textureDict, string textureName, SizeF size, PointF position)
         {
-            TextureDict = textureDict;
-            TextureName = textureName;
-            Size = size;
+            texture = textureDict + "/" + textureName;
             Position = position;
         }
 
-        public string TextureDict { get; }
-        public string TextureName { get; }
-        public SizeF Size { get; set; }
         public PointF Position { get; set; }
-        public void Draw() => Runtime.Show("sprite", TextureDict + "/" + TextureName);
+        public void Draw() => Runtime.Show("sprite", texture);
     }
-    public enum Alignment { Center = 0, Left = 1, Right = 2 }
+
 }
 namespace GTA.NaturalMotion
 {

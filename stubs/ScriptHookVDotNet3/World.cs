@@ -72,13 +72,8 @@ namespace GTA
             RenderingCamera = null;
         }
 
-        static IEnumerable<T> Near<T>(Vector3 position, float radius, Model[] models) where T : Entity =>
-            entities.OfType<T>().Where(e => e.Position.DistanceTo(position) <= radius && (models == null || models.Length == 0 || models.Contains(e.Model)));
-
-        public static Prop[] GetNearbyProps(Vector3 position, float radius, params Model[] models) => Near<Prop>(position, radius, models).ToArray();
-        public static Ped[] GetNearbyPeds(Vector3 position, float radius, params Model[] models) => Near<Ped>(position, radius, models).ToArray();
-        public static Vehicle[] GetNearbyVehicles(Vector3 position, float radius, params Model[] models) => Near<Vehicle>(position, radius, models).ToArray();
-        public static Prop[] GetAllProps(params Model[] models) => Near<Prop>(Vector3.Zero, float.MaxValue, models).ToArray();
+        public static Prop[] GetNearbyProps(Vector3 position, float radius, params Model[] models) =>
+            entities.OfType<Prop>().Where(e => e.Position.DistanceTo(position) <= radius && (models == null || models.Length == 0 || models.Contains(e.Model))).ToArray();
 
         public static float GetGroundHeight(Vector2 position) => 0f;
         public static float GetGroundHeight(Vector3 position) => 0f;
@@ -87,7 +82,7 @@ namespace GTA
         {
             Vector3 at = Game.Player.Character.GetOffsetPosition(new Vector3(0f, 10f, 0f));
             Entity hit = entities.Where(e => e != Game.Player.Character && e.Position.DistanceTo(at) <= 2f).OrderBy(e => e.Position.DistanceTo(at)).FirstOrDefault();
-            return new RaycastResult(hit, hit?.Position ?? at);
+            return new RaycastResult(hit);
         }
 
         public static void AddExplosion(Vector3 position, ExplosionType type, float radius, float cameraShake, Ped owner = null, bool aubidble = true, bool invisible = false) { }
@@ -99,15 +94,9 @@ namespace GTA
 
     public struct RaycastResult
     {
-        internal RaycastResult(Entity hitEntity, Vector3 hitPosition)
-        {
-            HitEntity = hitEntity;
-            HitPosition = hitPosition;
-        }
+        internal RaycastResult(Entity hitEntity) { HitEntity = hitEntity; }
 
         public Entity HitEntity { get; }
-        public Vector3 HitPosition { get; }
-        public bool DidHit => HitEntity != null;
     }
 
     public static class Game
@@ -152,7 +141,6 @@ namespace GTA
         public static float RelativeHeading { get; set; }
         public static float RelativePitch { get; set; }
         public static Vector3 Rotation { get; set; }
-        public static Vector3 Position => Game.Player.Character.Position;
     }
 
     public static class Audio
@@ -193,28 +181,12 @@ namespace GTA
 
     public sealed class WeaponCollection
     {
-        readonly Ped owner;
         readonly Dictionary<WeaponHash, int> ammo = new Dictionary<WeaponHash, int>();
-        internal WeaponCollection(Ped owner) { this.owner = owner; }
 
-        public WeaponHash Current { get; private set; } = WeaponHash.Unarmed;
-
-        public void Give(WeaponHash weapon, int ammoCount, bool equipNow, bool isAmmoLoaded)
-        {
-            ammo[weapon] = (ammo.TryGetValue(weapon, out int a) ? a : 0) + ammoCount;
-            if (equipNow) Current = weapon;
-        }
+        public void Give(WeaponHash weapon, int ammoCount, bool equipNow, bool isAmmoLoaded) => ammo[weapon] = (ammo.TryGetValue(weapon, out int a) ? a : 0) + ammoCount;
 
         public bool HasWeapon(WeaponHash weapon) => ammo.ContainsKey(weapon);
 
-        public bool Select(WeaponHash weapon, bool equipNow = true)
-        {
-            if (!HasWeapon(weapon) && weapon != WeaponHash.Unarmed) return false;
-            Current = weapon;
-            return true;
-        }
-
-        public void Remove(WeaponHash weapon) => ammo.Remove(weapon);
-        public void RemoveAll() { ammo.Clear(); Current = WeaponHash.Unarmed; }
+        public bool Select(WeaponHash weapon, bool equipNow = true) => HasWeapon(weapon) || weapon == WeaponHash.Unarmed;
     }
 }

@@ -31,9 +31,7 @@ namespace ScriptHost
                 {
                     try
                     {
-                        var script = (Script)Activator.CreateInstance(type);
-                        script.Filename = assembly.Location;
-                        scripts.Add(script);
+                        scripts.Add((Script)Activator.CreateInstance(type));
                     }
                     catch (TargetInvocationException e)
                     {
