@@ -26,6 +26,8 @@ namespace GTA
         public static Action<Keys, bool> KeyEvent;
         /// <summary>The int that a scaleform movie's method returns (e.g. the phone's highlighted item), which the game's movie works out; 0 unless set.</summary>
         public static int MovieReturnInt;
+        /// <summary>The game's chance: a seeded pseudo-random sequence (seed 1, or the input's `seed N`).</summary>
+        public static Random Chance = new Random(1);
 
         static readonly List<(int due, string verb, string arg)> pending = new List<(int, string, string)>();
         static int inputEnd = int.MaxValue;
@@ -121,6 +123,7 @@ namespace GTA
         public static void Reset()
         {
             GameTime = 0;
+            Chance = new Random(1);
             pending.Clear();
             inputEnd = int.MaxValue;
             pressed.Clear(); justPressed.Clear(); released.Clear(); keys.Clear(); keysToRelease.Clear();
