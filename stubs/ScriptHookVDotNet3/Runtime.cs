@@ -2,6 +2,7 @@
 // example drives. The clock, the input that falls due, and the lines a player would see.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
@@ -24,14 +25,15 @@ namespace GTA
         public static Action<string> Output = Console.WriteLine;
         /// <summary>Raised for a key that goes down (true) or up (false) when it falls due.</summary>
         public static Action<Keys, bool> KeyEvent;
-        /// <summary>The int that a scaleform movie's method returns (e.g. the phone's highlighted item), which the game's movie works out; 0 unless set.</summary>
+        /// <summary>The int that a scaleform movie's method returns: what the player picks on that screen (the input's `select N`); 0 unless set.</summary>
         public static int MovieReturnInt;
         /// <summary>The game's chance: a seeded pseudo-random sequence (seed 1, or the input's `seed N`).</summary>
         public static Random Chance = new Random(1);
 
         static readonly List<(int due, string verb, string arg)> pending = new List<(int, string, string)>();
         static int inputEnd = int.MaxValue;
-        static readonly HashSet<Control> pressed = new HashSet<Control>();
+        /// <summary>Each control held, with the last game time that it stays pressed.</summary>
+        static readonly Dictionary<Control, int> pressed = new Dictionary<Control, int>();
         static readonly HashSet<Control> justPressed = new HashSet<Control>();
         static readonly HashSet<Control> released = new HashSet<Control>();
         static readonly HashSet<Keys> keys = new HashSet<Keys>();
@@ -49,13 +51,14 @@ namespace GTA
                 string[] parts = line.Split(new[] { ' ', '\t' }, 2, StringSplitOptions.RemoveEmptyEntries);
                 string verb = parts[0].ToLowerInvariant(), arg = parts.Length > 1 ? parts[1].Trim() : "";
                 if (verb == "wait") at += int.Parse(arg);
-                else if (verb == "goto" || verb == "press" || verb == "key") pending.Add((at, verb, arg));
+                else if (verb == "goto" || verb == "press" || verb == "key" || verb == "hold" || verb == "select" || verb == "money" || verb == "seed") pending.Add((at, verb, arg));
                 else throw new FormatException("unknown input action: " + line);
             }
             inputEnd = at;
         }
 
         public static bool InputEnded => GameTime >= inputEnd && pending.Count == 0;
+        public static int InputEnd => inputEnd;
 
         /// <summary>How long a script may go on waiting inside its handler once the input has ended.</summary>
         public const int Grace = 60000;
@@ -68,8 +71,7 @@ namespace GTA
             lastFrame = thisFrame;
             thisFrame = new HashSet<string>();
             released.Clear();
-            released.UnionWith(justPressed);
-            pressed.ExceptWith(justPressed);
+            foreach (var held in pressed.Where(p => p.Value < GameTime).ToList()) { released.Add(held.Key); pressed.Remove(held.Key); }
             justPressed.Clear();
             foreach (Keys k in keysToRelease) { keys.Remove(k); KeyEvent?.Invoke(k, false); }
             keysToRelease.Clear();
@@ -82,12 +84,16 @@ namespace GTA
                     string[] xyz = arg.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
                     Game.Player.Character.Position = new Math.Vector3(ParseFloat(xyz[0]), ParseFloat(xyz[1]), ParseFloat(xyz[2]));
                 }
-                else if (verb == "press")
+                else if (verb == "press" || verb == "hold")
                 {
-                    Control c = (Control)Enum.Parse(typeof(Control), arg, true);
-                    pressed.Add(c);
+                    string[] held = arg.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                    Control c = (Control)Enum.Parse(typeof(Control), held[0], true);
+                    pressed[c] = verb == "press" ? GameTime : GameTime + int.Parse(held[1]) - 1;
                     justPressed.Add(c);
                 }
+                else if (verb == "select") MovieReturnInt = int.Parse(arg);
+                else if (verb == "money") Game.Player.Money = int.Parse(arg);
+                else if (verb == "seed") Chance = new Random(int.Parse(arg));
                 else
                 {
                     Keys k = (Keys)Enum.Parse(typeof(Keys), arg, true);
@@ -100,7 +106,7 @@ namespace GTA
 
         static float ParseFloat(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
 
-        public static bool IsPressed(Control c) => pressed.Contains(c);
+        public static bool IsPressed(Control c) => pressed.ContainsKey(c);
         public static bool IsJustPressed(Control c) => justPressed.Contains(c);
         public static bool IsJustReleased(Control c) => released.Contains(c);
         public static bool IsKeyDown(Keys k) => keys.Contains(k);
@@ -126,6 +132,7 @@ namespace GTA
             Chance = new Random(1);
             pending.Clear();
             inputEnd = int.MaxValue;
+            MovieReturnInt = 0;
             pressed.Clear(); justPressed.Clear(); released.Clear(); keys.Clear(); keysToRelease.Clear();
             lastFrame.Clear(); thisFrame.Clear();
             World.Reset();

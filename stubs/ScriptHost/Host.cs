@@ -21,7 +21,7 @@ namespace ScriptHost
         /// <summary>Creates every non-abstract class deriving from GTA.Script that has a parameterless constructor.</summary>
         public Host(IEnumerable<Assembly> assemblies)
         {
-            Runtime.KeyEvent = (key, down) => Each(s => s.RaiseKey(key, down));
+            Runtime.KeyEvent = (key, down) => Each(s => s.QueueKey(key, down));
             foreach (Assembly assembly in assemblies)
             {
                 Type[] types;
@@ -51,12 +51,17 @@ namespace ScriptHost
             string root = Path.GetFullPath(gameFolder).TrimEnd('/');
             foreach (string file in Directory.GetFiles(Path.Combine(root, "scripts"), "*", SearchOption.AllDirectories))
             {
-                symlink(file, root + "/" + file.Substring(root.Length + 1).Replace('/', '\\')); // an existing link stays
+                string name = file.Substring(root.Length + 1), link = root + "/" + name.Replace('/', '\\');
+                unlink(link);
+                symlink(name, link); // relative, so that a copy of the game folder stands alone
             }
         }
 
         [DllImport("libc", SetLastError = true)]
         static extern int symlink(string target, string linkpath);
+
+        [DllImport("libc", SetLastError = true)]
+        static extern int unlink(string path);
 
         /// <summary>Loads every assembly in the game folder's scripts/ folder.</summary>
         public static Host FromGameFolder(string gameFolder)
@@ -69,18 +74,18 @@ namespace ScriptHost
 
         public T Get<T>() where T : Script => scripts.OfType<T>().FirstOrDefault();
 
-        /// <summary>Queues input actions (wait, goto, press, key), from the current game time on.</summary>
+        /// <summary>Queues input actions (see the README), from the current game time on.</summary>
         public void Input(params string[] lines) => Runtime.Load(lines);
 
-        /// <summary>Runs frame after frame until the input has ended.</summary>
+        /// <summary>Runs frame after frame until the input has ended and no handler still waits, for at most Runtime.Grace past the end.</summary>
         public void Run()
         {
             try
             {
-                while (!Runtime.InputEnded)
+                while (!Runtime.InputEnded || (scripts.Any(s => s.IsRunning && s.IsWaiting) && Runtime.GameTime < Runtime.InputEnd + Runtime.Grace))
                 {
                     Runtime.NextFrame();
-                    Each(s => s.RaiseTick());
+                    Each(s => s.RunFrame());
                 }
             }
             catch (RunEndedException) { }

@@ -82,8 +82,7 @@ namespace LosSantosHeists.Tests
         /// <summary>The phone movie's highlighted item is the one the player moved to; then the control is pressed.</summary>
         static void Pick(Play play, int item, string control = "PhoneSelect")
         {
-            Runtime.MovieReturnInt = item;
-            play.Run("wait 100", "press " + control, "wait 600");
+            play.Run("select " + item, "wait 100", "press " + control, "wait 600");
         }
 
         /// <summary>Opens the phone, then Contacts, and accepts on Lester (row 3).</summary>
@@ -168,15 +167,13 @@ namespace LosSantosHeists.Tests
             var play = new Play();
             LosSantosHeists.PLAYER_OWNS_ECLIPSE = false;
             LosSantosHeists.scriptSettings.SetValue("HEIST", "ECLIPSE_OWN", false);
-            Game.Player.Money = 100000;
             PlaceDoors();
             EclipseTowers.index = 0;
-            play.Run(Goto(Door), "wait 100", "press Context", "wait 200");
+            play.Run("money 100000", Goto(Door), "wait 100", "press Context", "wait 200");
             Assert.True(play.Saw("do not have enough funds to purchase this apartment"));
             Assert.Equal(0, EclipseTowers.index);
 
-            Game.Player.Money = 600000;
-            play.Run("wait 100", "press Context", "wait 3500");
+            play.Run("money 600000", "wait 100", "press Context", "wait 3500");
             Assert.True(play.Saw("purchase the apartment for ~g~GTA$500,000") && play.Saw("loading: Saving progress"));
             Assert.Equal(100000, Game.Player.Money);
             Assert.True(Saved("HEIST", "ECLIPSE_OWN", false));

@@ -168,9 +168,8 @@ namespace LosSantosHeists.Tests
             World.CreateProp(new Model("apa_prop_ss1_mpint_door_r"), new Vector3(-776.1967f, 313.5395f, 86.1433f), false, false);
             LSH.PLAYER_OWNS_ECLIPSE = owned;
             EclipseTowers.WALK_IN_CAM = null;
-            Game.Player.Money = money;
             EclipseTowers.index = 0;
-            play.Run($"goto {EclipseDoor.X} {EclipseDoor.Y} {EclipseDoor.Z}", "wait 100");
+            play.Run($"money {money}", $"goto {EclipseDoor.X} {EclipseDoor.Y} {EclipseDoor.Z}", "wait 100");
             return play;
         }
 
