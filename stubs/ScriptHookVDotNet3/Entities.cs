@@ -1,5 +1,6 @@
 // Stand-in of the game's script API (ScriptHookVDotNet v3): the world's objects, kept in memory.
-// What the code sets on them is stored and read back; nothing moves by itself.
+// What the code sets on them is stored and read back; nothing moves by itself. Damage and the
+// player's shooting come from the player's attacks (Combat).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -61,10 +62,11 @@ namespace GTA
 
         public void Detach() => AttachedEntity = null;
         public bool IsAttachedTo(Entity entity) => AttachedEntity == entity;
-        public bool HasBeenDamagedBy(Entity entity) => false;
-        /// <summary>The weapons that hit this entity: the player's part (e.g. a thrown molotov), set by a test.</summary>
-        internal readonly HashSet<WeaponHash> DamagedBy = new HashSet<WeaponHash>();
-        public bool HasBeenDamagedBy(WeaponHash weapon) => DamagedBy.Contains(weapon);
+        /// <summary>Who and which weapons have damaged this entity: the player's shots and throws (Combat).</summary>
+        readonly HashSet<object> damagedBy = new HashSet<object>();
+        internal void Damage(Entity by, WeaponHash weapon) { damagedBy.Add(by); damagedBy.Add(weapon); }
+        public bool HasBeenDamagedBy(Entity entity) => damagedBy.Contains(entity);
+        public bool HasBeenDamagedBy(WeaponHash weapon) => damagedBy.Contains(weapon);
 
         public void Kill() => Health = 0;
         public void MarkAsNoLongerNeeded() => IsPersistent = false;
@@ -131,7 +133,7 @@ namespace GTA
             System.Runtime.InteropServices.Marshal.WriteInt64(info, 24, (uint)modelHash);
             return ped;
         }
-        public bool IsShooting => false;
+        public bool IsShooting => this == Game.Player.Character && Combat.ShotAt == Runtime.GameTime;
         public bool IsTryingToEnterALockedVehicle => false;
 
         public bool IsInVehicle() => CurrentVehicle != null;

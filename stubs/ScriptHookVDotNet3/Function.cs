@@ -9,6 +9,7 @@
 // - the requests that hand out a scaleform or scene handle, a camera, a radius blip or a weapon prop;
 // - the controls, which answer from the host's input;
 // - the int that a movie's method returns, which the game's movie works out: Runtime.MovieReturnInt;
+// - the player's thrown weapons where they lie: Combat;
 // - the text and scaleform natives, which are also printed.
 using System;
 using System.Collections.Generic;
@@ -169,6 +170,10 @@ namespace GTA.Native
                     return UI.Screen.IsFadedOut;
                 case Hash.IS_SCREEN_FADED_IN:
                     return UI.Screen.IsFadedIn;
+                case Hash.IS_PROJECTILE_TYPE_IN_AREA:
+                    return Combat.ProjectileInArea(new Vector3(Float(a[0]), Float(a[1]), Float(a[2])), new Vector3(Float(a[3]), Float(a[4]), Float(a[5])), Int(a[6]), Int(a[7]) != 0);
+                case Hash.IS_PROJECTILE_TYPE_WITHIN_DISTANCE:
+                    return Combat.ProjectileWithin(new Vector3(Float(a[0]), Float(a[1]), Float(a[2])), Float(a[4]), Int(a[3]), Int(a[5]) != 0);
                 default:
                     return null;
             }

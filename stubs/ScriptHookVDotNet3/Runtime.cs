@@ -1,5 +1,6 @@
 // Stand-in of the game's script API (ScriptHookVDotNet v3): the game's side that the host
-// example drives. The clock, the input that falls due, and the lines a player would see.
+// example drives. The clock, the input that falls due (and, after it, the player's attack: Combat),
+// and the lines a player would see.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,7 +52,7 @@ namespace GTA
                 string[] parts = line.Split(new[] { ' ', '\t' }, 2, StringSplitOptions.RemoveEmptyEntries);
                 string verb = parts[0].ToLowerInvariant(), arg = parts.Length > 1 ? parts[1].Trim() : "";
                 if (verb == "wait") at += int.Parse(arg);
-                else if (verb == "goto" || verb == "press" || verb == "key" || verb == "hold" || verb == "select" || verb == "money" || verb == "seed") pending.Add((at, verb, arg));
+                else if (verb == "goto" || verb == "press" || verb == "key" || verb == "hold" || verb == "select" || verb == "money" || verb == "seed" || verb == "weapon" || verb == "aim") pending.Add((at, verb, arg));
                 else throw new FormatException("unknown input action: " + line);
             }
             inputEnd = at;
@@ -94,6 +95,8 @@ namespace GTA
                 else if (verb == "select") MovieReturnInt = int.Parse(arg);
                 else if (verb == "money") Game.Player.Money = int.Parse(arg);
                 else if (verb == "seed") Chance = new Random(int.Parse(arg));
+                else if (verb == "weapon") Game.Player.Character.Weapons.Select((WeaponHash)Enum.Parse(typeof(WeaponHash), arg, true));
+                else if (verb == "aim") Combat.Aim = arg.ToLowerInvariant() == "off" ? (Math.Vector3?)null : ParseVector(arg);
                 else
                 {
                     Keys k = (Keys)Enum.Parse(typeof(Keys), arg, true);
@@ -102,9 +105,16 @@ namespace GTA
                     KeyEvent?.Invoke(k, true);
                 }
             }
+            Combat.Step();
         }
 
         static float ParseFloat(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+
+        static Math.Vector3 ParseVector(string s)
+        {
+            float[] xyz = s.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries).Select(ParseFloat).ToArray();
+            return new Math.Vector3(xyz[0], xyz[1], xyz[2]);
+        }
 
         public static bool IsPressed(Control c) => pressed.ContainsKey(c);
         public static bool IsJustPressed(Control c) => justPressed.Contains(c);
@@ -137,6 +147,7 @@ namespace GTA
             lastFrame.Clear(); thisFrame.Clear();
             World.Reset();
             UI.Screen.Reset();
+            Combat.Reset();
         }
     }
 }

@@ -183,10 +183,31 @@ namespace GTA
     {
         readonly Dictionary<WeaponHash, int> ammo = new Dictionary<WeaponHash, int>();
 
-        public void Give(WeaponHash weapon, int ammoCount, bool equipNow, bool isAmmoLoaded) => ammo[weapon] = (ammo.TryGetValue(weapon, out int a) ? a : 0) + ammoCount;
+        /// <summary>The weapon in hand: one that the ped has, put there by Give (equipNow), Select or the input's `weapon`.</summary>
+        internal WeaponHash Current { get; private set; } = WeaponHash.Unarmed;
+
+        public void Give(WeaponHash weapon, int ammoCount, bool equipNow, bool isAmmoLoaded)
+        {
+            ammo[weapon] = (ammo.TryGetValue(weapon, out int a) ? a : 0) + ammoCount;
+            if (equipNow) Current = weapon;
+        }
 
         public bool HasWeapon(WeaponHash weapon) => ammo.ContainsKey(weapon);
 
-        public bool Select(WeaponHash weapon, bool equipNow = true) => HasWeapon(weapon) || weapon == WeaponHash.Unarmed;
+        public bool Select(WeaponHash weapon, bool equipNow = true)
+        {
+            if (!HasWeapon(weapon) && weapon != WeaponHash.Unarmed) return false;
+            Current = weapon;
+            return true;
+        }
+
+        /// <summary>Spends one of a thrown weapon; the last one gone, the ped no longer has it.</summary>
+        internal bool Spend(WeaponHash weapon)
+        {
+            if (!ammo.TryGetValue(weapon, out int a) || a <= 0) return false;
+            if (a > 1) ammo[weapon] = a - 1;
+            else { ammo.Remove(weapon); Current = WeaponHash.Unarmed; }
+            return true;
+        }
     }
 }

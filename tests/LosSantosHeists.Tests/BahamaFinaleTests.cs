@@ -54,7 +54,7 @@ namespace LosSantosHeists.Tests
         static string At(Vector3 p) => $"goto {p.X} {p.Y} {p.Z}";
 
         [Fact]
-        public void FinaleStartsFromTheBoardTriggerWithItsWallTakeObjectiveAndVentBlip()
+        public void FinaleStartsFromTheBoardTriggerWithItsWallTakeObjectiveAndVentBlipAndTheGasInTheVentLeadsToTheDjSignal()
         {
             var play = StartFinale();
             try
@@ -66,6 +66,11 @@ namespace LosSantosHeists.Tests
 
                 play.Run("goto -1381.83 -618 48.76", "wait 200");
                 Assert.True(play.Saw("subtitle: Throw BZ Gas in the ~g~Air Vent."), play.Shown);
+                play.Run("weapon BZGas", "aim -1381.83 -618 48.76", "press Attack", "wait 33", "aim off", "weapon Unarmed");
+                Assert.True(play.Until(() => FinBahama.MissionProgress == Stage.StealMusic, 5000), play.Shown);
+                Assert.True(FinBahama.Club1.IsDead, "the gas put the club to sleep");
+                play.Run("wait 100");
+                Assert.True(play.Saw("subtitle: Search for the club's DJ signal."), play.Shown);
                 Assert.False(play.Saw("error:"), play.Shown);
             }
             finally { EndFinale(play); }
@@ -85,10 +90,8 @@ namespace LosSantosHeists.Tests
                 Bar.take = 1000000;
                 int bank = MPCash.Bank;
 
-                // Nothing throws BZ Gas under the stand-in (the check for the grenade in the club's
-                // vent, IS_PROJECTILE_TYPE_WITHIN_DISTANCE, answers false), so the finale never
-                // gets past its BZGas stage: it is put where both of the basement's exits put it,
-                // delivering the loot.
+                // The stages from the vent to the basement have tests of their own: the finale is
+                // put where both of the basement's exits put it, delivering the loot.
                 FinBahama.MissionProgress = Stage.Deliver;
                 play.Run("goto 1739.817 3284.7 40.14", "wait 100");
                 Assert.Equal(1050000, FinBahama.TotalCashEarned);

@@ -240,7 +240,8 @@ namespace LosSantosHeists.Tests
             P3.van.Position = new Vector3(-270.812f, 281.3745f, 89.23996f);
             Reach(() => P3.MissionProgress == P3.MissionCase.TakeOut, 20000);
             Assert.Equal(6, LosSantosHeists.pedlist.Count(p => p.IsAlive));
-            LosSantosHeists.pedlist.ForEach(p => p.Kill());
+            Game.Player.Character.Weapons.Give(WeaponHash.Pistol, 1000, false, true); // as prep 1 gave it
+            play.AttackAt("Pistol", LosSantosHeists.pedlist.ToArray());
             play.Run("wait 100", "goto 519.874 -2639.3 -49.98002", "wait 100");
             Reach(() => P3.MissionProgress == P3.MissionCase.NotOnPrep3Loud, 40000);
             See("subtitle: Enter the ~y~Janitor's apartment.", "subtitle: Find the keys to break into the van.", "subtitle: Collect the ~g~keys.", "subtitle: Lose the Cops.",
@@ -305,7 +306,8 @@ namespace LosSantosHeists.Tests
             StartPrep4();
             play.Run("wait 100", "goto 129.3069 -2197.671 5.053207", "wait 100", "goto 134.3954 -2204.097 7.514325", "wait 1200");
             Assert.Equal(5, LosSantosHeists.pedlist.Count(p => p.IsAlive));
-            LosSantosHeists.pedlist.ForEach(p => p.Kill());
+            Game.Player.Character.Weapons.Give(WeaponHash.Pistol, 1000, false, true); // as prep 1 gave it
+            play.AttackAt("Pistol", LosSantosHeists.pedlist.ToArray());
             play.Run("wait 100", "goto 140.4421 -2201.944 3.694598", "wait 100", "press Context", "wait 100");
             Assert.Equal(3, Game.Player.WantedLevel);
             Game.Player.WantedLevel = 0; // lost them

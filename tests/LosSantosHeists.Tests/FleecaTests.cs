@@ -41,8 +41,15 @@ namespace LosSantosHeists.Tests
             TalmeraScaleforms.scaleformshowing = false;
         }
 
-        static void MapProps(params (string model, float x, float y, float z)[] props) =>
-            Array.ForEach(props, p => World.CreateProp(new Model(p.model), new Vector3(p.x, p.y, p.z), false, false));
+        /// <summary>Puts each map object in place, new (as the map streams it in again), in place of the last test's.</summary>
+        static void MapProps(params (string model, float x, float y, float z)[] props)
+        {
+            foreach (var p in props)
+            {
+                Array.ForEach(World.GetNearbyProps(new Vector3(p.x, p.y, p.z), 0.01f, new Model(p.model)), old => old.Delete());
+                World.CreateProp(new Model(p.model), new Vector3(p.x, p.y, p.z), false, false);
+            }
+        }
 
         /// <summary>Walks into the owned apartment (the map's doors stand there) and takes the planning board.</summary>
         void AtFleecaBoard(bool prepsDone = false)
@@ -201,8 +208,9 @@ namespace LosSantosHeists.Tests
         void FinaleToEscape()
         {
             FinaleToCctv();
-            // No shooting under the stand-in: the stage moves on as it does once all four cameras are hit.
-            FleecaFin.MissionProgress = FleecaFin.MissionCase.Goto;
+            Game.Player.Character.Weapons.Give(WeaponHash.Pistol, 100, false, true); // the player's own
+            play.AttackAt("Pistol", World.GetNearbyProps(new Vector3(-2961f, 481f, 16f), 8f, new Model("hei_prop_bank_cctv_01"), new Model("hei_prop_bank_cctv_02")));
+            Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.Goto, 1000);
             FleecaDrill.Pin = 0; // nothing sets it back after an earlier drill
             play.Run("goto -2952.47 484.8182 15.907", "wait 300", "press Context");
             Until(() => play.Saw("help: Use ~INPUT_ATTACK~ to control the drill power."), 10000);

@@ -177,8 +177,7 @@ namespace LosSantosHeists.Tests
             GrabDryer(play, "1123 -3198.5 -41.38998");
             Assert.Equal(new[] { 1, 1, 1 }, new[] { cash.GrabWash1Done, cash.GrabWash2Done, cash.GrabWash3Done });
             Step(play, "wait 0", "subtitle: Destroy the ~r~Washing Machines ~w~with Molotovs.");
-            foreach (Prop dryer in World.GetNearbyProps(new Vector3(1123.5f, -3195.5f, -41.4f), 5f, new Model("m23_2_prop_m32_dryer_op_01a")))
-                dryer.DamagedBy.Add(WeaponHash.Molotov);
+            play.AttackAt("Molotov", World.GetNearbyProps(new Vector3(1123.5f, -3195.5f, -41.4f), 5f, new Model("m23_2_prop_m32_dryer_op_01a")));
             // The way out stays shut until the tape is wiped.
             Step(play, "wait 100; goto 1118.725 -3193.278 -41.37135; wait 500", "subtitle: Find and wipe the CCTV.");
             play.Run("goto 1120.125 -3196.4 -41.39404", "wait 100", "press Context", "wait 2500");
@@ -303,7 +302,8 @@ namespace LosSantosHeists.Tests
             var play = StartPlane();
             Step(play, "goto 2124 4793 40; wait 200", "subtitle: Steal the ~d~Velum.");
             Assert.All(LosSantosHeists.pedlist, p => Assert.True(p.AttachedBlip.Exists(), "each guard is armed and marked"));
-            foreach (Ped guard in LosSantosHeists.pedlist) guard.Kill();
+            Game.Player.Character.Weapons.Give(WeaponHash.Pistol, 100, false, true); // the player's own
+            play.AttackAt("Pistol", LosSantosHeists.pedlist.ToArray());
             play.Run("wait 200");
             Assert.False(play.Saw("error:"), play.Shown);
             Assert.Equal(4, PrisonBreakPlane.MissionCase);

@@ -48,6 +48,14 @@ namespace LosSantosHeists.Tests
             return true;
         }
 
+        /// <summary>Takes the weapon in hand, attacks at each target in turn (aim, press Attack) and puts the weapon away.</summary>
+        public Play AttackAt(string weapon, params Entity[] targets)
+        {
+            Run("weapon " + weapon);
+            foreach (Entity e in targets) Run(FormattableString.Invariant($"aim {e.Position.X} {e.Position.Y} {e.Position.Z}"), "press Attack", "wait 100");
+            return Run("aim off", "weapon Unarmed");
+        }
+
         public bool Saw(string text) => Seen.Any(l => l.Contains(text));
 
         public string Shown => string.Join("\n", Seen);
