@@ -1,10 +1,11 @@
-// Stand-in of the game's script API (ScriptHookVDotNet v3): the player's weapons, as the game
-// plays them. Once a frame, after the input, Attack just pressed:
+// Stand-in of the game's script API (ScriptHookVDotNet v3): the player's weapons and the peds'
+// eyes, as the game plays them. Once a frame, after the input, Attack just pressed:
 // - with a gun in hand hits the entity nearest the aim point (the input's `aim`) within 3 m: a ped
 //   dies, anything hit is damaged by the player and that weapon; the player is shooting that frame;
 // - with a thrown weapon spends one and lands it at the aim point, or at the player's feet, where
 //   the projectile natives find it for 10 s; an explosive destroys the vehicles and kills the peds
 //   within 5 m, a molotov damages what stands within 3 m.
+// A ped sees what is within 50 m (this world has no walls), in front within 60 degrees of its heading.
 using System.Collections.Generic;
 using System.Linq;
 using GTA.Math;
@@ -69,5 +70,14 @@ namespace GTA
             Projectile(type, ownedByPlayer, p => p.DistanceTo(at) <= distance);
 
         static bool Between(float v, float a, float b) => v >= System.Math.Min(a, b) && v <= System.Math.Max(a, b);
+
+        /// <summary>HAS_ENTITY_CLEAR_LOS_TO_ENTITY_IN_FRONT: the target within 50 m and within 60 degrees of the looker's heading.</summary>
+        public static bool SeesInFront(Entity looker, Entity target)
+        {
+            if (looker == null || target == null || looker.Position.DistanceTo(target.Position) > 50f) return false;
+            Vector3 ahead = looker.GetOffsetPosition(new Vector3(0f, 1f, 0f)) - looker.Position, to = target.Position - looker.Position;
+            float flat = (float)System.Math.Sqrt(to.X * to.X + to.Y * to.Y);
+            return flat == 0f || (ahead.X * to.X + ahead.Y * to.Y) / flat >= (float)System.Math.Cos(System.Math.PI / 3);
+        }
     }
 }

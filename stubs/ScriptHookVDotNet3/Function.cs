@@ -9,7 +9,7 @@
 // - the requests that hand out a scaleform or scene handle, a camera, a radius blip or a weapon prop;
 // - the controls, which answer from the host's input;
 // - the int that a movie's method returns, which the game's movie works out: Runtime.MovieReturnInt;
-// - the player's thrown weapons where they lie: Combat;
+// - the player's thrown weapons where they lie, and what a ped sees in front of it: Combat;
 // - the text and scaleform natives, which are also printed.
 using System;
 using System.Collections.Generic;
@@ -174,6 +174,8 @@ namespace GTA.Native
                     return Combat.ProjectileInArea(new Vector3(Float(a[0]), Float(a[1]), Float(a[2])), new Vector3(Float(a[3]), Float(a[4]), Float(a[5])), Int(a[6]), Int(a[7]) != 0);
                 case Hash.IS_PROJECTILE_TYPE_WITHIN_DISTANCE:
                     return Combat.ProjectileWithin(new Vector3(Float(a[0]), Float(a[1]), Float(a[2])), Float(a[4]), Int(a[3]), Int(a[5]) != 0);
+                case Hash.HAS_ENTITY_CLEAR_LOS_TO_ENTITY_IN_FRONT:
+                    return Combat.SeesInFront(World.entities.FirstOrDefault(e => e.Handle == Int(a[0])), World.entities.FirstOrDefault(e => e.Handle == Int(a[1])));
                 default:
                     return null;
             }

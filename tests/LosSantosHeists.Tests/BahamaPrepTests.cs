@@ -154,6 +154,9 @@ namespace LosSantosHeists.Tests
             Reach(() => P2.MissionProgress == P2.MissionCase.GoInsideBank, 15000); // the player climbs out of the crate
             play.Run("wait 100", "goto 5308.5645 -5221.63 83.5302", "wait 100");
             Reach(() => P2.MissionProgress == P2.MissionCase.DoVoltlabHack, 5000);
+            // The guards at the box see the player: all five are taken out within the 5 s before they call it in.
+            Game.Player.Character.Weapons.Give(WeaponHash.Pistol, 1000, false, true); // as prep 1 gave it
+            play.AttackAt("Pistol", new[] { P2.SGuard1, P2.SGuard2, P2.SGuard3, P2.SGuard4, P2.SGuard5 }.Select(g => g.handle).ToArray());
             Anims.SignalBoxIndex = 0;
             play.Run("wait 100", "goto 5318.483 -5210.0 82.5186", "wait 100", "press Context", "wait 2500");
         }

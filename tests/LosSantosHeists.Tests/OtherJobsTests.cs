@@ -79,6 +79,20 @@ namespace LosSantosHeists.Tests
         }
 
         [Fact]
+        public void AgencyGuardWhoSeesThePlayerRaisesTheAlarmFiveSecondsLater()
+        {
+            var play = StartAgency();
+            play.Run("goto -1064.2 -426.1 35.6", "wait 8000");
+            Assert.False(Agency.SCRIPT_GUARDS_ALERTED, "the way in is out of the guards' sight");
+            Runtime.Trace = true;
+            play.Run("goto -1021 -421.9 67.67", "wait 4500"); // in front of the agent
+            Assert.False(Agency.SCRIPT_GUARDS_ALERTED);
+            Step(play, "wait 1000", "\"Klaxon_02\"", "\"TUNER_GUNFIGHT\"");
+            Assert.True(Agency.SCRIPT_GUARDS_ALERTED);
+            EndAgency(play);
+        }
+
+        [Fact]
         public void AgencyTableGrabAddsTheCashStackToTheTake()
         {
             var play = StartAgency();
