@@ -1,5 +1,6 @@
 // Stand-in of the game's script API (ScriptHookVDotNet v3): the world's objects, kept in memory.
-// What the code sets on them is stored and read back; nothing moves by itself.
+// What the code sets on them is stored and read back; a ped moves only by its task (World.Step),
+// a vehicle with the ped that drives it, and a vehicle hooked to a cargobob with the cargobob.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -132,7 +133,16 @@ namespace GTA
             return ped;
         }
         public bool IsShooting => false;
-        public bool IsTryingToEnterALockedVehicle => false;
+        public bool IsTryingToEnterALockedVehicle { get; internal set; }
+        /// <summary>Where the ped's go-to, drive or heli task takes it (and the vehicle it is in), and how fast; null with no such task.</summary>
+        internal Func<Vector3> MoveTarget;
+        internal float MoveSpeed;
+
+        internal void Go(Func<Vector3> target, float speed)
+        {
+            MoveTarget = target;
+            MoveSpeed = speed > 0f ? speed : 10f;
+        }
 
         public bool IsInVehicle() => CurrentVehicle != null;
         public bool IsInVehicle(Vehicle vehicle) => CurrentVehicle == vehicle;
@@ -168,7 +178,18 @@ namespace GTA
                 base.Position = value;
                 if (seats != null)
                     foreach (Ped p in seats.Values) if (p.CurrentVehicle == this) p.Position = value;
+                if (Hooked != null) Hooked.Position = value + hookOffset;
             }
+        }
+
+        /// <summary>The vehicle that hangs from this cargobob's hook or magnet, moving with it.</summary>
+        internal Vehicle Hooked { get; private set; }
+        Vector3 hookOffset;
+
+        internal void Hook(Vehicle vehicle)
+        {
+            Hooked = vehicle;
+            if (vehicle != null) hookOffset = vehicle.Position - Position;
         }
 
         public VehicleModCollection Mods { get; }
@@ -182,13 +203,18 @@ namespace GTA
         public float ForwardSpeed { get; set; }
         public float Acceleration => 0f;
         public void BringToHalt(float distance = 1f, int duration = 1, bool unknown = false) => ForwardSpeed = 0f;
-        // Nothing moves by itself in the in-memory world: the driving and the Cargobob's hook
-        // are the game's.
         public void StopBringingToHalt() { }
         public void DropCargobobHook(CargobobHook hook) { }
-        public void RetractCargobobHook() { }
-        public void CargoBobMagnetGrabVehicle() { }
-        public void CargoBobMagnetReleaseVehicle() { }
+        public void RetractCargobobHook() => Hook(null);
+
+        /// <summary>The magnet, 7 m under the cargobob, grabs the nearest other vehicle within 5 m of it.</summary>
+        public void CargoBobMagnetGrabVehicle()
+        {
+            Vector3 magnet = Position - new Vector3(0f, 0f, 7f);
+            Hook(World.entities.OfType<Vehicle>().Where(v => v != this && v.Position.DistanceTo(magnet) < 5f).OrderBy(v => v.Position.DistanceTo(magnet)).FirstOrDefault());
+        }
+
+        public void CargoBobMagnetReleaseVehicle() => Hook(null);
 
         public void Repair() => Health = MaxHealth;
         public void Explode() => Health = 0;
@@ -208,7 +234,26 @@ namespace GTA
         public int Handle => 0;
         public Ped Character { get; internal set; }
         public string Name { get; set; } = "Player";
-        public int WantedLevel { get; set; }
+        int wantedLevel, farSince = -1;
+        Vector3 raisedAt;
+
+        /// <summary>Raised, it marks where; it falls to 0 once the player has stayed more than 300 m from there for 10 s (World.Step).</summary>
+        public int WantedLevel
+        {
+            get => wantedLevel;
+            set
+            {
+                if (value > wantedLevel) { raisedAt = Character.Position; farSince = -1; }
+                wantedLevel = value;
+            }
+        }
+
+        internal void LoseTheCops()
+        {
+            if (wantedLevel == 0 || Character.Position.DistanceTo(raisedAt) <= 300f) farSince = -1;
+            else if (farSince < 0) farSince = Runtime.GameTime;
+            else if (Runtime.GameTime - farSince >= 10000) wantedLevel = 0;
+        }
         public int Money { get; set; }
         public bool CanControlCharacter { get; set; } = true;
         public bool IsDead => Character.IsDead;

@@ -4,7 +4,7 @@ namespace GTA
 {
     public enum Control
     {
-        LookLeftOnly = 5, LookRightOnly = 6, WeaponWheelLeftRight = 13, MultiplayerInfo = 20, Attack = 24,
+        LookLeftOnly = 5, LookRightOnly = 6, WeaponWheelLeftRight = 13, MultiplayerInfo = 20, Enter = 23, Attack = 24,
         MoveUpOnly = 32, MoveDownOnly = 33, MoveLeftOnly = 34, MoveRightOnly = 35, Context = 51, ContextSecondary = 52,
         VehicleExit = 75, MeleeAttackHeavy = 141, PhoneUp = 172, PhoneDown = 173, PhoneLeft = 174, PhoneRight = 175,
         PhoneSelect = 176, PhoneCancel = 177, PhoneScrollForward = 180, PhoneScrollBackward = 181, FrontendDown = 187,

@@ -6,6 +6,7 @@
 // - where an animation starts (at the scene's origin) and an entity's offset, computed;
 // - a random number, which is the lowest in its range;
 // - an entity's blip, looked up in the world;
+// - a heli task, which moves the pilot (World.Step), and the cargobob's attach and its check;
 // - the requests that hand out a scaleform or scene handle, a camera, a radius blip or a weapon prop;
 // - the controls, which answer from the host's input;
 // - the int that a movie's method returns, which the game's movie works out: Runtime.MovieReturnInt;
@@ -113,6 +114,15 @@ namespace GTA.Native
                     return null;
                 case Hash.GET_SYNCHRONIZED_SCENE_PHASE:
                     return scenePhases.TryGetValue(Int(a[0]), out float phase) ? phase : 1f;
+                case Hash.TASK_HELI_MISSION:
+                    Vector3 heliTarget = new Vector3(Float(a[4]), Float(a[5]), Float(a[6]));
+                    (World.entities.FirstOrDefault(e => e.Handle == Int(a[0])) as Ped)?.Go(() => heliTarget, Float(a[8]));
+                    return null;
+                case Hash.ATTACH_ENTITY_TO_CARGOBOB:
+                    (World.entities.FirstOrDefault(e => e.Handle == Int(a[0])) as Vehicle)?.Hook(World.entities.FirstOrDefault(e => e.Handle == Int(a[1])) as Vehicle);
+                    return null;
+                case Hash.IS_VEHICLE_ATTACHED_TO_CARGOBOB:
+                    return (World.entities.FirstOrDefault(e => e.Handle == Int(a[0])) as Vehicle)?.Hooked?.Handle == Int(a[1]);
                 case Hash.GET_BLIP_FROM_ENTITY:
                     return World.blips.FirstOrDefault(b => b.Entity != null && b.Entity.Handle == Int(a[0]));
                 case Hash.ADD_BLIP_FOR_RADIUS:

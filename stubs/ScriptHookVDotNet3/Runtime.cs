@@ -82,7 +82,7 @@ namespace GTA
                 if (verb == "goto")
                 {
                     string[] xyz = arg.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                    Game.Player.Character.Position = new Math.Vector3(ParseFloat(xyz[0]), ParseFloat(xyz[1]), ParseFloat(xyz[2]));
+                    ((Entity)Game.Player.Character.CurrentVehicle ?? Game.Player.Character).Position = new Math.Vector3(ParseFloat(xyz[0]), ParseFloat(xyz[1]), ParseFloat(xyz[2]));
                 }
                 else if (verb == "press" || verb == "hold")
                 {
@@ -102,6 +102,7 @@ namespace GTA
                     KeyEvent?.Invoke(k, true);
                 }
             }
+            World.Step();
         }
 
         static float ParseFloat(string s) => float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);

@@ -1,5 +1,7 @@
 // Stand-in of the game's script API (ScriptHookVDotNet v3): the world, in memory. What is created
 // gets a fresh handle and stays until it is deleted; searches look through what was created.
+// Each frame, Step does the game's part: the player gets in and out of vehicles, peds follow their
+// tasks, and the cops give up on a player who keeps away.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -34,6 +36,30 @@ namespace GTA
         public static bool Blackout { get; set; }
         public static Weather Weather { get; set; }
         public static TimeSpan CurrentTimeOfDay { get; set; } = new TimeSpan(12, 0, 0);
+
+        /// <summary>The game's part of a frame, after the input: Enter, the peds' tasks, the wanted level.</summary>
+        internal static void Step()
+        {
+            Ped player = Game.Player.Character;
+            player.IsTryingToEnterALockedVehicle = false;
+            if (Runtime.IsJustPressed(Control.Enter))
+            {
+                Vehicle vehicle = player.CurrentVehicle ?? entities.OfType<Vehicle>().Where(v => v.Exists() && !v.IsDead && v.Position.DistanceTo(player.Position) <= 5f).OrderBy(v => v.Position.DistanceTo(player.Position)).FirstOrDefault();
+                if (player.CurrentVehicle != null) player.SetIntoVehicle(null, VehicleSeat.Any);
+                else if (vehicle?.LockStatus == VehicleLockStatus.Locked) player.IsTryingToEnterALockedVehicle = true;
+                else if (vehicle != null) player.SetIntoVehicle(vehicle, VehicleSeat.Driver);
+            }
+            foreach (Ped ped in entities.OfType<Ped>().Where(p => p.MoveTarget != null && p.IsAlive).ToList())
+            {
+                Entity mover = (Entity)ped.CurrentVehicle ?? ped;
+                Vector3 to = ped.MoveTarget() - mover.Position;
+                float step = ped.MoveSpeed * Game.LastFrameTime, distance = to.Length();
+                if (mover.IsPositionFrozen || distance < 0.01f) continue;
+                if (to.X != 0f || to.Y != 0f) mover.Heading = (float)(System.Math.Atan2(-to.X, to.Y) * 180.0 / System.Math.PI);
+                mover.Position += distance <= step ? to : to * (step / distance);
+            }
+            Game.Player.LoseTheCops();
+        }
 
         static T Add<T>(T e) where T : Entity
         {
@@ -157,8 +183,8 @@ namespace GTA
         readonly Ped ped;
         internal TaskInvoker(Ped ped) { this.ped = ped; }
 
-        public void ClearAll() { }
-        public void ClearAllImmediately() { }
+        public void ClearAll() => ped.MoveTarget = null;
+        public void ClearAllImmediately() => ped.MoveTarget = null;
         public void SlideTo(Vector3 position, float heading) { ped.Position = position; ped.Heading = heading; }
         public void FightAgainst(Ped target, int duration = -1) { }
         public void FightAgainstHatedTargets(float radius, int duration = -1) { }
@@ -166,17 +192,17 @@ namespace GTA
         public void EnterVehicle(Vehicle vehicle, VehicleSeat seat = VehicleSeat.Driver, int timeout = -1, float speed = 1f, EnterVehicleFlags flag = EnterVehicleFlags.None) => ped.SetIntoVehicle(vehicle, seat);
         public void LeaveVehicle(LeaveVehicleFlags flags = LeaveVehicleFlags.None) => ped.SetIntoVehicle(null, VehicleSeat.Any);
         public void Cower(int duration) { }
-        public void DriveTo(Vehicle vehicle, Vector3 target, float radius, float speed, DrivingStyle style = DrivingStyle.Normal) { }
+        public void DriveTo(Vehicle vehicle, Vector3 target, float radius, float speed, DrivingStyle style = DrivingStyle.Normal) => ped.Go(() => target, speed);
         public void WanderAround() { }
         public void WanderAround(Vector3 position, float radius) { }
         public void Wait(int duration) { }
-        public void StartHeliMission(Vehicle heli, Vector3 target, VehicleMissionType missionType, float cruiseSpeed, float targetReachedDist, int flightHeight, int minHeight, float unk = -1f, HeliMissionFlags missionFlags = HeliMissionFlags.None) { }
-        public void StartVehicleMission(Vehicle vehicle, Vector3 target, VehicleMissionType missionType, float cruiseSpeed, VehicleDrivingFlags drivingFlags, float targetReachedDist, float straightLineDist, bool driveAgainstTraffic = true) { }
-        public void StartVehicleMission(Vehicle vehicle, Ped target, VehicleMissionType missionType, float cruiseSpeed, VehicleDrivingFlags drivingFlags, float targetReachedDist, float straightLineDist, bool driveAgainstTraffic = true) { }
+        public void StartHeliMission(Vehicle heli, Vector3 target, VehicleMissionType missionType, float cruiseSpeed, float targetReachedDist, int flightHeight, int minHeight, float unk = -1f, HeliMissionFlags missionFlags = HeliMissionFlags.None) => ped.Go(() => target, cruiseSpeed);
+        public void StartVehicleMission(Vehicle vehicle, Vector3 target, VehicleMissionType missionType, float cruiseSpeed, VehicleDrivingFlags drivingFlags, float targetReachedDist, float straightLineDist, bool driveAgainstTraffic = true) => ped.Go(() => target, cruiseSpeed);
+        public void StartVehicleMission(Vehicle vehicle, Ped target, VehicleMissionType missionType, float cruiseSpeed, VehicleDrivingFlags drivingFlags, float targetReachedDist, float straightLineDist, bool driveAgainstTraffic = true) => ped.Go(() => target.Position, cruiseSpeed);
         public void ShootAt(Ped target, int duration = -1, FiringPattern pattern = FiringPattern.Default) { }
         public void AimAt(Entity target, int duration = -1) { }
-        public void RunTo(Vector3 position, bool ignorePaths = false, int timeout = -1) { }
-        public void FollowToOffsetFromEntity(Entity target, Vector3 offset, float movementSpeed, int timeout = -1, float distanceToFollow = 10f, bool persistFollowing = true) { }
+        public void RunTo(Vector3 position, bool ignorePaths = false, int timeout = -1) => ped.Go(() => position, 0f);
+        public void FollowToOffsetFromEntity(Entity target, Vector3 offset, float movementSpeed, int timeout = -1, float distanceToFollow = 10f, bool persistFollowing = true) => ped.Go(() => target.GetOffsetPosition(offset), movementSpeed);
     }
 
     public sealed class WeaponCollection

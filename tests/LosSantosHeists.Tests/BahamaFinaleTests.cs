@@ -20,6 +20,7 @@ namespace LosSantosHeists.Tests
         static Play StartFinale()
         {
             FinBahama.MissionProgress = Stage.NotOnFinLoud;
+            Bar.CAN_DRAW_TAKE = false; // as an earlier heist may have left it
             var play = new Play();
             play.Run("goto 0 0 0", "wait 33");
             trollygrabs.AddDuffel();
