@@ -352,23 +352,26 @@ namespace LosSantosHeists
         }
 
         /// <summary>
-        /// Compares each stored profile value with the live one and saves the settings object when
-        /// any differs. That can mean up to three saves per call.
+        /// Compares each stored profile value with the live one and, when any differs, writes the
+        /// live one and saves the settings object. That can mean up to three saves per call.
         /// </summary>
         public void EyeINI()
         {
             if (scriptSettings.GetValue<int>("PROFILE", "RANK", 0) != PlayerLevel)
             {
+                scriptSettings.SetValue<int>("PROFILE", "RANK", PlayerLevel);
                 scriptSettings.Save();
             }
 
             if (scriptSettings.GetValue<int>("PROFILE", "RP", 0) != CurrentXP)
             {
+                scriptSettings.SetValue<int>("PROFILE", "RP", CurrentXP);
                 scriptSettings.Save();
             }
 
             if (scriptSettings.GetValue<int>("PROFILE", "CASH", 0) != MPCash.Bank)
             {
+                scriptSettings.SetValue<int>("PROFILE", "CASH", MPCash.Bank);
                 scriptSettings.Save();
             }
         }
@@ -525,6 +528,12 @@ namespace LosSantosHeists
             Audio.SetAudioFlag(AudioFlags.LoadMPData, true);
             EyeRP();
             EyeRank();
+            // The profile is saved only once freemode has loaded it; before that the live values
+            // are the defaults.
+            if (Freemode)
+            {
+                EyeINI();
+            }
 
             // IsKeyPressed is true on every frame the key is held, so each held frame copies and
             // notifies again.
@@ -905,7 +914,7 @@ namespace LosSantosHeists
         }
 
         /// <summary>
-        /// Not persisted, and nothing stops RP from going below zero.
+        /// Saved by EyeINI on the next tick in freemode, and nothing stops RP from going below zero.
         /// </summary>
         public static void REMOVE_RP(int rp)
         {

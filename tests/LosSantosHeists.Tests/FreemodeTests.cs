@@ -118,6 +118,31 @@ namespace LosSantosHeists.Tests
             });
         }
 
+        [Fact]
+        public void ARewardAndARankUpInFreemodeAreSavedToTheProfile()
+        {
+            WithIni(() =>
+            {
+                LSH.Freemode = false; // as at script load, before the profile is loaded
+                var play = Fresh();
+                var progress = typeof(LSH).GetField("MissionProgress", BindingFlags.NonPublic | BindingFlags.Static);
+                progress.SetValue(null, Enum.ToObject(progress.FieldType, 0)); // Freemode, as at script load
+                play.Run($"goto {Lester.X} {Lester.Y} {Lester.Z}", "wait 100", "press Context", "wait 100");
+                Assert.True(play.Until(() => LSH.Freemode, 30000), play.Shown);
+                play.Run("wait 100");
+                Assert.Matches("(?m)^CASH=5000\r?$", Ini);
+
+                MPCash.ADD_BANK(4000); // a prep's reward
+                LSH.ADD_RP(1000);      // past rank 1
+                play.Run("wait 200");
+                Assert.Equal(2, LSH.PlayerLevel);
+                Assert.Matches("(?m)^RANK=2\r?$", Ini);
+                Assert.Matches("(?m)^CASH=9000\r?$", Ini);
+                play.Host.Stop();
+                LSH.Freemode = false;
+            }, "RANK=1", "RP=0", "CASH=5000");
+        }
+
         // 3. Heist menu
 
         [Fact]
