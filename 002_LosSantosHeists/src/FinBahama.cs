@@ -1648,6 +1648,8 @@ namespace LosSantosHeists
                         }
 
                         Game.Player.Character.Weapons.Give(WeaponHash.BZGas, 10, false, true);
+                        TalmeraScaleforms.EliteMin = 0;
+                        TalmeraScaleforms.EliteSec = 0;
                         TalmeraScaleforms.EliteTimer = true;
                         FIN_INTRO = new SoundPlayer("scripts\\LSHeistsAssets\\Bahama\\FIN_INTRO.mp3");
                         FIN_INTRO.Play(0.5f);

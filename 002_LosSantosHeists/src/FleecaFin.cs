@@ -747,8 +747,10 @@ namespace LosSantosHeists
                         FleecaDrill.SPAWN_MISSION_PROPS();
                         GTA.Native.Function.Call((GTA.Native.Hash)8101227722246563600L, "MP_MC_START_HEIST_FIN_NEW");
                         GTA.Native.Function.Call((GTA.Native.Hash)8101227722246563600L, "MP_MC_SUSPENSE_HFIN");
-                        // Starts the elite timer. Pass2 reads EliteMin from it to choose the
-                        // payout.
+                        // Starts the elite timer from 0:00. Pass2 reads EliteMin from it to choose
+                        // the payout.
+                        TalmeraScaleforms.EliteMin = 0;
+                        TalmeraScaleforms.EliteSec = 0;
                         TalmeraScaleforms.EliteTimer = true;
                         MissionProgress = MissionCase.GoToFactory;
                     }
