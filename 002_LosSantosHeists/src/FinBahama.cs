@@ -2670,6 +2670,13 @@ namespace LosSantosHeists
 
                     Game.DisableAllControlsThisFrame();
 
+                    // The passed screen decides the elite challenge in its stage 2, against the
+                    // 8:50 handed to it here; the results wall shows the same result.
+                    if (TalmeraScaleforms.missionpassedscreen == 2)
+                    {
+                        ElitePassed = TalmeraScaleforms.EliteMin < 8 || (TalmeraScaleforms.EliteMin == 8 && TalmeraScaleforms.EliteSec < 50);
+                    }
+
                     TalmeraScaleforms.missionpassedscale("HUD_COLOUR_PURPLEDARK", "THE BAHAMA MAMAS HEIST", Bar.take, 7000, 15, "PASSED", true, 8, 50, 50000, 6500000);
 
                     if (Game.GameTime > EndTimer)
@@ -2759,8 +2766,8 @@ namespace LosSantosHeists
 
                         Score.TRIGGER_MUSIC_EVENT("HEI4_CELEBRATION_CHEERS_MUSIC");
                         GTA.UI.Screen.FadeIn(1000);
-                        // TotalCashEarned is banked here, and Bar.take is banked again in
-                        // CelebCut3, so the player is credited with both amounts.
+                        // TotalCashEarned, the total that the results wall shows, is the one
+                        // payout of the finale.
                         LanviTec.Heists.MPCash.ADD_BANK(TotalCashEarned);
 
                         MissionProgress = MissionCase.CelebCut2;
@@ -2797,9 +2804,6 @@ namespace LosSantosHeists
 
                         GTA.UI.Screen.FadeIn(1000);
 
-                        // This deposit comes before CleanUp because CleanUp resets Bar.take to 0;
-                        // moving it after CleanUp would bank nothing.
-                        LanviTec.Heists.MPCash.ADD_BANK(Bar.take);
                         LosSantosHeists.ADD_RP(7000);
 
                         CleanUp();

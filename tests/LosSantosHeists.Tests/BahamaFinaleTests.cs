@@ -98,8 +98,7 @@ namespace LosSantosHeists.Tests
 
                 Assert.True(play.Saw("\"ACTUAL TAKE\"") && play.Saw("ADD_TEXT_COMPONENT_FORMATTED_INTEGER 1000000"), play.Shown);
                 Assert.True(play.Saw("ADD_TEXT_COMPONENT_FORMATTED_INTEGER 1050000") && play.Saw("\"Total Cash Earned\""), play.Shown);
-                // CelebCut3 banks the take once more, as the passed screen left it: less the 50,000 cut.
-                Assert.Equal(bank + 1050000 + 950000, MPCash.Bank);
+                Assert.Equal(bank + 1050000, MPCash.Bank); // banked once
                 Assert.Equal(0, Bar.take);
                 Assert.Equal(0, FinBahama.TriggerBahamaFinLoud);
                 var saved = ScriptSettings.Load("scripts/LosSantosHeists.ini");
@@ -107,6 +106,31 @@ namespace LosSantosHeists.Tests
                 Assert.Equal(69, saved.GetValue("HEIST", "CURRENT", 0));
                 Assert.Equal("F10", saved.GetValue("HEIST", "MENUKEY", ""));
                 Assert.False(play.Saw("error:"), play.Shown);
+            }
+            finally
+            {
+                EndFinale(play);
+                File.WriteAllText("scripts/LosSantosHeists.ini", ini);
+            }
+        }
+
+        [Fact]
+        public void FinaleUnderTheEliteTimePaysTheWallTotalOnceAndTheWallShowsTheElitePassed()
+        {
+            LanviTec.Scaleforms.TalmeraScaleforms.EliteMin = 9; // the time a first finale left
+            var play = StartFinale();
+            string ini = File.ReadAllText("scripts/LosSantosHeists.ini");
+            try
+            {
+                Bar.take = 3550000;
+                int bank = MPCash.Bank;
+                FinBahama.MissionProgress = Stage.Deliver; // as in the test above
+                play.Run("goto 1739.817 3284.7 40.14", "wait 100");
+                Assert.True(play.Until(() => FinBahama.MissionProgress == Stage.NotOnFinLoud, 120000), play.Shown);
+
+                Assert.True(play.Saw("\"ELITE CHALLENGE\"") && play.Saw("ADD_TEXT_COMPONENT_FORMATTED_INTEGER 3600000"), play.Shown);
+                Assert.True(play.Saw("\"~g~Passed\"") && !play.Saw("\"~r~Failed\""), play.Shown);
+                Assert.Equal(bank + 3600000, MPCash.Bank);
             }
             finally
             {
