@@ -827,6 +827,7 @@ namespace LosSantosHeists
                         // The bank peds are spawned once, the first time this stage runs. The
                         // calls below assume pedlist then holds these four at indices 0 to 3, in
                         // this order. Index 0 gets no scenario here.
+                        LosSantosHeists.pedlist.Clear();
                         LosSantosHeists.pedcreate(new Vector3(-2960.8f, 482.7f, 15.7f), 90f, unchecked((PedHash)(-912318012)));
                         LosSantosHeists.pedcreate(new Vector3(-2964.2f, 486.7f, 14.2f), 180f, (PedHash)1446741360);
                         LosSantosHeists.pedcreate(new Vector3(-2965.7f, 478.6f, 14.2f), -90f, (PedHash)1446741360);

@@ -592,6 +592,7 @@ namespace LosSantosHeists
                         LoadDict("amb@world_human_hang_out_street@female_hold_arm@idle_a");
                         // The bank step later plays animations on pedlist[0] and pedlist[1], so
                         // the order of these two calls decides which ped gets which animation.
+                        pedlist.Clear();
                         pedcreate(new Vector3(-2960.961f, 482.9686f, 14.69701f), 86.53592f, (PedHash)(-1697435671));
                         pedcreate(new Vector3(-2962.612f, 483.085f, 14.708f), 270f, (PedHash)(-1745486195));
                         World.Weather = Weather.ExtraSunny;

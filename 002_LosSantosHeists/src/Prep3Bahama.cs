@@ -314,9 +314,9 @@ namespace LosSantosHeists
                     break;
                 case MissionCase.EnterApart:
                     // The janitor is spawned together with the door blip, so it exists exactly
-                    // once. It is assumed to be pedlist[0], and Steal later removes it by that
-                    // index.
-                    if (DoorBlip == null) { DoorBlip = World.CreateBlip(new GTA.Math.Vector3(-107.5373f, -9.018099f, 70.67085f)); AddBlipList(DoorBlip); pedcreate(new Vector3(-111.4977f, -11.4837f, 70.51588f), 294.7215f, PedHash.Janitor); }
+                    // once. pedlist is cleared first, so it is pedlist[0], and Steal later
+                    // removes it by that index.
+                    if (DoorBlip == null) { DoorBlip = World.CreateBlip(new GTA.Math.Vector3(-107.5373f, -9.018099f, 70.67085f)); AddBlipList(DoorBlip); pedlist.Clear(); pedcreate(new Vector3(-111.4977f, -11.4837f, 70.51588f), 294.7215f, PedHash.Janitor); }
                     if (DoorBlip != null)
                     {
                         DoorBlip.Sprite = BlipSprite.Standard;

@@ -317,6 +317,7 @@ namespace LosSantosHeists
                     {
                         EnterHideBlip = World.CreateBlip(new Vector3(134.3954f, -2204.097f, 7.514325f));
                         LosSantosHeists.AddBlipList(EnterHideBlip);
+                        LosSantosHeists.pedlist.Clear();
                         LosSantosHeists.pedcreate(new Vector3(143.5386f, -2204.445f, 4.683306f), 60.87648f, (PedHash)2127932792);
                         LosSantosHeists.pedcreate(new Vector3(145.1045f, -2199.482f, 4.682998f), 119.6404f, (PedHash)2127932792);
                         LosSantosHeists.pedcreate(new Vector3(149.339f, -2200.915f, 4.692563f), 93.35722f, (PedHash)1821116645);

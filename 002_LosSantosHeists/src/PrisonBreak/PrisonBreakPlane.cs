@@ -350,6 +350,7 @@ namespace LosSantosHeists.PrisonBreak
                     
                     // The guards are placed among the crates and containers, alternating between
                     // two models.
+                    pedlist.Clear();
                     pedcreate(new Vector3(2100.477f, 4779.967f, 40.271f), 0, (PedHash)1520708641);
                     pedcreate(new Vector3(2098.642f, 4779.974f, 40.183f), 0, (PedHash)3299219389);
                     pedcreate(new Vector3(2146.625f, 4798.85f, 40.054f), 0, (PedHash)1520708641);
