@@ -748,6 +748,10 @@ namespace LosSantosHeists
                     if (TriggerPrep2 == 1)
                     {
                         ON_MISSION = true;
+                        // What a previous run left is set back: the RC Bandito's step (-1 after
+                        // its Dispose) and the Voltlab's result.
+                        RCBandito.RCIndex = 0;
+                        Anims.IS_HACK_SUCCESS = false;
                         #region Scaleforms
                         PrepStartShard = new TalmeraScaleforms.Midsized_Shard();
                         PrepStartShard.Shard_In("PREP 2 - PLASMA CUTTER", "Sneak inside a Post OP van and steal a Plasma Cutter all the way in North Yankton", 2, 0.3f, 1);
