@@ -1443,6 +1443,7 @@ namespace LosSantosHeists
 
                     if (TriggerBahamaFinLoud == 1)
                     {
+                        LosSantosHeists.ON_MISSION = true;
                         // Wanted level is capped at 0 for the stealth part. It is raised to 5 only
                         // when the player leaves the basement.
                         Function.Call(Hash.SET_MAX_WANTED_LEVEL, 0);
@@ -2807,6 +2808,7 @@ namespace LosSantosHeists
                         LosSantosHeists.ADD_RP(7000);
 
                         CleanUp();
+                        LosSantosHeists.ON_MISSION = false;
 
                         LosSantosHeists.scriptSettings.SetValue<bool>("BAHAMA", "PREP1", false);
                         LosSantosHeists.scriptSettings.SetValue<bool>("BAHAMA", "PREP2", false);

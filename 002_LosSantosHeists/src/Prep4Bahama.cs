@@ -205,6 +205,7 @@ namespace LosSantosHeists
                 case MissionCase.NotOnPrep3Loud:
                     if (TriggerPrep4 == 1)
                     {
+                        LosSantosHeists.ON_MISSION = true;
                         // Picks which of the fixed spots below holds the bag, so its hiding place
                         // can change between runs.
                         BagRNG = Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, 1, 4);
