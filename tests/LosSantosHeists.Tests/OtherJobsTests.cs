@@ -309,9 +309,11 @@ namespace LosSantosHeists.Tests
             Assert.Equal(4, PrisonBreakPlane.MissionCase);
             Game.Player.Character.SetIntoVehicle(PrisonBreakPlane.Velum, VehicleSeat.Driver);
             Step(play, "wait 100", "subtitle: Deliver the ~b~Velum ~w~to the ~y~hangar.");
+            Runtime.Trace = true;
             play.Run("goto 962 -2950 13", "wait 6000");
-            Assert.Equal(5, PrisonBreakPlane.MissionCase);
+            Assert.Equal(-1, PrisonBreakPlane.MissionCase); // the cutscene over, idle again
             Assert.Equal("mph_pri_pla_ext", Cutscenes.CurrentCutsene);
+            Assert.True(play.Seen.FindLastIndex(l => l.Contains("DISPLAY_HUD(True")) > play.Seen.FindLastIndex(l => l.Contains("DISPLAY_HUD(False")), play.Shown);
             EndPlane();
         }
     }

@@ -24,8 +24,7 @@ namespace LosSantosHeists.PrisonBreak
         /// <summary>
         /// Mission step driven by the tick handler. -1 is idle and nothing runs until another part
         /// of the program sets it to 0. The steps go 0 spawn, 1 title wall, 2 travel, 3 guards, 4
-        /// delivery. Step 5 has no case, so after the closing cutscene starts the tick does
-        /// nothing.
+        /// delivery, 5 closing cutscene, after which the mission cleans up and goes back to -1.
         /// </summary>
         public static int MissionCase = -1;
         /// <summary>
@@ -589,6 +588,16 @@ namespace LosSantosHeists.PrisonBreak
                                 }
                             }
                         }
+                    }
+                    break;
+                case 5:
+                    // Once the closing cutscene has finished, the HUD and radar come back and the
+                    // mission goes idle.
+                    if (Function.Call<bool>(Hash.HAS_CUTSCENE_FINISHED))
+                    {
+                        TalmeraScaleforms.HudandRadar(true, true);
+                        CleanUp();
+                        MissionCase = -1;
                     }
                     break;
             }
