@@ -205,6 +205,7 @@ namespace LosSantosHeists
                 case MissionCase.NotOnPrep3Loud:
                     if (TriggerPrep4 == 1)
                     {
+                        LosSantosHeists.ON_MISSION = true;
                         // Picks which of the fixed spots below holds the bag, so its hiding place
                         // can change between runs.
                         BagRNG = Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, 1, 4);
@@ -317,6 +318,7 @@ namespace LosSantosHeists
                     {
                         EnterHideBlip = World.CreateBlip(new Vector3(134.3954f, -2204.097f, 7.514325f));
                         LosSantosHeists.AddBlipList(EnterHideBlip);
+                        LosSantosHeists.pedlist.Clear();
                         LosSantosHeists.pedcreate(new Vector3(143.5386f, -2204.445f, 4.683306f), 60.87648f, (PedHash)2127932792);
                         LosSantosHeists.pedcreate(new Vector3(145.1045f, -2199.482f, 4.682998f), 119.6404f, (PedHash)2127932792);
                         LosSantosHeists.pedcreate(new Vector3(149.339f, -2200.915f, 4.692563f), 93.35722f, (PedHash)1821116645);
