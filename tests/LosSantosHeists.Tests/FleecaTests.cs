@@ -36,6 +36,7 @@ namespace LosSantosHeists.Tests
         void NewPlay()
         {
             play = new Play();
+            Game.Player.Character.SetIntoVehicle(null, VehicleSeat.Any); // out of an earlier run's car
             FleecaScopeOut.TriggerScopeOut = FleecaKuruma.TriggerFleecaKuruma = FleecaFin.TriggerFleecaFin = 0;
             TalmeraScaleforms.missionfailedscreen = TalmeraScaleforms.missionpassedscreen = TalmeraScaleforms.preppassedscreen = -1;
             TalmeraScaleforms.scaleformshowing = false;
@@ -65,8 +66,8 @@ namespace LosSantosHeists.Tests
 
         void GetIn(Vehicle vehicle)
         {
-            Game.Player.Character.SetIntoVehicle(vehicle, VehicleSeat.Driver);
-            play.Run("wait 300");
+            play.Run(FormattableString.Invariant($"goto {vehicle.Position.X} {vehicle.Position.Y} {vehicle.Position.Z}"), "wait 100", "press Enter", "wait 300");
+            Assert.True(Game.Player.Character.IsInVehicle(vehicle));
         }
 
         void ScopeOutToGetIn()
@@ -94,7 +95,7 @@ namespace LosSantosHeists.Tests
             play.Run("goto -2974.804 482.0016 14.27723"); // the bank: Lester shows its CCTV footage
             Until(() => FleecaScopeOut.MissionProgress == FleecaScopeOut.MissionCase.GoToFac);
             Assert.True(play.Saw("\"CAM: 07\""));
-            play.Run("goto 710.1364 -979.1141 23.12853", "wait 300"); // the factory: Paige and the Granger
+            play.Run("goto 710.1364 -979.1141 23.12853", "wait 300", "press Enter", "wait 100"); // the factory: Paige and the Granger
             GetIn(FleecaScopeOut.Granger);
             Assert.True(play.Saw("subtitle: Deliver the ~d~Granger ~w~to the ~y~garage."));
             play.Run("goto -796.1212 311.7817 84.72735");
@@ -191,8 +192,7 @@ namespace LosSantosHeists.Tests
             GetIn(FleecaFin.Kuruma);
             play.Run("goto -2974.804 482.0016 14.27723", "wait 300", "press FrontendAccept");
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.Mask, 30000);
-            Game.Player.Character.Task.LeaveVehicle();
-            play.Run("press Context", "wait 1000", "goto -2965.91 482.935 14.713");
+            play.Run("press Enter", "wait 100", "press Context", "wait 1000", "goto -2965.91 482.935 14.713");
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.CCTV, 5000);
             play.Run("wait 100");
         }
@@ -281,9 +281,9 @@ namespace LosSantosHeists.Tests
             FinaleToEscape();
             int bank = MPCash.Bank, rp = LosSantosHeists.CurrentXP;
             GetIn(FleecaFin.Kuruma);
-            FleecaFin.Kuruma.Position = new Vector3(-2695.24f, 2431.744f, 25.6f); // 50 m short of the waiting Cargobob
+            play.Run("goto -2695.24 2431.744 25.6"); // 50 m short of the waiting Cargobob
             Until(() => FleecaFin.bParam0 != null && !FleecaFin.bParam0.IsPositionFrozen, 5000);
-            FleecaFin.Kuruma.Position = new Vector3(-2695.24f, 2700f, 25.6f);
+            play.Run("goto -2695.24 2700 25.6");
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.NotOnFleecaFin);
             Assert.True(play.Saw("\"You did not reach the Cargobob in time\""), play.Shown);
             Assert.Equal((bank + 2000, rp + 1000), (MPCash.Bank, LosSantosHeists.CurrentXP));
