@@ -5,7 +5,7 @@
 //   unless the script has set the scene's phase);
 // - where an animation starts (at the scene's origin) and an entity's offset, computed;
 // - a random number, which is the lowest in its range;
-// - an entity's blip, looked up in the world;
+// - an entity's blip, looked up in the world, and the map's interior at a place or entity;
 // - the requests that hand out a scaleform or scene handle, a camera, a radius blip or a weapon prop;
 // - the controls, which answer from the host's input;
 // - the int that a movie's method returns, which the game's movie works out: Runtime.MovieReturnInt;
@@ -75,6 +75,7 @@ namespace GTA.Native
 
         static int Int(InputArgument a) => Convert.ToInt32(a.Value is bool b ? (b ? 1 : 0) : a.Value);
         static float Float(InputArgument a) => Convert.ToSingle(a.Value);
+        static Entity EntityOf(InputArgument a) => World.entities.FirstOrDefault(e => e.Handle == Int(a));
 
         static object Answer(Hash hash, InputArgument[] a)
         {
@@ -124,8 +125,12 @@ namespace GTA.Native
                 case Hash.GET_ANIM_INITIAL_OFFSET_ROTATION:
                     return new Vector3(Float(a[5]), Float(a[6]), Float(a[7]));
                 case Hash.GET_OFFSET_FROM_ENTITY_IN_WORLD_COORDS:
-                    Entity entity = World.entities.FirstOrDefault(e => e.Handle == Int(a[0]));
-                    return entity?.GetOffsetPosition(new Vector3(Float(a[1]), Float(a[2]), Float(a[3]))) ?? Vector3.Zero;
+                    return EntityOf(a[0])?.GetOffsetPosition(new Vector3(Float(a[1]), Float(a[2]), Float(a[3]))) ?? Vector3.Zero;
+                case Hash.GET_INTERIOR_AT_COORDS:
+                    return World.InteriorAt(new Vector3(Float(a[0]), Float(a[1]), Float(a[2])));
+                case Hash.GET_INTERIOR_FROM_ENTITY:
+                    Entity entity = EntityOf(a[0]);
+                    return entity != null ? World.InteriorAt(entity.Position) : 0;
                 case Hash.REQUEST_SCALEFORM_MOVIE:
                 case Hash.REQUEST_SCALEFORM_MOVIE_INSTANCE:
                 case Hash.REQUEST_SCALEFORM_MOVIE_WITH_IGNORE_SUPER_WIDESCREEN:

@@ -1,8 +1,12 @@
-// Stand-in of the game's script API (ScriptHookVDotNet v3): the world, in memory. What is created
-// gets a fresh handle and stays until it is deleted; searches look through what was created.
+// Stand-in of the game's script API (ScriptHookVDotNet v3): the world, in memory. At start it holds
+// the map (Map.txt): the objects that the mod looks up at fixed places, and the interiors it asks
+// about. What is created gets a fresh handle and stays until it is deleted; searches look through
+// the map's objects and what was created alike.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using GTA.Math;
 
@@ -13,6 +17,8 @@ namespace GTA
         internal static readonly List<Entity> entities = new List<Entity>();
         internal static readonly List<Blip> blips = new List<Blip>();
         internal static readonly List<Camera> cameras = new List<Camera>();
+        /// <summary>The map's interiors: each an id and the box it fills, around its centre.</summary>
+        static readonly List<(int id, Vector3 centre, Vector3 size)> interiors = new List<(int, Vector3, Vector3)>();
         static int nextHandle = 1;
 
         internal static int NewHandle() => nextHandle++;
@@ -25,7 +31,29 @@ namespace GTA
             RenderingCamera = null;
             Game.Player = new Player(new Ped(new Model(PedHash.FreemodeMale01), Vector3.Zero, 0f));
             entities.Add(Game.Player.Character);
+            LoadMap();
         }
+
+        /// <summary>Puts the map's objects in the world and notes its interiors.</summary>
+        static void LoadMap()
+        {
+            interiors.Clear();
+            using (var reader = new StreamReader(typeof(World).Assembly.GetManifestResourceStream("Map.txt")))
+                for (string line; (line = reader.ReadLine()) != null;)
+                {
+                    string[] f = line.Split('#')[0].Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (f.Length == 0) continue;
+                    float N(int i) => float.Parse(f[i], CultureInfo.InvariantCulture);
+                    if (f[0] == "interior")
+                        interiors.Add((int.Parse(f[1]), new Vector3(N(2), N(3), N(4)), new Vector3(N(5), N(6), N(7))));
+                    else
+                        entities.Add(new Prop(int.TryParse(f[0], out int hash) ? new Model(hash) : new Model(f[0]), new Vector3(N(1), N(2), N(3)), f.Length > 4 ? N(4) : 0f));
+                }
+        }
+
+        /// <summary>The id of the map's interior that holds the place, else 0.</summary>
+        internal static int InteriorAt(Vector3 p) =>
+            interiors.FirstOrDefault(i => System.Math.Abs(p.X - i.centre.X) <= i.size.X / 2 && System.Math.Abs(p.Y - i.centre.Y) <= i.size.Y / 2 && System.Math.Abs(p.Z - i.centre.Z) <= i.size.Z / 2).id;
 
         static Camera renderingCamera;
         static readonly Camera gameplayCamera = new Camera(Vector3.Zero, Vector3.Zero, 50f);

@@ -43,20 +43,11 @@ namespace LosSantosHeists.Tests
         /// <summary>Ends the missions started: the host's abort runs each script's own clean-up.</summary>
         static void End(Play play) => play.Host.Stop();
 
-        /// <summary>The apartment's map doors: the entrance pair and the bedroom door.</summary>
-        static void PlaceDoors()
-        {
-            foreach (var (model, at) in new[] { ("apa_prop_ss1_mpint_door_l", new Vector3(-778.3578f, 313.5395f, 86.14334f)),
-                ("apa_prop_ss1_mpint_door_r", new Vector3(-776.1967f, 313.5395f, 86.1433f)), ("apa_p_mp_door_mpa", new Vector3(-767.0649f, 333.1606f, 196.2355f)) })
-                if (World.GetNearbyProps(at, 0.5f, new Model(model)).Length == 0) World.CreateProp(new Model(model), at, false, false);
-        }
-
         /// <summary>Enters the owned apartment from its door (state 0 is what entering freemode sets).</summary>
         static Play WalkIn(Play play, int heist)
         {
             LosSantosHeists.scriptSettings.SetValue("HEIST", "Current", heist);
             LosSantosHeists.PLAYER_OWNS_ECLIPSE = true;
-            PlaceDoors();
             if (EclipseTowers.index == -1) EclipseTowers.index = 0;
             play.Run(Goto(Door));
             Assert.True(play.Until(() => EclipseTowers.index == 2, 20000), play.Shown);
@@ -169,7 +160,6 @@ namespace LosSantosHeists.Tests
             LosSantosHeists.PLAYER_OWNS_ECLIPSE = false;
             LosSantosHeists.scriptSettings.SetValue("HEIST", "ECLIPSE_OWN", false);
             Game.Player.Money = 100000;
-            PlaceDoors();
             EclipseTowers.index = 0;
             play.Run(Goto(Door), "wait 100", "press Context", "wait 200");
             Assert.True(play.Saw("do not have enough funds to purchase this apartment"));

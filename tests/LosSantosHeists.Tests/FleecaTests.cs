@@ -41,14 +41,10 @@ namespace LosSantosHeists.Tests
             TalmeraScaleforms.scaleformshowing = false;
         }
 
-        static void MapProps(params (string model, float x, float y, float z)[] props) =>
-            Array.ForEach(props, p => World.CreateProp(new Model(p.model), new Vector3(p.x, p.y, p.z), false, false));
-
         /// <summary>Walks into the owned apartment (the map's doors stand there) and takes the planning board.</summary>
         void AtFleecaBoard(bool prepsDone = false)
         {
             NewPlay();
-            MapProps(("apa_prop_ss1_mpint_door_r", -776.1967f, 313.5395f, 86.1433f), ("apa_p_mp_door_mpa", -767.0649f, 333.1606f, 196.2355f));
             LosSantosHeists.scriptSettings.SetValue("HEIST", "CURRENT", 0); // the Fleeca job is the chosen heist
             LosSantosHeists.scriptSettings.SetValue("CHEATS", "SOPHCHEAT", false);
             LosSantosHeists.PLAYER_OWNS_ECLIPSE = true;
@@ -176,10 +172,6 @@ namespace LosSantosHeists.Tests
         void FinaleToFactory()
         {
             AtFleecaBoard(prepsDone: true);
-            // the bank's vault door and its four CCTV cameras, as the map has them
-            MapProps(("hei_prop_heist_sec_door", -2958.539f, 482.2706f, 15.83594f), ("hei_prop_bank_cctv_01", -2962.285f, 486.5173f, 15.69709f),
-                ("hei_prop_bank_cctv_01", -2959.599f, 476.3153f, 17.89691f), ("hei_prop_bank_cctv_01", -2960.813f, 476.3674f, 17.89693f),
-                ("hei_prop_bank_cctv_02", -2963.91f, 478.8936f, 15.69687f));
             play.Run("press FrontendAccept");
             Until(() => play.Saw("subtitle: Go to ~y~Lester's Factory."));
         }

@@ -163,9 +163,6 @@ namespace LosSantosHeists.Tests
         static Play AtEclipseDoor(int money, bool owned)
         {
             var play = Fresh();
-            // The building's doors are part of the game's map.
-            World.CreateProp(new Model("apa_prop_ss1_mpint_door_l"), new Vector3(-778.3578f, 313.5395f, 86.14334f), false, false);
-            World.CreateProp(new Model("apa_prop_ss1_mpint_door_r"), new Vector3(-776.1967f, 313.5395f, 86.1433f), false, false);
             LSH.PLAYER_OWNS_ECLIPSE = owned;
             EclipseTowers.WALK_IN_CAM = null;
             Game.Player.Money = money;
