@@ -4,7 +4,7 @@
 //   (a player switch has ended, a cutscene lasts no time, a scene or animation has played out,
 //   unless the script has set the scene's phase);
 // - where an animation starts (at the scene's origin) and an entity's offset, computed;
-// - a random number, which is the lowest in its range;
+// - a random number, drawn from the game's chance (Runtime.Chance);
 // - an entity's blip, looked up in the world, and the map's interior at a place or entity;
 // - the requests that hand out a scaleform or scene handle, a camera, a radius blip or a weapon prop;
 // - the controls, which answer from the host's input;
@@ -151,9 +151,9 @@ namespace GTA.Native
                 case Hash.IS_CONTROL_RELEASED:
                     return !Runtime.IsPressed((Control)Int(a[1]));
                 case Hash.GET_RANDOM_INT_IN_RANGE:
-                    return Int(a[0]);
+                    return Int(a[1]) > Int(a[0]) ? Runtime.Chance.Next(Int(a[0]), Int(a[1])) : Int(a[0]);
                 case Hash.GET_RANDOM_FLOAT_IN_RANGE:
-                    return Float(a[0]);
+                    return Float(a[0]) + (float)Runtime.Chance.NextDouble() * (Float(a[1]) - Float(a[0]));
                 case Hash.GET_SCALEFORM_MOVIE_METHOD_RETURN_VALUE_INT:
                     return Runtime.MovieReturnInt;
                 case Hash.GET_PLAYER_SWITCH_STATE:

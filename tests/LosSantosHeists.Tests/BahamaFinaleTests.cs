@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GTA;
@@ -128,7 +129,19 @@ namespace LosSantosHeists.Tests
             return play;
         }
 
-        const string FourRightDigits = "press Attack|wait 100|press Attack|wait 100|press Attack|wait 100|press Attack|wait 100|wait 5200";
+        /// <summary>Presses Attack as the keypad rolls onto a digit: the next one of the code that it drew, or a wrong one.</summary>
+        static void PressDigit(Play play, bool right)
+        {
+            int last = KeyPad_Hacking.ShownDigit, next = KeyPad_Hacking.Code[KeyPad_Hacking.CodeSlot];
+            Assert.True(play.Until(() => { int d = KeyPad_Hacking.ShownDigit; bool hit = d != last && (d == next) == right; last = d; return hit; }, 5000), play.Shown);
+            play.Run("press Attack", "wait 33");
+        }
+
+        static void FourRightDigits(Play play)
+        {
+            for (int i = 0; i < 4; i++) PressDigit(play, true);
+            play.Run("wait 5200");
+        }
 
         [Fact]
         public void KeypadHackEntersTheCodeReachesTwelveAndSkimsTheAccounts()
@@ -136,10 +149,10 @@ namespace LosSantosHeists.Tests
             var play = KeypadHackStarted();
             Assert.True(play.Saw("help: Press ~INPUT_CONTEXT~ to hack the ~g~Keypad"), play.Shown);
 
-            play.Run(FourRightDigits.Split('|'));
+            FourRightDigits(play);
             Assert.Equal(12, KeyPad_Hacking.HackSwitch);
             Assert.False(KeyPad_Hacking.AllowKeyPadHack);
-            Assert.Equal(50000, Bar.take);
+            Assert.InRange(Bar.take, 50000, 99999);
             Assert.True(play.Saw("skimmed the club's accounts"), play.Shown);
         }
 
@@ -156,15 +169,15 @@ namespace LosSantosHeists.Tests
         public void KeypadWrongDigitsCostTheSkimAndThreeLockThePlayerOut()
         {
             var play = KeypadHackStarted();
-            play.Run("wait 500", "press Attack", "wait 33");
+            PressDigit(play, false);
             Assert.Equal(1, KeyPad_Hacking.Strikes);
-            Assert.True(play.Until(() => KeyPad_Hacking.ShownDigit == 0, 5000));
-            play.Run(FourRightDigits.Split('|'));
+            FourRightDigits(play);
             Assert.Equal(12, KeyPad_Hacking.HackSwitch);
             Assert.Equal(0, Bar.take);
 
             play = KeypadHackStarted();
-            play.Run("wait 500", "press Attack", "wait 400", "press Attack", "wait 400", "press Attack", "wait 4200");
+            for (int i = 0; i < 3; i++) PressDigit(play, false);
+            play.Run("wait 4200");
             Assert.Equal(0, KeyPad_Hacking.HackSwitch);
             Assert.Null(KeyPad_Hacking.USB);
             int locked = play.Seen.FindIndex(l => l.Contains("subtitle: The ~g~Keypad ~w~locked you out. Try again."));
@@ -224,20 +237,22 @@ namespace LosSantosHeists.Tests
         }
 
         [Fact]
-        public void TrolleyGrabBagsTenHandfulsOfGoldIntoTheTakeOnce()
+        public void TrolleyGrabBagsTenHandfulsIntoTheTakeOnce()
         {
             var (play, trolly) = TrolleyArmed();
-            Assert.Equal(new Model("ch_prop_gold_trolly_01a"), trolly.Model);
+            Assert.Equal(new Model(FinBahama.rndstringtrolly), trolly.Model);
+            // the loot that the spawner drew
+            var (loot, handful) = new Dictionary<string, (string, int)> { ["Gold"] = ("~y~gold", 60000), ["Cash"] = ("~g~cash", 45000), ["Diamond"] = ("~b~diamonds", 80000) }[FinBahama.trollyblipstring];
             play.Run("press Context", "wait 33");
             Assert.Equal(1, trollygrabs.mainindex);
             Assert.True(play.Until(() => trollygrabs.mainindex == 0, 15000), play.Shown);
-            Assert.Equal(10 * 60000, Bar.take);
+            Assert.Equal(10 * handful, Bar.take);
             Assert.Null(trolly.AttachedBlip);
-            Assert.True(play.Saw("help: Press ~INPUT_CONTEXT~ to grab the ~y~gold"), play.Shown);
+            Assert.True(play.Saw("help: Press ~INPUT_CONTEXT~ to grab the " + loot), play.Shown);
 
             play.Run("press Context", "wait 500");
             Assert.Equal(0, trollygrabs.mainindex);
-            Assert.Equal(10 * 60000, Bar.take);
+            Assert.Equal(10 * handful, Bar.take);
         }
 
         [Fact]

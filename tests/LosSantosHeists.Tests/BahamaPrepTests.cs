@@ -75,13 +75,14 @@ namespace LosSantosHeists.Tests
         {
             StartPrep1();
             See("\"PREP 1 - GETAWAY VEHICLE\"", "\"INCOMING CALL\"", "subtitle: Go to the ~y~Dinghy.", "blip created: #" + P1.DingyBlip.Handle);
-            Assert.True(LosSantosHeists.ON_MISSION && P1.GetawayString == "T20" && P1.Getaway.LockStatus == VehicleLockStatus.Locked);
+            Assert.True(LosSantosHeists.ON_MISSION && P1.Getaway.Exists() && P1.Getaway.LockStatus == VehicleLockStatus.Locked);
         }
 
         [Fact]
         public void Prep1OverTheCarrierToTheLaptopAndDeliveredPaysOutAndSavesPrep1AndTheGetaway()
         {
             StartPrep1();
+            int drawn = P1.GetawayRNG; // the getaway car that the prep drew
             Game.Player.Character.SetIntoVehicle(P1.Dingy, VehicleSeat.Driver);
             play.Run("wait 100", "goto 3095.625 -4809.264 0.24", "wait 1000", "goto 3087.465 -4703.626 9.747", "wait 300",
                 "goto 3086.832 -4698.77 26.28", "wait 300", "goto 3084.0205 -4686.083 26.9446", "wait 300", "press Context", "wait 300");
@@ -101,10 +102,10 @@ namespace LosSantosHeists.Tests
             play.Run("wait 100");
             P1.Getaway.Position = new Vector3(-791.7532f, 334.4463f, 84.7203f);
             Reach(() => P1.MissionProgress == P1.MissionCase.NotOnPrep1);
-            See("subtitle: Protect the ~b~Cargobob", "subtitle: Deliver the ~b~T20 ~w~to your ~y~apartment.");
+            See("subtitle: Protect the ~b~Cargobob", "subtitle: Deliver the ~b~" + P1.GetawayString + " ~w~to your ~y~apartment.");
             Assert.False(play.Saw("PREP FAILED"));
             Ended(10500, "Prep1");
-            Assert.Equal(0, ScriptSettings.Load(IniPath).GetValue("BAHAMA", "GETAWAY", -1));
+            Assert.Equal(drawn, ScriptSettings.Load(IniPath).GetValue("BAHAMA", "GETAWAY", -1));
         }
 
         [Fact]
@@ -114,7 +115,7 @@ namespace LosSantosHeists.Tests
             int dinghyBlip = P1.DingyBlip.Handle;
             P1.Getaway.Explode();
             Reach(() => P1.MissionProgress == P1.MissionCase.NotOnPrep1, 30000);
-            See("\"The T20 was destroyed\"", "blip deleted: #" + dinghyBlip + " ");
+            See("\"The " + P1.GetawayString + " was destroyed\"", "blip deleted: #" + dinghyBlip + " ");
             SentBackToApartment();
             Assert.True(P1.DingyBlip == null && P1.TriggerPrep1 == 0);
             Ended(0, "Prep1");
@@ -230,7 +231,8 @@ namespace LosSantosHeists.Tests
             StartPrep3();
             LanviTec.Scaleforms.TalmeraScaleforms.drawShardSwitch = 0; // as a passed Prep 4 leaves it
             P3.MissionProgress = P3.MissionCase.EnterApart; // the stand-in has no way to try the locked van's door
-            play.Run("wait 100", "goto -107.5373 -9.018099 70.67085", "wait 100", "goto -112.758 -7.552 70.3625", "wait 100", "press Context", "wait 3500");
+            Vector3 key = P3.key.Position; // one of the spots that the prep draws
+            play.Run("wait 100", "goto -107.5373 -9.018099 70.67085", "wait 100", FormattableString.Invariant($"goto {key.X} {key.Y} {key.Z}"), "wait 100", "press Context", "wait 3500");
             Assert.Equal(VehicleLockStatus.Unlocked, P3.van.LockStatus);
             Game.Player.Character.SetIntoVehicle(P3.van, VehicleSeat.Driver);
             play.Run("wait 100");
@@ -306,7 +308,8 @@ namespace LosSantosHeists.Tests
             play.Run("wait 100", "goto 129.3069 -2197.671 5.053207", "wait 100", "goto 134.3954 -2204.097 7.514325", "wait 1200");
             Assert.Equal(5, LosSantosHeists.pedlist.Count(p => p.IsAlive));
             LosSantosHeists.pedlist.ForEach(p => p.Kill());
-            play.Run("wait 100", "goto 140.4421 -2201.944 3.694598", "wait 100", "press Context", "wait 100");
+            Vector3 bag = P4.bag.Position; // one of the spots that the prep draws
+            play.Run("wait 100", FormattableString.Invariant($"goto {bag.X} {bag.Y} {bag.Z}"), "wait 100", "press Context", "wait 100");
             Assert.Equal(3, Game.Player.WantedLevel);
             Game.Player.WantedLevel = 0; // lost them
             play.Run("wait 100", "goto -1372.57 -641.093 27.67537", "wait 100", "press Context", "wait 1200");

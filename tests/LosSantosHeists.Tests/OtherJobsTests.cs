@@ -24,6 +24,7 @@ namespace LosSantosHeists.Tests
         static void StepOut() { Runtime.Trace = false; Game.Player.Character.SetIntoVehicle(null, VehicleSeat.Any); }
 
         static bool Near(Vector3 a, float x, float y, float z) => a.DistanceTo(new Vector3(x, y, z)) < 1f;
+        static string Goto(Vector3 v) => FormattableString.Invariant($"goto {v.X} {v.Y} {v.Z}");
 
         /// <summary>Runs the input (actions separated by ';') and checks that the player was shown each line.</summary>
         static void Step(Play play, string input, params string[] shown)
@@ -79,18 +80,20 @@ namespace LosSantosHeists.Tests
         }
 
         [Fact]
-        public void AgencyTableGrabAddsTheCashStackToTheTake()
+        public void AgencyTableGrabAddsTheStackToTheTake()
         {
             var play = StartAgency();
             play.Run("goto -1064.2 -426.1 35.6", "wait 8000");
             Bar.take = 0;
-            Prop StackAt(float x, float y) => World.GetNearbyProps(new Vector3(x, y, 67.478f), 0.5f, new Model("h4_prop_h4_cash_stack_01a")).SingleOrDefault();
+            // Each spot drew a cash stack or a gold one.
+            Prop StackAt(float x, float y) => World.GetNearbyProps(new Vector3(x, y, 67.478f), 0.5f, new Model("h4_prop_h4_cash_stack_01a"), new Model("h4_prop_h4_gold_stack_01a")).SingleOrDefault();
             Prop stack = StackAt(-1021.03f, -420.791f);
-            Step(play, "goto -1021.03 -420.4 67.478; wait 100", "\"Press ~INPUT_CONTEXT~ to take the ~g~cash\"");
+            bool cash = stack.Model == new Model("h4_prop_h4_cash_stack_01a");
+            Step(play, "goto -1021.03 -420.4 67.478; wait 100", "\"Press ~INPUT_CONTEXT~ to take the " + (cash ? "~g~cash" : "~y~gold") + "\"");
             play.Run("press Context");
             Assert.True(play.Until(() => !stack.Exists(), 20000), play.Shown);
-            // Paid in 13,500 steps as the grab plays (under the stand-in a scene is over at once).
-            Assert.True(Bar.take > 0 && Bar.take % 13500 == 0, "take " + Bar.take);
+            // Paid in steps of 13,500 for cash, 19,000 for gold, as the grab plays.
+            Assert.True(Bar.take > 0 && Bar.take % (cash ? 13500 : 19000) == 0, "take " + Bar.take);
             Assert.NotNull(StackAt(-1023.26f, -421.9165f));
             EndAgency(play);
         }
@@ -143,16 +146,18 @@ namespace LosSantosHeists.Tests
         public void CashEventMarksTheBusinessNearbyAndBreaksInAtItsDoor()
         {
             var play = new Play();
-            play.Run("goto 0 0 0", "wait 100");
+            play.Run("goto 3000 0 0", "wait 100"); // over 2 km from each business
             var cash = StartFreemode(play);
+            play.Run("wait 100"); // the event picks one
+            Vector3 door = cash.locations[cash.RNG];
             LosSantosHeists.ON_MISSION = true;
-            play.Run("goto 700 2800 41", "wait 500");
+            play.Run(Goto(door + new Vector3(60f, 0f, 0f)), "wait 500");
             Assert.False(play.Saw("Counterfeit Cash Business"), "not while another mission runs");
             LosSantosHeists.ON_MISSION = false;
             Step(play, "wait 100", "help: A Counterfeit Cash Business is nearby");
             Assert.Equal("Counterfeit Cash Business", cash.RaidBlip.Name);
             Runtime.Trace = true;
-            Step(play, "goto 636.6358 2785.139 41.03094; wait 3000", "subtitle: Loot the ~g~Washing Machines ~w~for Cash.",
+            Step(play, Goto(door) + "; wait 3000", "subtitle: Loot the ~g~Washing Machines ~w~for Cash.",
                 SetRespawn + "1135.66, -3197.566, -39.68112, 89.1164)"); // death brings the player back inside
             Assert.True(Near(Game.Player.Character.Position, 1136.395f, -3197.646f, -39.67091f), "inside the warehouse");
             LosSantosHeists.Freemode = false;
@@ -171,7 +176,9 @@ namespace LosSantosHeists.Tests
             var play = new Play();
             var cash = StartFreemode(play);
             int bank = MPCash.Bank, rp = LosSantosHeists.CurrentXP;
-            play.Run("goto 700 2800 41", "wait 200", "goto 636.6358 2785.139 41.03094", "wait 3000");
+            play.Run("goto 3000 0 0", "wait 100"); // the event picks a business
+            Vector3 door = cash.locations[cash.RNG];
+            play.Run(Goto(door + new Vector3(60f, 0f, 0f)), "wait 200", Goto(door), "wait 3000");
             GrabDryer(play, "1123.015 -3193.861 -41.37185");
             GrabDryer(play, "1124.885 -3192.2 -41.39572");
             GrabDryer(play, "1123 -3198.5 -41.38998");
@@ -186,10 +193,11 @@ namespace LosSantosHeists.Tests
             Runtime.Trace = true;
             Step(play, "goto 1118.725 -3193.278 -41.37135; wait 3500", ClearRespawn, "subtitle: Leave the Area.");
             Runtime.Trace = false;
-            Assert.True(Near(Game.Player.Character.Position, 636.6358f, 2785.139f, 41.03094f), "back at the door");
+            Assert.True(Near(Game.Player.Character.Position, door.X, door.Y, door.Z), "back at the door");
             Assert.Equal(bank, MPCash.Bank);
-            Step(play, "goto 636 3100 41; wait 1000", "\"You stole $500000\"");
-            Assert.Equal(bank + 500000, MPCash.Bank);
+            Step(play, Goto(door + new Vector3(0f, 300f, 0f)) + "; wait 1000", "\"You stole $");
+            Assert.InRange(MPCash.Bank - bank, 500000, 999999);
+            Assert.True(play.Saw("\"You stole $" + (MPCash.Bank - bank) + "\""), play.Shown);
             Assert.Contains("RP=" + (rp + 5000), File.ReadAllText(Ini));
             LosSantosHeists.Freemode = false;
         });
@@ -210,7 +218,8 @@ namespace LosSantosHeists.Tests
         static void StealStockade(Play play)
         {
             Step(play, "goto -371.59 -123.2 38; wait 100", "subtitle: Search the ~y~area ~w~for the ~b~Stockade.");
-            Step(play, "goto -384 -127 38.3; wait 100", "subtitle: Steal the ~b~Stockade.");
+            Vector3 at = Prep.Stockade.Position; // where the prep drew it
+            Step(play, FormattableString.Invariant($"goto {at.X + 2} {at.Y} {at.Z}; wait 100"), "subtitle: Steal the ~b~Stockade.");
             Game.Player.Character.SetIntoVehicle(Prep.Stockade, VehicleSeat.Driver);
             Step(play, "wait 100", "subtitle: Deliver the ~b~Stockade ~w~to the ~y~Casino.");
         }
@@ -221,7 +230,7 @@ namespace LosSantosHeists.Tests
             var play = StartPrep();
             Step(play, "wait 0", "\"PREP 1 - Bad Deeds\"", "subtitle: Go to ~y~Los Santos Customs.");
             Assert.Equal("Los Santos Customs", Prep.LSCBlip.Name);
-            Assert.True(Near(Prep.Stockade.Position, -386.03f, -127.3f, 38.29113f), "the stockade waits by the garage");
+            Assert.True(Prep.StockadePOS.Take(3).Any(p => Near(Prep.Stockade.Position, p.X, p.Y, p.Z)), "the stockade waits by the garage");
             EndPrep();
         }
 
