@@ -1,8 +1,11 @@
 // Stand-in of the game's script API (ScriptHookVDotNet v3): calling the game's natives.
 // A call is noted and answers default(T) (an empty string for a string), except for:
 // - the natives that tell whether something is loaded, ready or finished: all of it is, at once
-//   (a player switch has ended, a cutscene lasts no time, a scene or animation has played out,
-//   unless the script has set the scene's phase);
+//   (a player switch has ended, a cutscene lasts no time, an entity's animation has played out);
+// - a synchronized scene's phase, which runs from where the script set it (0 at creation) to 1
+//   over 2 s of game time, and wraps while the scene is looped;
+// - a scripted conversation, which plays 3 s a line, then ends (the current line is -1 then);
+// - a help text's time on screen (END_TEXT_COMMAND_DISPLAY_HELP's duration, see UI.Screen);
 // - where an animation starts (at the scene's origin) and an entity's offset, computed;
 // - a random number, drawn from the game's chance (Runtime.Chance);
 // - an entity's blip, looked up in the world, and the map's interior at a place or entity;
@@ -54,7 +57,11 @@ namespace GTA.Native
     {
         static int nextHandle = 1;
         static int cutsceneStart;
-        static readonly Dictionary<int, float> scenePhases = new Dictionary<int, float>();
+        /// <summary>Each scene's phase at a game time, and whether it loops.</summary>
+        static readonly Dictionary<int, (float phase, int at, bool looped)> scenes = new Dictionary<int, (float, int, bool)>();
+        /// <summary>The lines added to the conversation being built; the one playing: its start and its lines.</summary>
+        static int linesAdded, conversationStart, conversationLines;
+        const int SceneMs = 2000, LineMs = 3000;
 
         public static void Call(Hash hash, params InputArgument[] arguments) => Call<object>(hash, arguments);
 
@@ -76,6 +83,23 @@ namespace GTA.Native
         static int Int(InputArgument a) => Convert.ToInt32(a.Value is bool b ? (b ? 1 : 0) : a.Value);
         static float Float(InputArgument a) => Convert.ToSingle(a.Value);
         static Entity EntityOf(InputArgument a) => World.entities.FirstOrDefault(e => e.Handle == Int(a));
+
+        /// <summary>A scene's phase now: 1 for a scene that the stand-in does not know.</summary>
+        static float ScenePhase(int scene)
+        {
+            if (!scenes.TryGetValue(scene, out var s)) return 1f;
+            float phase = s.phase + (float)(Runtime.GameTime - s.at) / SceneMs;
+            return s.looped ? phase % 1f : System.Math.Min(phase, 1f);
+        }
+
+        static void SetScene(int scene, float phase, bool looped) => scenes[scene] = (phase, Runtime.GameTime, looped);
+
+        /// <summary>The line of the conversation that plays now, else -1.</summary>
+        static int CurrentLine()
+        {
+            int line = (Runtime.GameTime - conversationStart) / LineMs;
+            return line < conversationLines ? line : -1;
+        }
 
         static object Answer(Hash hash, InputArgument[] a)
         {
@@ -108,12 +132,36 @@ namespace GTA.Native
                 case Hash.GET_ENTITY_ANIM_CURRENT_TIME:
                     return 1f;
                 case Hash.CREATE_SYNCHRONIZED_SCENE:
+                    SetScene(nextHandle, 0f, false);
                     return nextHandle++;
                 case Hash.SET_SYNCHRONIZED_SCENE_PHASE:
-                    scenePhases[Int(a[0])] = Float(a[1]);
+                    if (scenes.ContainsKey(Int(a[0]))) SetScene(Int(a[0]), Float(a[1]), scenes[Int(a[0])].looped);
+                    return null;
+                case Hash.SET_SYNCHRONIZED_SCENE_LOOPED:
+                    if (scenes.ContainsKey(Int(a[0]))) SetScene(Int(a[0]), ScenePhase(Int(a[0])), Int(a[1]) != 0);
                     return null;
                 case Hash.GET_SYNCHRONIZED_SCENE_PHASE:
-                    return scenePhases.TryGetValue(Int(a[0]), out float phase) ? phase : 1f;
+                    return ScenePhase(Int(a[0]));
+                case Hash.CREATE_NEW_SCRIPTED_CONVERSATION:
+                    linesAdded = 0;
+                    return null;
+                case Hash.ADD_LINE_TO_CONVERSATION:
+                    linesAdded++;
+                    return null;
+                case Hash.START_SCRIPT_CONVERSATION:
+                    conversationStart = Runtime.GameTime;
+                    conversationLines = linesAdded;
+                    return null;
+                case Hash.STOP_SCRIPTED_CONVERSATION:
+                    conversationLines = 0;
+                    return null;
+                case Hash.IS_SCRIPTED_CONVERSATION_ONGOING:
+                    return CurrentLine() >= 0;
+                case Hash.GET_CURRENT_SCRIPTED_CONVERSATION_LINE:
+                    return CurrentLine();
+                case Hash.END_TEXT_COMMAND_DISPLAY_HELP:
+                    UI.Screen.HelpShown(Int(a[3]));
+                    return null;
                 case Hash.GET_BLIP_FROM_ENTITY:
                     return World.blips.FirstOrDefault(b => b.Entity != null && b.Entity.Handle == Int(a[0]));
                 case Hash.ADD_BLIP_FOR_RADIUS:

@@ -7,11 +7,14 @@ namespace GTA.UI
     public static class Screen
     {
         static bool fadedOut;
-        internal static void Reset() => fadedOut = false;
+        static int helpUntil;
+        internal static void Reset() { fadedOut = false; helpUntil = 0; }
 
         public static bool IsFadedOut => fadedOut;
         internal static bool IsFadedIn => !fadedOut;
-        public static bool IsHelpTextDisplayed { get; private set; }
+        /// <summary>True while a help text is on screen: for its duration, or this frame only for -1.</summary>
+        public static bool IsHelpTextDisplayed => Runtime.GameTime < helpUntil;
+        internal static void HelpShown(int duration) => helpUntil = Runtime.GameTime + (duration > 0 ? duration : Runtime.FrameMs);
 
         public static void FadeOut(int time)
         {
@@ -29,7 +32,7 @@ namespace GTA.UI
 
         public static void ShowHelpText(string helpText, int duration = -1, bool beep = true, bool looped = false)
         {
-            IsHelpTextDisplayed = true;
+            HelpShown(duration);
             Runtime.Show("help", helpText);
         }
 

@@ -64,6 +64,7 @@ namespace LosSantosHeists.Tests
                 Assert.Contains(play.Seen, l => l.Contains("blip created") && l.Contains("X:-1381.83 Y:-618 Z:48.76"));
                 Assert.True(play.Saw("subtitle: Go to the ~y~Bahama Mamas Nightclub."), play.Shown);
                 Assert.True(play.Saw("ADD_TEXT_COMPONENT_SUBSTRING_PLAYER_NAME \"TAKE\""), play.Shown);
+                Assert.True(play.Saw("help: Grab your stashed weapons"), play.Shown); // once no other help is on screen
 
                 play.Run("goto -1381.83 -618 48.76", "wait 200");
                 Assert.True(play.Saw("subtitle: Throw BZ Gas in the ~g~Air Vent."), play.Shown);

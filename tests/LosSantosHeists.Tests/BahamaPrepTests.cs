@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading;
 using GTA;
 using GTA.Math;
-using GTA.Native;
 using LanviTec.Heists;
 using NAudio.Wave;
 using Xunit;
@@ -21,8 +20,8 @@ namespace LosSantosHeists.Tests
     /// <summary>
     /// The Bahama Mamas preps, started as the heist board starts them (TriggerPrepN, FORCE_PREP3_START),
     /// the Voltlab hack and a voice line. Where a step waits on something the stand-in can't do (a car
-    /// hooked by the Cargobob, a vehicle driven or flown somewhere, a locked door tried, a scene that
-    /// the stand-in holds at the phase the script set), the test moves it on and says so.
+    /// hooked by the Cargobob, a vehicle driven or flown somewhere, a locked door tried), the test
+    /// moves it on and says so.
     /// </summary>
     public class BahamaPrepTests : IDisposable
     {
@@ -156,7 +155,7 @@ namespace LosSantosHeists.Tests
             play.Run("wait 100", "goto 5308.5645 -5221.63 83.5302", "wait 100");
             Reach(() => P2.MissionProgress == P2.MissionCase.DoVoltlabHack, 5000);
             Anims.SignalBoxIndex = 0;
-            play.Run("wait 100", "goto 5318.483 -5210.0 82.5186", "wait 100", "press Context", "wait 2500");
+            play.Run("wait 100", "goto 5318.483 -5210.0 82.5186", "wait 100", "press Context", "wait 4500");
         }
 
         [Fact]
@@ -202,11 +201,7 @@ namespace LosSantosHeists.Tests
             Reach(() => P2.MissionProgress == P2.MissionCase.LeaveBank, 5000);
             play.Run("goto 5318.198 -5184.65 82.5385", "wait 100");
             Reach(() => P2.MissionProgress == P2.MissionCase.Escape && P2.LSPDCut == 1, 10000);
-            // The police cut starts its shutter scene at phase 0.1, and the stand-in answers a phase the
-            // script set for good: the test plays the scene to its end, as the game would, or the cut
-            // would still run (LSPDCutActive, which CleanUp leaves) after the prep has ended.
-            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, P2.HitButton, 1f);
-            Reach(() => !P2.LSPDCutActive, 5000);
+            Reach(() => !P2.LSPDCutActive, 5000); // the police cut's shutter scene plays out
             play.Run("goto 4000 -4000 80", "wait 100");
             See("subtitle: Escape North Yankton.");
             Reach(() => P2.MissionProgress == P2.MissionCase.NotOnPrep2);

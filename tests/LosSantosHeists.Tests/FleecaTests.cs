@@ -248,7 +248,7 @@ namespace LosSantosHeists.Tests
             Until(() => FleecaDrill.Index == 2, 10000);
             FleecaDrill.drilltemp = 0.55f; // the heat of a long push, which one-frame taps can't build up
             Runtime.Trace = true;
-            play.Run("wait 200");
+            play.Run("wait 1200"); // half the jam clip
             Assert.True(play.Saw("\"drill_straight_fail\""), play.Shown);
             Assert.Equal(2, FleecaDrill.Index);
             Assert.Equal(0f, FleecaDrill.drilltemp);

@@ -56,8 +56,8 @@ namespace LosSantosHeists.Tests
             play.Run(FormattableString.Invariant($"goto {at.X} {at.Y} {at.Z}"), "wait 200");
             Assert.True(play.Saw("help: Press ~INPUT_CONTEXT~ to cut the painting"), play.Shown);
 
-            play.Run("press Context", "wait 300", "press MoveRight", "wait 300", "press MoveDown", "wait 300",
-                "press MoveLeftOnly", "wait 300", "press MoveDownOnly", "wait 1000");
+            play.Run("press Context", "wait 2500", "press MoveRight", "wait 2500", "press MoveDown", "wait 2500",
+                "press MoveLeftOnly", "wait 2500", "press MoveDownOnly", "wait 5000"); // each cut's scene plays out
             Assert.False(play.Saw("error:"), play.Shown);
             Assert.InRange(TalmeraScaleforms.take - take, 300000, 500000);
         }

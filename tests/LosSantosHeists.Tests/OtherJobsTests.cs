@@ -165,9 +165,9 @@ namespace LosSantosHeists.Tests
 
         static void GrabDryer(Play play, string at)
         {
-            play.Run("goto " + at, "wait 100", "press Context", "wait 2500");
+            play.Run("goto " + at, "wait 100", "press Context", "wait 4500"); // the walk up and the scene
             for (int i = 0; i < 6; i++) play.Run("press Attack", "wait 300");
-            play.Run("wait 500");
+            play.Run("wait 2500"); // the exit scene plays out
         }
 
         [Fact]
@@ -188,7 +188,7 @@ namespace LosSantosHeists.Tests
                 dryer.DamagedBy.Add(WeaponHash.Molotov);
             // The way out stays shut until the tape is wiped.
             Step(play, "wait 100; goto 1118.725 -3193.278 -41.37135; wait 500", "subtitle: Find and wipe the CCTV.");
-            play.Run("goto 1120.125 -3196.4 -41.39404", "wait 100", "press Context", "wait 2500");
+            play.Run("goto 1120.125 -3196.4 -41.39404", "wait 100", "press Context", "wait 4500");
             Assert.True(cash.WipeCCTV);
             Runtime.Trace = true;
             Step(play, "goto 1118.725 -3193.278 -41.37135; wait 3500", ClearRespawn, "subtitle: Leave the Area.");
@@ -265,7 +265,7 @@ namespace LosSantosHeists.Tests
             Prep.Stockade.Position = new Vector3(857.499f, -2272.716f, -49.97997f);
             Step(play, "wait 1500", "subtitle: Steal cash from the ~g~crates.");
             foreach (string crate in new[] { "817.504 -2283 -49.99976", "817.3618 -2259.2 -49.99994", "848.0743 -2259 -49.99389" })
-                play.Run("goto " + crate, "wait 100", "press Context", "wait 2500");
+                play.Run("goto " + crate, "wait 100", "press Context", "wait 4500");
             Assert.Equal(3, Prep.cratesLooted);
             Step(play, "goto 822.6874 -2272.772 -49.97987; wait 7000", "~w~looted all the ~g~crates", "subtitle: Lose the Cops.");
             Assert.Equal(3, Game.Player.WantedLevel);
