@@ -138,7 +138,7 @@ namespace GTA.Native
                     if (scenes.ContainsKey(Int(a[0]))) SetScene(Int(a[0]), Float(a[1]), scenes[Int(a[0])].looped);
                     return null;
                 case Hash.SET_SYNCHRONIZED_SCENE_LOOPED:
-                    if (scenes.ContainsKey(Int(a[0]))) SetScene(Int(a[0]), ScenePhase(Int(a[0])), Int(a[1]) != 0);
+                    if (scenes.ContainsKey(Int(a[0]))) SetScene(Int(a[0]), ScenePhase(Int(a[0])), a.Length > 1 && Int(a[1]) != 0);
                     return null;
                 case Hash.GET_SYNCHRONIZED_SCENE_PHASE:
                     return ScenePhase(Int(a[0]));
