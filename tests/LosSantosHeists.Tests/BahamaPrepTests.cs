@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading;
 using GTA;
 using GTA.Math;
-using GTA.Native;
 using LanviTec.Heists;
 using NAudio.Wave;
 using Xunit;
@@ -21,8 +20,8 @@ namespace LosSantosHeists.Tests
     /// <summary>
     /// The Bahama Mamas preps, started as the heist board starts them (TriggerPrepN, FORCE_PREP3_START),
     /// the Voltlab hack and a voice line. Where a step waits on something the stand-in can't do (a car
-    /// hooked by the Cargobob, a vehicle driven or flown somewhere, a locked door tried, a scene that
-    /// the stand-in holds at the phase the script set), the test moves it on and says so.
+    /// hooked by the Cargobob, a vehicle driven or flown somewhere, a locked door tried), the test
+    /// moves it on and says so.
     /// </summary>
     public class BahamaPrepTests : IDisposable
     {
@@ -75,13 +74,14 @@ namespace LosSantosHeists.Tests
         {
             StartPrep1();
             See("\"PREP 1 - GETAWAY VEHICLE\"", "\"INCOMING CALL\"", "subtitle: Go to the ~y~Dinghy.", "blip created: #" + P1.DingyBlip.Handle);
-            Assert.True(LosSantosHeists.ON_MISSION && P1.GetawayString == "T20" && P1.Getaway.LockStatus == VehicleLockStatus.Locked);
+            Assert.True(LosSantosHeists.ON_MISSION && P1.Getaway.Exists() && P1.Getaway.LockStatus == VehicleLockStatus.Locked);
         }
 
         [Fact]
         public void Prep1OverTheCarrierToTheLaptopAndDeliveredPaysOutAndSavesPrep1AndTheGetaway()
         {
             StartPrep1();
+            int drawn = P1.GetawayRNG; // the getaway car that the prep drew
             Game.Player.Character.SetIntoVehicle(P1.Dingy, VehicleSeat.Driver);
             play.Run("wait 100", "goto 3095.625 -4809.264 0.24", "wait 1000", "goto 3087.465 -4703.626 9.747", "wait 300",
                 "goto 3086.832 -4698.77 26.28", "wait 300", "goto 3084.0205 -4686.083 26.9446", "wait 300", "press Context", "wait 300");
@@ -101,10 +101,10 @@ namespace LosSantosHeists.Tests
             play.Run("wait 100");
             P1.Getaway.Position = new Vector3(-791.7532f, 334.4463f, 84.7203f);
             Reach(() => P1.MissionProgress == P1.MissionCase.NotOnPrep1);
-            See("subtitle: Protect the ~b~Cargobob", "subtitle: Deliver the ~b~T20 ~w~to your ~y~apartment.");
+            See("subtitle: Protect the ~b~Cargobob", "subtitle: Deliver the ~b~" + P1.GetawayString + " ~w~to your ~y~apartment.");
             Assert.False(play.Saw("PREP FAILED"));
             Ended(10500, "Prep1");
-            Assert.Equal(0, ScriptSettings.Load(IniPath).GetValue("BAHAMA", "GETAWAY", -1));
+            Assert.Equal(drawn, ScriptSettings.Load(IniPath).GetValue("BAHAMA", "GETAWAY", -1));
         }
 
         [Fact]
@@ -114,7 +114,7 @@ namespace LosSantosHeists.Tests
             int dinghyBlip = P1.DingyBlip.Handle;
             P1.Getaway.Explode();
             Reach(() => P1.MissionProgress == P1.MissionCase.NotOnPrep1, 30000);
-            See("\"The T20 was destroyed\"", "blip deleted: #" + dinghyBlip + " ");
+            See("\"The " + P1.GetawayString + " was destroyed\"", "blip deleted: #" + dinghyBlip + " ");
             SentBackToApartment();
             Assert.True(P1.DingyBlip == null && P1.TriggerPrep1 == 0);
             Ended(0, "Prep1");
@@ -155,7 +155,7 @@ namespace LosSantosHeists.Tests
             play.Run("wait 100", "goto 5308.5645 -5221.63 83.5302", "wait 100");
             Reach(() => P2.MissionProgress == P2.MissionCase.DoVoltlabHack, 5000);
             Anims.SignalBoxIndex = 0;
-            play.Run("wait 100", "goto 5318.483 -5210.0 82.5186", "wait 100", "press Context", "wait 2500");
+            play.Run("wait 100", "goto 5318.483 -5210.0 82.5186", "wait 100", "press Context", "wait 4500");
         }
 
         [Fact]
@@ -201,11 +201,7 @@ namespace LosSantosHeists.Tests
             Reach(() => P2.MissionProgress == P2.MissionCase.LeaveBank, 5000);
             play.Run("goto 5318.198 -5184.65 82.5385", "wait 100");
             Reach(() => P2.MissionProgress == P2.MissionCase.Escape && P2.LSPDCut == 1, 10000);
-            // The police cut starts its shutter scene at phase 0.1, and the stand-in answers a phase the
-            // script set for good: the test plays the scene to its end, as the game would, or the cut
-            // would still run (LSPDCutActive, which CleanUp leaves) after the prep has ended.
-            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, P2.HitButton, 1f);
-            Reach(() => !P2.LSPDCutActive, 5000);
+            Reach(() => !P2.LSPDCutActive, 5000); // the police cut's shutter scene plays out
             play.Run("goto 4000 -4000 80", "wait 100");
             See("subtitle: Escape North Yankton.");
             Reach(() => P2.MissionProgress == P2.MissionCase.NotOnPrep2);
@@ -230,7 +226,8 @@ namespace LosSantosHeists.Tests
             StartPrep3();
             LanviTec.Scaleforms.TalmeraScaleforms.drawShardSwitch = 0; // as a passed Prep 4 leaves it
             P3.MissionProgress = P3.MissionCase.EnterApart; // the stand-in has no way to try the locked van's door
-            play.Run("wait 100", "goto -107.5373 -9.018099 70.67085", "wait 100", "goto -112.758 -7.552 70.3625", "wait 100", "press Context", "wait 3500");
+            Vector3 key = P3.key.Position; // one of the spots that the prep draws
+            play.Run("wait 100", "goto -107.5373 -9.018099 70.67085", "wait 100", FormattableString.Invariant($"goto {key.X} {key.Y} {key.Z}"), "wait 100", "press Context", "wait 3500");
             Assert.Equal(VehicleLockStatus.Unlocked, P3.van.LockStatus);
             Game.Player.Character.SetIntoVehicle(P3.van, VehicleSeat.Driver);
             play.Run("wait 100");
@@ -306,7 +303,8 @@ namespace LosSantosHeists.Tests
             play.Run("wait 100", "goto 129.3069 -2197.671 5.053207", "wait 100", "goto 134.3954 -2204.097 7.514325", "wait 1200");
             Assert.Equal(5, LosSantosHeists.pedlist.Count(p => p.IsAlive));
             LosSantosHeists.pedlist.ForEach(p => p.Kill());
-            play.Run("wait 100", "goto 140.4421 -2201.944 3.694598", "wait 100", "press Context", "wait 100");
+            Vector3 bag = P4.bag.Position; // one of the spots that the prep draws
+            play.Run("wait 100", FormattableString.Invariant($"goto {bag.X} {bag.Y} {bag.Z}"), "wait 100", "press Context", "wait 100");
             Assert.Equal(3, Game.Player.WantedLevel);
             Game.Player.WantedLevel = 0; // lost them
             play.Run("wait 100", "goto -1372.57 -641.093 27.67537", "wait 100", "press Context", "wait 1200");
