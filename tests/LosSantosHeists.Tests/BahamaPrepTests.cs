@@ -51,6 +51,7 @@ namespace LosSantosHeists.Tests
             Assert.True(play.Until(() => cond() || (realTime && Sleep()), maxMs), play.Shown);
         static bool Sleep() { Thread.Sleep(2); return false; }
 
+        static string At(Vector3 p) => FormattableString.Invariant($"goto {p.X} {p.Y} {p.Z}");
         void See(params string[] texts) { foreach (string t in texts) Assert.True(play.Saw(t), "not shown: " + t + "\n" + play.Shown); }
         void NoErrors() => Assert.False(play.Saw("error:"), string.Join("\n", play.Seen.Where(l => l.Contains("error:"))));
 
@@ -82,24 +83,20 @@ namespace LosSantosHeists.Tests
         {
             StartPrep1();
             int drawn = P1.GetawayRNG; // the getaway car that the prep drew
-            Game.Player.Character.SetIntoVehicle(P1.Dingy, VehicleSeat.Driver);
-            play.Run("wait 100", "goto 3095.625 -4809.264 0.24", "wait 1000", "goto 3087.465 -4703.626 9.747", "wait 300",
+            play.Run(At(P1.Dingy.Position), "wait 100", "press Enter", "wait 100", "goto 3095.625 -4809.264 0.24", "wait 1000", "press Enter", "wait 100", "goto 3087.465 -4703.626 9.747", "wait 300",
                 "goto 3086.832 -4698.77 26.28", "wait 300", "goto 3084.0205 -4686.083 26.9446", "wait 300", "press Context", "wait 300");
             See("subtitle: Go to the ~y~Aircraft Carrier.", "subtitle: Go to the ~y~top floor.", "subtitle: Take the ~y~stairs ~w~to the main deck.",
                 "subtitle: Hack the ~g~laptop ~w~to disable the air defenses.", "help: Press ~INPUT_CONTEXT~ to hack the Laptop");
             Assert.True(P1.PCHackAnim >= 1 && P1.USB != null); // the hack has begun
             NoErrors();
-            // The stand-in never reports the car hooked.
+            // The pilot flies the Cargobob onto the car itself, so its magnet, 7 m below, never comes within the 5 m of the grab.
             LosSantosHeists.scriptSettings.SetValue("BAHAMA", "GETAWAY", 9);
             P1.MissionProgress = P1.MissionCase.ProtectCargobob;
             play.Run("wait 100");
             P1.MissionProgress = P1.MissionCase.Drop;
-            P1.Cargobob.Position = new Vector3(1260f, -3320f, 30f); // over the drop point
             P1.Dingy.Explode(); // no longer needed once on the main deck
-            play.Run("wait 300");
-            Game.Player.Character.SetIntoVehicle(P1.Getaway, VehicleSeat.Driver);
-            play.Run("wait 100");
-            P1.Getaway.Position = new Vector3(-791.7532f, 334.4463f, 84.7203f);
+            Reach(() => P1.MissionProgress == P1.MissionCase.Deliver, 30000); // the Cargobob flies to the drop point
+            play.Run(At(P1.Getaway.Position), "wait 100", "press Enter", "wait 100", "goto -791.7532 334.4463 84.7203");
             Reach(() => P1.MissionProgress == P1.MissionCase.NotOnPrep1);
             See("subtitle: Protect the ~b~Cargobob", "subtitle: Deliver the ~b~" + P1.GetawayString + " ~w~to your ~y~apartment.");
             Assert.False(play.Saw("PREP FAILED"));
@@ -225,16 +222,14 @@ namespace LosSantosHeists.Tests
         {
             StartPrep3();
             LanviTec.Scaleforms.TalmeraScaleforms.drawShardSwitch = 0; // as a passed Prep 4 leaves it
-            P3.MissionProgress = P3.MissionCase.EnterApart; // the stand-in has no way to try the locked van's door
+            play.Run(At(P3.van.Position), "wait 100", "press Enter", "wait 100"); // the van is locked
+            Assert.Equal(P3.MissionCase.EnterApart, P3.MissionProgress);
             Vector3 key = P3.key.Position; // one of the spots that the prep draws
             play.Run("wait 100", "goto -107.5373 -9.018099 70.67085", "wait 100", FormattableString.Invariant($"goto {key.X} {key.Y} {key.Z}"), "wait 100", "press Context", "wait 3500");
             Assert.Equal(VehicleLockStatus.Unlocked, P3.van.LockStatus);
-            Game.Player.Character.SetIntoVehicle(P3.van, VehicleSeat.Driver);
-            play.Run("wait 100");
+            play.Run(At(P3.van.Position), "wait 100", "press Enter", "wait 100");
             Assert.Equal(3, Game.Player.WantedLevel);
-            Game.Player.WantedLevel = 0; // lost them
-            play.Run("wait 100");
-            P3.van.Position = new Vector3(-270.812f, 281.3745f, 89.23996f);
+            play.Run("goto -270.812 281.3745 89.23996", "wait 10500"); // the garage, over 300 m from where the cops were called: they give up
             Reach(() => P3.MissionProgress == P3.MissionCase.TakeOut, 20000);
             Assert.Equal(6, LosSantosHeists.pedlist.Count(p => p.IsAlive));
             LosSantosHeists.pedlist.ForEach(p => p.Kill());
@@ -306,8 +301,9 @@ namespace LosSantosHeists.Tests
             Vector3 bag = P4.bag.Position; // one of the spots that the prep draws
             play.Run("wait 100", FormattableString.Invariant($"goto {bag.X} {bag.Y} {bag.Z}"), "wait 100", "press Context", "wait 100");
             Assert.Equal(3, Game.Player.WantedLevel);
-            Game.Player.WantedLevel = 0; // lost them
-            play.Run("wait 100", "goto -1372.57 -641.093 27.67537", "wait 100", "press Context", "wait 1200");
+            play.Run("wait 100", "goto -1372.57 -641.093 27.67537", "wait 10500"); // far from where the cops were called: they give up
+            Assert.Equal(0, Game.Player.WantedLevel);
+            play.Run("press Context", "wait 1200");
             Reach(() => P4.MissionProgress == P4.MissionCase.LeaveArea, 5000);
             play.Run("wait 100", "goto -1000 -641 27", "wait 100");
             Reach(() => P4.MissionProgress == P4.MissionCase.NotOnPrep3Loud, 30000);

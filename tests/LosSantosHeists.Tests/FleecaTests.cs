@@ -284,13 +284,11 @@ namespace LosSantosHeists.Tests
         [Fact]
         public void FinalePassedUnderEightMinutesPaysTheEliteTakeAndResetsTheFleecaProgress()
         {
-            NewPlay();
-            LosSantosHeists.FleecaScopeOut = LosSantosHeists.FleecaKuruma = true;
-            TalmeraScaleforms.EliteMin = 0;
+            FinaleToEscape();
             int bank = MPCash.Bank, rp = LosSantosHeists.CurrentXP;
-            // The Cargobob can't lift the Kuruma under the stand-in (IS_VEHICLE_ATTACHED_TO_CARGOBOB
-            // answers false): the job goes on from the end of its closing cutscene.
-            FleecaFin.MissionProgress = FleecaFin.MissionCase.Pass;
+            GetIn(FleecaFin.Kuruma);
+            play.Run("goto -2695.24 2381.744 25.6", "wait 100"); // under the waiting Cargobob, which hooks the Kuruma
+            Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.Cut, 10000);
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.NotOnFleecaFin);
             Assert.True(play.Saw("\"ELITE CHALLENGE\"") && play.Saw("\"PASSED\""), play.Shown);
             Assert.Equal((bank + 650000, rp + 15000), (MPCash.Bank, LosSantosHeists.CurrentXP));

@@ -220,8 +220,7 @@ namespace LosSantosHeists.Tests
             Step(play, "goto -371.59 -123.2 38; wait 100", "subtitle: Search the ~y~area ~w~for the ~b~Stockade.");
             Vector3 at = Prep.Stockade.Position; // where the prep drew it
             Step(play, FormattableString.Invariant($"goto {at.X + 2} {at.Y} {at.Z}; wait 100"), "subtitle: Steal the ~b~Stockade.");
-            Game.Player.Character.SetIntoVehicle(Prep.Stockade, VehicleSeat.Driver);
-            Step(play, "wait 100", "subtitle: Deliver the ~b~Stockade ~w~to the ~y~Casino.");
+            Step(play, "press Enter; wait 100", "subtitle: Deliver the ~b~Stockade ~w~to the ~y~Casino.");
         }
 
         [Fact]
@@ -259,18 +258,15 @@ namespace LosSantosHeists.Tests
             var play = StartPrep();
             StealStockade(play);
             Runtime.Trace = true;
-            Prep.Stockade.Position = new Vector3(992.7562f, -61.74032f, 74.56721f);
-            Step(play, "wait 2000", "subtitle: Pull up to the ~y~loading bay.", SetRespawn + "873.3304, -2273.992, -49, 86.89696)");
+            Step(play, "goto 992.7562 -61.74032 74.56721; wait 2000", "subtitle: Pull up to the ~y~loading bay.", SetRespawn + "873.3304, -2273.992, -49, 86.89696)");
             Runtime.Trace = false;
-            Prep.Stockade.Position = new Vector3(857.499f, -2272.716f, -49.97997f);
-            Step(play, "wait 1500", "subtitle: Steal cash from the ~g~crates.");
+            Step(play, "goto 857.499 -2272.716 -49.97997; wait 1500; press Enter; wait 100", "subtitle: Steal cash from the ~g~crates.");
             foreach (string crate in new[] { "817.504 -2283 -49.99976", "817.3618 -2259.2 -49.99994", "848.0743 -2259 -49.99389" })
                 play.Run("goto " + crate, "wait 100", "press Context", "wait 4500");
             Assert.Equal(3, Prep.cratesLooted);
             Step(play, "goto 822.6874 -2272.772 -49.97987; wait 7000", "~w~looted all the ~g~crates", "subtitle: Lose the Cops.");
             Assert.Equal(3, Game.Player.WantedLevel);
-            Game.Player.WantedLevel = 0;
-            Step(play, "wait 11000", "\"Prep Complete\"");
+            Step(play, "goto 822.6874 -1872.772 -49.97987; wait 11000", "\"Prep Complete\""); // 400 m from where the cops were called
             Assert.Equal(Prep.MissionProgress.PassShard, Prep.Progress);
             EndPrep();
         }
@@ -316,8 +312,7 @@ namespace LosSantosHeists.Tests
             play.Run("wait 200");
             Assert.False(play.Saw("error:"), play.Shown);
             Assert.Equal(4, PrisonBreakPlane.MissionCase);
-            Game.Player.Character.SetIntoVehicle(PrisonBreakPlane.Velum, VehicleSeat.Driver);
-            Step(play, "wait 100", "subtitle: Deliver the ~b~Velum ~w~to the ~y~hangar.");
+            Step(play, Goto(PrisonBreakPlane.Velum.Position) + "; wait 100; press Enter; wait 100", "subtitle: Deliver the ~b~Velum ~w~to the ~y~hangar.");
             Runtime.Trace = true;
             play.Run("goto 962 -2950 13", "wait 6000");
             Assert.Equal(-1, PrisonBreakPlane.MissionCase); // the cutscene over, idle again
