@@ -1,14 +1,18 @@
 // Stand-in of the game's script API (ScriptHookVDotNet v3): calling the game's natives.
 // A call is noted and answers default(T) (an empty string for a string), except for:
 // - the natives that tell whether something is loaded, ready or finished: all of it is, at once
-//   (a player switch has ended, a cutscene lasts no time, a scene or animation has played out,
-//   unless the script has set the scene's phase);
+//   (a player switch has ended, a cutscene lasts no time, an entity's animation has played out);
+// - a synchronized scene's phase, which runs from where the script set it (0 at creation) to 1
+//   over 2 s of game time, and wraps while the scene is looped;
+// - a scripted conversation, which plays 3 s a line, then ends (the current line is -1 then);
+// - a help text's time on screen (END_TEXT_COMMAND_DISPLAY_HELP's duration, see UI.Screen);
 // - where an animation starts (at the scene's origin) and an entity's offset, computed;
-// - a random number, which is the lowest in its range;
-// - an entity's blip, looked up in the world;
+// - a random number, drawn from the game's chance (Runtime.Chance);
+// - an entity's blip, looked up in the world, and the map's interior at a place or entity;
+// - a heli task, which moves the pilot (World.Step), and the cargobob's attach and its check;
 // - the requests that hand out a scaleform or scene handle, a camera, a radius blip or a weapon prop;
 // - the controls, which answer from the host's input;
-// - the int that a movie's method returns, which the game's movie works out: Runtime.MovieReturnInt;
+// - the int that a movie's method returns: what the player picks there (the input's select N);
 // - the player's thrown weapons where they lie, and what a ped sees in front of it: Combat;
 // - the text and scaleform natives, which are also printed.
 using System;
@@ -55,7 +59,11 @@ namespace GTA.Native
     {
         static int nextHandle = 1;
         static int cutsceneStart;
-        static readonly Dictionary<int, float> scenePhases = new Dictionary<int, float>();
+        /// <summary>Each scene's phase at a game time, and whether it loops.</summary>
+        static readonly Dictionary<int, (float phase, int at, bool looped)> scenes = new Dictionary<int, (float, int, bool)>();
+        /// <summary>The lines added to the conversation being built; the one playing: its start and its lines.</summary>
+        static int linesAdded, conversationStart, conversationLines;
+        const int SceneMs = 2000, LineMs = 3000;
 
         public static void Call(Hash hash, params InputArgument[] arguments) => Call<object>(hash, arguments);
 
@@ -76,6 +84,24 @@ namespace GTA.Native
 
         static int Int(InputArgument a) => Convert.ToInt32(a.Value is bool b ? (b ? 1 : 0) : a.Value);
         static float Float(InputArgument a) => Convert.ToSingle(a.Value);
+        static Entity EntityOf(InputArgument a) => World.entities.FirstOrDefault(e => e.Handle == Int(a));
+
+        /// <summary>A scene's phase now: 1 for a scene that the stand-in does not know.</summary>
+        static float ScenePhase(int scene)
+        {
+            if (!scenes.TryGetValue(scene, out var s)) return 1f;
+            float phase = s.phase + (float)(Runtime.GameTime - s.at) / SceneMs;
+            return s.looped ? phase % 1f : System.Math.Min(phase, 1f);
+        }
+
+        static void SetScene(int scene, float phase, bool looped) => scenes[scene] = (phase, Runtime.GameTime, looped);
+
+        /// <summary>The line of the conversation that plays now, else -1.</summary>
+        static int CurrentLine()
+        {
+            int line = (Runtime.GameTime - conversationStart) / LineMs;
+            return line < conversationLines ? line : -1;
+        }
 
         static object Answer(Hash hash, InputArgument[] a)
         {
@@ -108,12 +134,45 @@ namespace GTA.Native
                 case Hash.GET_ENTITY_ANIM_CURRENT_TIME:
                     return 1f;
                 case Hash.CREATE_SYNCHRONIZED_SCENE:
+                    SetScene(nextHandle, 0f, false);
                     return nextHandle++;
                 case Hash.SET_SYNCHRONIZED_SCENE_PHASE:
-                    scenePhases[Int(a[0])] = Float(a[1]);
+                    if (scenes.ContainsKey(Int(a[0]))) SetScene(Int(a[0]), Float(a[1]), scenes[Int(a[0])].looped);
+                    return null;
+                case Hash.SET_SYNCHRONIZED_SCENE_LOOPED:
+                    if (scenes.ContainsKey(Int(a[0]))) SetScene(Int(a[0]), ScenePhase(Int(a[0])), a.Length > 1 && Int(a[1]) != 0);
                     return null;
                 case Hash.GET_SYNCHRONIZED_SCENE_PHASE:
-                    return scenePhases.TryGetValue(Int(a[0]), out float phase) ? phase : 1f;
+                    return ScenePhase(Int(a[0]));
+                case Hash.TASK_HELI_MISSION:
+                    Vector3 heliTarget = new Vector3(Float(a[4]), Float(a[5]), Float(a[6]));
+                    (World.entities.FirstOrDefault(e => e.Handle == Int(a[0])) as Ped)?.Go(() => heliTarget, Float(a[8]));
+                    return null;
+                case Hash.ATTACH_ENTITY_TO_CARGOBOB:
+                    (World.entities.FirstOrDefault(e => e.Handle == Int(a[0])) as Vehicle)?.Hook(World.entities.FirstOrDefault(e => e.Handle == Int(a[1])) as Vehicle);
+                    return null;
+                case Hash.IS_VEHICLE_ATTACHED_TO_CARGOBOB:
+                    return (World.entities.FirstOrDefault(e => e.Handle == Int(a[0])) as Vehicle)?.Hooked?.Handle == Int(a[1]);
+                case Hash.CREATE_NEW_SCRIPTED_CONVERSATION:
+                    linesAdded = 0;
+                    return null;
+                case Hash.ADD_LINE_TO_CONVERSATION:
+                    linesAdded++;
+                    return null;
+                case Hash.START_SCRIPT_CONVERSATION:
+                    conversationStart = Runtime.GameTime;
+                    conversationLines = linesAdded;
+                    return null;
+                case Hash.STOP_SCRIPTED_CONVERSATION:
+                    conversationLines = 0;
+                    return null;
+                case Hash.IS_SCRIPTED_CONVERSATION_ONGOING:
+                    return CurrentLine() >= 0;
+                case Hash.GET_CURRENT_SCRIPTED_CONVERSATION_LINE:
+                    return CurrentLine();
+                case Hash.END_TEXT_COMMAND_DISPLAY_HELP:
+                    UI.Screen.HelpShown(Int(a[3]));
+                    return null;
                 case Hash.GET_BLIP_FROM_ENTITY:
                     return World.blips.FirstOrDefault(b => b.Entity != null && b.Entity.Handle == Int(a[0]));
                 case Hash.ADD_BLIP_FOR_RADIUS:
@@ -125,8 +184,12 @@ namespace GTA.Native
                 case Hash.GET_ANIM_INITIAL_OFFSET_ROTATION:
                     return new Vector3(Float(a[5]), Float(a[6]), Float(a[7]));
                 case Hash.GET_OFFSET_FROM_ENTITY_IN_WORLD_COORDS:
-                    Entity entity = World.entities.FirstOrDefault(e => e.Handle == Int(a[0]));
-                    return entity?.GetOffsetPosition(new Vector3(Float(a[1]), Float(a[2]), Float(a[3]))) ?? Vector3.Zero;
+                    return EntityOf(a[0])?.GetOffsetPosition(new Vector3(Float(a[1]), Float(a[2]), Float(a[3]))) ?? Vector3.Zero;
+                case Hash.GET_INTERIOR_AT_COORDS:
+                    return World.InteriorAt(new Vector3(Float(a[0]), Float(a[1]), Float(a[2])));
+                case Hash.GET_INTERIOR_FROM_ENTITY:
+                    Entity entity = EntityOf(a[0]);
+                    return entity != null ? World.InteriorAt(entity.Position) : 0;
                 case Hash.REQUEST_SCALEFORM_MOVIE:
                 case Hash.REQUEST_SCALEFORM_MOVIE_INSTANCE:
                 case Hash.REQUEST_SCALEFORM_MOVIE_WITH_IGNORE_SUPER_WIDESCREEN:
@@ -147,9 +210,9 @@ namespace GTA.Native
                 case Hash.IS_CONTROL_RELEASED:
                     return !Runtime.IsPressed((Control)Int(a[1]));
                 case Hash.GET_RANDOM_INT_IN_RANGE:
-                    return Int(a[0]);
+                    return Int(a[1]) > Int(a[0]) ? Runtime.Chance.Next(Int(a[0]), Int(a[1])) : Int(a[0]);
                 case Hash.GET_RANDOM_FLOAT_IN_RANGE:
-                    return Float(a[0]);
+                    return Float(a[0]) + (float)Runtime.Chance.NextDouble() * (Float(a[1]) - Float(a[0]));
                 case Hash.GET_SCALEFORM_MOVIE_METHOD_RETURN_VALUE_INT:
                     return Runtime.MovieReturnInt;
                 case Hash.GET_PLAYER_SWITCH_STATE:

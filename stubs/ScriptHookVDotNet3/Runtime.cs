@@ -1,6 +1,6 @@
 // Stand-in of the game's script API (ScriptHookVDotNet v3): the game's side that the host
-// example drives. The clock, the input that falls due (and, after it, the player's attack: Combat),
-// and the lines a player would see.
+// example drives. The clock, the input that falls due (and, after it, the world's step and the
+// player's attack: World.Step, Combat), and the lines a player would see.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -83,7 +83,7 @@ namespace GTA
                 if (verb == "goto")
                 {
                     string[] xyz = arg.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-                    Game.Player.Character.Position = new Math.Vector3(ParseFloat(xyz[0]), ParseFloat(xyz[1]), ParseFloat(xyz[2]));
+                    ((Entity)Game.Player.Character.CurrentVehicle ?? Game.Player.Character).Position = new Math.Vector3(ParseFloat(xyz[0]), ParseFloat(xyz[1]), ParseFloat(xyz[2]));
                 }
                 else if (verb == "press" || verb == "hold")
                 {
@@ -105,6 +105,7 @@ namespace GTA
                     KeyEvent?.Invoke(k, true);
                 }
             }
+            World.Step();
             Combat.Step();
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GTA;
@@ -20,6 +21,7 @@ namespace LosSantosHeists.Tests
         static Play StartFinale()
         {
             FinBahama.MissionProgress = Stage.NotOnFinLoud;
+            Bar.CAN_DRAW_TAKE = false; // as an earlier heist may have left it
             var play = new Play();
             play.Run("goto 0 0 0", "wait 33");
             trollygrabs.AddDuffel();
@@ -63,6 +65,7 @@ namespace LosSantosHeists.Tests
                 Assert.Contains(play.Seen, l => l.Contains("blip created") && l.Contains("X:-1381.83 Y:-618 Z:48.76"));
                 Assert.True(play.Saw("subtitle: Go to the ~y~Bahama Mamas Nightclub."), play.Shown);
                 Assert.True(play.Saw("ADD_TEXT_COMPONENT_SUBSTRING_PLAYER_NAME \"TAKE\""), play.Shown);
+                Assert.True(play.Saw("help: Grab your stashed weapons"), play.Shown); // once no other help is on screen
 
                 play.Run("goto -1381.83 -618 48.76", "wait 200");
                 Assert.True(play.Saw("subtitle: Throw BZ Gas in the ~g~Air Vent."), play.Shown);
@@ -101,8 +104,7 @@ namespace LosSantosHeists.Tests
 
                 Assert.True(play.Saw("\"ACTUAL TAKE\"") && play.Saw("ADD_TEXT_COMPONENT_FORMATTED_INTEGER 1000000"), play.Shown);
                 Assert.True(play.Saw("ADD_TEXT_COMPONENT_FORMATTED_INTEGER 1050000") && play.Saw("\"Total Cash Earned\""), play.Shown);
-                // CelebCut3 banks the take once more, as the passed screen left it: less the 50,000 cut.
-                Assert.Equal(bank + 1050000 + 950000, MPCash.Bank);
+                Assert.Equal(bank + 1050000, MPCash.Bank); // banked once
                 Assert.Equal(0, Bar.take);
                 Assert.Equal(0, FinBahama.TriggerBahamaFinLoud);
                 var saved = ScriptSettings.Load("scripts/LosSantosHeists.ini");
@@ -110,6 +112,31 @@ namespace LosSantosHeists.Tests
                 Assert.Equal(69, saved.GetValue("HEIST", "CURRENT", 0));
                 Assert.Equal("F10", saved.GetValue("HEIST", "MENUKEY", ""));
                 Assert.False(play.Saw("error:"), play.Shown);
+            }
+            finally
+            {
+                EndFinale(play);
+                File.WriteAllText("scripts/LosSantosHeists.ini", ini);
+            }
+        }
+
+        [Fact]
+        public void FinaleUnderTheEliteTimePaysTheWallTotalOnceAndTheWallShowsTheElitePassed()
+        {
+            LanviTec.Scaleforms.TalmeraScaleforms.EliteMin = 9; // the time a first finale left
+            var play = StartFinale();
+            string ini = File.ReadAllText("scripts/LosSantosHeists.ini");
+            try
+            {
+                Bar.take = 3550000;
+                int bank = MPCash.Bank;
+                FinBahama.MissionProgress = Stage.Deliver; // as in the test above
+                play.Run("goto 1739.817 3284.7 40.14", "wait 100");
+                Assert.True(play.Until(() => FinBahama.MissionProgress == Stage.NotOnFinLoud, 120000), play.Shown);
+
+                Assert.True(play.Saw("\"ELITE CHALLENGE\"") && play.Saw("ADD_TEXT_COMPONENT_FORMATTED_INTEGER 3600000"), play.Shown);
+                Assert.True(play.Saw("\"~g~Passed\"") && !play.Saw("\"~r~Failed\""), play.Shown);
+                Assert.Equal(bank + 3600000, MPCash.Bank);
             }
             finally
             {
@@ -131,7 +158,19 @@ namespace LosSantosHeists.Tests
             return play;
         }
 
-        const string FourRightDigits = "press Attack|wait 100|press Attack|wait 100|press Attack|wait 100|press Attack|wait 100|wait 5200";
+        /// <summary>Presses Attack as the keypad rolls onto a digit: the next one of the code that it drew, or a wrong one.</summary>
+        static void PressDigit(Play play, bool right)
+        {
+            int last = KeyPad_Hacking.ShownDigit, next = KeyPad_Hacking.Code[KeyPad_Hacking.CodeSlot];
+            Assert.True(play.Until(() => { int d = KeyPad_Hacking.ShownDigit; bool hit = d != last && (d == next) == right; last = d; return hit; }, 5000), play.Shown);
+            play.Run("press Attack", "wait 33");
+        }
+
+        static void FourRightDigits(Play play)
+        {
+            for (int i = 0; i < 4; i++) PressDigit(play, true);
+            play.Run("wait 5200");
+        }
 
         [Fact]
         public void KeypadHackEntersTheCodeReachesTwelveAndSkimsTheAccounts()
@@ -139,10 +178,10 @@ namespace LosSantosHeists.Tests
             var play = KeypadHackStarted();
             Assert.True(play.Saw("help: Press ~INPUT_CONTEXT~ to hack the ~g~Keypad"), play.Shown);
 
-            play.Run(FourRightDigits.Split('|'));
+            FourRightDigits(play);
             Assert.Equal(12, KeyPad_Hacking.HackSwitch);
             Assert.False(KeyPad_Hacking.AllowKeyPadHack);
-            Assert.Equal(50000, Bar.take);
+            Assert.InRange(Bar.take, 50000, 99999);
             Assert.True(play.Saw("skimmed the club's accounts"), play.Shown);
         }
 
@@ -159,15 +198,15 @@ namespace LosSantosHeists.Tests
         public void KeypadWrongDigitsCostTheSkimAndThreeLockThePlayerOut()
         {
             var play = KeypadHackStarted();
-            play.Run("wait 500", "press Attack", "wait 33");
+            PressDigit(play, false);
             Assert.Equal(1, KeyPad_Hacking.Strikes);
-            Assert.True(play.Until(() => KeyPad_Hacking.ShownDigit == 0, 5000));
-            play.Run(FourRightDigits.Split('|'));
+            FourRightDigits(play);
             Assert.Equal(12, KeyPad_Hacking.HackSwitch);
             Assert.Equal(0, Bar.take);
 
             play = KeypadHackStarted();
-            play.Run("wait 500", "press Attack", "wait 400", "press Attack", "wait 400", "press Attack", "wait 4200");
+            for (int i = 0; i < 3; i++) PressDigit(play, false);
+            play.Run("wait 4200");
             Assert.Equal(0, KeyPad_Hacking.HackSwitch);
             Assert.Null(KeyPad_Hacking.USB);
             int locked = play.Seen.FindIndex(l => l.Contains("subtitle: The ~g~Keypad ~w~locked you out. Try again."));
@@ -227,20 +266,22 @@ namespace LosSantosHeists.Tests
         }
 
         [Fact]
-        public void TrolleyGrabBagsTenHandfulsOfGoldIntoTheTakeOnce()
+        public void TrolleyGrabBagsTenHandfulsIntoTheTakeOnce()
         {
             var (play, trolly) = TrolleyArmed();
-            Assert.Equal(new Model("ch_prop_gold_trolly_01a"), trolly.Model);
+            Assert.Equal(new Model(FinBahama.rndstringtrolly), trolly.Model);
+            // the loot that the spawner drew
+            var (loot, handful) = new Dictionary<string, (string, int)> { ["Gold"] = ("~y~gold", 60000), ["Cash"] = ("~g~cash", 45000), ["Diamond"] = ("~b~diamonds", 80000) }[FinBahama.trollyblipstring];
             play.Run("press Context", "wait 33");
             Assert.Equal(1, trollygrabs.mainindex);
             Assert.True(play.Until(() => trollygrabs.mainindex == 0, 15000), play.Shown);
-            Assert.Equal(10 * 60000, Bar.take);
+            Assert.Equal(10 * handful, Bar.take);
             Assert.Null(trolly.AttachedBlip);
-            Assert.True(play.Saw("help: Press ~INPUT_CONTEXT~ to grab the ~y~gold"), play.Shown);
+            Assert.True(play.Saw("help: Press ~INPUT_CONTEXT~ to grab the " + loot), play.Shown);
 
             play.Run("press Context", "wait 500");
             Assert.Equal(0, trollygrabs.mainindex);
-            Assert.Equal(10 * 60000, Bar.take);
+            Assert.Equal(10 * handful, Bar.take);
         }
 
         [Fact]

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Threading;
 using GTA;
 using GTA.Math;
-using GTA.Native;
 using LanviTec.Heists;
 using NAudio.Wave;
 using Xunit;
@@ -21,8 +20,8 @@ namespace LosSantosHeists.Tests
     /// <summary>
     /// The Bahama Mamas preps, started as the heist board starts them (TriggerPrepN, FORCE_PREP3_START),
     /// the Voltlab hack and a voice line. Where a step waits on something the stand-in can't do (a car
-    /// hooked by the Cargobob, a vehicle driven or flown somewhere, a locked door tried, a scene that
-    /// the stand-in holds at the phase the script set), the test moves it on and says so.
+    /// hooked by the Cargobob, a vehicle driven or flown somewhere, a locked door tried), the test
+    /// moves it on and says so.
     /// </summary>
     public class BahamaPrepTests : IDisposable
     {
@@ -52,6 +51,7 @@ namespace LosSantosHeists.Tests
             Assert.True(play.Until(() => cond() || (realTime && Sleep()), maxMs), play.Shown);
         static bool Sleep() { Thread.Sleep(2); return false; }
 
+        static string At(Vector3 p) => FormattableString.Invariant($"goto {p.X} {p.Y} {p.Z}");
         void See(params string[] texts) { foreach (string t in texts) Assert.True(play.Saw(t), "not shown: " + t + "\n" + play.Shown); }
         void NoErrors() => Assert.False(play.Saw("error:"), string.Join("\n", play.Seen.Where(l => l.Contains("error:"))));
 
@@ -75,36 +75,33 @@ namespace LosSantosHeists.Tests
         {
             StartPrep1();
             See("\"PREP 1 - GETAWAY VEHICLE\"", "\"INCOMING CALL\"", "subtitle: Go to the ~y~Dinghy.", "blip created: #" + P1.DingyBlip.Handle);
-            Assert.True(LosSantosHeists.ON_MISSION && P1.GetawayString == "T20" && P1.Getaway.LockStatus == VehicleLockStatus.Locked);
+            Assert.True(LosSantosHeists.ON_MISSION && P1.Getaway.Exists() && P1.Getaway.LockStatus == VehicleLockStatus.Locked);
         }
 
         [Fact]
         public void Prep1OverTheCarrierToTheLaptopAndDeliveredPaysOutAndSavesPrep1AndTheGetaway()
         {
             StartPrep1();
-            Game.Player.Character.SetIntoVehicle(P1.Dingy, VehicleSeat.Driver);
-            play.Run("wait 100", "goto 3095.625 -4809.264 0.24", "wait 1000", "goto 3087.465 -4703.626 9.747", "wait 300",
+            int drawn = P1.GetawayRNG; // the getaway car that the prep drew
+            play.Run(At(P1.Dingy.Position), "wait 100", "press Enter", "wait 100", "goto 3095.625 -4809.264 0.24", "wait 1000", "press Enter", "wait 100", "goto 3087.465 -4703.626 9.747", "wait 300",
                 "goto 3086.832 -4698.77 26.28", "wait 300", "goto 3084.0205 -4686.083 26.9446", "wait 300", "press Context", "wait 300");
             See("subtitle: Go to the ~y~Aircraft Carrier.", "subtitle: Go to the ~y~top floor.", "subtitle: Take the ~y~stairs ~w~to the main deck.",
                 "subtitle: Hack the ~g~laptop ~w~to disable the air defenses.", "help: Press ~INPUT_CONTEXT~ to hack the Laptop");
             Assert.True(P1.PCHackAnim >= 1 && P1.USB != null); // the hack has begun
             NoErrors();
-            // The stand-in never reports the car hooked.
+            // The pilot flies the Cargobob onto the car itself, so its magnet, 7 m below, never comes within the 5 m of the grab.
             LosSantosHeists.scriptSettings.SetValue("BAHAMA", "GETAWAY", 9);
             P1.MissionProgress = P1.MissionCase.ProtectCargobob;
             play.Run("wait 100");
             P1.MissionProgress = P1.MissionCase.Drop;
-            P1.Cargobob.Position = new Vector3(1260f, -3320f, 30f); // over the drop point
             P1.Dingy.Explode(); // no longer needed once on the main deck
-            play.Run("wait 300");
-            Game.Player.Character.SetIntoVehicle(P1.Getaway, VehicleSeat.Driver);
-            play.Run("wait 100");
-            P1.Getaway.Position = new Vector3(-791.7532f, 334.4463f, 84.7203f);
+            Reach(() => P1.MissionProgress == P1.MissionCase.Deliver, 30000); // the Cargobob flies to the drop point
+            play.Run(At(P1.Getaway.Position), "wait 100", "press Enter", "wait 100", "goto -791.7532 334.4463 84.7203");
             Reach(() => P1.MissionProgress == P1.MissionCase.NotOnPrep1);
-            See("subtitle: Protect the ~b~Cargobob", "subtitle: Deliver the ~b~T20 ~w~to your ~y~apartment.");
+            See("subtitle: Protect the ~b~Cargobob", "subtitle: Deliver the ~b~" + P1.GetawayString + " ~w~to your ~y~apartment.");
             Assert.False(play.Saw("PREP FAILED"));
             Ended(10500, "Prep1");
-            Assert.Equal(0, ScriptSettings.Load(IniPath).GetValue("BAHAMA", "GETAWAY", -1));
+            Assert.Equal(drawn, ScriptSettings.Load(IniPath).GetValue("BAHAMA", "GETAWAY", -1));
         }
 
         [Fact]
@@ -114,7 +111,7 @@ namespace LosSantosHeists.Tests
             int dinghyBlip = P1.DingyBlip.Handle;
             P1.Getaway.Explode();
             Reach(() => P1.MissionProgress == P1.MissionCase.NotOnPrep1, 30000);
-            See("\"The T20 was destroyed\"", "blip deleted: #" + dinghyBlip + " ");
+            See("\"The " + P1.GetawayString + " was destroyed\"", "blip deleted: #" + dinghyBlip + " ");
             SentBackToApartment();
             Assert.True(P1.DingyBlip == null && P1.TriggerPrep1 == 0);
             Ended(0, "Prep1");
@@ -158,7 +155,7 @@ namespace LosSantosHeists.Tests
             Game.Player.Character.Weapons.Give(WeaponHash.Pistol, 1000, false, true); // as prep 1 gave it
             play.AttackAt("Pistol", new[] { P2.SGuard1, P2.SGuard2, P2.SGuard3, P2.SGuard4, P2.SGuard5 }.Select(g => g.handle).ToArray());
             Anims.SignalBoxIndex = 0;
-            play.Run("wait 100", "goto 5318.483 -5210.0 82.5186", "wait 100", "press Context", "wait 2500");
+            play.Run("wait 100", "goto 5318.483 -5210.0 82.5186", "wait 100", "press Context", "wait 4500");
         }
 
         [Fact]
@@ -204,11 +201,7 @@ namespace LosSantosHeists.Tests
             Reach(() => P2.MissionProgress == P2.MissionCase.LeaveBank, 5000);
             play.Run("goto 5318.198 -5184.65 82.5385", "wait 100");
             Reach(() => P2.MissionProgress == P2.MissionCase.Escape && P2.LSPDCut == 1, 10000);
-            // The police cut starts its shutter scene at phase 0.1, and the stand-in answers a phase the
-            // script set for good: the test plays the scene to its end, as the game would, or the cut
-            // would still run (LSPDCutActive, which CleanUp leaves) after the prep has ended.
-            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, P2.HitButton, 1f);
-            Reach(() => !P2.LSPDCutActive, 5000);
+            Reach(() => !P2.LSPDCutActive, 5000); // the police cut's shutter scene plays out
             play.Run("goto 4000 -4000 80", "wait 100");
             See("subtitle: Escape North Yankton.");
             Reach(() => P2.MissionProgress == P2.MissionCase.NotOnPrep2);
@@ -232,15 +225,14 @@ namespace LosSantosHeists.Tests
         {
             StartPrep3();
             LanviTec.Scaleforms.TalmeraScaleforms.drawShardSwitch = 0; // as a passed Prep 4 leaves it
-            P3.MissionProgress = P3.MissionCase.EnterApart; // the stand-in has no way to try the locked van's door
-            play.Run("wait 100", "goto -107.5373 -9.018099 70.67085", "wait 100", "goto -112.758 -7.552 70.3625", "wait 100", "press Context", "wait 3500");
+            play.Run(At(P3.van.Position), "wait 100", "press Enter", "wait 100"); // the van is locked
+            Assert.Equal(P3.MissionCase.EnterApart, P3.MissionProgress);
+            Vector3 key = P3.key.Position; // one of the spots that the prep draws
+            play.Run("wait 100", "goto -107.5373 -9.018099 70.67085", "wait 100", FormattableString.Invariant($"goto {key.X} {key.Y} {key.Z}"), "wait 100", "press Context", "wait 3500");
             Assert.Equal(VehicleLockStatus.Unlocked, P3.van.LockStatus);
-            Game.Player.Character.SetIntoVehicle(P3.van, VehicleSeat.Driver);
-            play.Run("wait 100");
+            play.Run(At(P3.van.Position), "wait 100", "press Enter", "wait 100");
             Assert.Equal(3, Game.Player.WantedLevel);
-            Game.Player.WantedLevel = 0; // lost them
-            play.Run("wait 100");
-            P3.van.Position = new Vector3(-270.812f, 281.3745f, 89.23996f);
+            play.Run("goto -270.812 281.3745 89.23996", "wait 10500"); // the garage, over 300 m from where the cops were called: they give up
             Reach(() => P3.MissionProgress == P3.MissionCase.TakeOut, 20000);
             Assert.Equal(6, LosSantosHeists.pedlist.Count(p => p.IsAlive));
             Game.Player.Character.Weapons.Give(WeaponHash.Pistol, 1000, false, true); // as prep 1 gave it
@@ -311,10 +303,12 @@ namespace LosSantosHeists.Tests
             Assert.Equal(5, LosSantosHeists.pedlist.Count(p => p.IsAlive));
             Game.Player.Character.Weapons.Give(WeaponHash.Pistol, 1000, false, true); // as prep 1 gave it
             play.AttackAt("Pistol", LosSantosHeists.pedlist.ToArray());
-            play.Run("wait 100", "goto 140.4421 -2201.944 3.694598", "wait 100", "press Context", "wait 100");
+            Vector3 bag = P4.bag.Position; // one of the spots that the prep draws
+            play.Run("wait 100", FormattableString.Invariant($"goto {bag.X} {bag.Y} {bag.Z}"), "wait 100", "press Context", "wait 100");
             Assert.Equal(3, Game.Player.WantedLevel);
-            Game.Player.WantedLevel = 0; // lost them
-            play.Run("wait 100", "goto -1372.57 -641.093 27.67537", "wait 100", "press Context", "wait 1200");
+            play.Run("wait 100", "goto -1372.57 -641.093 27.67537", "wait 10500"); // far from where the cops were called: they give up
+            Assert.Equal(0, Game.Player.WantedLevel);
+            play.Run("press Context", "wait 1200");
             Reach(() => P4.MissionProgress == P4.MissionCase.LeaveArea, 5000);
             play.Run("wait 100", "goto -1000 -641 27", "wait 100");
             Reach(() => P4.MissionProgress == P4.MissionCase.NotOnPrep3Loud, 30000);

@@ -36,26 +36,16 @@ namespace LosSantosHeists.Tests
         void NewPlay()
         {
             play = new Play();
+            Game.Player.Character.SetIntoVehicle(null, VehicleSeat.Any); // out of an earlier run's car
             FleecaScopeOut.TriggerScopeOut = FleecaKuruma.TriggerFleecaKuruma = FleecaFin.TriggerFleecaFin = 0;
             TalmeraScaleforms.missionfailedscreen = TalmeraScaleforms.missionpassedscreen = TalmeraScaleforms.preppassedscreen = -1;
             TalmeraScaleforms.scaleformshowing = false;
-        }
-
-        /// <summary>Puts each map object in place, new (as the map streams it in again), in place of the last test's.</summary>
-        static void MapProps(params (string model, float x, float y, float z)[] props)
-        {
-            foreach (var p in props)
-            {
-                Array.ForEach(World.GetNearbyProps(new Vector3(p.x, p.y, p.z), 0.01f, new Model(p.model)), old => old.Delete());
-                World.CreateProp(new Model(p.model), new Vector3(p.x, p.y, p.z), false, false);
-            }
         }
 
         /// <summary>Walks into the owned apartment (the map's doors stand there) and takes the planning board.</summary>
         void AtFleecaBoard(bool prepsDone = false)
         {
             NewPlay();
-            MapProps(("apa_prop_ss1_mpint_door_r", -776.1967f, 313.5395f, 86.1433f), ("apa_p_mp_door_mpa", -767.0649f, 333.1606f, 196.2355f));
             LosSantosHeists.scriptSettings.SetValue("HEIST", "CURRENT", 0); // the Fleeca job is the chosen heist
             LosSantosHeists.scriptSettings.SetValue("CHEATS", "SOPHCHEAT", false);
             LosSantosHeists.PLAYER_OWNS_ECLIPSE = true;
@@ -72,8 +62,8 @@ namespace LosSantosHeists.Tests
 
         void GetIn(Vehicle vehicle)
         {
-            Game.Player.Character.SetIntoVehicle(vehicle, VehicleSeat.Driver);
-            play.Run("wait 300");
+            play.Run(FormattableString.Invariant($"goto {vehicle.Position.X} {vehicle.Position.Y} {vehicle.Position.Z}"), "wait 100", "press Enter", "wait 300");
+            Assert.True(Game.Player.Character.IsInVehicle(vehicle));
         }
 
         void ScopeOutToGetIn()
@@ -101,7 +91,7 @@ namespace LosSantosHeists.Tests
             play.Run("goto -2974.804 482.0016 14.27723"); // the bank: Lester shows its CCTV footage
             Until(() => FleecaScopeOut.MissionProgress == FleecaScopeOut.MissionCase.GoToFac);
             Assert.True(play.Saw("\"CAM: 07\""));
-            play.Run("goto 710.1364 -979.1141 23.12853", "wait 300"); // the factory: Paige and the Granger
+            play.Run("goto 710.1364 -979.1141 23.12853", "wait 300", "press Enter", "wait 100"); // the factory: Paige and the Granger
             GetIn(FleecaScopeOut.Granger);
             Assert.True(play.Saw("subtitle: Deliver the ~d~Granger ~w~to the ~y~garage."));
             play.Run("goto -796.1212 311.7817 84.72735");
@@ -183,10 +173,6 @@ namespace LosSantosHeists.Tests
         void FinaleToFactory()
         {
             AtFleecaBoard(prepsDone: true);
-            // the bank's vault door and its four CCTV cameras, as the map has them
-            MapProps(("hei_prop_heist_sec_door", -2958.539f, 482.2706f, 15.83594f), ("hei_prop_bank_cctv_01", -2962.285f, 486.5173f, 15.69709f),
-                ("hei_prop_bank_cctv_01", -2959.599f, 476.3153f, 17.89691f), ("hei_prop_bank_cctv_01", -2960.813f, 476.3674f, 17.89693f),
-                ("hei_prop_bank_cctv_02", -2963.91f, 478.8936f, 15.69687f));
             play.Run("press FrontendAccept");
             Until(() => play.Saw("subtitle: Go to ~y~Lester's Factory."));
         }
@@ -198,18 +184,20 @@ namespace LosSantosHeists.Tests
             GetIn(FleecaFin.Kuruma);
             play.Run("goto -2974.804 482.0016 14.27723", "wait 300", "press FrontendAccept");
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.Mask, 30000);
-            Game.Player.Character.Task.LeaveVehicle();
-            play.Run("press Context", "wait 1000", "goto -2965.91 482.935 14.713");
+            play.Run("press Enter", "wait 100", "press Context", "wait 1000", "goto -2965.91 482.935 14.713");
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.CCTV, 5000);
             play.Run("wait 100");
         }
+
+        /// <summary>The bank's four CCTV cameras, on the map.</summary>
+        static Prop[] BankCameras => World.GetNearbyProps(new Vector3(-2961f, 481f, 16f), 8f, new Model("hei_prop_bank_cctv_01"), new Model("hei_prop_bank_cctv_02"));
 
         /// <summary>Drills the deposit box open: the host's input taps a control for one frame, so each push drills one frame.</summary>
         void FinaleToEscape()
         {
             FinaleToCctv();
             Game.Player.Character.Weapons.Give(WeaponHash.Pistol, 100, false, true); // the player's own
-            play.AttackAt("Pistol", World.GetNearbyProps(new Vector3(-2961f, 481f, 16f), 8f, new Model("hei_prop_bank_cctv_01"), new Model("hei_prop_bank_cctv_02")));
+            play.AttackAt("Pistol", BankCameras);
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.Goto, 1000);
             FleecaDrill.Pin = 0; // nothing sets it back after an earlier drill
             play.Run("goto -2952.47 484.8182 15.907", "wait 300", "press Context");
@@ -240,7 +228,8 @@ namespace LosSantosHeists.Tests
             Assert.True(play.Saw("\"ACTIVATE?\"") && play.Saw("\"UNLOCKING\""), play.Shown);
             Assert.True(play.Saw("subtitle: Equip a mask.") && TheAgencyHeist.MASK_ON);
             Assert.True(play.Saw("subtitle: Take out the ~r~CCTV."));
-            Assert.Equal(4, World.blips.Count(b => b.Name == "CCTV"));
+            // A camera shot out in an earlier test stays so (the map is not streamed in again): it gets no blip.
+            Assert.Equal(4, BankCameras.Count(c => c.AttachedBlip?.Name == "CCTV" || c.HasBeenDamagedBy(Game.Player.Character)));
         }
 
         [Fact]
@@ -264,7 +253,7 @@ namespace LosSantosHeists.Tests
             Until(() => FleecaDrill.Index == 2, 10000);
             FleecaDrill.drilltemp = 0.55f; // the heat of a long push, which one-frame taps can't build up
             Runtime.Trace = true;
-            play.Run("wait 200");
+            play.Run("wait 1200"); // half the jam clip
             Assert.True(play.Saw("\"drill_straight_fail\""), play.Shown);
             Assert.Equal(2, FleecaDrill.Index);
             Assert.Equal(0f, FleecaDrill.drilltemp);
@@ -289,9 +278,9 @@ namespace LosSantosHeists.Tests
             FinaleToEscape();
             int bank = MPCash.Bank, rp = LosSantosHeists.CurrentXP;
             GetIn(FleecaFin.Kuruma);
-            FleecaFin.Kuruma.Position = new Vector3(-2695.24f, 2431.744f, 25.6f); // 50 m short of the waiting Cargobob
+            play.Run("goto -2695.24 2431.744 25.6"); // 50 m short of the waiting Cargobob
             Until(() => FleecaFin.bParam0 != null && !FleecaFin.bParam0.IsPositionFrozen, 5000);
-            FleecaFin.Kuruma.Position = new Vector3(-2695.24f, 2700f, 25.6f);
+            play.Run("goto -2695.24 2700 25.6");
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.NotOnFleecaFin);
             Assert.True(play.Saw("\"You did not reach the Cargobob in time\""), play.Shown);
             Assert.Equal((bank + 2000, rp + 1000), (MPCash.Bank, LosSantosHeists.CurrentXP));
@@ -300,13 +289,11 @@ namespace LosSantosHeists.Tests
         [Fact]
         public void FinalePassedUnderEightMinutesPaysTheEliteTakeAndResetsTheFleecaProgress()
         {
-            NewPlay();
-            LosSantosHeists.FleecaScopeOut = LosSantosHeists.FleecaKuruma = true;
-            TalmeraScaleforms.EliteMin = 0;
+            FinaleToEscape();
             int bank = MPCash.Bank, rp = LosSantosHeists.CurrentXP;
-            // The Cargobob can't lift the Kuruma under the stand-in (IS_VEHICLE_ATTACHED_TO_CARGOBOB
-            // answers false): the job goes on from the end of its closing cutscene.
-            FleecaFin.MissionProgress = FleecaFin.MissionCase.Pass;
+            GetIn(FleecaFin.Kuruma);
+            play.Run("goto -2695.24 2381.744 25.6", "wait 100"); // under the waiting Cargobob, which hooks the Kuruma
+            Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.Cut, 10000);
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.NotOnFleecaFin);
             Assert.True(play.Saw("\"ELITE CHALLENGE\"") && play.Saw("\"PASSED\""), play.Shown);
             Assert.Equal((bank + 650000, rp + 15000), (MPCash.Bank, LosSantosHeists.CurrentXP));

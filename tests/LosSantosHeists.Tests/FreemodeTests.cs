@@ -118,6 +118,31 @@ namespace LosSantosHeists.Tests
             });
         }
 
+        [Fact]
+        public void ARewardAndARankUpInFreemodeAreSavedToTheProfile()
+        {
+            WithIni(() =>
+            {
+                LSH.Freemode = false; // as at script load, before the profile is loaded
+                var play = Fresh();
+                var progress = typeof(LSH).GetField("MissionProgress", BindingFlags.NonPublic | BindingFlags.Static);
+                progress.SetValue(null, Enum.ToObject(progress.FieldType, 0)); // Freemode, as at script load
+                play.Run($"goto {Lester.X} {Lester.Y} {Lester.Z}", "wait 100", "press Context", "wait 100");
+                Assert.True(play.Until(() => LSH.Freemode, 30000), play.Shown);
+                play.Run("wait 100");
+                Assert.Matches("(?m)^CASH=5000\r?$", Ini);
+
+                MPCash.ADD_BANK(4000); // a prep's reward
+                LSH.ADD_RP(1000);      // past rank 1
+                play.Run("wait 200");
+                Assert.Equal(2, LSH.PlayerLevel);
+                Assert.Matches("(?m)^RANK=2\r?$", Ini);
+                Assert.Matches("(?m)^CASH=9000\r?$", Ini);
+                play.Host.Stop();
+                LSH.Freemode = false;
+            }, "RANK=1", "RP=0", "CASH=5000");
+        }
+
         // 3. Heist menu
 
         [Fact]
@@ -163,9 +188,6 @@ namespace LosSantosHeists.Tests
         static Play AtEclipseDoor(int money, bool owned)
         {
             var play = Fresh();
-            // The building's doors are part of the game's map.
-            World.CreateProp(new Model("apa_prop_ss1_mpint_door_l"), new Vector3(-778.3578f, 313.5395f, 86.14334f), false, false);
-            World.CreateProp(new Model("apa_prop_ss1_mpint_door_r"), new Vector3(-776.1967f, 313.5395f, 86.1433f), false, false);
             LSH.PLAYER_OWNS_ECLIPSE = owned;
             EclipseTowers.WALK_IN_CAM = null;
             EclipseTowers.index = 0;

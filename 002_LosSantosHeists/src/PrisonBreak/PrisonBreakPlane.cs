@@ -24,8 +24,7 @@ namespace LosSantosHeists.PrisonBreak
         /// <summary>
         /// Mission step driven by the tick handler. -1 is idle and nothing runs until another part
         /// of the program sets it to 0. The steps go 0 spawn, 1 title wall, 2 travel, 3 guards, 4
-        /// delivery. Step 5 has no case, so after the closing cutscene starts the tick does
-        /// nothing.
+        /// delivery, 5 closing cutscene, after which the mission cleans up and goes back to -1.
         /// </summary>
         public static int MissionCase = -1;
         /// <summary>
@@ -350,6 +349,7 @@ namespace LosSantosHeists.PrisonBreak
                     
                     // The guards are placed among the crates and containers, alternating between
                     // two models.
+                    pedlist.Clear();
                     pedcreate(new Vector3(2100.477f, 4779.967f, 40.271f), 0, (PedHash)1520708641);
                     pedcreate(new Vector3(2098.642f, 4779.974f, 40.183f), 0, (PedHash)3299219389);
                     pedcreate(new Vector3(2146.625f, 4798.85f, 40.054f), 0, (PedHash)1520708641);
@@ -588,6 +588,16 @@ namespace LosSantosHeists.PrisonBreak
                                 }
                             }
                         }
+                    }
+                    break;
+                case 5:
+                    // Once the closing cutscene has finished, the HUD and radar come back and the
+                    // mission goes idle.
+                    if (Function.Call<bool>(Hash.HAS_CUTSCENE_FINISHED))
+                    {
+                        TalmeraScaleforms.HudandRadar(true, true);
+                        CleanUp();
+                        MissionCase = -1;
                     }
                     break;
             }
