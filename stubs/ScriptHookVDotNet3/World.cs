@@ -3,7 +3,8 @@
 // about. What is created gets a fresh handle and stays until it is deleted; searches look through
 // the map's objects and what was created alike.
 // Each frame, Step does the game's part: the player gets in and out of vehicles, peds follow their
-// tasks, and the cops give up on a player who keeps away.
+// tasks, and the cops give up on a player who keeps away. A ped's weapons: what it has, what is in
+// its hand, and the thrown ones it has left.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
