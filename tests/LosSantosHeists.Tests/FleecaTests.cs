@@ -108,7 +108,8 @@ namespace LosSantosHeists.Tests
         public void ScopeOutFailsWhenLestersCarIsDestroyed()
         {
             ScopeOutToGetIn();
-            FleecaScopeOut.LesterCar.Explode();
+            Game.Player.Character.Weapons.Give(WeaponHash.StickyBomb, 1, false, true); // the player's own
+            play.AttackAt("StickyBomb", FleecaScopeOut.LesterCar);
             Until(() => FleecaScopeOut.MissionProgress == FleecaScopeOut.MissionCase.NotOnFleecaScopeOut);
             Assert.True(play.Saw("\"Lester's car was destroyed\""), play.Shown);
             Assert.True(Game.Player.Character.Position.DistanceTo(new Vector3(-777.8669f, 297.1473f, 85.7647f)) < 1f);
