@@ -146,13 +146,13 @@ namespace GTA.Native
                     return ScenePhase(Int(a[0]));
                 case Hash.TASK_HELI_MISSION:
                     Vector3 heliTarget = new Vector3(Float(a[4]), Float(a[5]), Float(a[6]));
-                    (World.entities.FirstOrDefault(e => e.Handle == Int(a[0])) as Ped)?.Go(() => heliTarget, Float(a[8]));
+                    (EntityOf(a[0]) as Ped)?.Go(() => heliTarget, Float(a[8]));
                     return null;
                 case Hash.ATTACH_ENTITY_TO_CARGOBOB:
-                    (World.entities.FirstOrDefault(e => e.Handle == Int(a[0])) as Vehicle)?.Hook(World.entities.FirstOrDefault(e => e.Handle == Int(a[1])) as Vehicle);
+                    (EntityOf(a[0]) as Vehicle)?.Hook(EntityOf(a[1]) as Vehicle);
                     return null;
                 case Hash.IS_VEHICLE_ATTACHED_TO_CARGOBOB:
-                    return (World.entities.FirstOrDefault(e => e.Handle == Int(a[0])) as Vehicle)?.Hooked?.Handle == Int(a[1]);
+                    return (EntityOf(a[0]) as Vehicle)?.Hooked?.Handle == Int(a[1]);
                 case Hash.CREATE_NEW_SCRIPTED_CONVERSATION:
                     linesAdded = 0;
                     return null;
@@ -238,7 +238,7 @@ namespace GTA.Native
                 case Hash.IS_PROJECTILE_TYPE_WITHIN_DISTANCE:
                     return Combat.ProjectileWithin(new Vector3(Float(a[0]), Float(a[1]), Float(a[2])), Float(a[4]), Int(a[3]), Int(a[5]) != 0);
                 case Hash.HAS_ENTITY_CLEAR_LOS_TO_ENTITY_IN_FRONT:
-                    return Combat.SeesInFront(World.entities.FirstOrDefault(e => e.Handle == Int(a[0])), World.entities.FirstOrDefault(e => e.Handle == Int(a[1])));
+                    return Combat.SeesInFront(EntityOf(a[0]), EntityOf(a[1]));
                 default:
                     return null;
             }

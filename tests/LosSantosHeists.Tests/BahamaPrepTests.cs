@@ -140,13 +140,11 @@ namespace LosSantosHeists.Tests
         void RideToTheSignalBoxAndStartItsHack()
         {
             RideBanditoToTheVan();
-            P2.bandito.handle.Position = P2.PostOP.Position;
-            play.Run("wait 100", "press Attack", "wait 100", "press Attack", "wait 7000");
+            play.Run(At(P2.PostOP.Position), "wait 100", "press Attack", "wait 100", "press Attack", "wait 7000");
             Vector3 rear = P2.PostOP.GetOffsetPosition(new Vector3(0f, -5f, -0.7f));
             play.Run(FormattableString.Invariant($"goto {rear.X} {rear.Y} {rear.Z}"), "wait 200");
             Assert.True(Game.Player.Character.IsInVehicle(P2.PostOP));
-            P2.PostOP.Position = new Vector3(-1033.22f, -2728.698f, 20.04528f);
-            Reach(() => P2.MissionProgress == P2.MissionCase.LoadNorthYankton, 10000);
+            Reach(() => P2.MissionProgress == P2.MissionCase.LoadNorthYankton, 90000); // the van drives to LSIA
             Assert.True(Game.Player.Character.Position.DistanceTo(new Vector3(5329.24f, -5183.677f, 82.7852f)) < 1f && Anims.JumpOutCrateActive);
             Reach(() => P2.MissionProgress == P2.MissionCase.GoInsideBank, 15000); // the player climbs out of the crate
             play.Run("wait 100", "goto 5308.5645 -5221.63 83.5302", "wait 100");
