@@ -97,7 +97,7 @@ namespace LosSantosHeists.Tests
             P1.Dingy.Explode(); // no longer needed once on the main deck
             Reach(() => P1.MissionProgress == P1.MissionCase.Deliver, 30000); // the Cargobob flies to the drop point
             play.Run(At(P1.Getaway.Position), "wait 100", "press Enter", "wait 100", "goto -791.7532 334.4463 84.7203");
-            Reach(() => P1.MissionProgress == P1.MissionCase.NotOnPrep1);
+            Reach(() => P1.MissionProgress == P1.MissionCase.NotOnPrep1, realTime: true); // the delivery line plays out
             See("subtitle: Protect the ~b~Cargobob", "subtitle: Deliver the ~b~" + P1.GetawayString + " ~w~to your ~y~apartment.");
             Assert.False(play.Saw("PREP FAILED"));
             Ended(10500, "Prep1");
