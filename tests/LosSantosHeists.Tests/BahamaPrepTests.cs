@@ -44,6 +44,8 @@ namespace LosSantosHeists.Tests
             P4.CleanUp(); P4.MissionProgress = P4.MissionCase.NotOnPrep3Loud;
             LosSantosHeists.pedlist.Clear(); LosSantosHeists.ON_MISSION = false; iFruit.IS_ALLOW = false; VL.Active = false;
             Game.Player.WantedLevel = 0; Game.Player.Character.SetIntoVehicle(null, VehicleSeat.Any);
+            // Each finale run leaves a car on prep 1's getaway spot (FinBahama.GetVehicleHash spawns one there).
+            foreach (Vehicle left in World.entities.OfType<Vehicle>().Where(v => v.Position.DistanceTo(new Vector3(3062.7964f, -4720.22f, 14.840132f)) < 1f).ToList()) left.Delete();
         }
 
         /// <summary>Runs until cond; with realTime, sleeps a little each frame, as calls and voice lines end in real time.</summary>
@@ -96,7 +98,9 @@ namespace LosSantosHeists.Tests
             P1.MissionProgress = P1.MissionCase.Drop;
             P1.Dingy.Explode(); // no longer needed once on the main deck
             Reach(() => P1.MissionProgress == P1.MissionCase.Deliver, 30000); // the Cargobob flies to the drop point
-            play.Run(At(P1.Getaway.Position), "wait 100", "press Enter", "wait 100", "goto -791.7532 334.4463 84.7203");
+            play.Run(At(P1.Getaway.Position), "wait 100", "press Enter", "wait 100");
+            Assert.True(Game.Player.Character.IsInVehicle(P1.Getaway));
+            play.Run("goto -791.7532 334.4463 84.7203");
             Reach(() => P1.MissionProgress == P1.MissionCase.NotOnPrep1, realTime: true); // the delivery line plays out
             See("subtitle: Protect the ~b~Cargobob", "subtitle: Deliver the ~b~" + P1.GetawayString + " ~w~to your ~y~apartment.");
             Assert.False(play.Saw("PREP FAILED"));
