@@ -40,8 +40,7 @@ namespace GTA
             if (!Thrown.Contains(weapon))
             {
                 ShotAt = Runtime.GameTime;
-                Entity hit = Aim == null ? null : World.entities.Where(e => e != player && e != player.CurrentVehicle && e.Position.DistanceTo(Aim.Value) <= 3f)
-                    .OrderBy(e => e.Position.DistanceTo(Aim.Value)).FirstOrDefault();
+                Entity hit = Aim == null ? null : World.Nearest<Entity>(Aim.Value, 3f, e => e != player && e != player.CurrentVehicle);
                 if (hit is Ped) hit.Health = 0;
                 hit?.Damage(player, weapon);
                 return;

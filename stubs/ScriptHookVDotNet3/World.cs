@@ -73,7 +73,7 @@ namespace GTA
             player.IsTryingToEnterALockedVehicle = false;
             if (Runtime.IsJustPressed(Control.Enter))
             {
-                Vehicle vehicle = player.CurrentVehicle ?? entities.OfType<Vehicle>().Where(v => v.Exists() && !v.IsDead && v.Position.DistanceTo(player.Position) <= 5f).OrderBy(v => v.Position.DistanceTo(player.Position)).FirstOrDefault();
+                Vehicle vehicle = player.CurrentVehicle ?? Nearest<Vehicle>(player.Position, 5f, v => v.Exists() && !v.IsDead);
                 if (player.CurrentVehicle != null) player.SetIntoVehicle(null, VehicleSeat.Any);
                 else if (vehicle?.LockStatus == VehicleLockStatus.Locked) player.IsTryingToEnterALockedVehicle = true;
                 else if (vehicle != null) player.SetIntoVehicle(vehicle, VehicleSeat.Driver);
@@ -136,9 +136,12 @@ namespace GTA
         public static RaycastResult GetCrosshairCoordinates()
         {
             Vector3 at = Game.Player.Character.GetOffsetPosition(new Vector3(0f, 10f, 0f));
-            Entity hit = entities.Where(e => e != Game.Player.Character && e.Position.DistanceTo(at) <= 2f).OrderBy(e => e.Position.DistanceTo(at)).FirstOrDefault();
-            return new RaycastResult(hit);
+            return new RaycastResult(Nearest<Entity>(at, 2f, e => e != Game.Player.Character));
         }
+
+        /// <summary>The entity of that kind nearest the place within the radius that also passes the check, else null.</summary>
+        internal static T Nearest<T>(Vector3 at, float radius, Func<T, bool> also) where T : Entity =>
+            entities.OfType<T>().Where(e => e.Position.DistanceTo(at) <= radius && also(e)).OrderBy(e => e.Position.DistanceTo(at)).FirstOrDefault();
 
         public static void AddExplosion(Vector3 position, ExplosionType type, float radius, float cameraShake, Ped owner = null, bool aubidble = true, bool invisible = false) { }
         public static RelationshipGroup AddRelationshipGroup(string name) => new RelationshipGroup(Game.GenerateHash(name));
