@@ -1415,6 +1415,7 @@ namespace LosSantosHeists
                         #endregion
 
                         Mission_Controller();
+                        if (MissionProgress == MissionCase.NotOnPrep2) { break; }
 
                         Anims.CayoPericoBox(ElecBox);
 

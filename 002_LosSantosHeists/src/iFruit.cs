@@ -78,13 +78,14 @@ namespace LosSantosHeists
         public static Vector3 Signal;
 
         /// <summary>
-        /// txd, contacts and messages are parallel lists filled only by CREATE_TEXT. Index i of
+        /// txd, contacts, messages and times are parallel lists filled only by CREATE_TEXT. Index i of
         /// each describes text i.
         /// </summary>
         public static List<string> txd = new List<string>();
         public static List<string> emails = new List<string>();
         public static List<string> contacts = new List<string>();
         public static List<string> messages = new List<string>();
+        public static List<int[]> times = new List<int[]>();
 
         public static NAudio.Wave.Mp3FileReader call;
         public static NAudio.Wave.WaveOutEvent waveout;
@@ -213,6 +214,8 @@ namespace LosSantosHeists
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 1, 4, 12, "Job List", "Job List", "Job List", "CELL_217", "CELL_217");
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 1, 5, 24, "Settings", "Settings", "Settings", "CELL_217", "CELL_217");
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 1, 6, 1, "Snapmatic", "Snapmatic", "Snapmatic", "CELL_217", "CELL_217");
+            // The movie is loaded afresh above, so the Texts list (data slot 6) is filled again.
+            for (int i = 0; i < messages.Count; i++) { ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 6, i, times[i][0], times[i][1], contacts[i], messages[i]); }
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 1, 7, 6, "Internet", "Internet", "Internet", "CELL_217", "CELL_217");
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 1, 8, 54, "VLSI", "VLSI", "VLSI", "CELL_217", "CELL_217");
 
@@ -349,6 +352,7 @@ namespace LosSantosHeists
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 6, num_Msgs, time, time2, contact, message);
             contacts.Add(contact);
             messages.Add(message);
+            times.Add(new[] { time, time2 });
             txd.Add(pictxd);
             TextNotification(pictxd, contact, "", message);
             // The counter is increased last, so this text's row was num_Msgs before the increment.

@@ -139,6 +139,9 @@ namespace GTA
         /// <summary>Where the ped's go-to, drive or heli task takes it (and the vehicle it is in), and how fast; null with no such task.</summary>
         internal Func<Vector3> MoveTarget;
         internal float MoveSpeed;
+        /// <summary>A cop (SET_PED_AS_COP), and whom the ped's fight task is against.</summary>
+        internal bool IsCop;
+        internal Ped Fights;
 
         internal void Go(Func<Vector3> target, float speed)
         {
@@ -155,6 +158,7 @@ namespace GTA
         public void SetIntoVehicle(Vehicle vehicle, VehicleSeat seat)
         {
             CurrentVehicle = vehicle;
+            MoveTarget = null; // seated, the ped has ended its run
             if (vehicle != null)
             {
                 vehicle.seats[seat] = this;
@@ -250,8 +254,13 @@ namespace GTA
             }
         }
 
+        /// <summary>SET_MAX_WANTED_LEVEL's cap on what the cops raise.</summary>
+        internal int MaxWantedLevel = 5;
+
+        /// <summary>A cop who fights the player and sees them (within 50 m) reports them; away long enough, they give up.</summary>
         internal void LoseTheCops()
         {
+            if (wantedLevel < 1 && MaxWantedLevel >= 1 && World.entities.OfType<Ped>().Any(p => p.IsCop && p.IsAlive && p.Fights == Character && p.Position.DistanceTo(Character.Position) <= 50f)) WantedLevel = 1;
             if (wantedLevel == 0 || Character.Position.DistanceTo(raisedAt) <= 300f) farSince = -1;
             else if (farSince < 0) farSince = Runtime.GameTime;
             else if (Runtime.GameTime - farSince >= 10000) wantedLevel = 0;

@@ -145,8 +145,14 @@ namespace GTA.Native
                 case Hash.GET_SYNCHRONIZED_SCENE_PHASE:
                     return ScenePhase(Int(a[0]));
                 case Hash.TASK_HELI_MISSION:
-                    Vector3 heliTarget = new Vector3(Float(a[4]), Float(a[5]), Float(a[6]));
+                    Vector3 heliTarget = TaskInvoker.AboveGround(new Vector3(Float(a[4]), Float(a[5]), Float(a[6])), Float(a[12]));
                     (EntityOf(a[0]) as Ped)?.Go(() => heliTarget, Float(a[8]));
+                    return null;
+                case Hash.SET_PED_AS_COP:
+                    if (EntityOf(a[0]) is Ped cop) cop.IsCop = Int(a[1]) != 0;
+                    return null;
+                case Hash.SET_MAX_WANTED_LEVEL:
+                    Game.Player.MaxWantedLevel = Int(a[0]);
                     return null;
                 case Hash.ATTACH_ENTITY_TO_CARGOBOB:
                     (EntityOf(a[0]) as Vehicle)?.Hook(EntityOf(a[1]) as Vehicle);

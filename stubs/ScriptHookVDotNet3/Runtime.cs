@@ -95,7 +95,7 @@ namespace GTA
                 else if (verb == "select") MovieReturnInt = int.Parse(arg);
                 else if (verb == "money") Game.Player.Money = int.Parse(arg);
                 else if (verb == "seed") Chance = new Random(int.Parse(arg));
-                else if (verb == "weapon") Game.Player.Character.Weapons.Select((WeaponHash)Enum.Parse(typeof(WeaponHash), arg, true));
+                else if (verb == "weapon") Game.Player.Character.Weapons.Own((WeaponHash)Enum.Parse(typeof(WeaponHash), arg, true));
                 else if (verb == "aim") Combat.Aim = arg.ToLowerInvariant() == "off" ? (Math.Vector3?)null : ParseVector(arg);
                 else
                 {

@@ -3,8 +3,8 @@
 // about. What is created gets a fresh handle and stays until it is deleted; searches look through
 // the map's objects and what was created alike.
 // Each frame, Step does the game's part: the player gets in and out of vehicles, peds follow their
-// tasks, and the cops give up on a player who keeps away. A ped's weapons: what it has, what is in
-// its hand, and the thrown ones it has left.
+// tasks, cops who fight the player report them and give up on a player who keeps away. A ped's
+// weapons: what it has, what is in its hand, and the thrown ones it has left.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -218,7 +218,7 @@ namespace GTA
         public void ClearAll() => ped.MoveTarget = null;
         public void ClearAllImmediately() => ped.MoveTarget = null;
         public void SlideTo(Vector3 position, float heading) { ped.Position = position; ped.Heading = heading; }
-        public void FightAgainst(Ped target, int duration = -1) { }
+        public void FightAgainst(Ped target, int duration = -1) => ped.Fights = target;
         public void FightAgainstHatedTargets(float radius, int duration = -1) { }
         public void PlayAnimation(string animDict, string animName, float speed, int duration, AnimationFlags flags) { }
         public void EnterVehicle(Vehicle vehicle, VehicleSeat seat = VehicleSeat.Driver, int timeout = -1, float speed = 1f, EnterVehicleFlags flag = EnterVehicleFlags.None) => ped.SetIntoVehicle(vehicle, seat);
@@ -228,7 +228,9 @@ namespace GTA
         public void WanderAround() { }
         public void WanderAround(Vector3 position, float radius) { }
         public void Wait(int duration) { }
-        public void StartHeliMission(Vehicle heli, Vector3 target, VehicleMissionType missionType, float cruiseSpeed, float targetReachedDist, int flightHeight, int minHeight, float unk = -1f, HeliMissionFlags missionFlags = HeliMissionFlags.None) => ped.Go(() => target, cruiseSpeed);
+        public void StartHeliMission(Vehicle heli, Vector3 target, VehicleMissionType missionType, float cruiseSpeed, float targetReachedDist, int flightHeight, int minHeight, float unk = -1f, HeliMissionFlags missionFlags = HeliMissionFlags.None) => ped.Go(() => AboveGround(target, minHeight), cruiseSpeed);
+        /// <summary>A heli keeps at least its minimum height above the ground (z 0).</summary>
+        internal static Vector3 AboveGround(Vector3 target, float minHeight) => new Vector3(target.X, target.Y, System.Math.Max(target.Z, minHeight));
         public void StartVehicleMission(Vehicle vehicle, Vector3 target, VehicleMissionType missionType, float cruiseSpeed, VehicleDrivingFlags drivingFlags, float targetReachedDist, float straightLineDist, bool driveAgainstTraffic = true) => ped.Go(() => target, cruiseSpeed);
         public void StartVehicleMission(Vehicle vehicle, Ped target, VehicleMissionType missionType, float cruiseSpeed, VehicleDrivingFlags drivingFlags, float targetReachedDist, float straightLineDist, bool driveAgainstTraffic = true) => ped.Go(() => target.Position, cruiseSpeed);
         public void ShootAt(Ped target, int duration = -1, FiringPattern pattern = FiringPattern.Default) { }
@@ -257,6 +259,13 @@ namespace GTA
             if (!HasWeapon(weapon) && weapon != WeaponHash.Unarmed) return false;
             Current = weapon;
             return true;
+        }
+
+        /// <summary>The input's `weapon`: one that the player lacks is theirs from the game's save, with ammo; then it is in hand.</summary>
+        internal void Own(WeaponHash weapon)
+        {
+            if (!HasWeapon(weapon) && weapon != WeaponHash.Unarmed) Give(weapon, 250, false, true);
+            Select(weapon);
         }
 
         /// <summary>Spends one of a thrown weapon; the last one gone, the ped no longer has it.</summary>

@@ -140,8 +140,8 @@ namespace LosSantosHeists.Tests
             Assert.True(LosSantosHeists.ON_MISSION && SoundPlayer.waveout.PlaybackState == PlaybackState.Playing); // the briefing line
         }
 
-        /// <summary>Rides the RC Bandito to the van, the van to LSIA and on to North Yankton, and starts the signal box's hack.</summary>
-        void RideToTheSignalBoxAndStartItsHack()
+        /// <summary>Rides the RC Bandito to the van, the van to LSIA and on to North Yankton, into the depot.</summary>
+        void RideIntoTheDepot()
         {
             RideBanditoToTheVan();
             play.Run(At(P2.PostOP.Position), "wait 100", "press Attack", "wait 100", "press Attack", "wait 7000");
@@ -153,8 +153,13 @@ namespace LosSantosHeists.Tests
             Reach(() => P2.MissionProgress == P2.MissionCase.GoInsideBank, 15000); // the player climbs out of the crate
             play.Run("wait 100", "goto 5308.5645 -5221.63 83.5302", "wait 100");
             Reach(() => P2.MissionProgress == P2.MissionCase.DoVoltlabHack, 5000);
+        }
+
+        /// <summary>Into the depot, takes out its guards and starts the signal box's hack.</summary>
+        void RideToTheSignalBoxAndStartItsHack()
+        {
+            RideIntoTheDepot();
             // The guards at the box see the player: all five are taken out within the 5 s before they call it in.
-            Game.Player.Character.Weapons.Give(WeaponHash.Pistol, 1000, false, true); // as prep 1 gave it
             play.AttackAt("Pistol", new[] { P2.SGuard1, P2.SGuard2, P2.SGuard3, P2.SGuard4, P2.SGuard5 }.Select(g => g.handle).ToArray());
             Anims.SignalBoxIndex = 0;
             play.Run("wait 100", "goto 5318.483 -5210.0 82.5186", "wait 100", "press Context", "wait 4500");
@@ -173,7 +178,7 @@ namespace LosSantosHeists.Tests
         }
 
         [Fact]
-        public void Prep2FailsOnALostBanditoAndCanFailAgainOnTheNextAttempt()
+        public void Prep2FailsOnALostBanditoOrAlertedGuardsAndCanBePlayedAgain()
         {
             StartPrep2();
             RideBanditoToTheVan();
@@ -185,10 +190,12 @@ namespace LosSantosHeists.Tests
             Ended(0, "Prep2");
 
             StartPrep2();
-            RideBanditoToTheVan();
-            P2.PostOP.Explode();
+            RideIntoTheDepot(); // the guard facing the entry sees the player
             Reach(() => P2.MissionProgress == P2.MissionCase.NotOnPrep2, 30000);
-            See("\"Post OP Van Destroyed\"");
+            See("\"You alerted the guards\"");
+            Ended(0, "Prep2");
+            StartPrep2();
+            NoErrors();
         }
 
         [Fact]
@@ -237,7 +244,6 @@ namespace LosSantosHeists.Tests
             play.Run("goto -270.812 281.3745 89.23996", "wait 10500"); // the garage, over 300 m from where the cops were called: they give up
             Reach(() => P3.MissionProgress == P3.MissionCase.TakeOut, 20000);
             Assert.Equal(6, LosSantosHeists.pedlist.Count(p => p.IsAlive));
-            Game.Player.Character.Weapons.Give(WeaponHash.Pistol, 1000, false, true); // as prep 1 gave it
             play.AttackAt("Pistol", LosSantosHeists.pedlist.ToArray());
             play.Run("wait 100", "goto 519.874 -2639.3 -49.98002", "wait 100");
             Reach(() => P3.MissionProgress == P3.MissionCase.NotOnPrep3Loud, 40000);
@@ -303,7 +309,6 @@ namespace LosSantosHeists.Tests
             StartPrep4();
             play.Run("wait 100", "goto 129.3069 -2197.671 5.053207", "wait 100", "goto 134.3954 -2204.097 7.514325", "wait 1200");
             Assert.Equal(5, LosSantosHeists.pedlist.Count(p => p.IsAlive));
-            Game.Player.Character.Weapons.Give(WeaponHash.Pistol, 1000, false, true); // as prep 1 gave it
             play.AttackAt("Pistol", LosSantosHeists.pedlist.ToArray());
             Vector3 bag = P4.bag.Position; // one of the spots that the prep draws
             play.Run("wait 100", FormattableString.Invariant($"goto {bag.X} {bag.Y} {bag.Z}"), "wait 100", "press Context", "wait 100");

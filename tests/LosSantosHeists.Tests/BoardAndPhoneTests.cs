@@ -31,7 +31,7 @@ namespace LosSantosHeists.Tests
             iFruit.index = 0; iFruit.camindex = -1; iFruit.CALL = 0; iFruit.IS_ALLOW = true;
             iFruit.IS_PHONE_OPEN = iFruit.APP_OPEN = iFruit.MESSAGES_OPEN = iFruit.CONTACTS_OPEN = iFruit.VIEWING_MSG = false;
             iFruit.ON_CALL = iFruit.DRAW_SECUROSERV = iFruit.DRAW_CAM = false;
-            iFruit.contacts.Clear(); iFruit.messages.Clear(); iFruit.txd.Clear(); iFruit.num_Msgs = 0;
+            iFruit.contacts.Clear(); iFruit.messages.Clear(); iFruit.times.Clear(); iFruit.txd.Clear(); iFruit.num_Msgs = 0;
             Runtime.MovieReturnInt = 0;
         }
 

@@ -108,7 +108,6 @@ namespace LosSantosHeists.Tests
         public void ScopeOutFailsWhenLestersCarIsDestroyed()
         {
             ScopeOutToGetIn();
-            Game.Player.Character.Weapons.Give(WeaponHash.StickyBomb, 1, false, true); // the player's own
             play.AttackAt("StickyBomb", FleecaScopeOut.LesterCar);
             Until(() => FleecaScopeOut.MissionProgress == FleecaScopeOut.MissionCase.NotOnFleecaScopeOut);
             Assert.True(play.Saw("\"Lester's car was destroyed\""), play.Shown);
@@ -197,7 +196,6 @@ namespace LosSantosHeists.Tests
         void FinaleToEscape()
         {
             FinaleToCctv();
-            Game.Player.Character.Weapons.Give(WeaponHash.Pistol, 100, false, true); // the player's own
             play.AttackAt("Pistol", BankCameras);
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.Goto, 1000);
             FleecaDrill.Pin = 0; // nothing sets it back after an earlier drill
@@ -296,7 +294,8 @@ namespace LosSantosHeists.Tests
             play.Run("goto -2695.24 2381.744 25.6", "wait 100"); // under the waiting Cargobob, which hooks the Kuruma
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.Cut, 10000);
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.NotOnFleecaFin);
-            Assert.True(play.Saw("\"ELITE CHALLENGE\"") && play.Saw("\"PASSED\""), play.Shown);
+            Assert.True(play.Saw("\"ELITE CHALLENGE\"") && play.Saw("\"Complete in under 8:00\"") && play.Saw("\"PASSED\""), play.Shown);
+            Assert.Contains(play.Seen, l => System.Text.RegularExpressions.Regex.IsMatch(l, "\"[0-9]+:[0-9]{2}\"$") && !l.Contains("under")); // the time taken
             Assert.Equal((bank + 650000, rp + 15000), (MPCash.Bank, LosSantosHeists.CurrentXP));
             ScriptSettings saved = SavedSettings;
             Assert.False(saved.GetValue("FLEECA", "SCOPEOUT", true) || saved.GetValue("FLEECA", "KURUMA", true));

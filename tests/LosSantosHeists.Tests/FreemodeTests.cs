@@ -76,6 +76,9 @@ namespace LosSantosHeists.Tests
                 Assert.True(MPCash.Active && LSH.PLAYER_OWNS_ECLIPSE && LSH.Freemode);
                 Assert.Equal(0, EclipseTowers.index);
                 Assert.Equal(0, LSH.BarSwitch);
+                int mark = play.Seen.Count;
+                play.Run("press PhoneUp", "wait 200"); // Texts lists the welcome text
+                Assert.Contains(play.Seen.Skip(mark), l => l.Contains("\"Welcome to Los Santos Heists\""));
                 play.Host.Stop();
             }, "RANK=7", "RP=1234", "CASH=5678", "ECLIPSE_OWN=true");
         }

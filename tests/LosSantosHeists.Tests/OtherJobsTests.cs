@@ -321,7 +321,6 @@ namespace LosSantosHeists.Tests
             var play = StartPlane();
             Step(play, "goto 2124 4793 40; wait 200", "subtitle: Steal the ~d~Velum.");
             Assert.All(LosSantosHeists.pedlist, p => Assert.True(p.AttachedBlip.Exists(), "each guard is armed and marked"));
-            Game.Player.Character.Weapons.Give(WeaponHash.Pistol, 100, false, true); // the player's own
             play.AttackAt("Pistol", LosSantosHeists.pedlist.ToArray());
             play.Run("wait 200");
             Assert.False(play.Saw("error:"), play.Shown);

@@ -935,18 +935,18 @@ namespace LanviTec.Scaleforms
                         {
                             // Worked example: cash 500000 and cuttake 100000 show 400000 as the
                             // actual take. With the elite bonus, the steps show 500000.
-                            CallFunction(MISSIONPASSED4, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , cash-cuttake+100000 , cash-cuttake+100000 , "ELITE CHALLENGE", "Complete in under " + mintime.ToString() + ":" + sectime.ToString(), EliteMin.ToString() + ":" + EliteSec.ToString(), 1 ,3);
-                            CallFunction(MISSIONPASSED5, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , cash-cuttake+100000 , cash-cuttake+100000 , "ELITE CHALLENGE", "Complete in under " + mintime.ToString() + ":" + sectime.ToString(), EliteMin.ToString() + ":" + EliteSec.ToString(), 1 ,3);
-                            CallFunction(MISSIONPASSED6, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , cash-cuttake+100000 , cash-cuttake+100000 , "ELITE CHALLENGE", "Complete in under " + mintime.ToString() + ":" + sectime.ToString(), EliteMin.ToString() + ":" + EliteSec.ToString(), 1 ,3);
+                            CallFunction(MISSIONPASSED4, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , cash-cuttake+100000 , cash-cuttake+100000 , "ELITE CHALLENGE", "Complete in under " + mintime.ToString() + ":" + sectime.ToString("00"), EliteMin.ToString() + ":" + EliteSec.ToString("00"), 1 ,3);
+                            CallFunction(MISSIONPASSED5, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , cash-cuttake+100000 , cash-cuttake+100000 , "ELITE CHALLENGE", "Complete in under " + mintime.ToString() + ":" + sectime.ToString("00"), EliteMin.ToString() + ":" + EliteSec.ToString("00"), 1 ,3);
+                            CallFunction(MISSIONPASSED6, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , cash-cuttake+100000 , cash-cuttake+100000 , "ELITE CHALLENGE", "Complete in under " + mintime.ToString() + ":" + sectime.ToString("00"), EliteMin.ToString() + ":" + EliteSec.ToString("00"), 1 ,3);
                             
                             CallFunction(MISSIONPASSED4, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , cash-cuttake+100000 , cash-cuttake+100000 ,  "TOTAL CASH EARNED", "" , "" , "" , 3 ,3);
                             CallFunction(MISSIONPASSED5, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , cash-cuttake+100000 , cash-cuttake+100000 ,  "TOTAL CASH EARNED", "" , "" , "" , 3 ,3);
                             CallFunction(MISSIONPASSED6, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , cash-cuttake+100000 , cash-cuttake+100000 ,  "TOTAL CASH EARNED", "" , "" , "" , 3 ,3);
                         } else
                         {
-                            CallFunction(MISSIONPASSED4, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , 0 , 0 , "ELITE CHALLENGE", "Complete in under " + mintime.ToString() + ":" + sectime.ToString(), EliteMin.ToString() + ":" + EliteSec.ToString(), 2 ,1);
-                            CallFunction(MISSIONPASSED5, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , 0 , 0 , "ELITE CHALLENGE", "Complete in under " + mintime.ToString() + ":" + sectime.ToString(), EliteMin.ToString() + ":" + EliteSec.ToString(), 2 ,1);
-                            CallFunction(MISSIONPASSED6, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , 0 , 0 , "ELITE CHALLENGE", "Complete in under " + mintime.ToString() + ":" + sectime.ToString(), EliteMin.ToString() + ":" + EliteSec.ToString(), 2 ,1);
+                            CallFunction(MISSIONPASSED4, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , 0 , 0 , "ELITE CHALLENGE", "Complete in under " + mintime.ToString() + ":" + sectime.ToString("00"), EliteMin.ToString() + ":" + EliteSec.ToString("00"), 2 ,1);
+                            CallFunction(MISSIONPASSED5, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , 0 , 0 , "ELITE CHALLENGE", "Complete in under " + mintime.ToString() + ":" + sectime.ToString("00"), EliteMin.ToString() + ":" + EliteSec.ToString("00"), 2 ,1);
+                            CallFunction(MISSIONPASSED6, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , 0 , 0 , "ELITE CHALLENGE", "Complete in under " + mintime.ToString() + ":" + sectime.ToString("00"), EliteMin.ToString() + ":" + EliteSec.ToString("00"), 2 ,1);
                             
                             CallFunction(MISSIONPASSED4, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , cash-cuttake , cash-cuttake ,  "TOTAL CASH EARNED", "" , "" , "" , 3 ,3);
                             CallFunction(MISSIONPASSED5, "ADD_INCREMENTAL_CASH_WON_STEP" , "CELEB_HEIST" , "SUMMARY" , cash-cuttake , cash-cuttake ,  "TOTAL CASH EARNED", "" , "" , "" , 3 ,3);
