@@ -78,8 +78,8 @@ namespace LosSantosHeists.Tests
                 Assert.Equal(0, EclipseTowers.index);
                 Assert.Equal(0, LSH.BarSwitch);
                 int mark = play.Seen.Count;
-                play.Run("press PhoneUp", "wait 200"); // Texts lists the welcome text
-                Assert.Contains(play.Seen.Skip(mark), l => l.Contains("\"Welcome to Los Santos Heists\""));
+                play.Run("wait 200", "press PhoneUp", "wait 200"); // Texts lists the welcome text
+                Assert.True(play.Seen.Skip(mark).Any(l => l.Contains("\"Welcome to Los Santos Heists\"")), string.Join("\n", play.Seen.Skip(mark)));
                 play.Host.Stop();
             }, "RANK=7", "RP=1234", "CASH=5678", "ECLIPSE_OWN=true");
         }
