@@ -40,11 +40,15 @@ namespace LosSantosHeists.Tests
             try { test(); } finally { File.WriteAllText(Ini, before); }
         }
 
-        /// <summary>As the apartment does when the player leaves the selection board with no heist chosen.</summary>
         static Play StartAgency()
         {
             EndAgency(null);
-            var play = new Play();
+            return Trigger(new Play());
+        }
+
+        /// <summary>As the apartment does when the player leaves the selection board with no heist chosen.</summary>
+        static Play Trigger(Play play)
+        {
             Runtime.Trace = true;
             Agency.TriggerAgencyHeist = 1;
             play.Run("wait 100");
@@ -93,58 +97,63 @@ namespace LosSantosHeists.Tests
             EndAgency(play);
         }
 
-        [Fact]
-        public void AgencyTableGrabAddsTheStackToTheTake()
+        /// <summary>Turns each of the safe's dials, from where it stands, to its part of the code, one notch a press.</summary>
+        static void Dial(Play play, int[] code)
         {
+            int[] at = { Agency.SafeValue1, Agency.SafeValue2, Agency.SafeValue3 };
+            for (int i = 0; i < 3; i++)
+            {
+                while (Agency.SafePOS != i) play.Run("press MoveRightOnly", "wait 50");
+                int up = (code[i] - at[i] + 100) % 100;
+                for (int n = Math.Min(up, 100 - up); n > 0; n--) play.Run(up <= 50 ? "press MoveUpOnly" : "press MoveDownOnly", "wait 50");
+            }
+        }
+
+        [Fact]
+        public void AgencyHeistPlaysThroughToThePassedScreenPaysTheTakeIntoTheBankSavesItAndCanBePlayedAgain() => KeepingIni(() =>
+        {
+            LosSantosHeists.Freemode = true; // the board is in freemode, which saves the profile
             var play = StartAgency();
-            play.Run("goto -1064.2 -426.1 35.6", "wait 8000");
-            Bar.take = 0;
-            // Each spot drew a cash stack or a gold one.
-            Prop StackAt(float x, float y) => World.GetNearbyProps(new Vector3(x, y, 67.478f), 0.5f, new Model("h4_prop_h4_cash_stack_01a"), new Model("h4_prop_h4_gold_stack_01a")).SingleOrDefault();
-            Prop stack = StackAt(-1021.03f, -420.791f);
-            bool cash = stack.Model == new Model("h4_prop_h4_cash_stack_01a");
-            Step(play, "goto -1021.03 -420.4 67.478; wait 100", "\"Press ~INPUT_CONTEXT~ to take the " + (cash ? "~g~cash" : "~y~gold") + "\"");
-            play.Run("press Context");
-            Assert.True(play.Until(() => !stack.Exists(), 20000), play.Shown);
-            // Paid in steps of 13,500 for cash, 19,000 for gold, as the grab plays.
-            Assert.True(Bar.take > 0 && Bar.take % (cash ? 13500 : 19000) == 0, "take " + Bar.take);
-            Assert.NotNull(StackAt(-1023.26f, -421.9165f));
-            EndAgency(play);
-        }
-
-        /// <summary>From the rappel, where leaving by the top elevator puts the player, into Rook's car.</summary>
-        static void RideOutInRooksCar(Play play)
-        {
-            Agency.MissionProgress = Agency.MissionCase.WaitRappel;
-            Agency.RappelSwitch = 0;
-            Step(play, "wait 100", "subtitle: Rappel down The Agency building.");
-            Step(play, "goto -1010.156 -437.2853 41; wait 3000", "subtitle: Get inside Rook's ~d~Buffalo STX.");
-            Assert.True(Agency.TGGCar.Exists() && Agency.TGGPed.IsInVehicle(Agency.TGGCar), "Rook waits in his car");
-            Step(play, "goto -1045 -389 37.5; wait 100", "help: Press ~INPUT_CONTEXT~ to enter Rook's car.");
-            play.Run("press Context", "wait 100");
-            Assert.Equal(Agency.MissionCase.IntroPlays, Agency.MissionProgress);
-        }
-
-        [Fact]
-        public void AgencyHeistPaysTheTakeIntoTheBankAtTheEndSavesProgressAndCanBePlayedAgain() => KeepingIni(() =>
-        {
-            EndAgency(null);
-            var play = new Play();
             int bank = MPCash.Bank, rp = LosSantosHeists.CurrentXP;
-            Bar.take = 650000;
-            RideOutInRooksCar(play);
+            play.Run("goto -1064.2 -426.1 35.6", "wait 8000");
+            // The agent, shot with the player's own pistol and searched, has the code.
+            Ped agent = Agency.sneakyPed4.handle;
+            play.AttackAt("Pistol", agent);
+            Assert.True(agent.IsDead);
+            Step(play, Goto(agent.Position + new Vector3(1f, 0f, 0f)) + "; wait 100", "help: Press ~INPUT_CONTEXT~ to search the guard");
+            play.Run("press Context");
+            Assert.True(play.Until(() => play.Saw("subtitle: Locate the Safe."), 10000), play.Shown);
+            // At the safe, Rook texts the code; the player dials it in.
+            Step(play, Goto(Agency.Safe.Position + new Vector3(0f, -0.9f, 0f)) + "; wait 100; press Context", "the safe code is ");
+            var code = System.Text.RegularExpressions.Regex.Match(play.Shown, @"safe code is (\d+) (\d+) (\d+)").Groups;
+            Assert.True(play.Until(() => play.Saw("help: Press ~INPUT_ATTACK~ to enter current code."), 10000), play.Shown);
+            Dial(play, new[] { int.Parse(code[1].Value), int.Parse(code[2].Value), int.Parse(code[3].Value) });
+            play.Run("press Attack");
+            Assert.True(play.Until(() => play.Saw("subtitle: Search for more ~g~loot"), 20000), play.Shown);
+            int safe = Bar.take;
+            Assert.InRange(safe, 600000, 899999);
+            // A stack from the table, paid in steps of 13,500 for cash, 19,000 for gold.
+            Prop stack = World.GetNearbyProps(new Vector3(-1021.03f, -420.791f, 67.478f), 0.5f, new Model("h4_prop_h4_cash_stack_01a"), new Model("h4_prop_h4_gold_stack_01a")).Single();
+            play.Run("goto -1021.03 -420.4 67.478", "wait 100", "press Context");
+            Assert.True(play.Until(() => !stack.Exists(), 20000), play.Shown);
+            Assert.True(Bar.take > safe && (Bar.take - safe) % (stack.Model == new Model("h4_prop_h4_cash_stack_01a") ? 13500 : 19000) == 0, "take " + Bar.take);
+            // Out by the top elevator, down the rope, into Rook's car.
+            Step(play, "goto -1029.353 -436.7795 71.48096; wait 100; press Context; wait 5000", "subtitle: Rappel down The Agency building.");
+            Step(play, "goto -1010.156 -437.2853 41; wait 3000", "subtitle: Get inside Rook's ~d~Buffalo STX.");
+            int take = Bar.take;
+            play.Run("goto -1045 -389 37.5", "wait 100", "press Context", "wait 100");
+            Assert.Equal(Agency.MissionCase.IntroPlays, Agency.MissionProgress);
             Assert.True(play.Until(() => Agency.MissionProgress == Agency.MissionCase.NotOnAgencyHeist, 120000), play.Shown);
-            Step(play, "wait 0", "\"The Agency Heist\"", "\"PASSED\"");
-            Assert.Equal(bank + 650000, MPCash.Bank);
-            Assert.Equal(rp + 5000, LosSantosHeists.CurrentXP);
-            Assert.Contains("CURRENT=69", File.ReadAllText(Ini));
-            Assert.Contains("RP=" + (rp + 5000), File.ReadAllText(Ini));
-            Assert.Equal(0, Bar.take);
-            Assert.Equal(0, Agency.TriggerAgencyHeist);
+            Step(play, "wait 100", "\"The Agency Heist\"", "\"PASSED\"");
+            Assert.Equal((bank + take, rp + 5000), (MPCash.Bank, LosSantosHeists.CurrentXP));
+            foreach (string saved in new[] { "CASH=" + (bank + take), "RP=" + (rp + 5000), "CURRENT=69" }) Assert.Contains(saved, File.ReadAllText(Ini));
+            Assert.Equal((0, 0), (Bar.take, Agency.TriggerAgencyHeist));
             Assert.False(LosSantosHeists.ON_MISSION);
-            StepOut(); // the outro deleted the car around the player
+            // Chosen again, it starts again.
             play.Seen.Clear();
-            RideOutInRooksCar(play);
+            Trigger(play);
+            Step(play, "wait 0", "\"The Agency Heist\"", "subtitle: Go to the ~y~Rockford Hills Agency.");
+            LosSantosHeists.Freemode = false;
             EndAgency(play);
         });
 
