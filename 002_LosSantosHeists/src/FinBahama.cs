@@ -2633,7 +2633,7 @@ namespace LosSantosHeists
                         {
                             GTA.UI.Screen.ShowSubtitle("Deliver the ~g~loot ~w~to the ~y~buyer.", 2500);
 
-                            if (CopsLostVL == 0)
+                            if (CopsLostVL == 1)
                             {
                                 FIN_LOSE_COPS = new SoundPlayer("scripts\\LSHeistsAssets\\Bahama\\FIN_LOSE_COPS.mp3");
                                 FIN_LOSE_COPS.Play(0.5f);
@@ -2643,6 +2643,7 @@ namespace LosSantosHeists
 
                         if (Game.Player.WantedLevel != 0)
                         {
+                            CopsLostVL = 1; // wanted: the line plays once they are lost
                             GTA.UI.Screen.ShowSubtitle("Lose the Cops.", 2500);
                         }
                     }
