@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using GTA;
 using GTA.Math;
+using GTA.Native;
 using Keypad_Hacking;
 using LanviTec.Anims;
 using LanviTec.Heists;
@@ -94,10 +95,28 @@ namespace LosSantosHeists.Tests
                 int bank = MPCash.Bank;
 
                 // The stages from the vent to the basement have tests of their own: the finale is
-                // put where both of the basement's exits put it, delivering the loot.
+                // put where both of the basement's exits put it (the player outside the club, the
+                // cops' cap back at 5), delivering the loot.
+                play.Run("goto -1390.415 -584.7747 30.23769", "wait 33");
+                Function.Call(Hash.SET_MAX_WANTED_LEVEL, 5);
                 FinBahama.MissionProgress = Stage.Deliver;
+                Assert.True(play.Until(() => play.Saw("subtitle: Lose the Cops."), 5000), play.Shown);
+                Assert.True(Game.Player.WantedLevel >= 1 && FinBahama.CopsLostVL == 1, "wanted, the lost-cops line still to come");
+
+                // Into the getaway, away from the cops, and wait them out.
+                play.Run(At(FinBahama.Getaway.Position), "wait 33", "press Enter", "wait 33");
+                Assert.True(Game.Player.Character.IsInVehicle(FinBahama.Getaway));
+                Assert.True(play.Until(() => FinBahama.Fox.IsInVehicle(FinBahama.Getaway), 40000), "Fox runs over and gets in");
+                int mark = play.Seen.Count;
+                play.Run("goto -1000 -100 38", "wait 10500");
+                Assert.True(play.Until(() => play.Seen.Skip(mark).Any(l => l.Contains("subtitle: Deliver the ~g~loot ~w~to the ~y~buyer.")), 2000), play.Shown);
+                Assert.True(Game.Player.WantedLevel == 0 && FinBahama.CopsLostVL == -1, "lost, and the FIN_LOSE_COPS line played");
+
                 play.Run("goto 1739.817 3284.7 40.14", "wait 100");
                 Assert.Equal(1050000, FinBahama.TotalCashEarned);
+                Assert.True(play.Until(() => FinBahama.MissionProgress == Stage.Wall, 10000), play.Shown);
+                play.Run("wait 5000"); // the passed screen: nothing drags the player off the drop
+                Assert.True(Game.Player.Character.Position.DistanceTo(new Vector3(1739.817f, 3284.7f, 40.14f)) < 5f, "left at the drop");
                 Assert.True(play.Until(() => FinBahama.MissionProgress == Stage.CelebCut2, 60000), play.Shown);
                 Assert.Equal(bank + 1050000, MPCash.Bank);
                 Assert.True(play.Until(() => FinBahama.MissionProgress == Stage.NotOnFinLoud, 60000), play.Shown);
