@@ -19,8 +19,8 @@ namespace LosSantosHeists.Tests
 {
     /// <summary>
     /// The Bahama Mamas preps, started as the heist board starts them (TriggerPrepN, FORCE_PREP3_START),
-    /// the Voltlab hack and a voice line. Where a step waits on something the stand-in can't do (a car
-    /// hooked by the Cargobob, a vehicle driven or flown somewhere, a locked door tried), the test
+    /// the Voltlab hack and a voice line. Where a step waits on something the stand-in can't do (a
+    /// vehicle driven or flown somewhere, a locked door tried), the test
     /// moves it on and says so.
     /// </summary>
     public class BahamaPrepTests : IDisposable
@@ -89,20 +89,17 @@ namespace LosSantosHeists.Tests
                 "goto 3086.832 -4698.77 26.28", "wait 300", "goto 3084.0205 -4686.083 26.9446", "wait 300", "press Context", "wait 300");
             See("subtitle: Go to the ~y~Aircraft Carrier.", "subtitle: Go to the ~y~top floor.", "subtitle: Take the ~y~stairs ~w~to the main deck.",
                 "subtitle: Hack the ~g~laptop ~w~to disable the air defenses.", "help: Press ~INPUT_CONTEXT~ to hack the Laptop");
-            Assert.True(P1.PCHackAnim >= 1 && P1.USB != null); // the hack has begun
+            // The hacking screen opens after the lead-in; the player finds the IP, then brute-forces the word (what they pick there: select).
+            play.Run("wait 7000", "select 82", "press FrontendAccept", "wait 100", "select 84", "press FrontendAccept", "wait 100", "press FrontendAccept", "wait 100",
+                "select 83", "press FrontendAccept", "wait 100", "select 86", "press FrontendAccept", "wait 100", "press FrontendAccept", "wait 100", "select 0");
+            Reach(() => P1.MissionProgress == P1.MissionCase.Deliver, 90000); // the Cargobob collects the car and drops it off
+            See("disabled the air defenses", "subtitle: Protect the ~b~Cargobob", "has collected the ~g~<C>" + P1.GetawayString);
             NoErrors();
-            // The pilot flies the Cargobob onto the car itself, so its magnet, 7 m below, never comes within the 5 m of the grab.
-            LosSantosHeists.scriptSettings.SetValue("BAHAMA", "GETAWAY", 9);
-            P1.MissionProgress = P1.MissionCase.ProtectCargobob;
-            play.Run("wait 100");
-            P1.MissionProgress = P1.MissionCase.Drop;
-            P1.Dingy.Explode(); // no longer needed once on the main deck
-            Reach(() => P1.MissionProgress == P1.MissionCase.Deliver, 30000); // the Cargobob flies to the drop point
             play.Run(At(P1.Getaway.Position), "wait 100", "press Enter", "wait 100");
             Assert.True(Game.Player.Character.IsInVehicle(P1.Getaway));
             play.Run("goto -791.7532 334.4463 84.7203");
             Reach(() => P1.MissionProgress == P1.MissionCase.NotOnPrep1, realTime: true); // the delivery line plays out
-            See("subtitle: Protect the ~b~Cargobob", "subtitle: Deliver the ~b~" + P1.GetawayString + " ~w~to your ~y~apartment.");
+            See("subtitle: Deliver the ~b~" + P1.GetawayString + " ~w~to your ~y~apartment.");
             Assert.False(play.Saw("PREP FAILED"));
             Ended(10500, "Prep1");
             Assert.Equal(drawn, ScriptSettings.Load(IniPath).GetValue("BAHAMA", "GETAWAY", -1));

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Cline;
 using GTA;
