@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Cline;
 using GTA;
