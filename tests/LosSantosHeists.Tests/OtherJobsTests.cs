@@ -125,7 +125,7 @@ namespace LosSantosHeists.Tests
             Assert.True(play.Until(() => play.Saw("subtitle: Locate the Safe."), 10000), play.Shown);
             // At the safe, Rook texts the code; the player dials it in.
             Step(play, Goto(Agency.Safe.Position + new Vector3(0f, -0.9f, 0f)) + "; wait 100; press Context", "the safe code is ");
-            var code = System.Text.RegularExpressions.Regex.Match(play.Shown, @"safe code is (\d+) (\d+) (\d+)").Groups;
+            var code = System.Text.RegularExpressions.Regex.Match(play.Shown, @"safe code is (\d+) (\d+) (\d+)", System.Text.RegularExpressions.RegexOptions.RightToLeft).Groups; // the latest text
             Assert.True(play.Until(() => play.Saw("help: Press ~INPUT_ATTACK~ to enter current code."), 10000), play.Shown);
             Dial(play, new[] { int.Parse(code[1].Value), int.Parse(code[2].Value), int.Parse(code[3].Value) });
             play.Run("press Attack");
