@@ -214,10 +214,10 @@ namespace LosSantosHeists
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 1, 4, 12, "Job List", "Job List", "Job List", "CELL_217", "CELL_217");
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 1, 5, 24, "Settings", "Settings", "Settings", "CELL_217", "CELL_217");
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 1, 6, 1, "Snapmatic", "Snapmatic", "Snapmatic", "CELL_217", "CELL_217");
-            // The movie is loaded afresh above, so the Texts list (data slot 6) is filled again.
-            for (int i = 0; i < messages.Count; i++) { ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 6, i, times[i][0], times[i][1], contacts[i], messages[i]); }
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 1, 7, 6, "Internet", "Internet", "Internet", "CELL_217", "CELL_217");
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 1, 8, 54, "VLSI", "VLSI", "VLSI", "CELL_217", "CELL_217");
+            // The movie is loaded afresh above, so the Texts list (data slot 6) is filled again.
+            for (int i = 0; i < messages.Count; i++) { ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 6, i, times[i][0], times[i][1], contacts[i], messages[i]); }
 
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "DISPLAY_VIEW", 1f, Function.Call<int>((Hash)0xBBDA792448DB5A89, 0));
 

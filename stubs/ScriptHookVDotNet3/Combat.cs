@@ -70,10 +70,13 @@ namespace GTA
 
         static bool Between(float v, float a, float b) => v >= System.Math.Min(a, b) && v <= System.Math.Max(a, b);
 
-        /// <summary>HAS_ENTITY_CLEAR_LOS_TO_ENTITY_IN_FRONT: the target within 50 m and within 60 degrees of the looker's heading.</summary>
+        /// <summary>A ped's eyes: the target within 50 m (this world has no walls).</summary>
+        public static bool Sees(Entity looker, Entity target) => looker != null && target != null && looker.Position.DistanceTo(target.Position) <= 50f;
+
+        /// <summary>HAS_ENTITY_CLEAR_LOS_TO_ENTITY_IN_FRONT: the target seen and within 60 degrees of the looker's heading.</summary>
         public static bool SeesInFront(Entity looker, Entity target)
         {
-            if (looker == null || target == null || looker.Position.DistanceTo(target.Position) > 50f) return false;
+            if (!Sees(looker, target)) return false;
             Vector3 ahead = looker.GetOffsetPosition(new Vector3(0f, 1f, 0f)) - looker.Position, to = target.Position - looker.Position;
             float flat = (float)System.Math.Sqrt(to.X * to.X + to.Y * to.Y);
             return flat == 0f || (ahead.X * to.X + ahead.Y * to.Y) / flat >= (float)System.Math.Cos(System.Math.PI / 3);

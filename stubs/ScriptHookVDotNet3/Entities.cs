@@ -257,10 +257,10 @@ namespace GTA
         /// <summary>SET_MAX_WANTED_LEVEL's cap on what the cops raise.</summary>
         internal int MaxWantedLevel = 5;
 
-        /// <summary>A cop who fights the player and sees them (within 50 m) reports them; away long enough, they give up.</summary>
-        internal void LoseTheCops()
+        /// <summary>A cop who fights the player and sees them reports them; away long enough, they give up.</summary>
+        internal void Police()
         {
-            if (wantedLevel < 1 && MaxWantedLevel >= 1 && World.entities.OfType<Ped>().Any(p => p.IsCop && p.IsAlive && p.Fights == Character && p.Position.DistanceTo(Character.Position) <= 50f)) WantedLevel = 1;
+            if (wantedLevel < 1 && MaxWantedLevel >= 1 && World.entities.OfType<Ped>().Any(p => p.IsCop && p.IsAlive && p.Fights == Character && Combat.Sees(p, Character))) WantedLevel = 1;
             if (wantedLevel == 0 || Character.Position.DistanceTo(raisedAt) <= 300f) farSince = -1;
             else if (farSince < 0) farSince = Runtime.GameTime;
             else if (Runtime.GameTime - farSince >= 10000) wantedLevel = 0;

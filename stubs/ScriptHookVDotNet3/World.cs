@@ -87,7 +87,7 @@ namespace GTA
                 if (to.X != 0f || to.Y != 0f) mover.Heading = (float)(System.Math.Atan2(-to.X, to.Y) * 180.0 / System.Math.PI);
                 mover.Position += distance <= step ? to : to * (step / distance);
             }
-            Game.Player.LoseTheCops();
+            Game.Player.Police();
         }
 
         static T Add<T>(T e) where T : Entity
