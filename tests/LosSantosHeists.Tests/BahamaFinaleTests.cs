@@ -24,6 +24,7 @@ namespace LosSantosHeists.Tests
             FinBahama.MissionProgress = Stage.NotOnFinLoud;
             Bar.CAN_DRAW_TAKE = false; // as an earlier heist may have left it
             var play = new Play();
+            Game.Player.Character.SetIntoVehicle(null, VehicleSeat.Any); // out of an earlier run's car
             play.Run("goto 0 0 0", "wait 33");
             trollygrabs.AddDuffel();
             FinBahama.TriggerBahamaFinLoud = 1;

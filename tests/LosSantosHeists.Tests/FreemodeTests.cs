@@ -47,6 +47,7 @@ namespace LosSantosHeists.Tests
             Gen9UIRemake.Controls = 0;
             Cine.Index = -1;
             LSH.BarSwitch = -1;
+            iFruit.IS_PHONE_OPEN = iFruit.APP_OPEN = false; // as an earlier test may have left the phone
             play.Run("goto 0 0 0", "wait 100");
             play.Seen.Clear();
             return play;
