@@ -399,6 +399,7 @@ namespace LosSantosHeists {
                         Baller4 = World.CreateVehicle(RequestModel(VehicleHash.Baller), new Vector3(-1205.316f, -660.554f, 39.358f), -218f);
                         FM_Mission_Controller.RNG_SPRAY_CAR(Baller4);
                         Minivan2 = World.CreateVehicle(RequestModel(VehicleHash.Minivan2), new Vector3(-1221.866f, -674.6622f, 39.647f), 310f);
+                        pedlist.Clear();
                         pedcreate(new Vector3(-1249.365f, -644.539f, 39.358f), 0f, (PedHash)611648169);
                         pedcreate(new Vector3(-1242.259f, -649.156f, 39.358f), 0f, (PedHash)611648169);
                         pedcreate(new Vector3(-1225.983f, -642.765f, 39.358f), 0f, (PedHash)611648169);
@@ -639,16 +640,16 @@ namespace LosSantosHeists {
                     }
                     TalmeraScaleforms.missionfailedscale("SETUP", 100, 10, 0, "The Kuruma was destroyed");
                     if (!TalmeraScaleforms.scaleformshowing) {
-                        ON_MISSION = false;
                         // The player is moved away from the lot before the props and cars are
                         // rebuilt for the retry.
                         Game.Player.Character.Position = new Vector3(-1055.931f, -764.3635f, 19.24731f);
                         Game.Player.Character.Heading = 79.0f;
                         CleanUp();
                         // A failed setup restarts at FleecaKurumaStart, not NotOnFleecaKuruma, so
-                        // the intro wall is skipped and the lot is rebuilt on the next tick;
-                        // CleanUp has already cleared TriggerFleecaKuruma, so the restart does not
-                        // depend on it.
+                        // the intro wall is skipped and the lot is rebuilt on the next tick; the
+                        // trigger that CleanUp cleared is set again, so the apartment waits for
+                        // the retry, which stays on mission.
+                        TriggerFleecaKuruma = 1;
                         MissionProgress = MissionCase.FleecaKurumaStart;
                     }
                 break;

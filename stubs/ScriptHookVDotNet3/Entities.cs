@@ -162,9 +162,18 @@ namespace GTA
             if (vehicle != null)
             {
                 vehicle.seats[seat] = this;
-                Position = vehicle.Position;
+                Carry(vehicle.Position);
             }
         }
+
+        /// <summary>Set by the mod, the ped stands at that place, out of its vehicle; the vehicle that it sits in carries it along (Carry).</summary>
+        public override Vector3 Position
+        {
+            get => base.Position;
+            set { CurrentVehicle = null; base.Position = value; }
+        }
+
+        internal void Carry(Vector3 position) => base.Position = position;
     }
 
     public sealed class Vehicle : Entity
@@ -183,7 +192,7 @@ namespace GTA
             {
                 base.Position = value;
                 if (seats != null)
-                    foreach (Ped p in seats.Values) if (p.CurrentVehicle == this) p.Position = value;
+                    foreach (Ped p in seats.Values) if (p.CurrentVehicle == this) p.Carry(value);
                 if (Hooked != null) Hooked.Position = value + hookOffset;
             }
         }
@@ -221,6 +230,13 @@ namespace GTA
         }
 
         public void CargoBobMagnetReleaseVehicle() => Hook(null);
+
+        /// <summary>A deleted vehicle leaves whoever sits in it standing where they were.</summary>
+        public override void Delete()
+        {
+            foreach (Ped p in seats.Values) if (p.CurrentVehicle == this) p.CurrentVehicle = null;
+            base.Delete();
+        }
 
         public void Repair() => Health = MaxHealth;
         public void Explode() => Health = 0;

@@ -7,7 +7,7 @@
 // - a scripted conversation, which plays 3 s a line, then ends (the current line is -1 then);
 // - a help text's time on screen (END_TEXT_COMMAND_DISPLAY_HELP's duration, see UI.Screen);
 // - where an animation starts (at the scene's origin) and an entity's offset, computed;
-// - a random number, drawn from the game's chance (Runtime.Chance);
+// - a random number, drawn from the game's chance (Runtime.Chance); the clock, from World.CurrentTimeOfDay;
 // - an entity's blip, looked up in the world, and the map's interior at a place or entity;
 // - a heli task, which moves the pilot (World.Step), and the cargobob's attach and its check;
 // - the requests that hand out a scaleform or scene handle, a camera, a radius blip or a weapon prop;
@@ -221,6 +221,12 @@ namespace GTA.Native
                     return Float(a[0]) + (float)Runtime.Chance.NextDouble() * (Float(a[1]) - Float(a[0]));
                 case Hash.GET_SCALEFORM_MOVIE_METHOD_RETURN_VALUE_INT:
                     return Runtime.MovieReturnInt;
+                case Hash.GET_CLOCK_HOURS:
+                    return World.CurrentTimeOfDay.Hours;
+                case Hash.GET_CLOCK_MINUTES:
+                    return World.CurrentTimeOfDay.Minutes;
+                case Hash.GET_CLOCK_SECONDS:
+                    return World.CurrentTimeOfDay.Seconds;
                 case Hash.GET_PLAYER_SWITCH_STATE:
                     return 12;
                 case Hash.START_CUTSCENE:

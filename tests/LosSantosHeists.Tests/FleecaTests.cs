@@ -84,7 +84,7 @@ namespace LosSantosHeists.Tests
         }
 
         [Fact]
-        public void ScopeOutShowsBankFootageAndOnDeliverySavesProgressAndReturnsToBoard()
+        public void ScopeOutShowsBankFootageAndOnDeliverySavesProgressAndReturnsToBoardForTheKuruma()
         {
             ScopeOutToGetIn();
             GetIn(FleecaScopeOut.LesterCar);
@@ -102,7 +102,16 @@ namespace LosSantosHeists.Tests
             Assert.False(LosSantosHeists.ON_MISSION);
             Assert.True(EclipseTowers.index == 2 && EclipseTowers.CONTROLLING_HEI, "back at the planning board");
             Assert.Equal("mph_tut_mid", Cutscenes.CurrentCutsene);
+            play.Run("press FrontendDown", "wait 100", "press FrontendAccept"); // the Kuruma, in the same sitting
+            Until(() => play.Saw("subtitle: Steal the ~d~Kuruma."));
+            play.Run("wait 100");
+            GetIn(FleecaKuruma.Kuruma); // one Enter: the player stands where the Granger was deleted
+            GuardsArmed();
         }
+
+        /// <summary>Taking the Kuruma arms this run's 15 guards on the lot, and nobody else.</summary>
+        static void GuardsArmed() =>
+            Assert.True(LosSantosHeists.pedlist.Count == 15 && LosSantosHeists.pedlist.All(p => p.Exists() && p.AttachedBlip?.Color == BlipColor.Red));
 
         [Fact]
         public void ScopeOutFailsWhenLestersCarIsDestroyed()
@@ -150,15 +159,27 @@ namespace LosSantosHeists.Tests
         }
 
         [Fact]
-        public void KurumaDestroyedFailsTheSetupAndRebuildsTheLotForAnotherTry()
+        public void KurumaDestroyedFailsTheSetupAndTheRetryStaysOnMissionToItsPass()
         {
             KurumaToSteal();
             GetIn(FleecaKuruma.Kuruma);
-            FleecaKuruma.Kuruma.Explode();
-            Until(() => play.Saw("\"The Kuruma was destroyed\"") && FleecaKuruma.MissionProgress == FleecaKuruma.MissionCase.StealKuruma);
+            Vector3 kuruma = FleecaKuruma.Kuruma.Position;
+            play.Run("press Enter", "wait 300", FormattableString.Invariant($"goto {kuruma.X} {kuruma.Y - 18f} {kuruma.Z}"));
+            play.AttackAt("StickyBomb", FleecaKuruma.Kuruma);
+            int mark = play.Seen.Count;
+            bool onMission = true;
+            Until(() => { onMission &= LosSantosHeists.ON_MISSION; return play.Saw("\"The Kuruma was destroyed\"") && FleecaKuruma.MissionProgress == FleecaKuruma.MissionCase.StealKuruma; });
             Assert.False(play.Saw("error:"), play.Shown);
             Assert.True(Game.Player.Character.Position.DistanceTo(new Vector3(-1055.931f, -764.3635f, 19.24731f)) < 1f);
             Assert.True(FleecaKuruma.Kuruma.Exists() && FleecaKuruma.Kuruma.IsAlive, "a new Kuruma waits on the lot");
+            play.Run("wait 100");
+            GetIn(FleecaKuruma.Kuruma);
+            GuardsArmed();
+            play.Run("goto 692.9997 -1005.743 21.87957");
+            Until(() => FleecaKuruma.MissionProgress == FleecaKuruma.MissionCase.NotOnFleecaKuruma || !(onMission &= LosSantosHeists.ON_MISSION));
+            Assert.True(onMission && LosSantosHeists.FleecaKuruma, "on mission until the retry passed");
+            int passed = play.Seen.FindIndex(mark, l => l.Contains("\"PASSED\""));
+            Assert.DoesNotContain(play.Seen.GetRange(mark, passed - mark), l => l.Contains("blip created: ") && l.Contains("X:-777.281 Y:312.86")); // the apartment waits
         }
 
         bool TrafficHeldOff()

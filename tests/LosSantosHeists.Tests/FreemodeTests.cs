@@ -79,8 +79,12 @@ namespace LosSantosHeists.Tests
                 Assert.Equal(0, EclipseTowers.index);
                 Assert.Equal(0, LSH.BarSwitch);
                 int mark = play.Seen.Count;
-                play.Run("wait 200", "press PhoneUp", "wait 200"); // Texts lists the welcome text
-                Assert.True(play.Seen.Skip(mark).Any(l => l.Contains("\"Welcome to Los Santos Heists\"")), string.Join("\n", play.Seen.Skip(mark)));
+                Runtime.Trace = true;
+                play.Run("wait 200", "press PhoneUp", "wait 200"); // Texts lists the welcome text; the title bar and the text show the world's time
+                Runtime.Trace = false;
+                string natives = string.Join("\n", play.Seen.Skip(mark).Where(l => l.Contains("native: ")));
+                Assert.Matches("\"SET_TITLEBAR_TIME\"\\)\n.*INT\\(12\\)", natives);
+                Assert.Matches("\"SET_DATA_SLOT\"\\)\n.*INT\\(6\\)\n.*INT\\(\\d+\\)\n.*INT\\(12\\)\n.*INT\\(0\\)\n.*\n.*\"Welcome to Los Santos Heists\"", natives);
                 play.Host.Stop();
             }, "RANK=7", "RP=1234", "CASH=5678", "ECLIPSE_OWN=true");
         }
