@@ -83,8 +83,9 @@ namespace LosSantosHeists.Tests
                 play.Run("wait 200", "press PhoneUp", "wait 200"); // Texts lists the welcome text; the title bar and the text show the world's time
                 Runtime.Trace = false;
                 string natives = string.Join("\n", play.Seen.Skip(mark).Where(l => l.Contains("native: ")));
-                Assert.Matches("\"SET_TITLEBAR_TIME\"\\)\n.*INT\\(12\\)", natives);
-                Assert.Matches("\"SET_DATA_SLOT\"\\)\n.*INT\\(6\\)\n.*INT\\(\\d+\\)\n.*INT\\(12\\)\n.*INT\\(0\\)\n.*\n.*\"Welcome to Los Santos Heists\"", natives);
+                TimeSpan now = World.CurrentTimeOfDay; // 12:00 at the start; an earlier test's job may have moved it
+                Assert.Matches($"\"SET_TITLEBAR_TIME\"\\)\n.*INT\\({now.Hours}\\)\n.*INT\\({now.Minutes}\\)", natives);
+                Assert.Matches($"\"SET_DATA_SLOT\"\\)\n.*INT\\(6\\)\n.*INT\\(\\d+\\)\n.*INT\\({now.Hours}\\)\n.*INT\\({now.Minutes}\\)\n.*\n.*\"Welcome to Los Santos Heists\"", natives);
                 play.Host.Stop();
             }, "RANK=7", "RP=1234", "CASH=5678", "ECLIPSE_OWN=true");
         }
