@@ -110,7 +110,7 @@ namespace LosSantosHeists.Tests
         {
             StartPrep1();
             int dinghyBlip = P1.DingyBlip.Handle;
-            P1.Getaway.Explode();
+            play.AttackAt("StickyBomb", P1.Getaway);
             Reach(() => P1.MissionProgress == P1.MissionCase.NotOnPrep1, 30000);
             See("\"The " + P1.GetawayString + " was destroyed\"", "blip deleted: #" + dinghyBlip + " ");
             SentBackToApartment();
@@ -254,9 +254,9 @@ namespace LosSantosHeists.Tests
         public void Prep3FailsWhenTheVanIsDestroyedAndCanFailAgainOnTheNextAttempt()
         {
             StartPrep3();
-            P3.MissionProgress = P3.MissionCase.EnterApart;
-            play.Run("wait 100");
-            P3.van.Explode();
+            play.Run(At(P3.van.Position), "wait 100", "press Enter", "wait 100", At(P3.van.Position + new Vector3(0f, 18f, 0f))); // the van is locked
+            Assert.Equal(P3.MissionCase.EnterApart, P3.MissionProgress);
+            play.AttackAt("StickyBomb", P3.van);
             Reach(() => P3.MissionProgress == P3.MissionCase.NotOnPrep3Loud, 30000);
             See("\"The Bugstars Equipment was destroyed\"");
             SentBackToApartment();
@@ -265,7 +265,7 @@ namespace LosSantosHeists.Tests
 
             play.Seen.Clear();
             StartPrep3();
-            P3.van.Explode();
+            play.AttackAt("StickyBomb", P3.van);
             Reach(() => P3.MissionProgress == P3.MissionCase.NotOnPrep3Loud, 30000);
             See("\"The Bugstars Equipment was destroyed\"");
         }

@@ -242,7 +242,7 @@ namespace LosSantosHeists.Tests
         public void FinaleRetriedAfterAFailOpensTheVaultWithLestersAppAgainThenTheMaskedCrewTakesOnTheCctv()
         {
             FinaleToCctv();
-            FleecaFin.Kuruma.Explode(); // the first attempt fails in the bank
+            play.AttackAt("StickyBomb", FleecaFin.Kuruma); // the first attempt fails in the bank
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.NotOnFleecaFin);
             FinaleToCctv();
             Assert.True(play.Saw("\"ACTIVATE?\"") && play.Saw("\"UNLOCKING\""), play.Shown);
@@ -284,7 +284,7 @@ namespace LosSantosHeists.Tests
         {
             FinaleToFactory();
             int bank = MPCash.Bank, rp = LosSantosHeists.CurrentXP;
-            FleecaFin.Kuruma.Explode();
+            play.AttackAt("StickyBomb", FleecaFin.Kuruma);
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.NotOnFleecaFin);
             Assert.True(play.Saw("\"The Kuruma was destroyed\""), play.Shown);
             Assert.Equal((bank + 200, rp + 100), (MPCash.Bank, LosSantosHeists.CurrentXP));
