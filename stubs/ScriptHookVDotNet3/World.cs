@@ -32,7 +32,6 @@ namespace GTA
             blips.Clear();
             cameras.Clear();
             RenderingCamera = null;
-            CurrentTimeOfDay = new TimeSpan(12, 0, 0);
             Game.Player = new Player(new Ped(new Model(PedHash.FreemodeMale01), Vector3.Zero, 0f));
             entities.Add(Game.Player.Character);
             LoadMap();
