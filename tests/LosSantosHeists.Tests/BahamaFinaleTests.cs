@@ -55,8 +55,6 @@ namespace LosSantosHeists.Tests
             return true;
         }
 
-        static string At(Vector3 p) => $"goto {p.X} {p.Y} {p.Z}";
-
         [Fact]
         public void FinaleStartsFromTheBoardTriggerWithItsWallTakeObjectiveAndVentBlipAndTheGasInTheVentLeadsToTheDjSignal()
         {
@@ -105,7 +103,7 @@ namespace LosSantosHeists.Tests
                 Assert.True(Game.Player.WantedLevel >= 1 && FinBahama.CopsLostVL == 1, "wanted, the lost-cops line still to come");
 
                 // Into the getaway, away from the cops, and wait them out.
-                play.Run(At(FinBahama.Getaway.Position), "wait 33", "press Enter", "wait 33");
+                play.Run(Play.Goto(FinBahama.Getaway.Position), "wait 33", "press Enter", "wait 33");
                 Assert.True(Game.Player.Character.IsInVehicle(FinBahama.Getaway));
                 Assert.True(play.Until(() => FinBahama.Fox.IsInVehicle(FinBahama.Getaway), 40000), "Fox runs over and gets in");
                 int mark = play.Seen.Count;
@@ -243,7 +241,7 @@ namespace LosSantosHeists.Tests
             Prop disp = FinBahama.disp, diam = FinBahama.diam;
             PlasmaCutter.CutIndex = 0;
             Bar.take = 0;
-            play.Run(At(disp.Position), "wait 33");
+            play.Run(Play.Goto(disp.Position), "wait 33");
             Action step = () => PlasmaCutter.DoPlasmaCutter(disp, diam);
 
             Assert.True(Drive(play, step, () => PlasmaCutter.CutIndex == 4, 5000, first: "press Context"), play.Shown);
@@ -264,7 +262,7 @@ namespace LosSantosHeists.Tests
             Prop con = World.CreateProp(new Model("tr_prop_tr_container_01a"), new Vector3(971.0000f, -3000.591f, -48.64703f), false, false);
             Prop lockProp = World.CreateProp(new Model("tr_prop_tr_lock_01a"), new Vector3(971.0000f, -3001.9f, -48.64703f), false, false);
             TunersAnim.containerswitch1 = 0;
-            play.Run(At(lockProp.Position), "wait 33");
+            play.Run(Play.Goto(lockProp.Position), "wait 33");
             Action step = () => TunersAnim.containerdrill1(con, lockProp);
 
             Assert.True(Drive(play, step, () => TunersAnim.containerswitch1 == 1, 100, first: "press Context"), play.Shown);

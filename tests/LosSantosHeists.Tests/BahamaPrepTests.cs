@@ -53,7 +53,6 @@ namespace LosSantosHeists.Tests
             Assert.True(play.Until(() => cond() || (realTime && Sleep()), maxMs), play.Shown);
         static bool Sleep() { Thread.Sleep(2); return false; }
 
-        static string At(Vector3 p) => FormattableString.Invariant($"goto {p.X} {p.Y} {p.Z}");
         void See(params string[] texts) { foreach (string t in texts) Assert.True(play.Saw(t), "not shown: " + t + "\n" + play.Shown); }
         void NoErrors() => Assert.False(play.Saw("error:"), string.Join("\n", play.Seen.Where(l => l.Contains("error:"))));
 
@@ -85,7 +84,7 @@ namespace LosSantosHeists.Tests
         {
             StartPrep1();
             int drawn = P1.GetawayRNG; // the getaway car that the prep drew
-            play.Run(At(P1.Dingy.Position), "wait 100", "press Enter", "wait 100", "goto 3095.625 -4809.264 0.24", "wait 1000", "press Enter", "wait 100", "goto 3087.465 -4703.626 9.747", "wait 300",
+            play.Run(Play.Goto(P1.Dingy.Position), "wait 100", "press Enter", "wait 100", "goto 3095.625 -4809.264 0.24", "wait 1000", "press Enter", "wait 100", "goto 3087.465 -4703.626 9.747", "wait 300",
                 "goto 3086.832 -4698.77 26.28", "wait 300", "goto 3084.0205 -4686.083 26.9446", "wait 300", "press Context", "wait 300");
             See("subtitle: Go to the ~y~Aircraft Carrier.", "subtitle: Go to the ~y~top floor.", "subtitle: Take the ~y~stairs ~w~to the main deck.",
                 "subtitle: Hack the ~g~laptop ~w~to disable the air defenses.", "help: Press ~INPUT_CONTEXT~ to hack the Laptop");
@@ -95,7 +94,7 @@ namespace LosSantosHeists.Tests
             Reach(() => P1.MissionProgress == P1.MissionCase.Deliver, 90000); // the Cargobob collects the car and drops it off
             See("disabled the air defenses", "subtitle: Protect the ~b~Cargobob", "has collected the ~g~<C>" + P1.GetawayString);
             NoErrors();
-            play.Run(At(P1.Getaway.Position), "wait 100", "press Enter", "wait 100");
+            play.Run(Play.Goto(P1.Getaway.Position), "wait 100", "press Enter", "wait 100");
             Assert.True(Game.Player.Character.IsInVehicle(P1.Getaway));
             play.Run("goto -791.7532 334.4463 84.7203");
             Reach(() => P1.MissionProgress == P1.MissionCase.NotOnPrep1, realTime: true); // the delivery line plays out
@@ -141,9 +140,9 @@ namespace LosSantosHeists.Tests
         void RideIntoTheDepot()
         {
             RideBanditoToTheVan();
-            play.Run(At(P2.PostOP.Position), "wait 100", "press Attack", "wait 100", "press Attack", "wait 7000");
+            play.Run(Play.Goto(P2.PostOP.Position), "wait 100", "press Attack", "wait 100", "press Attack", "wait 7000");
             Vector3 rear = P2.PostOP.GetOffsetPosition(new Vector3(0f, -5f, -0.7f));
-            play.Run(FormattableString.Invariant($"goto {rear.X} {rear.Y} {rear.Z}"), "wait 200");
+            play.Run(Play.Goto(rear), "wait 200");
             Assert.True(Game.Player.Character.IsInVehicle(P2.PostOP));
             Reach(() => P2.MissionProgress == P2.MissionCase.LoadNorthYankton, 90000); // the van drives to LSIA
             Assert.True(Game.Player.Character.Position.DistanceTo(new Vector3(5329.24f, -5183.677f, 82.7852f)) < 1f && Anims.JumpOutCrateActive);
@@ -203,7 +202,7 @@ namespace LosSantosHeists.Tests
             play.Run(Wiring[VL.RNG].Split(' ').SelectMany(c => new[] { "press Frontend" + c, "wait 33" }).ToArray());
             Reach(() => P2.MissionProgress == P2.MissionCase.FindBag, 20000); // the power goes off 10 s after the hack
             Vector3 bag = P2.PlasmaBag.Position;
-            play.Run(FormattableString.Invariant($"goto {bag.X} {bag.Y} {bag.Z}"), "wait 100", "press Context", "wait 100");
+            play.Run(Play.Goto(bag), "wait 100", "press Context", "wait 100");
             Reach(() => P2.MissionProgress == P2.MissionCase.LeaveBank, 5000);
             play.Run("goto 5318.198 -5184.65 82.5385", "wait 100");
             Reach(() => P2.MissionProgress == P2.MissionCase.Escape && P2.LSPDCut == 1, 10000);
@@ -231,12 +230,12 @@ namespace LosSantosHeists.Tests
         {
             StartPrep3();
             LanviTec.Scaleforms.TalmeraScaleforms.drawShardSwitch = 0; // as a passed Prep 4 leaves it
-            play.Run(At(P3.van.Position), "wait 100", "press Enter", "wait 100"); // the van is locked
+            play.Run(Play.Goto(P3.van.Position), "wait 100", "press Enter", "wait 100"); // the van is locked
             Assert.Equal(P3.MissionCase.EnterApart, P3.MissionProgress);
             Vector3 key = P3.key.Position; // one of the spots that the prep draws
-            play.Run("wait 100", "goto -107.5373 -9.018099 70.67085", "wait 100", FormattableString.Invariant($"goto {key.X} {key.Y} {key.Z}"), "wait 100", "press Context", "wait 3500");
+            play.Run("wait 100", "goto -107.5373 -9.018099 70.67085", "wait 100", Play.Goto(key), "wait 100", "press Context", "wait 3500");
             Assert.Equal(VehicleLockStatus.Unlocked, P3.van.LockStatus);
-            play.Run(At(P3.van.Position), "wait 100", "press Enter", "wait 100");
+            play.Run(Play.Goto(P3.van.Position), "wait 100", "press Enter", "wait 100");
             Assert.Equal(3, Game.Player.WantedLevel);
             play.Run("goto -270.812 281.3745 89.23996", "wait 10500"); // the garage, over 300 m from where the cops were called: they give up
             Reach(() => P3.MissionProgress == P3.MissionCase.TakeOut, 20000);
@@ -254,7 +253,7 @@ namespace LosSantosHeists.Tests
         public void Prep3FailsWhenTheVanIsDestroyedAndCanFailAgainOnTheNextAttempt()
         {
             StartPrep3();
-            play.Run(At(P3.van.Position), "wait 100", "press Enter", "wait 100", At(P3.van.Position + new Vector3(0f, 18f, 0f))); // the van is locked
+            play.Run(Play.Goto(P3.van.Position), "wait 100", "press Enter", "wait 100", Play.Goto(P3.van.Position + new Vector3(0f, 18f, 0f))); // the van is locked
             Assert.Equal(P3.MissionCase.EnterApart, P3.MissionProgress);
             play.AttackAt("StickyBomb", P3.van);
             Reach(() => P3.MissionProgress == P3.MissionCase.NotOnPrep3Loud, 30000);
@@ -308,7 +307,7 @@ namespace LosSantosHeists.Tests
             Assert.Equal(5, LosSantosHeists.pedlist.Count(p => p.IsAlive));
             play.AttackAt("Pistol", LosSantosHeists.pedlist.ToArray());
             Vector3 bag = P4.bag.Position; // one of the spots that the prep draws
-            play.Run("wait 100", FormattableString.Invariant($"goto {bag.X} {bag.Y} {bag.Z}"), "wait 100", "press Context", "wait 100");
+            play.Run("wait 100", Play.Goto(bag), "wait 100", "press Context", "wait 100");
             Assert.Equal(3, Game.Player.WantedLevel);
             play.Run("wait 100", "goto -1372.57 -641.093 27.67537", "wait 10500"); // far from where the cops were called: they give up
             Assert.Equal(0, Game.Player.WantedLevel);

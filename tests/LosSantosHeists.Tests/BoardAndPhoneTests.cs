@@ -37,7 +37,6 @@ namespace LosSantosHeists.Tests
 
         public void Dispose() { Runtime.MovieReturnInt = 0; File.WriteAllText(IniPath, savedIni); }
 
-        static string Goto(Vector3 v) => FormattableString.Invariant($"goto {v.X} {v.Y} {v.Z}");
         static bool SawAfter(Play play, int mark, string text) => play.Seen.Skip(mark).Any(l => l.Contains(text));
         static T Saved<T>(string section, string key, T otherwise) => ScriptSettings.Load(IniPath).GetValue(section, key, otherwise);
         /// <summary>Ends the missions started: the host's abort runs each script's own clean-up.</summary>
@@ -49,7 +48,7 @@ namespace LosSantosHeists.Tests
             LosSantosHeists.scriptSettings.SetValue("HEIST", "Current", heist);
             LosSantosHeists.PLAYER_OWNS_ECLIPSE = true;
             if (EclipseTowers.index == -1) EclipseTowers.index = 0;
-            play.Run(Goto(Door));
+            play.Run(Play.Goto(Door));
             Assert.True(play.Until(() => EclipseTowers.index == 2, 20000), play.Shown);
             return play;
         }
@@ -59,7 +58,7 @@ namespace LosSantosHeists.Tests
         {
             var board = EclipseTowers.HeiPlanningBoard.Position;
             int mark = play.Seen.Count;
-            play.Run(Goto(new Vector3(board.X, board.Y - 1f, board.Z)), "wait 100", "press Context", "wait 200");
+            play.Run(Play.Goto(new Vector3(board.X, board.Y - 1f, board.Z)), "wait 100", "press Context", "wait 200");
             Assert.True(play.Saw("Press ~INPUT_CONTEXT~ to use the Planning Board") && EclipseTowers.CONTROLLING_HEI, play.Shown);
             return mark;
         }
@@ -159,7 +158,7 @@ namespace LosSantosHeists.Tests
             LosSantosHeists.PLAYER_OWNS_ECLIPSE = false;
             LosSantosHeists.scriptSettings.SetValue("HEIST", "ECLIPSE_OWN", false);
             EclipseTowers.index = 0;
-            play.Run("money 100000", Goto(Door), "wait 100", "press Context", "wait 200");
+            play.Run("money 100000", Play.Goto(Door), "wait 100", "press Context", "wait 200");
             Assert.True(play.Saw("do not have enough funds to purchase this apartment"));
             Assert.Equal(0, EclipseTowers.index);
 
@@ -297,7 +296,7 @@ namespace LosSantosHeists.Tests
         public void SecuroServHackFillsInRangeCompletesAndClosesThePhone()
         {
             var play = new Play();
-            play.Run(Goto(Signal), "wait 100");
+            play.Run(Play.Goto(Signal), "wait 100");
             iFruit.OPEN_SECUROSERV(Signal, 7f);
             Assert.True(iFruit.DRAW_SECUROSERV && iFruit.IS_PHONE_OPEN && play.Saw("\"initNoSignal\""));
             play.Run("wait 1000");
@@ -314,14 +313,14 @@ namespace LosSantosHeists.Tests
         public void SecuroServHackWaitsOutOfRangeKeepsProgressAndCancels()
         {
             var play = new Play();
-            play.Run(Goto(Signal + new Vector3(20f, 0f, 0f)), "wait 100");
+            play.Run(Play.Goto(Signal + new Vector3(20f, 0f, 0f)), "wait 100");
             iFruit.OPEN_SECUROSERV(Signal, 7f);
             play.Run("wait 1000");
             Assert.Equal(0f, iFruit.Progress);
-            play.Run(Goto(Signal), "wait 1000");
+            play.Run(Play.Goto(Signal), "wait 1000");
             float progress = iFruit.Progress;
             int mark = play.Seen.Count;
-            play.Run(Goto(Signal + new Vector3(20f, 0f, 0f)), "wait 1000");
+            play.Run(Play.Goto(Signal + new Vector3(20f, 0f, 0f)), "wait 1000");
             Assert.True(progress > 0f && iFruit.Progress == progress && SawAfter(play, mark, "\"initNoSignal\""));
             play.Run("press PhoneCancel", "wait 100");
             Assert.False(iFruit.DRAW_SECUROSERV || iFruit.IS_PHONE_OPEN);

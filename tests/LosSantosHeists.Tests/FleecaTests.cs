@@ -62,7 +62,7 @@ namespace LosSantosHeists.Tests
 
         void GetIn(Vehicle vehicle)
         {
-            play.Run(FormattableString.Invariant($"goto {vehicle.Position.X} {vehicle.Position.Y} {vehicle.Position.Z}"), "wait 100", "press Enter", "wait 300");
+            play.Run(Play.Goto(vehicle.Position), "wait 100", "press Enter", "wait 300");
             Assert.True(Game.Player.Character.IsInVehicle(vehicle));
         }
 
@@ -164,7 +164,7 @@ namespace LosSantosHeists.Tests
             KurumaToSteal();
             GetIn(FleecaKuruma.Kuruma);
             Vector3 kuruma = FleecaKuruma.Kuruma.Position;
-            play.Run("press Enter", "wait 300", FormattableString.Invariant($"goto {kuruma.X} {kuruma.Y - 18f} {kuruma.Z}"));
+            play.Run("press Enter", "wait 300", Play.Goto(kuruma - new Vector3(0f, 18f, 0f)));
             play.AttackAt("StickyBomb", FleecaKuruma.Kuruma);
             int mark = play.Seen.Count;
             bool onMission = true;

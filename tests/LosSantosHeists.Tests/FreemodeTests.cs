@@ -68,7 +68,7 @@ namespace LosSantosHeists.Tests
                 var progress = typeof(LSH).GetField("MissionProgress", BindingFlags.NonPublic | BindingFlags.Static);
                 progress.SetValue(null, Enum.ToObject(progress.FieldType, 0)); // Freemode, as at script load
                 MPCash.Active = LSH.PLAYER_OWNS_ECLIPSE = LSH.Freemode = false;
-                play.Run($"goto {Lester.X} {Lester.Y} {Lester.Z}", "wait 100");
+                play.Run(Play.Goto(Lester), "wait 100");
                 Assert.True(play.Saw("help: Press ~INPUT_CONTEXT~ to enter LS Heists ~g~Freemode"), play.Shown);
 
                 play.Run("press Context", "wait 100");
@@ -137,7 +137,7 @@ namespace LosSantosHeists.Tests
                 var play = Fresh();
                 var progress = typeof(LSH).GetField("MissionProgress", BindingFlags.NonPublic | BindingFlags.Static);
                 progress.SetValue(null, Enum.ToObject(progress.FieldType, 0)); // Freemode, as at script load
-                play.Run($"goto {Lester.X} {Lester.Y} {Lester.Z}", "wait 100", "press Context", "wait 100");
+                play.Run(Play.Goto(Lester), "wait 100", "press Context", "wait 100");
                 Assert.True(play.Until(() => LSH.Freemode, 30000), play.Shown);
                 play.Run("wait 100");
                 Assert.Matches("(?m)^CASH=5000\r?$", Ini);
@@ -201,7 +201,7 @@ namespace LosSantosHeists.Tests
             LSH.PLAYER_OWNS_ECLIPSE = owned;
             EclipseTowers.WALK_IN_CAM = null;
             EclipseTowers.index = 0;
-            play.Run($"money {money}", $"goto {EclipseDoor.X} {EclipseDoor.Y} {EclipseDoor.Z}", "wait 100");
+            play.Run($"money {money}", Play.Goto(EclipseDoor), "wait 100");
             return play;
         }
 
@@ -248,7 +248,7 @@ namespace LosSantosHeists.Tests
             Apartments.RadioControls = 0;
             Apartments.Spawn_BoomBox(BoomBox.X, BoomBox.Y, BoomBox.Z, 0.9980046f);
             EclipseTowers.index = 2;
-            play.Run($"goto {BoomBox.X + 1} {BoomBox.Y} {BoomBox.Z}", "wait 100");
+            play.Run(Play.Goto(BoomBox + new Vector3(1f, 0f, 0f)), "wait 100");
             return play;
         }
 

@@ -53,7 +53,7 @@ namespace LosSantosHeists.Tests
 
             int take = TalmeraScaleforms.take;
             Vector3 at = StealArt.artProps.Last().Position;
-            play.Run(FormattableString.Invariant($"goto {at.X} {at.Y} {at.Z}"), "wait 200");
+            play.Run(Play.Goto(at), "wait 200");
             Assert.True(play.Saw("help: Press ~INPUT_CONTEXT~ to cut the painting"), play.Shown);
 
             play.Run("press Context", "wait 2500", "press MoveRight", "wait 2500", "press MoveDown", "wait 2500",

@@ -24,7 +24,6 @@ namespace LosSantosHeists.Tests
         static void StepOut() { Runtime.Trace = false; Game.Player.Character.SetIntoVehicle(null, VehicleSeat.Any); }
 
         static bool Near(Vector3 a, float x, float y, float z) => a.DistanceTo(new Vector3(x, y, z)) < 1f;
-        static string Goto(Vector3 v) => FormattableString.Invariant($"goto {v.X} {v.Y} {v.Z}");
 
         /// <summary>Runs the input (actions separated by ';') and checks that the player was shown each line.</summary>
         static void Step(Play play, string input, params string[] shown)
@@ -120,11 +119,11 @@ namespace LosSantosHeists.Tests
             Ped agent = Agency.sneakyPed4.handle;
             play.AttackAt("Pistol", agent);
             Assert.True(agent.IsDead);
-            Step(play, Goto(agent.Position + new Vector3(1f, 0f, 0f)) + "; wait 100", "help: Press ~INPUT_CONTEXT~ to search the guard");
+            Step(play, Play.Goto(agent.Position + new Vector3(1f, 0f, 0f)) + "; wait 100", "help: Press ~INPUT_CONTEXT~ to search the guard");
             play.Run("press Context");
             Assert.True(play.Until(() => play.Saw("subtitle: Locate the Safe."), 10000), play.Shown);
             // At the safe, Rook texts the code; the player dials it in.
-            Step(play, Goto(Agency.Safe.Position + new Vector3(0f, -0.9f, 0f)) + "; wait 100; press Context", "the safe code is ");
+            Step(play, Play.Goto(Agency.Safe.Position + new Vector3(0f, -0.9f, 0f)) + "; wait 100; press Context", "the safe code is ");
             var code = System.Text.RegularExpressions.Regex.Match(play.Shown, @"safe code is (\d+) (\d+) (\d+)", System.Text.RegularExpressions.RegexOptions.RightToLeft).Groups; // the latest text
             Assert.True(play.Until(() => play.Saw("help: Press ~INPUT_ATTACK~ to enter current code."), 10000), play.Shown);
             Dial(play, new[] { int.Parse(code[1].Value), int.Parse(code[2].Value), int.Parse(code[3].Value) });
@@ -174,13 +173,13 @@ namespace LosSantosHeists.Tests
             play.Run("wait 100"); // the event picks one
             Vector3 door = cash.locations[cash.RNG];
             LosSantosHeists.ON_MISSION = true;
-            play.Run(Goto(door + new Vector3(60f, 0f, 0f)), "wait 500");
+            play.Run(Play.Goto(door + new Vector3(60f, 0f, 0f)), "wait 500");
             Assert.False(play.Saw("Counterfeit Cash Business"), "not while another mission runs");
             LosSantosHeists.ON_MISSION = false;
             Step(play, "wait 100", "help: A Counterfeit Cash Business is nearby");
             Assert.Equal("Counterfeit Cash Business", cash.RaidBlip.Name);
             Runtime.Trace = true;
-            Step(play, Goto(door) + "; wait 3000", "subtitle: Loot the ~g~Washing Machines ~w~for Cash.",
+            Step(play, Play.Goto(door) + "; wait 3000", "subtitle: Loot the ~g~Washing Machines ~w~for Cash.",
                 SetRespawn + "1135.66, -3197.566, -39.68112, 89.1164)"); // death brings the player back inside
             Assert.True(Near(Game.Player.Character.Position, 1136.395f, -3197.646f, -39.67091f), "inside the warehouse");
             LosSantosHeists.Freemode = false;
@@ -201,7 +200,7 @@ namespace LosSantosHeists.Tests
             int bank = MPCash.Bank, rp = LosSantosHeists.CurrentXP;
             play.Run("goto 3000 0 0", "wait 100"); // the event picks a business
             Vector3 door = cash.locations[cash.RNG];
-            play.Run(Goto(door + new Vector3(60f, 0f, 0f)), "wait 200", Goto(door), "wait 3000");
+            play.Run(Play.Goto(door + new Vector3(60f, 0f, 0f)), "wait 200", Play.Goto(door), "wait 3000");
             GrabDryer(play, "1123.015 -3193.861 -41.37185");
             GrabDryer(play, "1124.885 -3192.2 -41.39572");
             GrabDryer(play, "1123 -3198.5 -41.38998");
@@ -217,7 +216,7 @@ namespace LosSantosHeists.Tests
             Runtime.Trace = false;
             Assert.True(Near(Game.Player.Character.Position, door.X, door.Y, door.Z), "back at the door");
             Assert.Equal(bank, MPCash.Bank);
-            Step(play, Goto(door + new Vector3(0f, 300f, 0f)) + "; wait 1000", "\"You stole $");
+            Step(play, Play.Goto(door + new Vector3(0f, 300f, 0f)) + "; wait 1000", "\"You stole $");
             Assert.InRange(MPCash.Bank - bank, 500000, 999999);
             Assert.True(play.Saw("\"You stole $" + (MPCash.Bank - bank) + "\""), play.Shown);
             Assert.Contains("RP=" + (rp + 5000), File.ReadAllText(Ini));
@@ -241,7 +240,7 @@ namespace LosSantosHeists.Tests
         {
             Step(play, "goto -371.59 -123.2 38; wait 100", "subtitle: Search the ~y~area ~w~for the ~b~Stockade.");
             Vector3 at = Prep.Stockade.Position; // where the prep drew it
-            Step(play, FormattableString.Invariant($"goto {at.X + 2} {at.Y} {at.Z}; wait 100"), "subtitle: Steal the ~b~Stockade.");
+            Step(play, Play.Goto(at + new Vector3(2f, 0f, 0f)) + "; wait 100", "subtitle: Steal the ~b~Stockade.");
             Step(play, "press Enter; wait 100", "subtitle: Deliver the ~b~Stockade ~w~to the ~y~Casino.");
         }
 
@@ -334,7 +333,7 @@ namespace LosSantosHeists.Tests
             play.Run("wait 200");
             Assert.False(play.Saw("error:"), play.Shown);
             Assert.Equal(4, PrisonBreakPlane.MissionCase);
-            Step(play, Goto(PrisonBreakPlane.Velum.Position) + "; wait 100; press Enter; wait 100", "subtitle: Deliver the ~b~Velum ~w~to the ~y~hangar.");
+            Step(play, Play.Goto(PrisonBreakPlane.Velum.Position) + "; wait 100; press Enter; wait 100", "subtitle: Deliver the ~b~Velum ~w~to the ~y~hangar.");
             Runtime.Trace = true;
             play.Run("goto 962 -2950 13", "wait 6000");
             Assert.Equal(-1, PrisonBreakPlane.MissionCase); // the cutscene over, idle again

@@ -48,6 +48,9 @@ namespace LosSantosHeists.Tests
             return true;
         }
 
+        /// <summary>The input's goto to a place.</summary>
+        public static string Goto(GTA.Math.Vector3 p) => FormattableString.Invariant($"goto {p.X} {p.Y} {p.Z}");
+
         /// <summary>Takes the weapon in hand, attacks at each target in turn (aim, press Attack) and puts the weapon away.</summary>
         public Play AttackAt(string weapon, params Entity[] targets)
         {
