@@ -41,6 +41,7 @@ namespace LanviTec.Heists
         public static int MoveTimer = Game.GameTime;
         public static int MoveSoundTimer = Game.GameTime;
         public static int Anim_Timer = Game.GameTime;
+        private static Scaleform loadSF;
 
         /// <summary>
         /// HackStuff runs only while indexbool is true and indexint is 0.
@@ -81,7 +82,7 @@ namespace LanviTec.Heists
                 Function.Call((Hash)0xFE99B66D079CF6BC, 2, 27, true);
                 Function.Call((Hash)0xFE99B66D079CF6BC, 2, 19, true);
 
-                Scaleform loadSF = new Scaleform("Hacking_PC");
+                if (loadSF == null) loadSF = new Scaleform("Hacking_PC");
 
 
 
