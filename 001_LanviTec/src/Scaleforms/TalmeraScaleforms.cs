@@ -117,9 +117,10 @@ namespace LanviTec.Scaleforms
             Tick += TalmeraScaleforms_Tick;
         }
 
-        public static void SET_SCALEFORM_MOVIE_AS_NO_LONGER_NEEDED(int handle)
+        public static unsafe void SET_SCALEFORM_MOVIE_AS_NO_LONGER_NEEDED(int handle)
         {
-            Function.Call((Hash)0x1D132D614DD86811, handle);
+            int a = handle;
+            Function.Call((Hash)0x1D132D614DD86811, &a);
         }
         /// <summary>
         /// Runs every frame. It advances the elite timer only while EliteTimer is set, and draws
@@ -397,8 +398,8 @@ namespace LanviTec.Scaleforms
                         {
                             Delete_Countdown();
                             Script.Wait(50);
+                            COUNTING_INDEX = -1;
                         }
-                        COUNTING_INDEX = -1;
                     break;
                 }
             }
@@ -1222,7 +1223,7 @@ namespace LanviTec.Scaleforms
 
         public static void DrawScaleformMovie3D(int scaleform, float posX, float posY, float posZ, float rotX, float rotY, float rotZ, float p7, float p8, float p9, float scaleX, float scaleY, float scaleZ, int rotationOrder)
         {
-            Function.Call((Hash)0x87D51D72255D4E78, scaleform, posX, posY, posZ, rotX, rotZ, rotY, p7, p8, p9, scaleX, scaleY, scaleZ, rotationOrder);
+            Function.Call((Hash)0x87D51D72255D4E78, scaleform, posX, posY, posZ, rotX, rotY, rotZ, p7, p8, p9, scaleX, scaleY, scaleZ, rotationOrder);
         }
 
         /// <summary>
