@@ -330,7 +330,7 @@ namespace LosSantosHeists
                         // creates. It has to exist before this step runs.
                         Function.Call(Hash.PLAY_SYNCHRONIZED_CAM_ANIM, VehCam, Shower, "male_shower_enter_into_idle_cam", "mp_safehouseshower@male@", 1.0f, -1.0f, 0, 1148846080);
                         World.RenderingCamera = VehCam;
-                        VehConBahamaIndex = 2;
+                        AptShowerIndex = 2;
                     }
                     break;
             }
@@ -391,6 +391,7 @@ namespace LosSantosHeists
                 case 0:
                     if (Game.Player.Character.Position.DistanceTo(new Vector3(posX, posY, posZ)) < 2f)
                     {
+                        if (!Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, "anim@scripted@player@mission@tun_bomb_plant@heeled@")) { LosSantosHeists.LoadDict("anim@scripted@player@mission@tun_bomb_plant@heeled@"); break; }
                         var gametransform1 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@player@mission@tun_bomb_plant@heeled@", "enter", posX, posY, posZ, 0.0f, 0.0f, rotZ, 0, 2);
                         var gametransform2 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@player@mission@tun_bomb_plant@heeled@", "enter", posX, posY, posZ, 0.0f, 0.0f, rotZ, 0, 2);
                         int handle1 = 0;
@@ -537,6 +538,7 @@ namespace LosSantosHeists
                 switch (JumpOutCrateIndex)
                 {
                     case 0:
+                        if (Crate == null && !Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, "anim@scripted@cbr6@ig1_climb_out_box@male@")) { Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@cbr6@ig1_climb_out_box@male@"); break; }
                         if (Crate == null)
                         {
                             Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@cbr6@ig1_climb_out_box@male@");
@@ -698,7 +700,7 @@ namespace LosSantosHeists
                         WalkBackDoorIndex = 2;
                         break;
                     case 2:
-                        if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, WalkBack) > 0.999f) { WalkBackDoorIndex = -1; }
+                        if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, WalkBack) > 0.999f) { World.RenderingCamera = null; LosSantosHeists.HudandRadar(true, true); Game.Player.Character.Task.ClearAll(); WalkBackDoorActive = false; WalkBackDoorIndex = -1; }
                         break;
                 }
             }
