@@ -35,7 +35,7 @@ namespace LosSantosHeists
         public static int color2 = 255;
         public static int color3 = 255;
 
-        public static List<Bar> bars;
+        public static List<Bar> bars = new List<Bar>();
 
         public float NitroTimer = 1.0f;
         public bool DepletedTank = false;
@@ -46,7 +46,7 @@ namespace LosSantosHeists
         }
         public Bar(BarTypes barType)
         {
-            Bar b = new Bar(barType);
+            Bar b = new Bar();
             bars.Add(b);
         }
         /// <summary>
