@@ -502,18 +502,18 @@ namespace LosSantosHeists
                         }
                     }
 
-                    // apa_p_mp_door_mpa is only looked up while PlanningBlip is null, so its
-                    // Position is read here before any null check; the null test below only
-                    // decides between starting the cutscene and searching for the door again.
+                    // apa_p_mp_door_mpa is only looked up while PlanningBlip is null, so it may
+                    // still be null here; the null test below decides between starting the
+                    // cutscene and searching for the door again.
                     if (IS_ON_FLEECA_FIN &&
                         CurrentHeist != 69 &&
                         mph_tut_fin_int_Played == false &&
-                        Game.Player.Character.Position.DistanceTo(apa_p_mp_door_mpa.Position) < 3.0f)
+                        (apa_p_mp_door_mpa == null || Game.Player.Character.Position.DistanceTo(apa_p_mp_door_mpa.Position) < 3.0f))
                     {
                         Cutscenes.LoadCutscene("mph_tut_fin_int");
                         // A hidden freemode ped is registered as the "MP_2" cutscene entity; it is
                         // deleted once the cutscene ends or when the script is aborted.
-                        ExtraCutPed1 = World.CreatePed(LosSantosHeists.RequestModel(PedHash.FreemodeMale01), Game.Player.Character.Position, 0.0f);
+                        if (ExtraCutPed1 == null) ExtraCutPed1 = World.CreatePed(LosSantosHeists.RequestModel(PedHash.FreemodeMale01), Game.Player.Character.Position, 0.0f);
                         ExtraCutPed1.IsVisible = false;
                         Cutscenes.REGISTER_ENTITY_FOR_CUTSCENE(ExtraCutPed1, "MP_2");
                         // If the door is not found yet, the loaded cutscene and the hidden ped
