@@ -685,8 +685,8 @@ namespace LosSantosHeists
                     GTA.Native.Function.Call((Hash)6095387740489730707L, iFruit.APP_TRACKIFY, 0.1f, 0.179f, 0.2f, 0.356f, 255, 255, 255, 255);
                     GTA.Native.Function.Call((Hash)6851435361686548753L, GTA.Native.Function.Call<int>((GTA.Native.Hash)5976444026706024118L));
                     // After the 4 s unlock the app and phone are removed. Step 3 keeps
-                    // LesterPhoneIndex at 3 for about 1 s, which is the window in which the Open
-                    // stage starts the door.
+                    // LesterPhoneIndex at 3 for about 1 s; from then on the Open stage starts the
+                    // door.
                     if (Game.GameTime > Timer)
                     {
                         iFruit.Delete_APP_TRACKIFY();
@@ -936,9 +936,9 @@ namespace LosSantosHeists
                                 LesterPhoneIndex = 0;
                                 ifruitlescheck = 1;
                             }
-                            // The door starts only while the phone is in step 3, which lasts about
-                            // 1 s. BANK_DOOR_OPENING stops it from starting again.
-                            if (ifruitlescheck == 1 & LesterPhoneIndex == 3)
+                            // The door starts once the phone reaches step 3 or has finished its
+                            // sequence. BANK_DOOR_OPENING stops it from starting again.
+                            if (ifruitlescheck == 1 & (LesterPhoneIndex == 3 | LesterPhoneIndex == -1))
                             {
                                 OpenDoor = 0;
                                 BANK_DOOR_OPENING = true;
@@ -1135,21 +1135,21 @@ namespace LosSantosHeists
                     }
                     // A camera counts as taken out only when the player has damaged it. Damage
                     // from anything else does not count.
-                    if (cam1blip != null & cam1.HasBeenDamagedBy(Game.Player.Character))
+                    if (cam1blip != null && cam1.HasBeenDamagedBy(Game.Player.Character))
                     {
                         // The blip is deleted but the field is not cleared, so the null check
                         // above stops a new blip from being added.
                         cam1blip.Delete();
                     }
-                    if (cam2blip != null & cam2.HasBeenDamagedBy(Game.Player.Character))
+                    if (cam2blip != null && cam2.HasBeenDamagedBy(Game.Player.Character))
                     {
                         cam2blip.Delete();
                     }
-                    if (cam3blip != null & cam3.HasBeenDamagedBy(Game.Player.Character))
+                    if (cam3blip != null && cam3.HasBeenDamagedBy(Game.Player.Character))
                     {
                         cam3blip.Delete();
                     }
-                    if (cam4blip != null & cam4.HasBeenDamagedBy(Game.Player.Character))
+                    if (cam4blip != null && cam4.HasBeenDamagedBy(Game.Player.Character))
                     {
                         cam4blip.Delete();
                     }
