@@ -1216,6 +1216,10 @@ namespace LosSantosHeists
                         WashingMachine1Index = 0;
                         WashingMachine2Index = 0;
                         WashingMachine3Index = 0;
+                        GrabWash1Done = 0;
+                        GrabWash2Done = 0;
+                        GrabWash3Done = 0;
+                        WipeCCTV = false;
                         // The null checks keep blips from doubling if this block runs again while
                         // they still exist.
                         if (Wash1Blip == (Blip)null)
