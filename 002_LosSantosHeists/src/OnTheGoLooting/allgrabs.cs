@@ -26,6 +26,7 @@ namespace OnTheGoLooting
         private Prop weedprop;
         private Prop cokeprop;
         private Prop goldprop;
+        private Prop grabProp;
         private Prop bagprop6;
         private Prop handcashpropasd2;
         private int avicci2;
@@ -284,10 +285,12 @@ namespace OnTheGoLooting
                             for (int i = 0; i < nearbyByModel1.Length; i++)
                             {
                                 // The loop repeats the model filter and calls the grab method for
-                                // every matching prop on this tick.
-                                if (nearbyByModel1[i].Model == new Model("h4_prop_h4_cash_stack_01a"))
+                                // every matching prop on this tick, or only for the grabbed one
+                                // while a grab runs.
+                                if (nearbyByModel1[i].Model == new Model("h4_prop_h4_cash_stack_01a") && (gtgrabint5 == 0 || grabProp == null || nearbyByModel1[i].Handle == grabProp.Handle))
                                 {
                                     cashprop = nearbyByModel1[i];
+                                    grabProp = nearbyByModel1[i];
                                     string type = "~g~cash";
                                     cashgrab(cashprop, type);
                                 }
@@ -298,9 +301,10 @@ namespace OnTheGoLooting
                         {
                             for (int i = 0; i < nearbyByModel2.Length; i++)
                             {
-                                if (nearbyByModel2[i].Model == new Model("h4_prop_h4_weed_stack_01a"))
+                                if (nearbyByModel2[i].Model == new Model("h4_prop_h4_weed_stack_01a") && (gtgrabint5 == 0 || grabProp == null || nearbyByModel2[i].Handle == grabProp.Handle))
                                 {
                                     weedprop = nearbyByModel2[i];
+                                    grabProp = nearbyByModel2[i];
                                     string type2 = "~g~weed";
                                     cashgrab(weedprop, type2);
                                 }
@@ -311,9 +315,10 @@ namespace OnTheGoLooting
                         {
                             for (int i = 0; i < nearbyByModel3.Length; i++)
                             {
-                                if (nearbyByModel3[i].Model == new Model("h4_prop_h4_coke_stack_01a"))
+                                if (nearbyByModel3[i].Model == new Model("h4_prop_h4_coke_stack_01a") && (gtgrabint5 == 0 || grabProp == null || nearbyByModel3[i].Handle == grabProp.Handle))
                                 {
                                     cokeprop = nearbyByModel3[i];
+                                    grabProp = nearbyByModel3[i];
                                     // Coke stacks are passed to cashgrab with a plain label, so
                                     // they use the cash animation and its take.
                                     string type3 = "cocaine";
@@ -420,7 +425,7 @@ namespace OnTheGoLooting
         /// cash stack is within range. The state is kept in gtgrabint5: 0 prompt, 10 enter, 30 wait
         /// for enter then start the grab, 31 active grab, 32/33/34 pause and resume, 40 exit, 50
         /// cleanup, 60 camera release. The state is shared by every prop passed in, so once a grab
-        /// starts, any other prop that calls in gets applied to the same running grab.
+        /// starts, OnTick passes only the grabbed prop until it is deleted.
         /// </summary>
         public void cashgrab(Prop gold, string type) 
         {
@@ -500,7 +505,7 @@ namespace OnTheGoLooting
                         // CamRotate moves World.RenderingCamera, so a rendering camera must exist
                         // before every call.
                         CamRotate();
-                        this.CutsceneCam = World.RenderingCamera;
+                        this.CutsceneCam.IsActive = true;
                         Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@cash@male@");
                         // Two scenes are created at the loot prop's position and rotation so that
                         // the offsets from GET_ANIM_INITIAL_OFFSET_POSITION line up with where the
@@ -814,6 +819,7 @@ namespace OnTheGoLooting
                             AnimsFinishInt++;
                             //cash stack
                             gold.Delete();
+                            grabProp = null;
                             cashspeed = 0.5f;
                             handcashpropasd2.Delete();
                             // ClearAll ends the synchronized scene task on the ped so that the
