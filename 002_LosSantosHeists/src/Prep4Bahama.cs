@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using Screen = GTA.UI.Screen;
 using Control = GTA.Control;
 using System.Drawing;
 using GTA;
@@ -464,7 +463,7 @@ namespace LosSantosHeists
                     if (Game.Player.Character.Position.DistanceTo(bag.Position) < 1.3)
                     {
                         #region Grab Weps
-                        Screen.ShowHelpText("Press ~INPUT_CONTEXT~ to collect the ~g~weapons", -1, true, false);
+                        GTA.UI.Screen.ShowHelpText("Press ~INPUT_CONTEXT~ to collect the ~g~weapons", -1, true, false);
                         if (Game.IsControlJustPressed(Control.Context))
                         {
                             // The player is unarmed and turned to match the bag's rotation so the
