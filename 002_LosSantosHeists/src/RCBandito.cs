@@ -38,7 +38,10 @@ namespace LosSantosHeists
         {
             if (Active) 
             {
-                Cam = new Scaleform ("DRONE_CAM");
+                if (Cam == null)
+                {
+                    Cam = new Scaleform ("DRONE_CAM");
+                }
                 Cam.CallFunction ("SET_EMP_METER_IS_VISIBLE", true);
                 Cam.CallFunction ("SET_EMP_PERCENTAGE", EMP);
                 Cam.Render2D ();
