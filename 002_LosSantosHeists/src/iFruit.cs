@@ -706,7 +706,7 @@ namespace LosSantosHeists
         public void Request_POPUP_WARNING()
         {
             POPUP_WARNING = Function.Call<int>(Hash.REQUEST_SCALEFORM_MOVIE, "POPUP_WARNING");
-            if (!GRAPHICS.HAS_SCALEFORM_MOVIE_LOADED(POPUP_WARNING))
+            while (!GRAPHICS.HAS_SCALEFORM_MOVIE_LOADED(POPUP_WARNING))
             {
                 Script.Wait(0);
             }
