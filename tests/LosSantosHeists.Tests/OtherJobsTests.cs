@@ -112,7 +112,10 @@ namespace LosSantosHeists.Tests
         public void AgencyHeistPlaysThroughToThePassedScreenPaysTheTakeIntoTheBankSavesItAndCanBePlayedAgain() => KeepingIni(() =>
         {
             LosSantosHeists.Freemode = true; // the board is in freemode, which saves the profile
-            var play = StartAgency();
+            EndAgency(null);
+            var play = new Play();
+            play.Run("seed 4"); // both stacks on the table are cash
+            Trigger(play);
             int bank = MPCash.Bank, rp = LosSantosHeists.CurrentXP;
             play.Run("goto -1064.2 -426.1 35.6", "wait 8000");
             // The agent, shot with the player's own pistol and searched, has the code.
@@ -131,11 +134,15 @@ namespace LosSantosHeists.Tests
             Assert.True(play.Until(() => play.Saw("subtitle: Search for more ~g~loot"), 20000), play.Shown);
             int safe = Bar.take;
             Assert.InRange(safe, 600000, 899999);
-            // A stack from the table, paid in steps of 13,500 for cash, 19,000 for gold.
-            Prop stack = World.GetNearbyProps(new Vector3(-1021.03f, -420.791f, 67.478f), 0.5f, new Model("h4_prop_h4_cash_stack_01a"), new Model("h4_prop_h4_gold_stack_01a")).Single();
-            play.Run("goto -1021.03 -420.4 67.478", "wait 100", "press Context");
-            Assert.True(play.Until(() => !stack.Exists(), 20000), play.Shown);
-            Assert.True(Bar.take > safe && (Bar.take - safe) % (stack.Model == new Model("h4_prop_h4_cash_stack_01a") ? 13500 : 19000) == 0, "take " + Bar.take);
+            // The two cash stacks on the table, one after the other, each paid in steps of 13,500.
+            foreach (Vector3 at in new[] { new Vector3(-1021.03f, -420.791f, 67.478f), new Vector3(-1023.26f, -421.9165f, 67.478f) })
+            {
+                int before = Bar.take;
+                Prop stack = World.GetNearbyProps(at, 0.5f, new Model("h4_prop_h4_cash_stack_01a")).Single();
+                play.Run(Play.Goto(at + new Vector3(0f, 0.391f, 0f)), "wait 100", "press Context");
+                Assert.True(play.Until(() => !stack.Exists(), 20000), play.Shown);
+                Assert.True(Bar.take > before && (Bar.take - before) % 13500 == 0, "take " + Bar.take);
+            }
             // Out by the top elevator, down the rope, into Rook's car.
             Step(play, "goto -1029.353 -436.7795 71.48096; wait 100; press Context; wait 5000", "subtitle: Rappel down The Agency building.");
             Step(play, "goto -1010.156 -437.2853 41; wait 3000", "subtitle: Get inside Rook's ~d~Buffalo STX.");
