@@ -227,6 +227,13 @@ namespace LosSantosHeists.Tests
             Assert.InRange(MPCash.Bank - bank, 500000, 999999);
             Assert.True(play.Saw("\"You stole $" + (MPCash.Bank - bank) + "\""), play.Shown);
             Assert.Contains("RP=" + (rp + 5000), File.ReadAllText(Ini));
+            // Ten minutes on, the next robbery starts at its dryers again.
+            play.Run("wait 620000"); // the passed shard, then the cooldown
+            play.Seen.Clear();
+            door = cash.locations[cash.RNG];
+            Step(play, Play.Goto(door + new Vector3(60f, 0f, 0f)) + "; wait 200; " + Play.Goto(door) + "; wait 3000", "subtitle: Loot the ~g~Washing Machines ~w~for Cash.");
+            play.Run("wait 1000");
+            Assert.False(play.Saw("subtitle: Destroy the") || play.Saw("error:"), play.Shown);
             LosSantosHeists.Freemode = false;
         });
 
