@@ -198,12 +198,13 @@ namespace LosSantosHeists.Tests
             Until(() => play.Saw("subtitle: Go to ~y~Lester's Factory."));
         }
 
-        void FinaleToCctv()
+        void FinaleToCctv(bool outWhileTheAppRuns = false)
         {
             FinaleToFactory();
             play.Run("goto 715.6254 -984.0611 23.15436", "wait 300");
             GetIn(FleecaFin.Kuruma);
             play.Run("goto -2974.804 482.0016 14.27723", "wait 300", "press FrontendAccept");
+            if (outWhileTheAppRuns) play.Run("wait 500", "press Enter", "wait 8000", "press Enter"); // back in once the app is done
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.Mask, 30000);
             play.Run("press Enter", "wait 100", "press Context", "wait 1000", "goto -2965.91 482.935 14.713");
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.CCTV, 5000);
@@ -244,7 +245,7 @@ namespace LosSantosHeists.Tests
             FinaleToCctv();
             play.AttackAt("StickyBomb", FleecaFin.Kuruma); // the first attempt fails in the bank
             Until(() => FleecaFin.MissionProgress == FleecaFin.MissionCase.NotOnFleecaFin);
-            FinaleToCctv();
+            FinaleToCctv(outWhileTheAppRuns: true);
             Assert.True(play.Saw("\"ACTIVATE?\"") && play.Saw("\"UNLOCKING\""), play.Shown);
             Assert.True(play.Saw("subtitle: Equip a mask.") && TheAgencyHeist.MASK_ON);
             Assert.True(play.Saw("subtitle: Take out the ~r~CCTV."));
