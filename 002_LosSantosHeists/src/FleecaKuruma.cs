@@ -527,7 +527,7 @@ namespace LosSantosHeists {
                 FAIL_CONTROLLER();
                     // The subtitle is only shown while the native call returns -1, so it does not
                     // cover dialogue lines.
-                    if (Function.Call<int>((Hash)0x480357EE890C295A, new InputArgument[] { }) == -1) {
+                    if (Function.Call<int>((Hash)0x480357EE890C295A) == -1) {
                         Screen.ShowSubtitle("Deliver the ~d~Kuruma ~w~to ~y~Lester's Factory.", 2500);
                     }
                     // The blip is created on the first Deliver tick and styled on later ticks, so

@@ -177,8 +177,8 @@ namespace LosSantosHeists
         {
             // Disabled-control normals are read so the camera still responds while the
             // synchronized scene has taken the controls.
-            float num = Function.Call<float>(Hash.GET_DISABLED_CONTROL_NORMAL, new InputArgument[2] { 0, 1 });
-            float num2 = Function.Call<float>(Hash.GET_DISABLED_CONTROL_NORMAL, new InputArgument[2] { 0, 2 });
+            float num = Function.Call<float>(Hash.GET_DISABLED_CONTROL_NORMAL, 0, 1);
+            float num2 = Function.Call<float>(Hash.GET_DISABLED_CONTROL_NORMAL, 0, 2);
             // At full stick deflection the angle moves 7 degrees per tick. Only values of 360 and
             // above wrap; negative angles keep growing downward, which the trig functions accept.
             _polarAngleDeg += num * 7f;
@@ -236,8 +236,8 @@ namespace LosSantosHeists
                             LosSantosHeists.LoadDict("anim@scripted@cbr5@ig1_cctv_tape_pull@male@");
                             // The initial offsets are requested from the scene origin at the desk.
                             // Only the position is used, as the slide target.
-                            Vector3 val = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, new InputArgument[10] { "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action", ((Entity)DeskCCTV).Position.X, ((Entity)DeskCCTV).Position.Y, ((Entity)DeskCCTV).Position.Z, ((Entity)DeskCCTV).Rotation.X, ((Entity)DeskCCTV).Rotation.Y, ((Entity)DeskCCTV).Rotation.Z, 0f, 2 });
-                            Vector3 val2 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, new InputArgument[10] { "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action", ((Entity)DeskCCTV).Position.X, ((Entity)DeskCCTV).Position.Y, ((Entity)DeskCCTV).Position.Z, ((Entity)DeskCCTV).Rotation.X, ((Entity)DeskCCTV).Rotation.Y, ((Entity)DeskCCTV).Rotation.Z, 0f, 2 });
+                            Vector3 val = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action", ((Entity)DeskCCTV).Position.X, ((Entity)DeskCCTV).Position.Y, ((Entity)DeskCCTV).Position.Z, ((Entity)DeskCCTV).Rotation.X, ((Entity)DeskCCTV).Rotation.Y, ((Entity)DeskCCTV).Rotation.Z, 0f, 2);
+                            Vector3 val2 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action", ((Entity)DeskCCTV).Position.X, ((Entity)DeskCCTV).Position.Y, ((Entity)DeskCCTV).Position.Z, ((Entity)DeskCCTV).Rotation.X, ((Entity)DeskCCTV).Rotation.Y, ((Entity)DeskCCTV).Rotation.Z, 0f, 2);
                             // The slide moves the player to the animation start. The 2 s wait
                             // gives it time to finish before the scene snaps the ped.
                             Game.Player.Character.Task.SlideTo(val, ((Entity)DeskCCTV).Rotation.Z);
@@ -246,23 +246,11 @@ namespace LosSantosHeists
                             Script.Wait(2000);
                             // The scene is anchored on the desk so the player and the tape animate
                             // relative to the same origin.
-                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)DeskCCTV).Position.X, ((Entity)DeskCCTV).Position.Y, ((Entity)DeskCCTV).Position.Z, ((Entity)DeskCCTV).Rotation.X, ((Entity)DeskCCTV).Rotation.Y, ((Entity)DeskCCTV).Rotation.Z });
-                            Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, new InputArgument[10]
-                            {
-                                Game.Player.Character,
-                                sceneanim,
-                                "anim@scripted@cbr5@ig1_cctv_tape_pull@male@",
-                                "action",
-                                4f,
-                                -15f,
-                                3341,
-                                16,
-                                1148846080,
-                                0
-                            });
+                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)DeskCCTV).Position.X, ((Entity)DeskCCTV).Position.Y, ((Entity)DeskCCTV).Position.Z, ((Entity)DeskCCTV).Rotation.X, ((Entity)DeskCCTV).Rotation.Y, ((Entity)DeskCCTV).Rotation.Z);
+                            Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action", 4f, -15f, 3341, 16, 1148846080, 0);
                             // The tape prop rides the same scene so it leaves the deck in step
                             // with the player's hand.
-                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Tape, sceneanim, "action_cassette", "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", 1f, 1f, 0, 1f });
+                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Tape, sceneanim, "action_cassette", "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", 1f, 1f, 0, 1f);
                             // Advancing to 1 stops the prompt and the key check from firing again
                             // while the scene plays.
                             CCTVIndex = 1;
@@ -349,8 +337,8 @@ namespace LosSantosHeists
                                 LosSantosHeists.LoadDict("anim@scripted@cbr1@ig1_washmach_grab_cash@male@");
                                 // The rotation result is not used; only the start position drives
                                 // the slide.
-                                Vector3 val4 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, new InputArgument[10] { "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z, 0f, 2 });
-                                Vector3 val5 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, new InputArgument[10] { "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z, 0f, 2 });
+                                Vector3 val4 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z, 0f, 2);
+                                Vector3 val5 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z, 0f, 2);
                                 Game.Player.Character.Task.SlideTo(val4, ((Entity)Washing_Machine_1).Rotation.Z);
                                 Script.Wait(2000);
                                 // Switching on the orbit camera here means the tick creates it on
@@ -363,25 +351,13 @@ namespace LosSantosHeists
                                 // sceneanim is shared by all dryers and the CCTV. Only one of
                                 // those scenes can be tracked at a time, which the single player
                                 // enforces in practice.
-                                sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z });
-                                Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, new InputArgument[10]
-                                {
-                                    Game.Player.Character,
-                                    sceneanim,
-                                    "anim@scripted@cbr1@ig1_washmach_grab_cash@male@",
-                                    "enter",
-                                    4f,
-                                    -15f,
-                                    3341,
-                                    16,
-                                    1148846080,
-                                    0
-                                });
-                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Washing_Machine_1, sceneanim, "enter_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f });
+                                sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z);
+                                Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", 4f, -15f, 3341, 16, 1148846080, 0);
+                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_1, sceneanim, "enter_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
                                 // The money prop joins the enter scene so it starts out where the
                                 // frozen prop was spawned.
-                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Money_1, sceneanim, "enter_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080 });
-                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Bag, sceneanim, "enter_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080 });
+                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_1, sceneanim, "enter_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
+                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Bag, sceneanim, "enter_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
                                 WashingMachine1Index = 1;
                             }
                         }
@@ -395,30 +371,18 @@ namespace LosSantosHeists
                     {
                         // Resets any grab scenes left over from an earlier dryer. On the first
                         // dryer these handles are still 0.
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim, 0f });
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim2, 0f });
-                        idleanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z });
-                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, new InputArgument[10]
-                        {
-                            Game.Player.Character,
-                            idleanim,
-                            "anim@scripted@cbr1@ig1_washmach_grab_cash@male@",
-                            "idle",
-                            4f,
-                            -15f,
-                            3341,
-                            16,
-                            1148846080,
-                            0
-                        });
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Washing_Machine_1, idleanim, "idle_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f });
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 0f);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0f);
+                        idleanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z);
+                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, idleanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "idle", 4f, -15f, 3341, 16, 1148846080, 0);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_1, idleanim, "idle_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
                         // Passing only six arguments leaves the remaining native arguments to
                         // their defaults.
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[6] { Money_1, idleanim, "idle_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f });
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Bag, idleanim, "idle_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080 });
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_1, idleanim, "idle_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Bag, idleanim, "idle_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
                         // Looping keeps the player crouched at the dryer for as long as they wait
                         // before tapping.
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_LOOPED, new InputArgument[2] { idleanim, true });
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_LOOPED, idleanim, true);
                         WashingMachine1Index = 2;
                     }
 
@@ -446,26 +410,26 @@ namespace LosSantosHeists
                             // 1.0, and the completion check below then fires.
                             if (ClickyCrapInt == 1)
                             {
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim, 0.4f });
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim2, 0.4f });
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 0.4f);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0.4f);
                             }
 
                             if (ClickyCrapInt == 2)
                             {
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim, 0.5f });
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim2, 0.5f });
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 0.5f);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0.5f);
                             }
 
                             if (ClickyCrapInt == 3)
                             {
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim, 0.8f });
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim2, 0.8f });
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 0.8f);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0.8f);
                             }
 
                             if (ClickyCrapInt == 4)
                             {
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim, 1f });
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim2, 1f });
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 1f);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 1f);
                             }
 
                             // Every tap pushes both deadlines forward: drain starts 2.5 s after
@@ -484,8 +448,8 @@ namespace LosSantosHeists
                         // must be kept up.
                         if (!Game.IsControlJustPressed(GTA.Control.Attack) && Game.GameTime > IdleTimer)
                         {
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim, 0f });
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim2, 0f });
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 0f);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0f);
                         }
 
                         // Completion is read from the player's grab scene. sceneanim2 only carries
@@ -511,22 +475,10 @@ namespace LosSantosHeists
                             }
 
                             // The exit scene reuses sceneanim, which is free again at this point.
-                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z });
-                            Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, new InputArgument[10]
-                            {
-                                Game.Player.Character,
-                                sceneanim,
-                                "anim@scripted@cbr1@ig1_washmach_grab_cash@male@",
-                                "exit",
-                                4f,
-                                -15f,
-                                3341,
-                                16,
-                                1148846080,
-                                0
-                            });
-                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Washing_Machine_1, sceneanim, "exit_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f });
-                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Bag, sceneanim, "exit_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080 });
+                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z);
+                            Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "exit", 4f, -15f, 3341, 16, 1148846080, 0);
+                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_1, sceneanim, "exit_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
+                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Bag, sceneanim, "exit_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
                             WashingMachine1Index = 3;
                         }
 
@@ -566,28 +518,16 @@ namespace LosSantosHeists
                 // grabcashanim, while the money follows its own scene sceneanim2, so both can be
                 // scrubbed together.
                 case 69:
-                    grabcashanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z });
-                    sceneanim2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z });
-                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, new InputArgument[10]
-                    {
-                        Game.Player.Character,
-                        grabcashanim,
-                        "anim@scripted@cbr1@ig1_washmach_grab_cash@male@",
-                        "grab",
-                        4f,
-                        -15f,
-                        3341,
-                        16,
-                        1148846080,
-                        0
-                    });
-                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Washing_Machine_1, grabcashanim, "grab_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f });
-                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[6] { Money_1, sceneanim2, "grab_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f });
-                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Bag, grabcashanim, "grab_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080 });
+                    grabcashanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z);
+                    sceneanim2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z);
+                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabcashanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "grab", 4f, -15f, 3341, 16, 1148846080, 0);
+                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_1, grabcashanim, "grab_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
+                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_1, sceneanim2, "grab_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f);
+                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Bag, grabcashanim, "grab_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
                     // Starts both scenes mid-way so the first visible pose sits between the tap
                     // steps.
-                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim, 0.5f });
-                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim2, 0.5f });
+                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 0.5f);
+                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0.5f);
                     // Stops the next tap from rebuilding the scenes.
                     Create_CashGrab = true;
                     WashingMachine1Index = 2;
@@ -612,30 +552,18 @@ namespace LosSantosHeists
                                 }
 
                                 LosSantosHeists.LoadDict("anim@scripted@cbr1@ig1_washmach_grab_cash@male@");
-                                Vector3 val6 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, new InputArgument[10] { "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z, 0f, 2 });
-                                Vector3 val7 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, new InputArgument[10] { "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z, 0f, 2 });
+                                Vector3 val6 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z, 0f, 2);
+                                Vector3 val7 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z, 0f, 2);
                                 Game.Player.Character.Task.SlideTo(val6, ((Entity)Washing_Machine_2).Rotation.Z);
                                 Script.Wait(2000);
                                 Anim_Cam = true;
                                 OnTheGoLooting.trollygrabs.DelDuffel();
                                 Bag2 = World.CreateProp(LosSantosHeists.RequestModel("ch_p_m_bag_var02_arm_s"), ((Entity)Game.Player.Character).Position, ((Entity)Game.Player.Character).Rotation, false, false);
-                                sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z });
-                                Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, new InputArgument[10]
-                                {
-                                    Game.Player.Character,
-                                    sceneanim,
-                                    "anim@scripted@cbr1@ig1_washmach_grab_cash@male@",
-                                    "enter",
-                                    4f,
-                                    -15f,
-                                    3341,
-                                    16,
-                                    1148846080,
-                                    0
-                                });
-                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Washing_Machine_2, sceneanim, "enter_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f });
-                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Money_2, sceneanim, "enter_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080 });
-                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Bag2, sceneanim, "enter_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080 });
+                                sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z);
+                                Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", 4f, -15f, 3341, 16, 1148846080, 0);
+                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_2, sceneanim, "enter_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
+                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_2, sceneanim, "enter_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
+                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Bag2, sceneanim, "enter_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
                                 WashingMachine2Index = 1;
                             }
                         }
@@ -647,26 +575,14 @@ namespace LosSantosHeists
                     {
                         // This rewinds dryer 1's grab scene handle, not the grabcashanim2 used
                         // below.
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim, 0f });
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim2, 0f });
-                        idleanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z });
-                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, new InputArgument[10]
-                        {
-                            Game.Player.Character,
-                            idleanim,
-                            "anim@scripted@cbr1@ig1_washmach_grab_cash@male@",
-                            "idle",
-                            4f,
-                            -15f,
-                            3341,
-                            16,
-                            1148846080,
-                            0
-                        });
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Washing_Machine_2, idleanim, "idle_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f });
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[6] { Money_2, idleanim, "idle_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f });
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Bag2, idleanim, "idle_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080 });
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_LOOPED, new InputArgument[2] { idleanim, true });
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 0f);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0f);
+                        idleanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z);
+                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, idleanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "idle", 4f, -15f, 3341, 16, 1148846080, 0);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_2, idleanim, "idle_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_2, idleanim, "idle_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Bag2, idleanim, "idle_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_LOOPED, idleanim, true);
                         WashingMachine2Index = 2;
                     }
 
@@ -688,26 +604,26 @@ namespace LosSantosHeists
 
                             if (ClickyCrapInt == 1)
                             {
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim2, 0.4f });
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim2, 0.4f });
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim2, 0.4f);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0.4f);
                             }
 
                             if (ClickyCrapInt == 2)
                             {
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim2, 0.5f });
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim2, 0.5f });
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim2, 0.5f);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0.5f);
                             }
 
                             if (ClickyCrapInt == 3)
                             {
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim2, 0.8f });
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim2, 0.8f });
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim2, 0.8f);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0.8f);
                             }
 
                             if (ClickyCrapInt == 4)
                             {
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim2, 1f });
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim2, 1f });
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim2, 1f);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 1f);
                             }
 
                             ClickTimer = Game.GameTime + 2500;
@@ -720,8 +636,8 @@ namespace LosSantosHeists
 
                         if (!Game.IsControlJustPressed(GTA.Control.Attack) && Game.GameTime > IdleTimer)
                         {
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim2, 0f });
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim2, 0f });
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim2, 0f);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0f);
                         }
 
                         if (Anims.GET_SYNCHRONIZED_SCENE_PHASE(grabcashanim2) > 0.999f)
@@ -740,22 +656,10 @@ namespace LosSantosHeists
                                 CutsceneCam = null;
                             }
 
-                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z });
-                            Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, new InputArgument[10]
-                            {
-                                Game.Player.Character,
-                                sceneanim,
-                                "anim@scripted@cbr1@ig1_washmach_grab_cash@male@",
-                                "exit",
-                                4f,
-                                -15f,
-                                3341,
-                                16,
-                                1148846080,
-                                0
-                            });
-                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Washing_Machine_2, sceneanim, "exit_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f });
-                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Bag2, sceneanim, "exit_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080 });
+                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z);
+                            Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "exit", 4f, -15f, 3341, 16, 1148846080, 0);
+                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_2, sceneanim, "exit_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
+                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Bag2, sceneanim, "exit_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
                             WashingMachine2Index = 3;
                         }
 
@@ -786,26 +690,14 @@ namespace LosSantosHeists
 
                     break;
                 case 69:
-                    grabcashanim2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z });
-                    sceneanim2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z });
-                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, new InputArgument[10]
-                    {
-                        Game.Player.Character,
-                        grabcashanim2,
-                        "anim@scripted@cbr1@ig1_washmach_grab_cash@male@",
-                        "grab",
-                        4f,
-                        -15f,
-                        3341,
-                        16,
-                        1148846080,
-                        0
-                    });
-                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Washing_Machine_2, grabcashanim2, "grab_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f });
-                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[6] { Money_2, sceneanim2, "grab_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f });
-                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Bag2, grabcashanim2, "grab_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080 });
-                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim2, 0.5f });
-                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim2, 0.5f });
+                    grabcashanim2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z);
+                    sceneanim2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z);
+                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabcashanim2, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "grab", 4f, -15f, 3341, 16, 1148846080, 0);
+                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_2, grabcashanim2, "grab_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
+                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_2, sceneanim2, "grab_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f);
+                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Bag2, grabcashanim2, "grab_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
+                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim2, 0.5f);
+                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0.5f);
                     Create_CashGrab = true;
                     WashingMachine2Index = 2;
                     break;
@@ -829,30 +721,18 @@ namespace LosSantosHeists
                                 }
 
                                 LosSantosHeists.LoadDict("anim@scripted@cbr1@ig1_washmach_grab_cash@male@");
-                                Vector3 val8 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, new InputArgument[10] { "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z, 0f, 2 });
-                                Vector3 val9 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, new InputArgument[10] { "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z, 0f, 2 });
+                                Vector3 val8 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z, 0f, 2);
+                                Vector3 val9 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z, 0f, 2);
                                 Game.Player.Character.Task.SlideTo(val8, ((Entity)Washing_Machine_3).Rotation.Z);
                                 Script.Wait(2000);
                                 Anim_Cam = true;
                                 OnTheGoLooting.trollygrabs.DelDuffel();
                                 Bag3 = World.CreateProp(LosSantosHeists.RequestModel("ch_p_m_bag_var02_arm_s"), ((Entity)Game.Player.Character).Position, ((Entity)Game.Player.Character).Rotation, false, false);
-                                sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z });
-                                Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, new InputArgument[10]
-                                {
-                                    Game.Player.Character,
-                                    sceneanim,
-                                    "anim@scripted@cbr1@ig1_washmach_grab_cash@male@",
-                                    "enter",
-                                    4f,
-                                    -15f,
-                                    3341,
-                                    16,
-                                    1148846080,
-                                    0
-                                });
-                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Washing_Machine_3, sceneanim, "enter_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f });
-                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Money_3, sceneanim, "enter_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080 });
-                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Bag3, sceneanim, "enter_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080 });
+                                sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z);
+                                Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", 4f, -15f, 3341, 16, 1148846080, 0);
+                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_3, sceneanim, "enter_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
+                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_3, sceneanim, "enter_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
+                                Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Bag3, sceneanim, "enter_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
                                 WashingMachine3Index = 1;
                             }
                         }
@@ -862,26 +742,14 @@ namespace LosSantosHeists
                 case 1:
                     if (Anims.GET_SYNCHRONIZED_SCENE_PHASE(sceneanim) > 0.999f)
                     {
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim, 0f });
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim2, 0f });
-                        idleanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z });
-                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, new InputArgument[10]
-                        {
-                            Game.Player.Character,
-                            idleanim,
-                            "anim@scripted@cbr1@ig1_washmach_grab_cash@male@",
-                            "idle",
-                            4f,
-                            -15f,
-                            3341,
-                            16,
-                            1148846080,
-                            0
-                        });
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Washing_Machine_3, idleanim, "idle_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f });
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[6] { Money_3, idleanim, "idle_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f });
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Bag3, idleanim, "idle_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080 });
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_LOOPED, new InputArgument[2] { idleanim, true });
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 0f);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0f);
+                        idleanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z);
+                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, idleanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "idle", 4f, -15f, 3341, 16, 1148846080, 0);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_3, idleanim, "idle_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_3, idleanim, "idle_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Bag3, idleanim, "idle_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_LOOPED, idleanim, true);
                         WashingMachine3Index = 2;
                     }
 
@@ -903,26 +771,26 @@ namespace LosSantosHeists
 
                             if (ClickyCrapInt == 1)
                             {
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim3, 0.4f });
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim3, 0.4f });
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim3, 0.4f);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim3, 0.4f);
                             }
 
                             if (ClickyCrapInt == 2)
                             {
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim3, 0.5f });
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim3, 0.5f });
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim3, 0.5f);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim3, 0.5f);
                             }
 
                             if (ClickyCrapInt == 3)
                             {
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim3, 0.8f });
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim3, 0.8f });
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim3, 0.8f);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim3, 0.8f);
                             }
 
                             if (ClickyCrapInt == 4)
                             {
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim3, 1f });
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim3, 1f });
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim3, 1f);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim3, 1f);
                             }
 
                             ClickTimer = Game.GameTime + 2500;
@@ -935,8 +803,8 @@ namespace LosSantosHeists
 
                         if (!Game.IsControlJustPressed(GTA.Control.Attack) && Game.GameTime > IdleTimer)
                         {
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim3, 0f });
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim3, 0f });
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim3, 0f);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim3, 0f);
                         }
 
                         if (Anims.GET_SYNCHRONIZED_SCENE_PHASE(grabcashanim3) > 0.999f)
@@ -955,22 +823,10 @@ namespace LosSantosHeists
                                 CutsceneCam = null;
                             }
 
-                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z });
-                            Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, new InputArgument[10]
-                            {
-                                Game.Player.Character,
-                                sceneanim,
-                                "anim@scripted@cbr1@ig1_washmach_grab_cash@male@",
-                                "exit",
-                                4f,
-                                -15f,
-                                3341,
-                                16,
-                                1148846080,
-                                0
-                            });
-                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Washing_Machine_3, sceneanim, "exit_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f });
-                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Bag3, sceneanim, "exit_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080 });
+                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z);
+                            Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "exit", 4f, -15f, 3341, 16, 1148846080, 0);
+                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_3, sceneanim, "exit_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
+                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Bag3, sceneanim, "exit_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
                             WashingMachine3Index = 3;
                         }
 
@@ -1001,26 +857,14 @@ namespace LosSantosHeists
 
                     break;
                 case 69:
-                    grabcashanim3 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z });
-                    sceneanim3 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z });
-                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, new InputArgument[10]
-                    {
-                        Game.Player.Character,
-                        grabcashanim3,
-                        "anim@scripted@cbr1@ig1_washmach_grab_cash@male@",
-                        "grab",
-                        4f,
-                        -15f,
-                        3341,
-                        16,
-                        1148846080,
-                        0
-                    });
-                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Washing_Machine_3, grabcashanim3, "grab_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f });
-                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[6] { Money_3, sceneanim3, "grab_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f });
-                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, new InputArgument[8] { Bag3, grabcashanim3, "grab_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080 });
-                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { grabcashanim3, 0.5f });
-                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, new InputArgument[2] { sceneanim3, 0.5f });
+                    grabcashanim3 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z);
+                    sceneanim3 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z);
+                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabcashanim3, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "grab", 4f, -15f, 3341, 16, 1148846080, 0);
+                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_3, grabcashanim3, "grab_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
+                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_3, sceneanim3, "grab_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f);
+                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Bag3, grabcashanim3, "grab_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
+                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim3, 0.5f);
+                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim3, 0.5f);
                     Create_CashGrab = true;
                     WashingMachine3Index = 2;
                     break;
@@ -1037,7 +881,7 @@ namespace LosSantosHeists
                     if (Game.GameTime > CoolTimer && !LosSantosHeists.ON_MISSION)
                     {
                         // The upper bound is exclusive, so this yields 1, 2 or 3.
-                        int num = Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, new InputArgument[2] { 1, 4 });
+                        int num = Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, 1, 4);
                         RNG = num;
                         MissionProgress = MissionCase.Wait;
                     }
@@ -1103,62 +947,44 @@ namespace LosSantosHeists
                         // The duffel is worn from the start, so dryer grabs can remove and restore
                         // it.
                         OnTheGoLooting.trollygrabs.AddDuffel();
-                        Function.Call(Hash.TRIGGER_MUSIC_EVENT, new InputArgument[1] { "BIKER_DEFEND_POLICE_RAID_START" });
-                        Function.Call(Hash.TRIGGER_MUSIC_EVENT, new InputArgument[1] { "BIKER_DEFEND_POLICE_RAID_FIGHT" });
+                        Function.Call(Hash.TRIGGER_MUSIC_EVENT, "BIKER_DEFEND_POLICE_RAID_START");
+                        Function.Call(Hash.TRIGGER_MUSIC_EVENT, "BIKER_DEFEND_POLICE_RAID_FIGHT");
                         // The wanted level is cleared and capped at 0 for the whole robbery. Area
                         // raises the cap back to 5 on completion.
                         Game.Player.WantedLevel = 0;
-                        Function.Call(Hash.SET_MAX_WANTED_LEVEL, new InputArgument[1] { 0 });
+                        Function.Call(Hash.SET_MAX_WANTED_LEVEL, 0);
                         LosSantosHeists.HudandRadar(false, false);
-                        DEFAULT_ANIMATED_CAMERA = Function.Call<Camera>(Hash.CREATE_CAM, new InputArgument[2] { "DEFAULT_ANIMATED_CAMERA", 0 });
+                        DEFAULT_ANIMATED_CAMERA = Function.Call<Camera>(Hash.CREATE_CAM, "DEFAULT_ANIMATED_CAMERA", 0);
                         LosSantosHeists.LoadDict("anim@door_trans@hinge_l@");
                         // Each door has its own hand-placed scene origin and heading. These match
                         // locations by index, so the two must be edited together.
                         if (RNG == 1)
                         {
-                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { 636.5555f, 2786.142f, 42.7f, 0f, 0f, 4.16257f });
+                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, 636.5555f, 2786.142f, 42.7f, 0f, 0f, 4.16257f);
                         }
 
                         if (RNG == 2)
                         {
-                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { -1170.508f, -1380.995f, 5.4f, 0f, 0f, -141f });
+                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, -1170.508f, -1380.995f, 5.4f, 0f, 0f, -141f);
                         }
 
                         if (RNG == 3)
                         {
-                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { -342.1024f, 6065.346f, 32f, 0f, 0f, 132f });
+                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, -342.1024f, 6065.346f, 32f, 0f, 0f, 132f);
                         }
 
                         if (RNG == 4)
                         {
-                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { 672.2554f, -2667.14f, 7f, 0f, 0f, 269f });
+                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, 672.2554f, -2667.14f, 7f, 0f, 0f, 269f);
                         }
 
-                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, new InputArgument[10]
-                        {
-                            Game.Player.Character,
-                            sceneanim,
-                            "anim@door_trans@hinge_l@",
-                            "charge_player1",
-                            4f,
-                            -15f,
-                            3341,
-                            16,
-                            1148846080,
-                            0
-                        });
+                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@door_trans@hinge_l@", "charge_player1", 4f, -15f, 3341, 16, 1148846080, 0);
                         // The camera track of the door-charge clip drives the cutscene camera
                         // through the same scene.
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_CAM_ANIM, new InputArgument[8] { DEFAULT_ANIMATED_CAMERA, sceneanim, "charge_cam_left", "anim@door_trans@hinge_l@", 1f, -1f, 0, 1148846080 });
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_CAM_ANIM, DEFAULT_ANIMATED_CAMERA, sceneanim, "charge_cam_left", "anim@door_trans@hinge_l@", 1f, -1f, 0, 1148846080);
                         World.RenderingCamera = DEFAULT_ANIMATED_CAMERA;
-                        Function.Call(Hash.REQUEST_SCRIPT_AUDIO_BANK, new InputArgument[3] { "dlc_h4_Prep_FC_Sounds", -1, true });
-                        Function.Call(Hash.PLAY_SOUND_FRONTEND, new InputArgument[4]
-                        {
-                            -1,
-                            "Barge_Door",
-                            "dlc_h4_Prep_FC_Sounds",
-                            true
-                        });
+                        Function.Call(Hash.REQUEST_SCRIPT_AUDIO_BANK, "dlc_h4_Prep_FC_Sounds", -1, true);
+                        Function.Call(Hash.PLAY_SOUND_FRONTEND, -1, "Barge_Door", "dlc_h4_Prep_FC_Sounds", true);
                         // The jolt is timed with the door sound to sell the impact.
                         DEFAULT_ANIMATED_CAMERA.Shake(CameraShake.Jolt, 0.5f);
                         MissionProgress = MissionCase.Load;
@@ -1179,14 +1005,14 @@ namespace LosSantosHeists
                         World.RenderingCamera = null;
                         // Loads the warehouse interior that all props and positions below are
                         // placed in. Every location uses this same interior.
-                        Function.Call(Hash.REQUEST_IPL, new InputArgument[1] { "bkr_biker_interior_placement_interior_5_biker_dlc_int_ware04_milo" });
+                        Function.Call(Hash.REQUEST_IPL, "bkr_biker_interior_placement_interior_5_biker_dlc_int_ware04_milo");
                         LosSantosHeists.LoadDict("anim@scripted@cbr1@ig1_washmach_grab_cash@male@");
                         LosSantosHeists.LoadDict("anim@scripted@cbr5@ig1_cctv_tape_pull@male@");
                         // The desk is spawned before the tape so the tape's start transform can
                         // come from the desk's position.
                         DeskCCTV = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_desktop_01a"), new Vector3(1120.125f, -3197.651f, -41.39404f), new Vector3(0f, 0f, 180.2f), false, false);
-                        Vector3 val10 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, new InputArgument[10] { "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action_cassette", ((Entity)DeskCCTV).Position.X, ((Entity)DeskCCTV).Position.Y, ((Entity)DeskCCTV).Position.Z, ((Entity)DeskCCTV).Rotation.X, ((Entity)DeskCCTV).Rotation.Y, ((Entity)DeskCCTV).Rotation.Z, 0f, 2 });
-                        Vector3 val11 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, new InputArgument[10] { "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action_cassette", ((Entity)DeskCCTV).Position.X, ((Entity)DeskCCTV).Position.Y, ((Entity)DeskCCTV).Position.Z, ((Entity)DeskCCTV).Rotation.X, ((Entity)DeskCCTV).Rotation.Y, ((Entity)DeskCCTV).Rotation.Z, 0f, 2 });
+                        Vector3 val10 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action_cassette", ((Entity)DeskCCTV).Position.X, ((Entity)DeskCCTV).Position.Y, ((Entity)DeskCCTV).Position.Z, ((Entity)DeskCCTV).Rotation.X, ((Entity)DeskCCTV).Rotation.Y, ((Entity)DeskCCTV).Rotation.Z, 0f, 2);
+                        Vector3 val11 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action_cassette", ((Entity)DeskCCTV).Position.X, ((Entity)DeskCCTV).Position.Y, ((Entity)DeskCCTV).Position.Z, ((Entity)DeskCCTV).Rotation.X, ((Entity)DeskCCTV).Rotation.Y, ((Entity)DeskCCTV).Rotation.Z, 0f, 2);
                         // The tape is spawned at the clip's start pose and frozen without
                         // collision, so it sits still in the deck until the scene moves it.
                         Tape = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_cassette_01a"), val10, val11, false, false);
@@ -1197,16 +1023,16 @@ namespace LosSantosHeists
                         Washing_Machine_3 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_prtmachine_dryer_op"), new Vector3(1123f, -3198.5f, -41.38998f), new Vector3(0f, 0f, 179.921f), false, false);
                         // Each money prop starts at the money track's start pose for its own
                         // dryer, so the enter clip begins without a jump.
-                        Vector3 val12 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, new InputArgument[10] { "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z, 0f, 2 });
-                        Vector3 val13 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, new InputArgument[10] { "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z, 0f, 2 });
+                        Vector3 val12 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z, 0f, 2);
+                        Vector3 val13 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z, 0f, 2);
                         Money_1 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_money_dry_01a"), val12, val13, false, false);
                         ((Entity)Money_1).IsPositionFrozen = true;
-                        Vector3 val14 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, new InputArgument[10] { "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z, 0f, 2 });
-                        Vector3 val15 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, new InputArgument[10] { "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z, 0f, 2 });
+                        Vector3 val14 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z, 0f, 2);
+                        Vector3 val15 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z, 0f, 2);
                         Money_2 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_money_dry_01a"), val14, val15, false, false);
                         ((Entity)Money_2).IsPositionFrozen = true;
-                        Vector3 val16 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, new InputArgument[10] { "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z, 0f, 2 });
-                        Vector3 val17 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, new InputArgument[10] { "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z, 0f, 2 });
+                        Vector3 val16 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z, 0f, 2);
+                        Vector3 val17 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z, 0f, 2);
                         Money_3 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_money_dry_01a"), val16, val17, false, false);
                         ((Entity)Money_3).IsPositionFrozen = true;
                         ((Entity)Game.Player.Character).Position = new Vector3(1136.395f, -3197.646f, -39.67091f);
@@ -1312,17 +1138,17 @@ namespace LosSantosHeists
 
                     // The arrow over each open dryer shows until it has been hit and no molotov is
                     // in flight near it.
-                    if (!((Entity)fakeWash1).HasBeenDamagedBy(WeaponHash.Molotov) && !Function.Call<bool>(Hash.IS_PROJECTILE_TYPE_IN_AREA, new InputArgument[8] { ((Entity)fakeWash1).Position.X, ((Entity)fakeWash1).Position.Y, ((Entity)fakeWash1).Position.Z, ((Entity)fakeWash1).Rotation.X, ((Entity)fakeWash1).Rotation.Y, ((Entity)fakeWash1).Rotation.Z, WeaponHash.Molotov, false }))
+                    if (!((Entity)fakeWash1).HasBeenDamagedBy(WeaponHash.Molotov) && !Function.Call<bool>(Hash.IS_PROJECTILE_TYPE_IN_AREA, ((Entity)fakeWash1).Position.X, ((Entity)fakeWash1).Position.Y, ((Entity)fakeWash1).Position.Z, ((Entity)fakeWash1).Rotation.X, ((Entity)fakeWash1).Rotation.Y, ((Entity)fakeWash1).Rotation.Z, WeaponHash.Molotov, false))
                     {
                         LosSantosHeists.DrawArrow(2, ((Entity)fakeWash1).Position.X, ((Entity)fakeWash1).Position.Y, ((Entity)fakeWash1).Position.Z + 1f, 0f, 0f, 0f, 0f, 180f, 0f, 0.12f, 0.12f, 0.12f, 255, 127, 127, 255, true, true, false);
                     }
 
-                    if (!((Entity)fakeWash2).HasBeenDamagedBy(WeaponHash.Molotov) && !Function.Call<bool>(Hash.IS_PROJECTILE_TYPE_IN_AREA, new InputArgument[8] { ((Entity)fakeWash2).Position.X, ((Entity)fakeWash2).Position.Y, ((Entity)fakeWash2).Position.Z, ((Entity)fakeWash2).Rotation.X, ((Entity)fakeWash2).Rotation.Y, ((Entity)fakeWash2).Rotation.Z, WeaponHash.Molotov, false }))
+                    if (!((Entity)fakeWash2).HasBeenDamagedBy(WeaponHash.Molotov) && !Function.Call<bool>(Hash.IS_PROJECTILE_TYPE_IN_AREA, ((Entity)fakeWash2).Position.X, ((Entity)fakeWash2).Position.Y, ((Entity)fakeWash2).Position.Z, ((Entity)fakeWash2).Rotation.X, ((Entity)fakeWash2).Rotation.Y, ((Entity)fakeWash2).Rotation.Z, WeaponHash.Molotov, false))
                     {
                         LosSantosHeists.DrawArrow(2, ((Entity)fakeWash2).Position.X, ((Entity)fakeWash2).Position.Y, ((Entity)fakeWash2).Position.Z + 1f, 0f, 0f, 0f, 0f, 180f, 0f, 0.12f, 0.12f, 0.12f, 255, 127, 127, 255, true, true, false);
                     }
 
-                    if (!((Entity)fakeWash3).HasBeenDamagedBy(WeaponHash.Molotov) && !Function.Call<bool>(Hash.IS_PROJECTILE_TYPE_IN_AREA, new InputArgument[8] { ((Entity)fakeWash3).Position.X, ((Entity)fakeWash3).Position.Y, ((Entity)fakeWash3).Position.Z, ((Entity)fakeWash3).Rotation.X, ((Entity)fakeWash3).Rotation.Y, ((Entity)fakeWash3).Rotation.Z, WeaponHash.Molotov, false }))
+                    if (!((Entity)fakeWash3).HasBeenDamagedBy(WeaponHash.Molotov) && !Function.Call<bool>(Hash.IS_PROJECTILE_TYPE_IN_AREA, ((Entity)fakeWash3).Position.X, ((Entity)fakeWash3).Position.Y, ((Entity)fakeWash3).Position.Z, ((Entity)fakeWash3).Rotation.X, ((Entity)fakeWash3).Rotation.Y, ((Entity)fakeWash3).Rotation.Z, WeaponHash.Molotov, false))
                     {
                         LosSantosHeists.DrawArrow(2, ((Entity)fakeWash3).Position.X, ((Entity)fakeWash3).Position.Y, ((Entity)fakeWash3).Position.Z + 1f, 0f, 0f, 0f, 0f, 180f, 0f, 0.12f, 0.12f, 0.12f, 255, 127, 127, 255, true, true, false);
                     }
@@ -1333,10 +1159,10 @@ namespace LosSantosHeists
                     {
                         // The bank is requested and released here within one tick, and requested
                         // again at the exit.
-                        Function.Call(Hash.REQUEST_MISSION_AUDIO_BANK, new InputArgument[3] { "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1 });
-                        Function.Call(Hash.REQUEST_MISSION_AUDIO_BANK, new InputArgument[3] { "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1 });
-                        Function.Call(Hash.RELEASE_MISSION_AUDIO_BANK, new InputArgument[3] { "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1 });
-                        Function.Call(Hash.RELEASE_MISSION_AUDIO_BANK, new InputArgument[3] { "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1 });
+                        Function.Call(Hash.REQUEST_MISSION_AUDIO_BANK, "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1);
+                        Function.Call(Hash.REQUEST_MISSION_AUDIO_BANK, "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1);
+                        Function.Call(Hash.RELEASE_MISSION_AUDIO_BANK, "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1);
+                        Function.Call(Hash.RELEASE_MISSION_AUDIO_BANK, "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1);
                         MissionProgress = MissionCase.Leave;
                     }
 
@@ -1389,29 +1215,17 @@ namespace LosSantosHeists
                             LeaveBlip = null;
                         }
 
-                        Function.Call(Hash.REQUEST_MISSION_AUDIO_BANK, new InputArgument[3] { "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1 });
-                        Function.Call(Hash.REQUEST_MISSION_AUDIO_BANK, new InputArgument[3] { "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1 });
+                        Function.Call(Hash.REQUEST_MISSION_AUDIO_BANK, "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1);
+                        Function.Call(Hash.REQUEST_MISSION_AUDIO_BANK, "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1);
                         // The HUD is hidden for the exit cutscene and restored in AnimWait.
                         LosSantosHeists.HudandRadar(false, false);
                         LosSantosHeists.LoadDict("anim@scripted@ulp_missions@garageopen@male@");
-                        DEFAULT_ANIMATED_CAMERA = Function.Call<Camera>(Hash.CREATE_CAM, new InputArgument[2] { "DEFAULT_ANIMATED_CAMERA", 0 });
+                        DEFAULT_ANIMATED_CAMERA = Function.Call<Camera>(Hash.CREATE_CAM, "DEFAULT_ANIMATED_CAMERA", 0);
                         // The exit scene is anchored at the interior door, which is the same for
                         // every location.
-                        sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, new InputArgument[6] { 1118.695f, -3193.22f, -41.4, 0f, 0f, 0f });
-                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, new InputArgument[10]
-                        {
-                            Game.Player.Character,
-                            sceneanim,
-                            "anim@scripted@ulp_missions@garageopen@male@",
-                            "kneel_down_03",
-                            4f,
-                            -15f,
-                            3341,
-                            16,
-                            1148846080,
-                            0
-                        });
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_CAM_ANIM, new InputArgument[8] { DEFAULT_ANIMATED_CAMERA, sceneanim, "kneel_down_03_cam", "anim@scripted@ulp_missions@garageopen@male@", 1f, -1f, 0, 1148846080 });
+                        sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, 1118.695f, -3193.22f, -41.4, 0f, 0f, 0f);
+                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@scripted@ulp_missions@garageopen@male@", "kneel_down_03", 4f, -15f, 3341, 16, 1148846080, 0);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_CAM_ANIM, DEFAULT_ANIMATED_CAMERA, sceneanim, "kneel_down_03_cam", "anim@scripted@ulp_missions@garageopen@male@", 1f, -1f, 0, 1148846080);
                         World.RenderingCamera = DEFAULT_ANIMATED_CAMERA;
                         MissionProgress = MissionCase.AnimWait;
                     }
@@ -1422,13 +1236,7 @@ namespace LosSantosHeists
                     // fades out.
                     if (Anims.GET_SYNCHRONIZED_SCENE_PHASE(sceneanim) > 0.5f)
                     {
-                        Function.Call(Hash.PLAY_SOUND_FRONTEND, new InputArgument[4]
-                        {
-                            -1,
-                            "Garage_Door_Close",
-                            "GTAO_Script_Doors_Faded_Screen_Sounds",
-                            true
-                        });
+                        Function.Call(Hash.PLAY_SOUND_FRONTEND, -1, "Garage_Door_Close", "GTAO_Script_Doors_Faded_Screen_Sounds", true);
                         Screen.FadeOut(1000);
                         Script.Wait(1000);
                         // Clears the interior spawn so later deaths use normal respawns.
@@ -1437,8 +1245,8 @@ namespace LosSantosHeists
                         World.RenderingCamera = null;
                         Game.Player.Character.Task.ClearAll();
                         ((Entity)Game.Player.Character).Position = locations[RNG];
-                        Function.Call(Hash.RELEASE_MISSION_AUDIO_BANK, new InputArgument[3] { "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1 });
-                        Function.Call(Hash.RELEASE_MISSION_AUDIO_BANK, new InputArgument[3] { "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1 });
+                        Function.Call(Hash.RELEASE_MISSION_AUDIO_BANK, "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1);
+                        Function.Call(Hash.RELEASE_MISSION_AUDIO_BANK, "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1);
                         // The interior props are removed while the screen is black. The null
                         // checks let a repeated pass skip handles that are already gone.
                         if ((Entity)fakeWash1 != (Entity)null)
@@ -1477,11 +1285,11 @@ namespace LosSantosHeists
                     if (((Entity)Game.Player.Character).Position.DistanceTo(locations[RNG]) > 200f)
                     {
                         // Lifts the 0 wanted-level cap set at entry.
-                        Function.Call(Hash.SET_MAX_WANTED_LEVEL, new InputArgument[1] { 5 });
-                        Function.Call(Hash.TRIGGER_MUSIC_EVENT, new InputArgument[1] { "GTA_ONLINE_STOP_SCORE" });
+                        Function.Call(Hash.SET_MAX_WANTED_LEVEL, 5);
+                        Function.Call(Hash.TRIGGER_MUSIC_EVENT, "GTA_ONLINE_STOP_SCORE");
                         // The upper bound is exclusive, so the reward ranges from 500000 to
                         // 999999.
-                        int num2 = Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, new InputArgument[2] { 500000, 1000000 });
+                        int num2 = Function.Call<int>(Hash.GET_RANDOM_INT_IN_RANGE, 500000, 1000000);
                         MPCash.ADD_BANK(num2);
                         LosSantosHeists.ADD_RP(5000);
                         PassedShard = new Midsized_Shard();

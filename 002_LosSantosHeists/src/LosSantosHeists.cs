@@ -545,14 +545,7 @@ namespace LosSantosHeists
                     if (result.HitEntity != null)
                     {
                         GTA.UI.Notification.Show("Entity saved to clipboard", false);
-                        CopyToClipboard(string.Format("{0}, new Vector3({1}f, {2}f, {3}f ), {4}f", new object[]
-                        {
-                        result.HitEntity.Model,
-                        result.HitEntity.Position.X,
-                        result.HitEntity.Position.Y,
-                        result.HitEntity.Position.Z,
-                        result.HitEntity.Heading
-                        }));
+                        CopyToClipboard(string.Format("{0}, new Vector3({1}f, {2}f, {3}f ), {4}f", result.HitEntity.Model, result.HitEntity.Position.X, result.HitEntity.Position.Y, result.HitEntity.Position.Z, result.HitEntity.Heading));
                     }
                 }
 

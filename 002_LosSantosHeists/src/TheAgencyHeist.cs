@@ -1181,7 +1181,7 @@ namespace LosSantosHeists
 							RappelCam.AttachTo(Game.Player.Character, new Vector3(0.277f, -2.0f, 3.0f));
 							World.RenderingCamera = RappelCam;
 						}
-						Rope = Function.Call<int>(Hash.ADD_ROPE, new InputArgument[]{-1010.07f, -437.8352f, 74.493f, 0.0f, 0.0f, 26f, 50.0f, 7, 100.0f, 100f, 0.5f, false, false, true, 10f, false, 0});
+						Rope = Function.Call<int>(Hash.ADD_ROPE, -1010.07f, -437.8352f, 74.493f, 0.0f, 0.0f, 26f, 50.0f, 7, 100.0f, 100f, 0.5f, false, false, true, 10f, false, 0);
 						Function.Call(Hash.SET_ENTITY_COORDS, Game.Player.Character, -1010.07f, -437.696f, 70f, true, false, false, true);
 						Function.Call((Hash)0xEAF66ACDDC794793, Game.Player.Character, -1010.07f, -437.8352f, 74.493f, -1010.07f, -437.8352f, 74.493f, 40.74f, Rope, "clipset@anim_heist@hs3f@ig1_rappel@male", 1);
 						// Only the last vertex (count - 1) is pinned, so the rope hangs from that

@@ -127,10 +127,7 @@ namespace LosSantosHeists
         public static unsafe void Delete_APP_TRACKIFY()
         {
             int handle = APP_TRACKIFY;
-            Function.Call(Hash.SET_SCALEFORM_MOVIE_AS_NO_LONGER_NEEDED, new InputArgument[]
-            {
-                (void*)&handle
-            });
+            Function.Call(Hash.SET_SCALEFORM_MOVIE_AS_NO_LONGER_NEEDED, (void*)&handle);
             APP_TRACKIFY = 0;
         }
 
@@ -166,10 +163,7 @@ namespace LosSantosHeists
 
         public static void CREATE_MOBILE_PHONE()
         {
-            Function.Call((Hash)0xA4E8E696C532FBC7, new InputArgument[]
-            {
-                0
-            });
+            Function.Call((Hash)0xA4E8E696C532FBC7, 0);
         }
 
         /// <summary>
@@ -182,14 +176,8 @@ namespace LosSantosHeists
             Request_iFruit_Scale();
             DESTROY_MOBILE_PHONE();
 
-            Function.Call((Hash)0x9DC711BC69C548DF, new InputArgument[]
-            {
-                "cellphone_controller"
-            });
-            Function.Call((Hash)0x9DC711BC69C548DF, new InputArgument[]
-            {
-                "cellphone_flashhand"
-            });
+            Function.Call((Hash)0x9DC711BC69C548DF, "cellphone_controller");
+            Function.Call((Hash)0x9DC711BC69C548DF, "cellphone_flashhand");
 
             // The phone prop's screen is drawn through this named render target, and CLOSE_PHONE
             // releases it.
@@ -230,10 +218,7 @@ namespace LosSantosHeists
             // The native writes the render-target id through the pointer. The tick uses it to draw
             // into the phone screen.
             int handle = 0;
-            Function.Call((Hash)0xB4A53E05F68B6FA1, new InputArgument[]
-            {
-                (void*)&handle
-            });
+            Function.Call((Hash)0xB4A53E05F68B6FA1, (void*)&handle);
             MobileID = handle;
 
             CREATE_MOBILE_PHONE();
@@ -267,45 +252,18 @@ namespace LosSantosHeists
         public static void CLOSE_PHONE()
         {
             BACK_HOME();
-            if (Function.Call<bool>((Hash)0x78DCDC15C9F116B4, new InputArgument[]
+            if (Function.Call<bool>((Hash)0x78DCDC15C9F116B4, "npcphone"))
             {
-                "npcphone"
-            }))
-            {
-                Function.Call((Hash)0xE9F6FFE837354DD4, new InputArgument[]
-                {
-                    "npcphone"
-                });
+                Function.Call((Hash)0xE9F6FFE837354DD4, "npcphone");
             }
             // -1 marks that there is no phone render target after it is released.
             MobileID = -1;
             Delete_iFruit_Scale();
             DESTROY_MOBILE_PHONE();
-            Function.Call((Hash)0x1913FE4CBF41C463, new InputArgument[]
-            {
-                Game.Player.Character,
-                242,
-                false
-            });
-            Function.Call((Hash)0x1913FE4CBF41C463, new InputArgument[]
-            {
-                Game.Player.Character,
-                243,
-                false
-            });
-            Function.Call((Hash)0x1913FE4CBF41C463, new InputArgument[]
-            {
-                Game.Player.Character,
-                244,
-                false
-            });
-            Function.Call((Hash)0x67C540AA08E4A6F5, new InputArgument[]
-            {
-                -1,
-                "Put_Away",
-                "Phone_SoundSet_Default",
-                true
-            });
+            Function.Call((Hash)0x1913FE4CBF41C463, Game.Player.Character, 242, false);
+            Function.Call((Hash)0x1913FE4CBF41C463, Game.Player.Character, 243, false);
+            Function.Call((Hash)0x1913FE4CBF41C463, Game.Player.Character, 244, false);
+            Function.Call((Hash)0x67C540AA08E4A6F5, -1, "Put_Away", "Phone_SoundSet_Default", true);
 
             APP_OPEN = false;
             IS_PHONE_OPEN = false;
@@ -317,18 +275,9 @@ namespace LosSantosHeists
         /// </summary>
         public static void CREATE_CONTACT(int slot, string contact = "Text_Contact", string txd = "char_default", bool icon_enabled = false)
         {
-            Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, new InputArgument[]
-            {
-                txd
-            });          
-            Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, new InputArgument[]
-            {
-                txd
-            });            
-            ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", new object[]
-            {
-                2, slot, icon_enabled, contact, txd, txd
-            });
+            Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, txd);          
+            Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, txd);            
+            ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 2, slot, icon_enabled, contact, txd, txd);
         }
 
         /// <summary>
@@ -341,14 +290,8 @@ namespace LosSantosHeists
             int time = Function.Call<int>(Hash.GET_CLOCK_HOURS);
             int time2 = Function.Call<int>(Hash.GET_CLOCK_MINUTES);
 
-            Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, new InputArgument[]
-            {
-                pictxd
-            });
-            Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, new InputArgument[]
-            {
-                pictxd
-            });
+            Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, pictxd);
+            Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, pictxd);
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 6, num_Msgs, time, time2, contact, message);
             contacts.Add(contact);
             messages.Add(message);
@@ -361,29 +304,10 @@ namespace LosSantosHeists
 
         public static void TextNotification(string avatar, string author, string title, string message)
         {
-            Function.Call((Hash)0x67C540AA08E4A6F5, new InputArgument[]
-            {
-                -1,
-                "Text_Arrive_Tone",
-                "Phone_SoundSet_Default"
-            });
-            Function.Call((Hash)0x202709F4C58A0424, new InputArgument[]
-            {
-                "STRING"
-            });
-            Function.Call((Hash)0x6C188BE134E074AA, new InputArgument[]
-            {
-                message
-            });
-            int not2 = Function.Call<int>((Hash)0x1CCD9A37359072CF, new InputArgument[]
-            {
-                avatar,
-                avatar,
-                true,
-                0,
-                title,
-                author
-            });
+            Function.Call((Hash)0x67C540AA08E4A6F5, -1, "Text_Arrive_Tone", "Phone_SoundSet_Default");
+            Function.Call((Hash)0x202709F4C58A0424, "STRING");
+            Function.Call((Hash)0x6C188BE134E074AA, message);
+            int not2 = Function.Call<int>((Hash)0x1CCD9A37359072CF, avatar, avatar, true, 0, title, author);
         }
 
         /// <summary>
@@ -391,10 +315,7 @@ namespace LosSantosHeists
         /// </summary>
         public static void CREATE_EMAIL(string contact = "Text_Contact", string message = "Text_Message", string message2 = "message 2", string message3 = "message3", string pictxd = "char_default", string picid = "char_default", int lefticon = 0, bool imageicon = false)
         {
-            ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", new object[]
-            {
-                8, 0, lefticon, imageicon, contact, message, message2, message3, picid
-            });
+            ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT", 8, 0, lefticon, imageicon, contact, message, message2, message3, picid);
         }
 
         /// <summary>
@@ -417,33 +338,19 @@ namespace LosSantosHeists
         public static void SET_MOBILE_PHONE_POSITION(float x, float y, float z)
         {
 
-            Function.Call((Hash)0x693A5C6D6734085B, new InputArgument[]
-            {
-                x,
-                y,
-                z
-            });
+            Function.Call((Hash)0x693A5C6D6734085B, x, y, z);
         }
 
         public static void SET_MOBILE_PHONE_ROTATION(float x, float y, float z)
         {
 
-            Function.Call((Hash)0xBB779C0CA917E865, new InputArgument[]
-            {
-                x,
-                y,
-                z,
-                0
-            });
+            Function.Call((Hash)0xBB779C0CA917E865, x, y, z, 0);
         }
 
         public static void SET_MOBILE_PHONE_SCALE(float scale)
         {
 
-            Function.Call((Hash)0xCBDD322A73D6D932, new InputArgument[]
-            {
-                scale
-            });
+            Function.Call((Hash)0xCBDD322A73D6D932, scale);
         }
 
         public static void Request_iFruit_Scale()
@@ -458,10 +365,7 @@ namespace LosSantosHeists
         public static unsafe void Delete_iFruit_Scale()
         {
             int handle = CELLPHONE_IFRUIT;
-            Function.Call(Hash.SET_SCALEFORM_MOVIE_AS_NO_LONGER_NEEDED, new InputArgument[]
-            {
-                (void*)&handle
-            });
+            Function.Call(Hash.SET_SCALEFORM_MOVIE_AS_NO_LONGER_NEEDED, (void*)&handle);
             CELLPHONE_IFRUIT = 0;
         }
 
@@ -475,27 +379,15 @@ namespace LosSantosHeists
             Delete_iFruit_Scale();
             Request_iFruit_Scale();
 
-            Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, new InputArgument[]
-            {
-                txd
-            });            
-            Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, new InputArgument[]
-            {
-                txd
-            });
+            Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, txd);            
+            Function.Call(Hash.REQUEST_STREAMED_TEXTURE_DICT, txd);
 
             // ON_CALL is set before SHOW_PHONE so that the tick's call-drawing branch, rather than
             // normal input handling, takes over the phone.
             ON_CALL = true;
             SHOW_PHONE();
 
-            Function.Call((Hash)0x67C540AA08E4A6F5, new InputArgument[]
-            {
-                -1,
-                "Menu_Navigate",
-                "Phone_SoundSet_Default",
-                true
-            });
+            Function.Call((Hash)0x67C540AA08E4A6F5, -1, "Menu_Navigate", "Phone_SoundSet_Default", true);
 
             int time;
 
@@ -520,12 +412,7 @@ namespace LosSantosHeists
 
             if (!isDialing)
             {
-                Function.Call((Hash)0xF9E56683CA8E11A5, new InputArgument[]
-                {
-                    "Remote_Ring",
-                    Game.Player.Character,
-                    1
-                });
+                Function.Call((Hash)0xF9E56683CA8E11A5, "Remote_Ring", Game.Player.Character, 1);
                 // Ringing lasts for game time, so the wait stretches if the game is paused or
                 // slowed.
                 time = Game.GameTime + timetodial;
@@ -537,12 +424,7 @@ namespace LosSantosHeists
             }
             else
             {
-                Function.Call((Hash)0xF9E56683CA8E11A5, new InputArgument[]
-                {
-                    "Dial_and_Remote_Ring",
-                    Game.Player.Character,
-                    1
-                });
+                Function.Call((Hash)0xF9E56683CA8E11A5, "Dial_and_Remote_Ring", Game.Player.Character, 1);
                 time = Game.GameTime + timetoanswer;
 
                 while (Game.GameTime < time)
@@ -551,10 +433,7 @@ namespace LosSantosHeists
                 }
             }
             // The ringtone is stopped before the soft keys are switched to the connected layout.
-            Function.Call((Hash)0x6C5AE23EFA885092, new InputArgument[]
-            {
-                Game.Player.Character
-            });
+            Function.Call((Hash)0x6C5AE23EFA885092, Game.Player.Character);
 
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_SOFT_KEYS", 2.0f, 1.0f, -1.0f, -1.0f, -1.0f, "CELL_205", 0, 0, 0, 0);
             ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_SOFT_KEYS_COLOUR", 2.0f, 0, 155, 255);
@@ -590,10 +469,7 @@ namespace LosSantosHeists
         public static unsafe void Delete_Securo_Scale()
         {
             int handle = APP_SECUROSERV_HACKING;
-            Function.Call(Hash.SET_SCALEFORM_MOVIE_AS_NO_LONGER_NEEDED, new InputArgument[]
-            {
-                (void*)&handle
-            });
+            Function.Call(Hash.SET_SCALEFORM_MOVIE_AS_NO_LONGER_NEEDED, (void*)&handle);
             APP_SECUROSERV_HACKING = 0;
         }
 
@@ -614,10 +490,7 @@ namespace LosSantosHeists
                 Check = 0;
                 HackNoSignal(true);
                 SHOW_PHONE();
-                Function.Call((Hash)0x013A80FC08F6E4F2, new InputArgument[]
-                {
-                    "dlc_xm_deluxos_hacking_scene"
-                });
+                Function.Call((Hash)0x013A80FC08F6E4F2, "dlc_xm_deluxos_hacking_scene");
 
                 DRAW_SECUROSERV = true;
             }
@@ -628,10 +501,7 @@ namespace LosSantosHeists
                 Progress = 0f;
                 Check = 0;
                 HackNoSignal(true);
-                Function.Call((Hash)0x013A80FC08F6E4F2, new InputArgument[]
-                {
-                    "dlc_xm_deluxos_hacking_scene"
-                });
+                Function.Call((Hash)0x013A80FC08F6E4F2, "dlc_xm_deluxos_hacking_scene");
                 DRAW_SECUROSERV = true;
             }
         }
@@ -647,10 +517,7 @@ namespace LosSantosHeists
         /// </summary>
         public static void SetHackProgress(float hack)
         {
-            ScaleformMovie.CallFunction(APP_SECUROSERV_HACKING, "initHacking", new object[]
-            {
-                hack
-            });
+            ScaleformMovie.CallFunction(APP_SECUROSERV_HACKING, "initHacking", hack);
         }
 
         /// <summary>
@@ -692,10 +559,7 @@ namespace LosSantosHeists
         public static unsafe void DEL_CAM()
         {
             int handle = CAMERA_GALLERY;
-            Function.Call(Hash.SET_SCALEFORM_MOVIE_AS_NO_LONGER_NEEDED, new InputArgument[]
-            {
-                (void*)&handle
-            });
+            Function.Call(Hash.SET_SCALEFORM_MOVIE_AS_NO_LONGER_NEEDED, (void*)&handle);
             CAMERA_GALLERY = 0;
         }
 
@@ -715,10 +579,7 @@ namespace LosSantosHeists
         public unsafe void Delete_POPUP_WARNING()
         {
             int POPUP_WARNING2 = POPUP_WARNING;
-            Function.Call(Hash.SET_SCALEFORM_MOVIE_AS_NO_LONGER_NEEDED, new InputArgument[]
-            {
-                (void*)&POPUP_WARNING2
-            });
+            Function.Call(Hash.SET_SCALEFORM_MOVIE_AS_NO_LONGER_NEEDED, (void*)&POPUP_WARNING2);
             POPUP_WARNING = 0;
         }
 
@@ -728,10 +589,7 @@ namespace LosSantosHeists
             // SETUP_PHONECALL, which sets CALL to 1.
             if (IS_PHONE_OPEN && waveout != null && CALL == 1)
             {
-                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_TITLEBAR_TIME", new object[]
-                {
-                        (int)Function.Call<int>(Hash.GET_CLOCK_HOURS), (int)Function.Call<int>(Hash.GET_CLOCK_MINUTES), (int)Function.Call<int>(Hash.GET_CLOCK_SECONDS)
-                });
+                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_TITLEBAR_TIME", (int)Function.Call<int>(Hash.GET_CLOCK_HOURS), (int)Function.Call<int>(Hash.GET_CLOCK_MINUTES), (int)Function.Call<int>(Hash.GET_CLOCK_SECONDS));
 
                 // When the MP3 finishes, the phone closes and the audio objects are disposed and
                 // nulled. This lets the next call create fresh ones.
@@ -790,25 +648,8 @@ namespace LosSantosHeists
                         if (Sound == 0)
                         {
                             ID = LosSantosHeists.GetSoundID;
-                            Function.Call((Hash)0x8D8686B622B88120, new InputArgument[]
-                            {
-                                -1,
-                                "Hack_Start",
-                                Game.Player.Character.Position.X,
-                                Game.Player.Character.Position.Y,
-                                Game.Player.Character.Position.Z,
-                                "dlc_xm_deluxos_hacking_Hacking_Sounds",
-                                false,
-                                0,
-                                0
-                            });
-                            Function.Call((Hash)0x67C540AA08E4A6F5, new InputArgument[]
-                            {
-                                ID,
-                                "Hack_Loop",
-                                "dlc_xm_deluxos_hacking_Hacking_Sounds",
-                                true
-                            });
+                            Function.Call((Hash)0x8D8686B622B88120, -1, "Hack_Start", Game.Player.Character.Position.X, Game.Player.Character.Position.Y, Game.Player.Character.Position.Z, "dlc_xm_deluxos_hacking_Hacking_Sounds", false, 0, 0);
+                            Function.Call((Hash)0x67C540AA08E4A6F5, ID, "Hack_Loop", "dlc_xm_deluxos_hacking_Hacking_Sounds", true);
                             Sound = 1;
                         }
                         HackNoSignal(false);
@@ -837,18 +678,7 @@ namespace LosSantosHeists
                     Audio.ReleaseSound(ID);
                     Sound = 0;
                     ScaleformMovie.CallFunction(APP_SECUROSERV_HACKING, "initComplete");
-                    Function.Call((Hash)0x8D8686B622B88120, new InputArgument[]
-                    {
-                        -1,
-                        "Hack_Complete",
-                        Game.Player.Character.Position.X,
-                        Game.Player.Character.Position.Y,
-                        Game.Player.Character.Position.Z,
-                        "dlc_xm_deluxos_hacking_Hacking_Sounds",
-                        false,
-                        0,
-                        0
-                    });
+                    Function.Call((Hash)0x8D8686B622B88120, -1, "Hack_Complete", Game.Player.Character.Position.X, Game.Player.Character.Position.Y, Game.Player.Character.Position.Z, "dlc_xm_deluxos_hacking_Hacking_Sounds", false, 0, 0);
                     // Keeps the completion screen up for 5 seconds of game time before closing.
                     Timer = Game.GameTime + 5000;
                     Check = 1;
@@ -875,47 +705,16 @@ namespace LosSantosHeists
                     DRAW_SECUROSERV = false;
                 }
 
-                Function.Call((Hash)0xE6A9F00D4240B519, new InputArgument[]
-                {
-                    APP_SECUROSERV_HACKING,
-                    1
-                });
-                Function.Call((Hash)0xE6A9F00D4240B519, new InputArgument[]
-                {
-                    APP_SECUROSERV_HACKING,
-                    true
-                });
+                Function.Call((Hash)0xE6A9F00D4240B519, APP_SECUROSERV_HACKING, 1);
+                Function.Call((Hash)0xE6A9F00D4240B519, APP_SECUROSERV_HACKING, true);
                 // Drawing into the phone render target happens between selecting MobileID as the
                 // target and switching back to the id returned at 789. This pair must stay in this
                 // order.
-                Function.Call((Hash)0x5F15302936E07111, new InputArgument[]
-                {
-                    MobileID
-                });
-                Function.Call((Hash)0x61BB1D9B3A95D802, new InputArgument[]
-                {
-                    4
-                });
-                Function.Call((Hash)0xC6372ECD45D73BCD, new InputArgument[]
-                {
-                    1
-                });
-                Function.Call((Hash)0x54972ADAF0294A93, new InputArgument[]
-                {
-                    APP_SECUROSERV_HACKING,
-                    0.1f,
-                    0.179f,
-                    0.2f,
-                    0.356f,
-                    255,
-                    255,
-                    255,
-                    255
-                });
-                Function.Call((Hash)0x5F15302936E07111, new InputArgument[]
-                {
-                    Function.Call<int>((Hash)0x52F0982D7FD156B6)
-                });
+                Function.Call((Hash)0x5F15302936E07111, MobileID);
+                Function.Call((Hash)0x61BB1D9B3A95D802, 4);
+                Function.Call((Hash)0xC6372ECD45D73BCD, 1);
+                Function.Call((Hash)0x54972ADAF0294A93, APP_SECUROSERV_HACKING, 0.1f, 0.179f, 0.2f, 0.356f, 255, 255, 255, 255);
+                Function.Call((Hash)0x5F15302936E07111, Function.Call<int>((Hash)0x52F0982D7FD156B6));
 
             }
 
@@ -936,20 +735,10 @@ namespace LosSantosHeists
                     case 1:
                         LosSantosHeists.HudandRadar(false, false);
                         ScaleformMovie.CallFunction(CAMERA_GALLERY, "OPEN_SHUTTER");
-                        ScaleformMovie.CallFunction(CAMERA_GALLERY, "SHOW_PHOTO_FRAME", new object[]
-                        {
-                            1
-                        });
-                        ScaleformMovie.CallFunction(CAMERA_GALLERY, "SHOW_REMAINING_PHOTOS", new object[]
-                        {
-                            1
-                        });
+                        ScaleformMovie.CallFunction(CAMERA_GALLERY, "SHOW_PHOTO_FRAME", 1);
+                        ScaleformMovie.CallFunction(CAMERA_GALLERY, "SHOW_REMAINING_PHOTOS", 1);
                         Game.Player.Character.CanSwitchWeapons = false;
-                        Function.Call((Hash)0xFDE8F069C542D126, new InputArgument[]
-                        {
-                            true,
-                            true
-                        });
+                        Function.Call((Hash)0xFDE8F069C542D126, true, true);
                         camindex = 2;
                         break;
 
@@ -964,10 +753,7 @@ namespace LosSantosHeists
                             ScaleformMovie.CallFunction(CAMERA_GALLERY, "CLOSE_THEN_OPEN_SHUTTER");
                             Function.Call((Hash)0xD801CC02177FA3F1);
                             Function.Call((Hash)0xA67C35C56EB1BD9D);
-                            Function.Call((Hash)0x3DEC726C25A11BAC, new InputArgument[]
-                            {
-                                    Global_21845
-                            });
+                            Function.Call((Hash)0x3DEC726C25A11BAC, Global_21845);
                         }
 
                         // Exit and player death undo the same setup from case 1: HUD, selfie mode,
@@ -976,15 +762,8 @@ namespace LosSantosHeists
                         {
                             LosSantosHeists.HudandRadar(true, true);
                             CELL_CAM_ACTIVATE_SELFIE_MODE = false;
-                            Function.Call((Hash)0x015C49A93E3E086E, new InputArgument[]
-                            {
-                                CELL_CAM_ACTIVATE_SELFIE_MODE
-                            });
-                            Function.Call((Hash)0xFDE8F069C542D126, new InputArgument[]
-                            {
-                                false,
-                                false
-                            });
+                            Function.Call((Hash)0x015C49A93E3E086E, CELL_CAM_ACTIVATE_SELFIE_MODE);
+                            Function.Call((Hash)0xFDE8F069C542D126, false, false);
                             Game.Player.Character.CanSwitchWeapons = true;
                             DEL_CAM();
                             CLOSE_PHONE();
@@ -1003,25 +782,15 @@ namespace LosSantosHeists
                                 CELL_CAM_ACTIVATE_SELFIE_MODE = true;
                             }
 
-                            Function.Call((Hash)0x015C49A93E3E086E, new InputArgument[]
-                            {
-                                CELL_CAM_ACTIVATE_SELFIE_MODE
-                            });
+                            Function.Call((Hash)0x015C49A93E3E086E, CELL_CAM_ACTIVATE_SELFIE_MODE);
                         }
 
                         if (Game.Player.IsDead)
                         {
                             LosSantosHeists.HudandRadar(true, true);
                             CELL_CAM_ACTIVATE_SELFIE_MODE = false;
-                            Function.Call((Hash)0x015C49A93E3E086E, new InputArgument[]
-                            {
-                                CELL_CAM_ACTIVATE_SELFIE_MODE
-                            });
-                            Function.Call((Hash)0xFDE8F069C542D126, new InputArgument[]
-                            {
-                                false,
-                                false
-                            });
+                            Function.Call((Hash)0x015C49A93E3E086E, CELL_CAM_ACTIVATE_SELFIE_MODE);
+                            Function.Call((Hash)0xFDE8F069C542D126, false, false);
                             Game.Player.Character.CanSwitchWeapons = true;
                             DEL_CAM();
                             CLOSE_PHONE();
@@ -1054,44 +823,13 @@ namespace LosSantosHeists
                 case 0:
                     if (ON_CALL)
                     {
-                        Function.Call((Hash)0xE6A9F00D4240B519, new InputArgument[]
-                        {
-                            CELLPHONE_IFRUIT,
-                            1
-                        });
-                        Function.Call((Hash)0xE6A9F00D4240B519, new InputArgument[]
-                        {
-                            CELLPHONE_IFRUIT,
-                            1
-                        });
-                        Function.Call((Hash)0x5F15302936E07111, new InputArgument[]
-                        {
-                            MobileID
-                        });
-                        Function.Call((Hash)0x61BB1D9B3A95D802, new InputArgument[]
-                        {
-                            4
-                        });
-                        Function.Call((Hash)0xC6372ECD45D73BCD, new InputArgument[]
-                        {
-                            1
-                        });
-                        Function.Call((Hash)0x54972ADAF0294A93, new InputArgument[]
-                        {
-                            CELLPHONE_IFRUIT,
-                            0.1f,
-                            0.179f,
-                            0.2f,
-                            0.356f,
-                            255,
-                            255,
-                            255,
-                            255
-                        });
-                        Function.Call((Hash)0x5F15302936E07111, new InputArgument[]
-                        {
-                            Function.Call<int>((Hash)0x52F0982D7FD156B6)
-                        });
+                        Function.Call((Hash)0xE6A9F00D4240B519, CELLPHONE_IFRUIT, 1);
+                        Function.Call((Hash)0xE6A9F00D4240B519, CELLPHONE_IFRUIT, 1);
+                        Function.Call((Hash)0x5F15302936E07111, MobileID);
+                        Function.Call((Hash)0x61BB1D9B3A95D802, 4);
+                        Function.Call((Hash)0xC6372ECD45D73BCD, 1);
+                        Function.Call((Hash)0x54972ADAF0294A93, CELLPHONE_IFRUIT, 0.1f, 0.179f, 0.2f, 0.356f, 255, 255, 255, 255);
+                        Function.Call((Hash)0x5F15302936E07111, Function.Call<int>((Hash)0x52F0982D7FD156B6));
                     }
 
                     // The phone only responds while DISABLE_PHONE(false) has allowed it and no
@@ -1100,14 +838,8 @@ namespace LosSantosHeists
                     {
 
 
-                        ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_SLEEP_MODE", new object[]
-                        {
-                        false
-                        });
-                        ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_TITLEBAR_TIME", new object[]
-                        {
-                        (int)Function.Call<int>(Hash.GET_CLOCK_HOURS), (int)Function.Call<int>(Hash.GET_CLOCK_MINUTES), (int)Function.Call<int>(Hash.GET_CLOCK_SECONDS)
-                        });
+                        ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_SLEEP_MODE", false);
+                        ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_TITLEBAR_TIME", (int)Function.Call<int>(Hash.GET_CLOCK_HOURS), (int)Function.Call<int>(Hash.GET_CLOCK_MINUTES), (int)Function.Call<int>(Hash.GET_CLOCK_SECONDS));
 
 
                         // Hides the phone at scale 0 in one camera view mode and restores the
@@ -1125,11 +857,7 @@ namespace LosSantosHeists
                         // polls, currentselection keeps the return handle from the last request.
                         if (Game.GameTime > AppTimer)
                         {
-                            Function.Call((Hash)0xF6E48914C7A8694E, new InputArgument[]
-                            {
-                                CELLPHONE_IFRUIT,
-                                "GET_CURRENT_SELECTION"
-                            });
+                            Function.Call((Hash)0xF6E48914C7A8694E, CELLPHONE_IFRUIT, "GET_CURRENT_SELECTION");
                             currentselection = Function.Call<int>((Hash)0xC50AA39A577AF886);
                             AppTimer = Game.GameTime + 100;
                         }
@@ -1137,15 +865,9 @@ namespace LosSantosHeists
                         // The result is read only once the scaleform reports that the return value
                         // is ready. Until then getcurrentselection keeps its previous value, so
                         // the app checks below may act on a stale selection for a few frames.
-                        if (Function.Call<bool>((Hash)0x768FF8961BA904D6, new InputArgument[]
+                        if (Function.Call<bool>((Hash)0x768FF8961BA904D6, currentselection))
                         {
-                        currentselection
-                        }))
-                        {
-                            getcurrentselection = Function.Call<int>((Hash)0x2DE7EFA66B906036, new InputArgument[]
-                            {
-                            currentselection
-                            });
+                            getcurrentselection = Function.Call<int>((Hash)0x2DE7EFA66B906036, currentselection);
                         }
 
 
@@ -1163,44 +885,13 @@ namespace LosSantosHeists
                     // SecuroServ block draws that movie into the same phone render target instead.
                     if (IS_PHONE_OPEN && !DRAW_SECUROSERV)
                     {
-                        Function.Call((Hash)0xE6A9F00D4240B519, new InputArgument[]
-                        {
-                            CELLPHONE_IFRUIT,
-                            1
-                        });
-                        Function.Call((Hash)0xE6A9F00D4240B519, new InputArgument[]
-                        {
-                            CELLPHONE_IFRUIT,
-                            1
-                        });
-                        Function.Call((Hash)0x5F15302936E07111, new InputArgument[]
-                        {
-                            MobileID
-                        });
-                        Function.Call((Hash)0x61BB1D9B3A95D802, new InputArgument[]
-                        {
-                            4
-                        });
-                        Function.Call((Hash)0xC6372ECD45D73BCD, new InputArgument[]
-                        {
-                            1
-                        });
-                        Function.Call((Hash)0x54972ADAF0294A93, new InputArgument[]
-                        {
-                            CELLPHONE_IFRUIT,
-                            0.1f,
-                            0.179f,
-                            0.2f,
-                            0.356f,
-                            255,
-                            255,
-                            255,
-                            255
-                        });
-                        Function.Call((Hash)0x5F15302936E07111, new InputArgument[]
-                        {
-                            Function.Call<int>((Hash)0x52F0982D7FD156B6)
-                        });
+                        Function.Call((Hash)0xE6A9F00D4240B519, CELLPHONE_IFRUIT, 1);
+                        Function.Call((Hash)0xE6A9F00D4240B519, CELLPHONE_IFRUIT, 1);
+                        Function.Call((Hash)0x5F15302936E07111, MobileID);
+                        Function.Call((Hash)0x61BB1D9B3A95D802, 4);
+                        Function.Call((Hash)0xC6372ECD45D73BCD, 1);
+                        Function.Call((Hash)0x54972ADAF0294A93, CELLPHONE_IFRUIT, 0.1f, 0.179f, 0.2f, 0.356f, 255, 255, 255, 255);
+                        Function.Call((Hash)0x5F15302936E07111, Function.Call<int>((Hash)0x52F0982D7FD156B6));
                     }
 
 
@@ -1208,77 +899,25 @@ namespace LosSantosHeists
                         {
                             if (Game.IsControlJustPressed(GTA.Control.PhoneUp) || Game.IsControlJustPressed(GTA.Control.PhoneScrollForward))
                             {
-                                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_INPUT_EVENT", new object[]
-                                {
-                                    1.0f,
-                                    -1082130432,
-                                    -1082130432,
-                                    -1082130432,
-                                    -1082130432
-                                });
-                                Function.Call((Hash)0x67C540AA08E4A6F5, new InputArgument[]
-                                {
-                                    -1,
-                                    "Menu_Navigate",
-                                    "Phone_SoundSet_Default",
-                                    true
-                                });
+                                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_INPUT_EVENT", 1.0f, -1082130432, -1082130432, -1082130432, -1082130432);
+                                Function.Call((Hash)0x67C540AA08E4A6F5, -1, "Menu_Navigate", "Phone_SoundSet_Default", true);
                             }
                             if (Game.IsControlJustPressed(GTA.Control.PhoneDown) || Game.IsControlJustPressed(GTA.Control.PhoneScrollBackward))
                             {
-                                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_INPUT_EVENT", new object[]
-                                {
-                                    3.0f,
-                                    -1082130432,
-                                    -1082130432,
-                                    -1082130432,
-                                    -1082130432
-                                });
-                                Function.Call((Hash)0x67C540AA08E4A6F5, new InputArgument[]
-                                {
-                                    -1,
-                                    "Menu_Navigate",
-                                    "Phone_SoundSet_Default",
-                                    true
-                                });
+                                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_INPUT_EVENT", 3.0f, -1082130432, -1082130432, -1082130432, -1082130432);
+                                Function.Call((Hash)0x67C540AA08E4A6F5, -1, "Menu_Navigate", "Phone_SoundSet_Default", true);
                             }
                             // Scroll forward is also tested at 1060, so one scroll-wheel step
                             // sends both the up and the left input events in the same tick.
                             if (Game.IsControlJustPressed(GTA.Control.PhoneLeft) || Game.IsControlJustPressed(GTA.Control.PhoneScrollForward))
                             {
-                                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_INPUT_EVENT", new object[]
-                                {
-                                    4.0f,
-                                    -1082130432,
-                                    -1082130432,
-                                    -1082130432,
-                                    -1082130432
-                                });
-                                Function.Call((Hash)0x67C540AA08E4A6F5, new InputArgument[]
-                                {
-                                    -1,
-                                    "Menu_Navigate",
-                                    "Phone_SoundSet_Default",
-                                    true
-                                });
+                                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_INPUT_EVENT", 4.0f, -1082130432, -1082130432, -1082130432, -1082130432);
+                                Function.Call((Hash)0x67C540AA08E4A6F5, -1, "Menu_Navigate", "Phone_SoundSet_Default", true);
                             }
                             if (Game.IsControlJustPressed(GTA.Control.PhoneRight) || Game.IsControlJustPressed(GTA.Control.PhoneScrollBackward))
                             {
-                                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_INPUT_EVENT", new object[]
-                                {
-                                    2.0f,
-                                    -1082130432,
-                                    -1082130432,
-                                    -1082130432,
-                                    -1082130432
-                                });
-                                Function.Call((Hash)0x67C540AA08E4A6F5, new InputArgument[]
-                                {
-                                    -1,
-                                    "Menu_Navigate",
-                                    "Phone_SoundSet_Default",
-                                    true
-                                });
+                                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_INPUT_EVENT", 2.0f, -1082130432, -1082130432, -1082130432, -1082130432);
+                                Function.Call((Hash)0x67C540AA08E4A6F5, -1, "Menu_Navigate", "Phone_SoundSet_Default", true);
                             }
                             // Selection 0 (Email) turns the phone sideways by rotating it 90
                             // degrees on Z. The cancel branch at 1273 undoes that by setting the
@@ -1286,18 +925,9 @@ namespace LosSantosHeists
                             if (Game.IsControlJustPressed(GTA.Control.PhoneSelect) && getcurrentselection == 0 && !APP_OPEN)
                             {
                                 SET_MOBILE_PHONE_ROTATION(-90, 0, 90);
-                                Function.Call((Hash)0x44E44169EF70138E, new InputArgument[]
-                                {
-                                    true
-                                });
+                                Function.Call((Hash)0x44E44169EF70138E, true);
                                 ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "DISPLAY_VIEW", 8, 0);
-                                Function.Call((Hash)0x67C540AA08E4A6F5, new InputArgument[]
-                                {
-                                    -1,
-                                    "Menu_Accept",
-                                    "Phone_SoundSet_Default",
-                                    true
-                                });
+                                Function.Call((Hash)0x67C540AA08E4A6F5, -1, "Menu_Accept", "Phone_SoundSet_Default", true);
                                 Timer = Game.GameTime + 500;
                                 APP_OPEN = true;
                             }
@@ -1323,49 +953,18 @@ namespace LosSantosHeists
                                         // press that opened Texts from also opening a message.
                                         if (Game.GameTime > Timer)
                                         {
-                                            ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT_EMPTY", new object[]
-                                            {
-                                                7
-                                            });
-                                            Function.Call((Hash)0xF6E48914C7A8694E, new InputArgument[]
-                                            {
-                                                CELLPHONE_IFRUIT,
-                                                "SET_DATA_SLOT"
-                                            });
-                                            Function.Call((Hash)0xC3D0841A0CC546A6, new InputArgument[]
-                                            {
-                                                7
-                                            });
-                                            Function.Call((Hash)0xC3D0841A0CC546A6, new InputArgument[]
-                                            {
-                                                0
-                                            });
+                                            ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_DATA_SLOT_EMPTY", 7);
+                                            Function.Call((Hash)0xF6E48914C7A8694E, CELLPHONE_IFRUIT, "SET_DATA_SLOT");
+                                            Function.Call((Hash)0xC3D0841A0CC546A6, 7);
+                                            Function.Call((Hash)0xC3D0841A0CC546A6, 0);
                                             // The phone's selection is used as an index into the
                                             // three lists. This assumes the text rows are in the
                                             // same order in which CREATE_TEXT added them.
-                                            Function.Call((Hash)0xE83A3E3557A56640, new InputArgument[]
-                                            {
-                                                contacts[getcurrentselection]
-                                            });
-                                            Function.Call((Hash)0xE83A3E3557A56640, new InputArgument[]
-                                            {
-                                                "<textarea rows=\"1000\" cols=\"1000\">" + messages[getcurrentselection] + "</textarea>"
-                                            });
-                                            Function.Call((Hash)0xE83A3E3557A56640, new InputArgument[]
-                                            {
-                                                txd[getcurrentselection]
-                                            });
-                                            Function.Call((Hash)0xC6796A8FFA375E53, new InputArgument[]
-                                            {
-                                            });
-                                            ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "DISPLAY_VIEW", new object[]
-                                            {
-                                                7,
-                                                0,
-                                                -1082130432,
-                                                -1082130432,
-                                                -1082130432
-                                            });
+                                            Function.Call((Hash)0xE83A3E3557A56640, contacts[getcurrentselection]);
+                                            Function.Call((Hash)0xE83A3E3557A56640, "<textarea rows=\"1000\" cols=\"1000\">" + messages[getcurrentselection] + "</textarea>");
+                                            Function.Call((Hash)0xE83A3E3557A56640, txd[getcurrentselection]);
+                                            Function.Call((Hash)0xC6796A8FFA375E53);
+                                            ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "DISPLAY_VIEW", 7, 0, -1082130432, -1082130432, -1082130432);
                                             Timer = Game.GameTime + 500;
                                             VIEWING_MSG = true;
                                         }
@@ -1379,11 +978,7 @@ namespace LosSantosHeists
                                     {
                                         if (Game.GameTime > Timer)
                                         {
-                                            ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "DISPLAY_VIEW", new object[]
-                                            {
-                                                6,
-                                                0
-                                            });
+                                            ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "DISPLAY_VIEW", 6, 0);
                                             Timer = Game.GameTime + 500;
                                             VIEWING_MSG = false;
                                         }
@@ -1396,13 +991,7 @@ namespace LosSantosHeists
                             if (Game.IsControlJustPressed(GTA.Control.PhoneSelect) && getcurrentselection == 2 && !APP_OPEN && !CONTACTS_OPEN && contacts.Count > 0)
                             {
                                 ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "DISPLAY_VIEW", 2, 0);
-                                Function.Call((Hash)0x67C540AA08E4A6F5, new InputArgument[]
-                                {
-                                    -1,
-                                    "Menu_Accept",
-                                    "Phone_SoundSet_Default",
-                                    true
-                                });
+                                Function.Call((Hash)0x67C540AA08E4A6F5, -1, "Menu_Accept", "Phone_SoundSet_Default", true);
                                 Timer = Game.GameTime + 500;
                                 APP_OPEN = true;
                                 CONTACTS_OPEN = true;
@@ -1410,24 +999,11 @@ namespace LosSantosHeists
 
                             if (Game.IsControlJustPressed(GTA.Control.PhoneSelect) && getcurrentselection == 6 && !APP_OPEN)
                             {
-                                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_HEADER", new object[]
-                                {
-                                    "Snapmatic"
-                                });
-                                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "DISPLAY_VIEW", new object[]
-                                {
-                                    16,
-                                    0
-                                });
+                                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "SET_HEADER", "Snapmatic");
+                                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "DISPLAY_VIEW", 16, 0);
                                 DRAW_CAM = true;
                                 camindex = 0;
-                                Function.Call((Hash)0x67C540AA08E4A6F5, new InputArgument[]
-                                {
-                                    -1,
-                                    "Menu_Accept",
-                                    "Phone_SoundSet_Default",
-                                    true
-                                });
+                                Function.Call((Hash)0x67C540AA08E4A6F5, -1, "Menu_Accept", "Phone_SoundSet_Default", true);
                                 Timer = Game.GameTime + 500;
                                 APP_OPEN = true;
                             }
@@ -1442,22 +1018,9 @@ namespace LosSantosHeists
                             if (APP_OPEN && Game.GameTime > Timer && Game.IsControlJustPressed(GTA.Control.PhoneCancel))
                             {
                                 SET_MOBILE_PHONE_ROTATION(-90f, 0f, 0f);
-                                Function.Call((Hash)0x44E44169EF70138E, new InputArgument[]
-                                {
-                                    false
-                                });
-                                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "DISPLAY_VIEW", new object[]
-                                {
-                                    1.0f,
-                                    Function.Call<int>((Hash)0xBBDA792448DB5A89, 0)
-                                });
-                                Function.Call((Hash)0x67C540AA08E4A6F5, new InputArgument[]
-                                {
-                                    -1,
-                                    "Menu_Navigate",
-                                    "Phone_SoundSet_Default",
-                                    true
-                                });
+                                Function.Call((Hash)0x44E44169EF70138E, false);
+                                ScaleformMovie.CallFunction(CELLPHONE_IFRUIT, "DISPLAY_VIEW", 1.0f, Function.Call<int>((Hash)0xBBDA792448DB5A89, 0));
+                                Function.Call((Hash)0x67C540AA08E4A6F5, -1, "Menu_Navigate", "Phone_SoundSet_Default", true);
                                 APP_OPEN = false;
                                 CONTACTS_OPEN = false;
                                 MESSAGES_OPEN = false;
@@ -1485,16 +1048,7 @@ namespace LosSantosHeists
                                 }
                                 if (bd == 0 || bd == 1)
                                 {
-                                    ScaleformMovie.CallFunction(POPUP_WARNING, "SHOW_POPUP_WARNING", new object[]
-                                    {
-                                    -1,
-                                    "~g~CANCEL CURRENT HEIST",
-                                    "~w~By clicking accept you will cancel the following Heist: " + CurrentHeist,
-                                    "",
-                                    true,
-                                    0,
-                                    "",
-                                    });
+                                    ScaleformMovie.CallFunction(POPUP_WARNING, "SHOW_POPUP_WARNING", -1, "~g~CANCEL CURRENT HEIST", "~w~By clicking accept you will cancel the following Heist: " + CurrentHeist, "", true, 0, "");
                                     SET_MOBILE_PHONE_SCALE(0);
                                     // Moving to state 1 hands each later tick to the popup branch
                                     // below. The phone handling in case 0 stops until the popup
