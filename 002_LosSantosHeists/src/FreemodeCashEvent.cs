@@ -195,7 +195,7 @@ namespace LosSantosHeists
 
             // Orbit centre is just ahead of the player's origin, and the camera keeps looking at
             // that point.
-            Vector3 val = ((Entity)Game.Player.Character).GetOffsetPosition(new Vector3(0f, 0.1f, 0f));
+            Vector3 val = Game.Player.Character.GetOffsetPosition(new Vector3(0f, 0.1f, 0f));
             Vector3 val2 = polar3DToWorld3D(val, _radius, _polarAngleDeg, _azimuthAngleDeg);
             // This writes to whichever camera is currently rendering. It must only be called after
             // the cutscene camera has been made the rendering camera.
@@ -226,9 +226,9 @@ namespace LosSantosHeists
             switch (CCTVIndex)
             {
                 case 0:
-                    ((Entity)DeskCCTV).IsPositionFrozen = true;
+                    DeskCCTV.IsPositionFrozen = true;
                     // The 2 m radius matches the dryer prompts.
-                    if (((Entity)Game.Player.Character).Position.DistanceTo(((Entity)DeskCCTV).Position) < 2f)
+                    if (Game.Player.Character.Position.DistanceTo(DeskCCTV.Position) < 2f)
                     {
                         Screen.ShowHelpTextThisFrame("Press ~INPUT_CONTEXT~ to wipe the CCTV");
                         if (Game.IsControlJustPressed(GTA.Control.Context))
@@ -236,17 +236,17 @@ namespace LosSantosHeists
                             LosSantosHeists.LoadDict("anim@scripted@cbr5@ig1_cctv_tape_pull@male@");
                             // The initial offsets are requested from the scene origin at the desk.
                             // Only the position is used, as the slide target.
-                            Vector3 val = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action", ((Entity)DeskCCTV).Position.X, ((Entity)DeskCCTV).Position.Y, ((Entity)DeskCCTV).Position.Z, ((Entity)DeskCCTV).Rotation.X, ((Entity)DeskCCTV).Rotation.Y, ((Entity)DeskCCTV).Rotation.Z, 0f, 2);
-                            Vector3 val2 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action", ((Entity)DeskCCTV).Position.X, ((Entity)DeskCCTV).Position.Y, ((Entity)DeskCCTV).Position.Z, ((Entity)DeskCCTV).Rotation.X, ((Entity)DeskCCTV).Rotation.Y, ((Entity)DeskCCTV).Rotation.Z, 0f, 2);
+                            Vector3 val = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action", DeskCCTV.Position.X, DeskCCTV.Position.Y, DeskCCTV.Position.Z, DeskCCTV.Rotation.X, DeskCCTV.Rotation.Y, DeskCCTV.Rotation.Z, 0f, 2);
+                            Vector3 val2 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action", DeskCCTV.Position.X, DeskCCTV.Position.Y, DeskCCTV.Position.Z, DeskCCTV.Rotation.X, DeskCCTV.Rotation.Y, DeskCCTV.Rotation.Z, 0f, 2);
                             // The slide moves the player to the animation start. The 2 s wait
                             // gives it time to finish before the scene snaps the ped.
-                            Game.Player.Character.Task.SlideTo(val, ((Entity)DeskCCTV).Rotation.Z);
+                            Game.Player.Character.Task.SlideTo(val, DeskCCTV.Rotation.Z);
                             // This blocks the whole tick, including the dryer and guard updates,
                             // for two seconds.
                             Script.Wait(2000);
                             // The scene is anchored on the desk so the player and the tape animate
                             // relative to the same origin.
-                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)DeskCCTV).Position.X, ((Entity)DeskCCTV).Position.Y, ((Entity)DeskCCTV).Position.Z, ((Entity)DeskCCTV).Rotation.X, ((Entity)DeskCCTV).Rotation.Y, ((Entity)DeskCCTV).Rotation.Z);
+                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, DeskCCTV.Position.X, DeskCCTV.Position.Y, DeskCCTV.Position.Z, DeskCCTV.Rotation.X, DeskCCTV.Rotation.Y, DeskCCTV.Rotation.Z);
                             Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action", 4f, -15f, 3341, 16, 1148846080, 0);
                             // The tape prop rides the same scene so it leaves the deck in step
                             // with the player's hand.
@@ -265,9 +265,9 @@ namespace LosSantosHeists
                     {
                         // Deleting the tape removes the evidence. The null guard keeps a second
                         // pass from touching a deleted handle.
-                        if ((Entity)Tape != (Entity)null)
+                        if (Tape != null)
                         {
-                            ((PoolObject)Tape).Delete();
+                            Tape.Delete();
                             Tape = null;
                         }
 
@@ -297,9 +297,9 @@ namespace LosSantosHeists
             // Free orbit camera used only during the dryer grab.
             if (Anim_Cam)
             {
-                Vector3 val = ((Entity)Game.Player.Character).GetOffsetPosition(new Vector3(0f, 0.1f, 0f));
+                Vector3 val = Game.Player.Character.GetOffsetPosition(new Vector3(0f, 0.1f, 0f));
                 // This offset is computed but not used by the shown code.
-                Vector3 val2 = ((Entity)Game.Player.Character).GetOffsetPosition(new Vector3(0.7f, 1.9f, 0.2f));
+                Vector3 val2 = Game.Player.Character.GetOffsetPosition(new Vector3(0.7f, 1.9f, 0.2f));
                 Vector3 val3 = polar3DToWorld3D(val, _radius, _polarAngleDeg, _azimuthAngleDeg);
                 // Camera creation is retried with a one-frame yield until a handle comes back, so
                 // CamRotate never writes to a missing camera.
@@ -321,25 +321,25 @@ namespace LosSantosHeists
                     {
                         // This reads Washing_Machine_1, so state 0 is only valid after Load has
                         // created the prop. State 3 nulls it and then moves to -1.
-                        if (((Entity)Game.Player.Character).Position.DistanceTo(((Entity)Washing_Machine_1).Position) < 2f)
+                        if (Game.Player.Character.Position.DistanceTo(Washing_Machine_1.Position) < 2f)
                         {
                             Screen.ShowHelpTextThisFrame("Press ~INPUT_CONTEXT~ to steal ~g~Cash ~w~from the Washing Machine");
                             if (Game.IsControlJustPressed(GTA.Control.Context))
                             {
                                 // The map marker is removed as soon as the player commits, so it
                                 // cannot be chosen twice.
-                                if (((Entity)Washing_Machine_1).AttachedBlip != (Blip)null)
+                                if (Washing_Machine_1.AttachedBlip != null)
                                 {
-                                    ((PoolObject)((Entity)Washing_Machine_1).AttachedBlip).Delete();
+                                    Washing_Machine_1.AttachedBlip.Delete();
                                     Wash1Blip = null;
                                 }
 
                                 LosSantosHeists.LoadDict("anim@scripted@cbr1@ig1_washmach_grab_cash@male@");
                                 // The rotation result is not used; only the start position drives
                                 // the slide.
-                                Vector3 val4 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z, 0f, 2);
-                                Vector3 val5 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z, 0f, 2);
-                                Game.Player.Character.Task.SlideTo(val4, ((Entity)Washing_Machine_1).Rotation.Z);
+                                Vector3 val4 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", Washing_Machine_1.Position.X, Washing_Machine_1.Position.Y, Washing_Machine_1.Position.Z, Washing_Machine_1.Rotation.X, Washing_Machine_1.Rotation.Y, Washing_Machine_1.Rotation.Z, 0f, 2);
+                                Vector3 val5 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", Washing_Machine_1.Position.X, Washing_Machine_1.Position.Y, Washing_Machine_1.Position.Z, Washing_Machine_1.Rotation.X, Washing_Machine_1.Rotation.Y, Washing_Machine_1.Rotation.Z, 0f, 2);
+                                Game.Player.Character.Task.SlideTo(val4, Washing_Machine_1.Rotation.Z);
                                 Script.Wait(2000);
                                 // Switching on the orbit camera here means the tick creates it on
                                 // the next frame, after the wait.
@@ -347,11 +347,11 @@ namespace LosSantosHeists
                                 // The worn duffel is removed while a separate bag prop is animated
                                 // by the scene. AddDuffel in state 3 restores it.
                                 OnTheGoLooting.trollygrabs.DelDuffel();
-                                Bag = World.CreateProp(LosSantosHeists.RequestModel("ch_p_m_bag_var02_arm_s"), ((Entity)Game.Player.Character).Position, ((Entity)Game.Player.Character).Rotation, false, false);
+                                Bag = World.CreateProp(LosSantosHeists.RequestModel("ch_p_m_bag_var02_arm_s"), Game.Player.Character.Position, Game.Player.Character.Rotation, false, false);
                                 // sceneanim is shared by all dryers and the CCTV. Only one of
                                 // those scenes can be tracked at a time, which the single player
                                 // enforces in practice.
-                                sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z);
+                                sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, Washing_Machine_1.Position.X, Washing_Machine_1.Position.Y, Washing_Machine_1.Position.Z, Washing_Machine_1.Rotation.X, Washing_Machine_1.Rotation.Y, Washing_Machine_1.Rotation.Z);
                                 Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", 4f, -15f, 3341, 16, 1148846080, 0);
                                 Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_1, sceneanim, "enter_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
                                 // The money prop joins the enter scene so it starts out where the
@@ -373,7 +373,7 @@ namespace LosSantosHeists
                         // dryer these handles are still 0.
                         Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 0f);
                         Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0f);
-                        idleanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z);
+                        idleanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, Washing_Machine_1.Position.X, Washing_Machine_1.Position.Y, Washing_Machine_1.Position.Z, Washing_Machine_1.Rotation.X, Washing_Machine_1.Rotation.Y, Washing_Machine_1.Rotation.Z);
                         Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, idleanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "idle", 4f, -15f, 3341, 16, 1148846080, 0);
                         Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_1, idleanim, "idle_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
                         // Passing only six arguments leaves the remaining native arguments to
@@ -462,20 +462,20 @@ namespace LosSantosHeists
                             World.RenderingCamera = null;
                             // The cash prop is deleted here because the exit clip has no money
                             // track.
-                            if ((Entity)Money_1 != (Entity)null)
+                            if (Money_1 != null)
                             {
-                                ((PoolObject)Money_1).Delete();
+                                Money_1.Delete();
                                 Money_1 = null;
                             }
 
                             if (CutsceneCam != (Camera)null)
                             {
-                                ((PoolObject)CutsceneCam).Delete();
+                                CutsceneCam.Delete();
                                 CutsceneCam = null;
                             }
 
                             // The exit scene reuses sceneanim, which is free again at this point.
-                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z);
+                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, Washing_Machine_1.Position.X, Washing_Machine_1.Position.Y, Washing_Machine_1.Position.Z, Washing_Machine_1.Rotation.X, Washing_Machine_1.Rotation.Y, Washing_Machine_1.Rotation.Z);
                             Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "exit", 4f, -15f, 3341, 16, 1148846080, 0);
                             Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_1, sceneanim, "exit_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
                             Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Bag, sceneanim, "exit_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
@@ -492,16 +492,16 @@ namespace LosSantosHeists
                         Create_CashGrab = false;
                         // The open-dryer model takes over the same transform. Destroy tests this
                         // prop for molotov damage, so it must outlive the original.
-                        fakeWash1 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_dryer_op_01a"), ((Entity)Washing_Machine_1).Position, ((Entity)Washing_Machine_1).Rotation, false, false);
-                        if ((Entity)Washing_Machine_1 != (Entity)null)
+                        fakeWash1 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_dryer_op_01a"), Washing_Machine_1.Position, Washing_Machine_1.Rotation, false, false);
+                        if (Washing_Machine_1 != null)
                         {
-                            ((PoolObject)Washing_Machine_1).Delete();
+                            Washing_Machine_1.Delete();
                             Washing_Machine_1 = null;
                         }
 
-                        if ((Entity)Bag != (Entity)null)
+                        if (Bag != null)
                         {
-                            ((PoolObject)Bag).Delete();
+                            Bag.Delete();
                             Bag = null;
                         }
 
@@ -518,8 +518,8 @@ namespace LosSantosHeists
                 // grabcashanim, while the money follows its own scene sceneanim2, so both can be
                 // scrubbed together.
                 case 69:
-                    grabcashanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z);
-                    sceneanim2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z);
+                    grabcashanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, Washing_Machine_1.Position.X, Washing_Machine_1.Position.Y, Washing_Machine_1.Position.Z, Washing_Machine_1.Rotation.X, Washing_Machine_1.Rotation.Y, Washing_Machine_1.Rotation.Z);
+                    sceneanim2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, Washing_Machine_1.Position.X, Washing_Machine_1.Position.Y, Washing_Machine_1.Position.Z, Washing_Machine_1.Rotation.X, Washing_Machine_1.Rotation.Y, Washing_Machine_1.Rotation.Z);
                     Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabcashanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "grab", 4f, -15f, 3341, 16, 1148846080, 0);
                     Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_1, grabcashanim, "grab_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
                     Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_1, sceneanim2, "grab_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f);
@@ -540,26 +540,26 @@ namespace LosSantosHeists
             {
                 case 0:
                     {
-                        if (((Entity)Game.Player.Character).Position.DistanceTo(((Entity)Washing_Machine_2).Position) < 2f)
+                        if (Game.Player.Character.Position.DistanceTo(Washing_Machine_2.Position) < 2f)
                         {
                             Screen.ShowHelpTextThisFrame("Press ~INPUT_CONTEXT~ to steal ~g~Cash ~w~from the Washing Machine");
                             if (Game.IsControlJustPressed(GTA.Control.Context))
                             {
-                                if (((Entity)Washing_Machine_2).AttachedBlip != (Blip)null)
+                                if (Washing_Machine_2.AttachedBlip != null)
                                 {
-                                    ((PoolObject)((Entity)Washing_Machine_2).AttachedBlip).Delete();
+                                    Washing_Machine_2.AttachedBlip.Delete();
                                     Wash2Blip = null;
                                 }
 
                                 LosSantosHeists.LoadDict("anim@scripted@cbr1@ig1_washmach_grab_cash@male@");
-                                Vector3 val6 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z, 0f, 2);
-                                Vector3 val7 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z, 0f, 2);
-                                Game.Player.Character.Task.SlideTo(val6, ((Entity)Washing_Machine_2).Rotation.Z);
+                                Vector3 val6 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", Washing_Machine_2.Position.X, Washing_Machine_2.Position.Y, Washing_Machine_2.Position.Z, Washing_Machine_2.Rotation.X, Washing_Machine_2.Rotation.Y, Washing_Machine_2.Rotation.Z, 0f, 2);
+                                Vector3 val7 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", Washing_Machine_2.Position.X, Washing_Machine_2.Position.Y, Washing_Machine_2.Position.Z, Washing_Machine_2.Rotation.X, Washing_Machine_2.Rotation.Y, Washing_Machine_2.Rotation.Z, 0f, 2);
+                                Game.Player.Character.Task.SlideTo(val6, Washing_Machine_2.Rotation.Z);
                                 Script.Wait(2000);
                                 Anim_Cam = true;
                                 OnTheGoLooting.trollygrabs.DelDuffel();
-                                Bag2 = World.CreateProp(LosSantosHeists.RequestModel("ch_p_m_bag_var02_arm_s"), ((Entity)Game.Player.Character).Position, ((Entity)Game.Player.Character).Rotation, false, false);
-                                sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z);
+                                Bag2 = World.CreateProp(LosSantosHeists.RequestModel("ch_p_m_bag_var02_arm_s"), Game.Player.Character.Position, Game.Player.Character.Rotation, false, false);
+                                sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, Washing_Machine_2.Position.X, Washing_Machine_2.Position.Y, Washing_Machine_2.Position.Z, Washing_Machine_2.Rotation.X, Washing_Machine_2.Rotation.Y, Washing_Machine_2.Rotation.Z);
                                 Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", 4f, -15f, 3341, 16, 1148846080, 0);
                                 Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_2, sceneanim, "enter_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
                                 Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_2, sceneanim, "enter_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
@@ -577,7 +577,7 @@ namespace LosSantosHeists
                         // below.
                         Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 0f);
                         Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0f);
-                        idleanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z);
+                        idleanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, Washing_Machine_2.Position.X, Washing_Machine_2.Position.Y, Washing_Machine_2.Position.Z, Washing_Machine_2.Rotation.X, Washing_Machine_2.Rotation.Y, Washing_Machine_2.Rotation.Z);
                         Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, idleanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "idle", 4f, -15f, 3341, 16, 1148846080, 0);
                         Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_2, idleanim, "idle_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
                         Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_2, idleanim, "idle_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f);
@@ -644,19 +644,19 @@ namespace LosSantosHeists
                         {
                             Anim_Cam = false;
                             World.RenderingCamera = null;
-                            if ((Entity)Money_2 != (Entity)null)
+                            if (Money_2 != null)
                             {
-                                ((PoolObject)Money_2).Delete();
+                                Money_2.Delete();
                                 Money_2 = null;
                             }
 
                             if (CutsceneCam != (Camera)null)
                             {
-                                ((PoolObject)CutsceneCam).Delete();
+                                CutsceneCam.Delete();
                                 CutsceneCam = null;
                             }
 
-                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z);
+                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, Washing_Machine_2.Position.X, Washing_Machine_2.Position.Y, Washing_Machine_2.Position.Z, Washing_Machine_2.Rotation.X, Washing_Machine_2.Rotation.Y, Washing_Machine_2.Rotation.Z);
                             Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "exit", 4f, -15f, 3341, 16, 1148846080, 0);
                             Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_2, sceneanim, "exit_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
                             Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Bag2, sceneanim, "exit_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
@@ -669,16 +669,16 @@ namespace LosSantosHeists
                     if (Anims.GET_SYNCHRONIZED_SCENE_PHASE(sceneanim) > 0.999f)
                     {
                         Create_CashGrab = false;
-                        fakeWash2 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_dryer_op_01a"), ((Entity)Washing_Machine_2).Position, ((Entity)Washing_Machine_2).Rotation, false, false);
-                        if ((Entity)Washing_Machine_2 != (Entity)null)
+                        fakeWash2 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_dryer_op_01a"), Washing_Machine_2.Position, Washing_Machine_2.Rotation, false, false);
+                        if (Washing_Machine_2 != null)
                         {
-                            ((PoolObject)Washing_Machine_2).Delete();
+                            Washing_Machine_2.Delete();
                             Washing_Machine_2 = null;
                         }
 
-                        if ((Entity)Bag2 != (Entity)null)
+                        if (Bag2 != null)
                         {
-                            ((PoolObject)Bag2).Delete();
+                            Bag2.Delete();
                             Bag2 = null;
                         }
 
@@ -690,8 +690,8 @@ namespace LosSantosHeists
 
                     break;
                 case 69:
-                    grabcashanim2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z);
-                    sceneanim2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z);
+                    grabcashanim2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, Washing_Machine_2.Position.X, Washing_Machine_2.Position.Y, Washing_Machine_2.Position.Z, Washing_Machine_2.Rotation.X, Washing_Machine_2.Rotation.Y, Washing_Machine_2.Rotation.Z);
+                    sceneanim2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, Washing_Machine_2.Position.X, Washing_Machine_2.Position.Y, Washing_Machine_2.Position.Z, Washing_Machine_2.Rotation.X, Washing_Machine_2.Rotation.Y, Washing_Machine_2.Rotation.Z);
                     Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabcashanim2, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "grab", 4f, -15f, 3341, 16, 1148846080, 0);
                     Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_2, grabcashanim2, "grab_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
                     Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_2, sceneanim2, "grab_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f);
@@ -709,26 +709,26 @@ namespace LosSantosHeists
             {
                 case 0:
                     {
-                        if (((Entity)Game.Player.Character).Position.DistanceTo(((Entity)Washing_Machine_3).Position) < 2f)
+                        if (Game.Player.Character.Position.DistanceTo(Washing_Machine_3.Position) < 2f)
                         {
                             Screen.ShowHelpTextThisFrame("Press ~INPUT_CONTEXT~ to steal ~g~Cash ~w~from the Washing Machine");
                             if (Game.IsControlJustPressed(GTA.Control.Context))
                             {
-                                if (((Entity)Washing_Machine_3).AttachedBlip != (Blip)null)
+                                if (Washing_Machine_3.AttachedBlip != null)
                                 {
-                                    ((PoolObject)((Entity)Washing_Machine_3).AttachedBlip).Delete();
+                                    Washing_Machine_3.AttachedBlip.Delete();
                                     Wash3Blip = null;
                                 }
 
                                 LosSantosHeists.LoadDict("anim@scripted@cbr1@ig1_washmach_grab_cash@male@");
-                                Vector3 val8 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z, 0f, 2);
-                                Vector3 val9 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z, 0f, 2);
-                                Game.Player.Character.Task.SlideTo(val8, ((Entity)Washing_Machine_3).Rotation.Z);
+                                Vector3 val8 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", Washing_Machine_3.Position.X, Washing_Machine_3.Position.Y, Washing_Machine_3.Position.Z, Washing_Machine_3.Rotation.X, Washing_Machine_3.Rotation.Y, Washing_Machine_3.Rotation.Z, 0f, 2);
+                                Vector3 val9 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", Washing_Machine_3.Position.X, Washing_Machine_3.Position.Y, Washing_Machine_3.Position.Z, Washing_Machine_3.Rotation.X, Washing_Machine_3.Rotation.Y, Washing_Machine_3.Rotation.Z, 0f, 2);
+                                Game.Player.Character.Task.SlideTo(val8, Washing_Machine_3.Rotation.Z);
                                 Script.Wait(2000);
                                 Anim_Cam = true;
                                 OnTheGoLooting.trollygrabs.DelDuffel();
-                                Bag3 = World.CreateProp(LosSantosHeists.RequestModel("ch_p_m_bag_var02_arm_s"), ((Entity)Game.Player.Character).Position, ((Entity)Game.Player.Character).Rotation, false, false);
-                                sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z);
+                                Bag3 = World.CreateProp(LosSantosHeists.RequestModel("ch_p_m_bag_var02_arm_s"), Game.Player.Character.Position, Game.Player.Character.Rotation, false, false);
+                                sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, Washing_Machine_3.Position.X, Washing_Machine_3.Position.Y, Washing_Machine_3.Position.Z, Washing_Machine_3.Rotation.X, Washing_Machine_3.Rotation.Y, Washing_Machine_3.Rotation.Z);
                                 Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter", 4f, -15f, 3341, 16, 1148846080, 0);
                                 Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_3, sceneanim, "enter_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
                                 Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_3, sceneanim, "enter_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
@@ -744,7 +744,7 @@ namespace LosSantosHeists
                     {
                         Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 0f);
                         Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0f);
-                        idleanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z);
+                        idleanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, Washing_Machine_3.Position.X, Washing_Machine_3.Position.Y, Washing_Machine_3.Position.Z, Washing_Machine_3.Rotation.X, Washing_Machine_3.Rotation.Y, Washing_Machine_3.Rotation.Z);
                         Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, idleanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "idle", 4f, -15f, 3341, 16, 1148846080, 0);
                         Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_3, idleanim, "idle_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
                         Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_3, idleanim, "idle_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f);
@@ -811,19 +811,19 @@ namespace LosSantosHeists
                         {
                             Anim_Cam = false;
                             World.RenderingCamera = null;
-                            if ((Entity)Money_3 != (Entity)null)
+                            if (Money_3 != null)
                             {
-                                ((PoolObject)Money_3).Delete();
+                                Money_3.Delete();
                                 Money_3 = null;
                             }
 
                             if (CutsceneCam != (Camera)null)
                             {
-                                ((PoolObject)CutsceneCam).Delete();
+                                CutsceneCam.Delete();
                                 CutsceneCam = null;
                             }
 
-                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z);
+                            sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, Washing_Machine_3.Position.X, Washing_Machine_3.Position.Y, Washing_Machine_3.Position.Z, Washing_Machine_3.Rotation.X, Washing_Machine_3.Rotation.Y, Washing_Machine_3.Rotation.Z);
                             Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "exit", 4f, -15f, 3341, 16, 1148846080, 0);
                             Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_3, sceneanim, "exit_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
                             Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Bag3, sceneanim, "exit_bag", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, -1f, 0, 1148846080);
@@ -836,16 +836,16 @@ namespace LosSantosHeists
                     if (Anims.GET_SYNCHRONIZED_SCENE_PHASE(sceneanim) > 0.999f)
                     {
                         Create_CashGrab = false;
-                        fakeWash3 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_dryer_op_01a"), ((Entity)Washing_Machine_3).Position, ((Entity)Washing_Machine_3).Rotation, false, false);
-                        if ((Entity)Washing_Machine_3 != (Entity)null)
+                        fakeWash3 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_dryer_op_01a"), Washing_Machine_3.Position, Washing_Machine_3.Rotation, false, false);
+                        if (Washing_Machine_3 != null)
                         {
-                            ((PoolObject)Washing_Machine_3).Delete();
+                            Washing_Machine_3.Delete();
                             Washing_Machine_3 = null;
                         }
 
-                        if ((Entity)Bag3 != (Entity)null)
+                        if (Bag3 != null)
                         {
-                            ((PoolObject)Bag3).Delete();
+                            Bag3.Delete();
                             Bag3 = null;
                         }
 
@@ -857,8 +857,8 @@ namespace LosSantosHeists
 
                     break;
                 case 69:
-                    grabcashanim3 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z);
-                    sceneanim3 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z);
+                    grabcashanim3 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, Washing_Machine_3.Position.X, Washing_Machine_3.Position.Y, Washing_Machine_3.Position.Z, Washing_Machine_3.Rotation.X, Washing_Machine_3.Rotation.Y, Washing_Machine_3.Rotation.Z);
+                    sceneanim3 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, Washing_Machine_3.Position.X, Washing_Machine_3.Position.Y, Washing_Machine_3.Position.Z, Washing_Machine_3.Rotation.X, Washing_Machine_3.Rotation.Y, Washing_Machine_3.Rotation.Z);
                     Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabcashanim3, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "grab", 4f, -15f, 3341, 16, 1148846080, 0);
                     Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Washing_Machine_3, grabcashanim3, "grab_dryer", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1f, 1f, 0, 1f);
                     Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, Money_3, sceneanim3, "grab_dryermoney", "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", 1000f, 1000f);
@@ -890,11 +890,11 @@ namespace LosSantosHeists
                 case MissionCase.Wait:
                     // The location is marked only within 2 km. A far-away player keeps waiting
                     // without rerolling RNG.
-                    if (((Entity)Game.Player.Character).Position.DistanceTo(locations[RNG]) < 2000f && !LosSantosHeists.ON_MISSION)
+                    if (Game.Player.Character.Position.DistanceTo(locations[RNG]) < 2000f && !LosSantosHeists.ON_MISSION)
                     {
                         // The blip is registered with the shared list so outside cleanup can reach
                         // it.
-                        if (RaidBlip == (Blip)null)
+                        if (RaidBlip == null)
                         {
                             RaidBlip = World.CreateBlip(locations[RNG]);
                             LosSantosHeists.AddBlipList(RaidBlip);
@@ -902,7 +902,7 @@ namespace LosSantosHeists
 
                         // Styling, the help text and the minimap flash happen once, because the
                         // stage changes right after.
-                        if (RaidBlip != (Blip)null)
+                        if (RaidBlip != null)
                         {
                             RaidBlip.Sprite = (BlipSprite)272;
                             RaidBlip.Color = BlipColor.Green;
@@ -930,17 +930,17 @@ namespace LosSantosHeists
                     }
 
                     // The ground marker is only drawn within 100 m to limit per-tick drawing.
-                    if (((Entity)Game.Player.Character).Position.DistanceTo(locations[RNG]) < 100f)
+                    if (Game.Player.Character.Position.DistanceTo(locations[RNG]) < 100f)
                     {
                         World.DrawMarker(MarkerType.VerticalCylinder, locations[RNG], Vector3.Zero, Vector3.Zero, new Vector3(0.5f, 0.5f, 0.7f), Color.FromArgb(189, 156, 9));
                     }
 
                     // Entry requires standing within 3 m of the door with no other mission active.
-                    if (((Entity)Game.Player.Character).Position.DistanceTo(locations[RNG]) < 3f && !LosSantosHeists.ON_MISSION)
+                    if (Game.Player.Character.Position.DistanceTo(locations[RNG]) < 3f && !LosSantosHeists.ON_MISSION)
                     {
-                        if (RaidBlip != (Blip)null)
+                        if (RaidBlip != null)
                         {
-                            ((PoolObject)RaidBlip).Delete();
+                            RaidBlip.Delete();
                             RaidBlip = null;
                         }
 
@@ -1011,31 +1011,31 @@ namespace LosSantosHeists
                         // The desk is spawned before the tape so the tape's start transform can
                         // come from the desk's position.
                         DeskCCTV = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_desktop_01a"), new Vector3(1120.125f, -3197.651f, -41.39404f), new Vector3(0f, 0f, 180.2f), false, false);
-                        Vector3 val10 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action_cassette", ((Entity)DeskCCTV).Position.X, ((Entity)DeskCCTV).Position.Y, ((Entity)DeskCCTV).Position.Z, ((Entity)DeskCCTV).Rotation.X, ((Entity)DeskCCTV).Rotation.Y, ((Entity)DeskCCTV).Rotation.Z, 0f, 2);
-                        Vector3 val11 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action_cassette", ((Entity)DeskCCTV).Position.X, ((Entity)DeskCCTV).Position.Y, ((Entity)DeskCCTV).Position.Z, ((Entity)DeskCCTV).Rotation.X, ((Entity)DeskCCTV).Rotation.Y, ((Entity)DeskCCTV).Rotation.Z, 0f, 2);
+                        Vector3 val10 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action_cassette", DeskCCTV.Position.X, DeskCCTV.Position.Y, DeskCCTV.Position.Z, DeskCCTV.Rotation.X, DeskCCTV.Rotation.Y, DeskCCTV.Rotation.Z, 0f, 2);
+                        Vector3 val11 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr5@ig1_cctv_tape_pull@male@", "action_cassette", DeskCCTV.Position.X, DeskCCTV.Position.Y, DeskCCTV.Position.Z, DeskCCTV.Rotation.X, DeskCCTV.Rotation.Y, DeskCCTV.Rotation.Z, 0f, 2);
                         // The tape is spawned at the clip's start pose and frozen without
                         // collision, so it sits still in the deck until the scene moves it.
                         Tape = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_cassette_01a"), val10, val11, false, false);
-                        ((Entity)Tape).IsCollisionEnabled = false;
-                        ((Entity)Tape).IsPositionFrozen = true;
+                        Tape.IsCollisionEnabled = false;
+                        Tape.IsPositionFrozen = true;
                         Washing_Machine_1 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_prtmachine_dryer_op"), new Vector3(1123.015f, -3193.861f, -41.37185f), new Vector3(0f, 0f, 360f), false, false);
                         Washing_Machine_2 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_prtmachine_dryer_op"), new Vector3(1124.885f, -3193.861f, -41.39572f), new Vector3(0f, 0f, 360f), false, false);
                         Washing_Machine_3 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_prtmachine_dryer_op"), new Vector3(1123f, -3198.5f, -41.38998f), new Vector3(0f, 0f, 179.921f), false, false);
                         // Each money prop starts at the money track's start pose for its own
                         // dryer, so the enter clip begins without a jump.
-                        Vector3 val12 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z, 0f, 2);
-                        Vector3 val13 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_1).Position.X, ((Entity)Washing_Machine_1).Position.Y, ((Entity)Washing_Machine_1).Position.Z, ((Entity)Washing_Machine_1).Rotation.X, ((Entity)Washing_Machine_1).Rotation.Y, ((Entity)Washing_Machine_1).Rotation.Z, 0f, 2);
+                        Vector3 val12 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", Washing_Machine_1.Position.X, Washing_Machine_1.Position.Y, Washing_Machine_1.Position.Z, Washing_Machine_1.Rotation.X, Washing_Machine_1.Rotation.Y, Washing_Machine_1.Rotation.Z, 0f, 2);
+                        Vector3 val13 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", Washing_Machine_1.Position.X, Washing_Machine_1.Position.Y, Washing_Machine_1.Position.Z, Washing_Machine_1.Rotation.X, Washing_Machine_1.Rotation.Y, Washing_Machine_1.Rotation.Z, 0f, 2);
                         Money_1 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_money_dry_01a"), val12, val13, false, false);
-                        ((Entity)Money_1).IsPositionFrozen = true;
-                        Vector3 val14 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z, 0f, 2);
-                        Vector3 val15 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_2).Position.X, ((Entity)Washing_Machine_2).Position.Y, ((Entity)Washing_Machine_2).Position.Z, ((Entity)Washing_Machine_2).Rotation.X, ((Entity)Washing_Machine_2).Rotation.Y, ((Entity)Washing_Machine_2).Rotation.Z, 0f, 2);
+                        Money_1.IsPositionFrozen = true;
+                        Vector3 val14 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", Washing_Machine_2.Position.X, Washing_Machine_2.Position.Y, Washing_Machine_2.Position.Z, Washing_Machine_2.Rotation.X, Washing_Machine_2.Rotation.Y, Washing_Machine_2.Rotation.Z, 0f, 2);
+                        Vector3 val15 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", Washing_Machine_2.Position.X, Washing_Machine_2.Position.Y, Washing_Machine_2.Position.Z, Washing_Machine_2.Rotation.X, Washing_Machine_2.Rotation.Y, Washing_Machine_2.Rotation.Z, 0f, 2);
                         Money_2 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_money_dry_01a"), val14, val15, false, false);
-                        ((Entity)Money_2).IsPositionFrozen = true;
-                        Vector3 val16 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z, 0f, 2);
-                        Vector3 val17 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", ((Entity)Washing_Machine_3).Position.X, ((Entity)Washing_Machine_3).Position.Y, ((Entity)Washing_Machine_3).Position.Z, ((Entity)Washing_Machine_3).Rotation.X, ((Entity)Washing_Machine_3).Rotation.Y, ((Entity)Washing_Machine_3).Rotation.Z, 0f, 2);
+                        Money_2.IsPositionFrozen = true;
+                        Vector3 val16 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", Washing_Machine_3.Position.X, Washing_Machine_3.Position.Y, Washing_Machine_3.Position.Z, Washing_Machine_3.Rotation.X, Washing_Machine_3.Rotation.Y, Washing_Machine_3.Rotation.Z, 0f, 2);
+                        Vector3 val17 = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@cbr1@ig1_washmach_grab_cash@male@", "enter_dryermoney", Washing_Machine_3.Position.X, Washing_Machine_3.Position.Y, Washing_Machine_3.Position.Z, Washing_Machine_3.Rotation.X, Washing_Machine_3.Rotation.Y, Washing_Machine_3.Rotation.Z, 0f, 2);
                         Money_3 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_money_dry_01a"), val16, val17, false, false);
-                        ((Entity)Money_3).IsPositionFrozen = true;
-                        ((Entity)Game.Player.Character).Position = new Vector3(1136.395f, -3197.646f, -39.67091f);
+                        Money_3.IsPositionFrozen = true;
+                        Game.Player.Character.Position = new Vector3(1136.395f, -3197.646f, -39.67091f);
                         // Switching all sub-machines on here is what makes the prop references in
                         // their state 0 valid.
                         CCTVIndex = 0;
@@ -1048,13 +1048,13 @@ namespace LosSantosHeists
                         WipeCCTV = false;
                         // The null checks keep blips from doubling if this block runs again while
                         // they still exist.
-                        if (Wash1Blip == (Blip)null)
+                        if (Wash1Blip == null)
                         {
-                            Wash1Blip = ((Entity)Washing_Machine_1).AddBlip();
+                            Wash1Blip = Washing_Machine_1.AddBlip();
                             LosSantosHeists.AddBlipList(Wash1Blip);
                         }
 
-                        if (Wash1Blip != (Blip)null)
+                        if (Wash1Blip != null)
                         {
                             Wash1Blip.Sprite = BlipSprite.Standard;
                             Wash1Blip.Color = BlipColor.Green;
@@ -1062,13 +1062,13 @@ namespace LosSantosHeists
                             Wash1Blip.Scale = 0.7f;
                         }
 
-                        if (Wash2Blip == (Blip)null)
+                        if (Wash2Blip == null)
                         {
-                            Wash2Blip = ((Entity)Washing_Machine_2).AddBlip();
+                            Wash2Blip = Washing_Machine_2.AddBlip();
                             LosSantosHeists.AddBlipList(Wash2Blip);
                         }
 
-                        if (Wash2Blip != (Blip)null)
+                        if (Wash2Blip != null)
                         {
                             Wash2Blip.Sprite = BlipSprite.Standard;
                             Wash2Blip.Color = BlipColor.Green;
@@ -1076,13 +1076,13 @@ namespace LosSantosHeists
                             Wash2Blip.Scale = 0.7f;
                         }
 
-                        if (Wash3Blip == (Blip)null)
+                        if (Wash3Blip == null)
                         {
-                            Wash3Blip = ((Entity)Washing_Machine_3).AddBlip();
+                            Wash3Blip = Washing_Machine_3.AddBlip();
                             LosSantosHeists.AddBlipList(Wash3Blip);
                         }
 
-                        if (Wash3Blip != (Blip)null)
+                        if (Wash3Blip != null)
                         {
                             Wash3Blip.Sprite = BlipSprite.Standard;
                             Wash3Blip.Color = BlipColor.Green;
@@ -1138,24 +1138,24 @@ namespace LosSantosHeists
 
                     // The arrow over each open dryer shows until it has been hit and no molotov is
                     // in flight near it.
-                    if (!((Entity)fakeWash1).HasBeenDamagedBy(WeaponHash.Molotov) && !Function.Call<bool>(Hash.IS_PROJECTILE_TYPE_IN_AREA, ((Entity)fakeWash1).Position.X, ((Entity)fakeWash1).Position.Y, ((Entity)fakeWash1).Position.Z, ((Entity)fakeWash1).Rotation.X, ((Entity)fakeWash1).Rotation.Y, ((Entity)fakeWash1).Rotation.Z, WeaponHash.Molotov, false))
+                    if (!fakeWash1.HasBeenDamagedBy(WeaponHash.Molotov) && !Function.Call<bool>(Hash.IS_PROJECTILE_TYPE_IN_AREA, fakeWash1.Position.X, fakeWash1.Position.Y, fakeWash1.Position.Z, fakeWash1.Rotation.X, fakeWash1.Rotation.Y, fakeWash1.Rotation.Z, WeaponHash.Molotov, false))
                     {
-                        LosSantosHeists.DrawArrow(2, ((Entity)fakeWash1).Position.X, ((Entity)fakeWash1).Position.Y, ((Entity)fakeWash1).Position.Z + 1f, 0f, 0f, 0f, 0f, 180f, 0f, 0.12f, 0.12f, 0.12f, 255, 127, 127, 255, true, true, false);
+                        LosSantosHeists.DrawArrow(2, fakeWash1.Position.X, fakeWash1.Position.Y, fakeWash1.Position.Z + 1f, 0f, 0f, 0f, 0f, 180f, 0f, 0.12f, 0.12f, 0.12f, 255, 127, 127, 255, true, true, false);
                     }
 
-                    if (!((Entity)fakeWash2).HasBeenDamagedBy(WeaponHash.Molotov) && !Function.Call<bool>(Hash.IS_PROJECTILE_TYPE_IN_AREA, ((Entity)fakeWash2).Position.X, ((Entity)fakeWash2).Position.Y, ((Entity)fakeWash2).Position.Z, ((Entity)fakeWash2).Rotation.X, ((Entity)fakeWash2).Rotation.Y, ((Entity)fakeWash2).Rotation.Z, WeaponHash.Molotov, false))
+                    if (!fakeWash2.HasBeenDamagedBy(WeaponHash.Molotov) && !Function.Call<bool>(Hash.IS_PROJECTILE_TYPE_IN_AREA, fakeWash2.Position.X, fakeWash2.Position.Y, fakeWash2.Position.Z, fakeWash2.Rotation.X, fakeWash2.Rotation.Y, fakeWash2.Rotation.Z, WeaponHash.Molotov, false))
                     {
-                        LosSantosHeists.DrawArrow(2, ((Entity)fakeWash2).Position.X, ((Entity)fakeWash2).Position.Y, ((Entity)fakeWash2).Position.Z + 1f, 0f, 0f, 0f, 0f, 180f, 0f, 0.12f, 0.12f, 0.12f, 255, 127, 127, 255, true, true, false);
+                        LosSantosHeists.DrawArrow(2, fakeWash2.Position.X, fakeWash2.Position.Y, fakeWash2.Position.Z + 1f, 0f, 0f, 0f, 0f, 180f, 0f, 0.12f, 0.12f, 0.12f, 255, 127, 127, 255, true, true, false);
                     }
 
-                    if (!((Entity)fakeWash3).HasBeenDamagedBy(WeaponHash.Molotov) && !Function.Call<bool>(Hash.IS_PROJECTILE_TYPE_IN_AREA, ((Entity)fakeWash3).Position.X, ((Entity)fakeWash3).Position.Y, ((Entity)fakeWash3).Position.Z, ((Entity)fakeWash3).Rotation.X, ((Entity)fakeWash3).Rotation.Y, ((Entity)fakeWash3).Rotation.Z, WeaponHash.Molotov, false))
+                    if (!fakeWash3.HasBeenDamagedBy(WeaponHash.Molotov) && !Function.Call<bool>(Hash.IS_PROJECTILE_TYPE_IN_AREA, fakeWash3.Position.X, fakeWash3.Position.Y, fakeWash3.Position.Z, fakeWash3.Rotation.X, fakeWash3.Rotation.Y, fakeWash3.Rotation.Z, WeaponHash.Molotov, false))
                     {
-                        LosSantosHeists.DrawArrow(2, ((Entity)fakeWash3).Position.X, ((Entity)fakeWash3).Position.Y, ((Entity)fakeWash3).Position.Z + 1f, 0f, 0f, 0f, 0f, 180f, 0f, 0.12f, 0.12f, 0.12f, 255, 127, 127, 255, true, true, false);
+                        LosSantosHeists.DrawArrow(2, fakeWash3.Position.X, fakeWash3.Position.Y, fakeWash3.Position.Z + 1f, 0f, 0f, 0f, 0f, 180f, 0f, 0.12f, 0.12f, 0.12f, 255, 127, 127, 255, true, true, false);
                     }
 
                     // Completion requires molotov damage on all three open dryers. Other damage
                     // does not count.
-                    if (((Entity)fakeWash1).HasBeenDamagedBy(WeaponHash.Molotov) && ((Entity)fakeWash2).HasBeenDamagedBy(WeaponHash.Molotov) && ((Entity)fakeWash3).HasBeenDamagedBy(WeaponHash.Molotov))
+                    if (fakeWash1.HasBeenDamagedBy(WeaponHash.Molotov) && fakeWash2.HasBeenDamagedBy(WeaponHash.Molotov) && fakeWash3.HasBeenDamagedBy(WeaponHash.Molotov))
                     {
                         // The bank is requested and released here within one tick, and requested
                         // again at the exit.
@@ -1170,13 +1170,13 @@ namespace LosSantosHeists
                 case MissionCase.Leave:
                     // The exit blip is created once. Its alpha is toggled each tick by WipeCCTV
                     // rather than deleting it.
-                    if (LeaveBlip == (Blip)null)
+                    if (LeaveBlip == null)
                     {
                         LeaveBlip = World.CreateBlip(new Vector3(1118.725f, -3193.278f, -41.37135f));
                         LosSantosHeists.AddBlipList(LeaveBlip);
                     }
 
-                    if (LeaveBlip != (Blip)null)
+                    if (LeaveBlip != null)
                     {
                         LeaveBlip.Sprite = BlipSprite.Standard;
                         LeaveBlip.Color = (BlipColor)66;
@@ -1207,11 +1207,11 @@ namespace LosSantosHeists
                     sneakyPed3.CheckPed();
                     sneakyPed4.CheckPed();
                     // Leaving requires both standing at the interior exit and a wiped CCTV.
-                    if (((Entity)Game.Player.Character).Position.DistanceTo(new Vector3(1118.725f, -3193.278f, -41.37135f)) < 3f && WipeCCTV)
+                    if (Game.Player.Character.Position.DistanceTo(new Vector3(1118.725f, -3193.278f, -41.37135f)) < 3f && WipeCCTV)
                     {
-                        if (LeaveBlip != (Blip)null)
+                        if (LeaveBlip != null)
                         {
-                            ((PoolObject)LeaveBlip).Delete();
+                            LeaveBlip.Delete();
                             LeaveBlip = null;
                         }
 
@@ -1244,32 +1244,32 @@ namespace LosSantosHeists
                         LosSantosHeists.HudandRadar(true, true);
                         World.RenderingCamera = null;
                         Game.Player.Character.Task.ClearAll();
-                        ((Entity)Game.Player.Character).Position = locations[RNG];
+                        Game.Player.Character.Position = locations[RNG];
                         Function.Call(Hash.RELEASE_MISSION_AUDIO_BANK, "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1);
                         Function.Call(Hash.RELEASE_MISSION_AUDIO_BANK, "GTAO_Script_Doors_Faded_Screen_Sounds", true, -1);
                         // The interior props are removed while the screen is black. The null
                         // checks let a repeated pass skip handles that are already gone.
-                        if ((Entity)fakeWash1 != (Entity)null)
+                        if (fakeWash1 != null)
                         {
-                            ((PoolObject)fakeWash1).Delete();
+                            fakeWash1.Delete();
                             fakeWash1 = null;
                         }
 
-                        if ((Entity)fakeWash2 != (Entity)null)
+                        if (fakeWash2 != null)
                         {
-                            ((PoolObject)fakeWash2).Delete();
+                            fakeWash2.Delete();
                             fakeWash2 = null;
                         }
 
-                        if ((Entity)fakeWash3 != (Entity)null)
+                        if (fakeWash3 != null)
                         {
-                            ((PoolObject)fakeWash3).Delete();
+                            fakeWash3.Delete();
                             fakeWash3 = null;
                         }
 
-                        if ((Entity)DeskCCTV != (Entity)null)
+                        if (DeskCCTV != null)
                         {
-                            ((PoolObject)DeskCCTV).Delete();
+                            DeskCCTV.Delete();
                             DeskCCTV = null;
                         }
 
@@ -1282,7 +1282,7 @@ namespace LosSantosHeists
                 case MissionCase.Area:
                     Screen.ShowSubtitle("Leave the Area.", 2500);
                     // Payout comes only once the player is more than 200 m from the door.
-                    if (((Entity)Game.Player.Character).Position.DistanceTo(locations[RNG]) > 200f)
+                    if (Game.Player.Character.Position.DistanceTo(locations[RNG]) > 200f)
                     {
                         // Lifts the 0 wanted-level cap set at entry.
                         Function.Call(Hash.SET_MAX_WANTED_LEVEL, 5);
