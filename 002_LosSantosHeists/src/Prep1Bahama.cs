@@ -568,9 +568,9 @@ namespace LosSantosHeists
                     break;
 
                 case 2:
-                    // Waits for HackingPC.hackingScalwform to return to 0 before playing the exit
+                    // Waits for HackingPC.hackingScaleform to return to 0 before playing the exit
                     // animation.
-                    if (HackingPC.hackingScalwform == 0)
+                    if (HackingPC.hackingScaleform == 0)
                     {
                         sceneanim = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, PC.Position.X, PC.Position.Y, PC.Position.Z, PC.Rotation.X, PC.Rotation.Y, PC.Rotation.Z);
                         Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, sceneanim, "anim@gangops@morgue@office@laptop@", "exit", 1.0f, -1.0f, 3341, 16, 1148846080, 0);

@@ -127,10 +127,10 @@ namespace LosSantosHeists.Tests
         {
             var play = StartHacking();
             play.Run("wait 5000");
-            Assert.NotEqual(0, HackingPC.hackingScalwform);
+            Assert.NotEqual(0, HackingPC.hackingScaleform);
 
             play.Host.Stop();
-            Assert.Equal(0, HackingPC.hackingScalwform);
+            Assert.Equal(0, HackingPC.hackingScaleform);
             Assert.True(Game.Player.CanControlCharacter);
         }
 

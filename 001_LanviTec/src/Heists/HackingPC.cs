@@ -23,8 +23,8 @@ namespace LanviTec.Heists
         private bool indexbool = true;
         public static bool hacking = false;
         public static string hackPassword;
-        public static int hackingScalwform = 0;
-        public static int uLocal_70 = 0;
+        public static int hackingScaleform = 0;
+        public static int selectReturn = 0;
         public static bool PlayBoth;
         public static int Hacking_Index = -1;
         public static float Hacking_Lives = 3;
@@ -76,7 +76,7 @@ namespace LanviTec.Heists
         {
             // Nothing runs until Loadehacker has stored a nonzero screen handle. Teardown sets it
             // back to 0.
-            if (hackingScalwform != 0)
+            if (hackingScaleform != 0)
             {
                 // Disable inputs to the player
                 Function.Call((Hash)0xFE99B66D079CF6BC, 2, 27, true);
@@ -109,10 +109,10 @@ namespace LanviTec.Heists
                         // Pushing MoveTimer forward here throttles this block. States 100 and 500
                         // send their own movement every tick without this limit.
                         MoveTimer = Game.GameTime + 200;
-                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_INPUT_EVENT");
+                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_INPUT_EVENT");
                         Function.Call((Hash)0xC3D0841A0CC546A6, 8);
                         Function.Call((Hash)0xC6796A8FFA375E53);
-                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "MOVE_CURSOR");
+                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "MOVE_CURSOR");
                         Function.Call((Hash)0xD69736AAE04DB51A, 0f);
                         // The cursor moves 10.5 units per step. Up and left are negative and down
                         // and right are positive. The first value is horizontal and the second is
@@ -124,10 +124,10 @@ namespace LanviTec.Heists
                     if (Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 33) || Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 173))
                     {
                         MoveTimer = Game.GameTime + 200;
-                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_INPUT_EVENT");
+                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_INPUT_EVENT");
                         Function.Call((Hash)0xC3D0841A0CC546A6, 9);
                         Function.Call((Hash)0xC6796A8FFA375E53);
-                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "MOVE_CURSOR");
+                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "MOVE_CURSOR");
                         Function.Call((Hash)0xD69736AAE04DB51A, 0f);
                         Function.Call((Hash)0xD69736AAE04DB51A, 10.5f);
                         Function.Call((Hash)0xC6796A8FFA375E53);
@@ -136,10 +136,10 @@ namespace LanviTec.Heists
                     if (Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 34) || Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 174))
                     {
                         MoveTimer = Game.GameTime + 200;
-                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_INPUT_EVENT");
+                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_INPUT_EVENT");
                         Function.Call((Hash)0xC3D0841A0CC546A6, 10);
                         Function.Call((Hash)0xC6796A8FFA375E53);
-                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "MOVE_CURSOR");
+                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "MOVE_CURSOR");
                         Function.Call((Hash)0xD69736AAE04DB51A, -10.5f);
                         Function.Call((Hash)0xD69736AAE04DB51A, 0f);
                         Function.Call((Hash)0xC6796A8FFA375E53);
@@ -149,10 +149,10 @@ namespace LanviTec.Heists
                     if (Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 35) || Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 175))
                     {
                         MoveTimer = Game.GameTime + 200;
-                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_INPUT_EVENT");
+                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_INPUT_EVENT");
                         Function.Call((Hash)0xC3D0841A0CC546A6, 11);
                         Function.Call((Hash)0xC6796A8FFA375E53);
-                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "MOVE_CURSOR");
+                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "MOVE_CURSOR");
                         Function.Call((Hash)0xD69736AAE04DB51A, 10.5f);
                         Function.Call((Hash)0xD69736AAE04DB51A, 0f);
                         Function.Call((Hash)0xC6796A8FFA375E53);
@@ -164,23 +164,23 @@ namespace LanviTec.Heists
                 // fetch the resulting feedback number.
                 if ((Function.Call<bool>((Hash)0x580417101DDB492F, 2, 201) || Function.Call<bool>((Hash)0x580417101DDB492F, 2, 237)) || Function.Call<bool>((Hash)0x580417101DDB492F, 2, 201))
                 {
-                    Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_INPUT_EVENT_SELECT");
-                    uLocal_70 = Function.Call<Int32>((Hash)0xC50AA39A577AF886, hackingScalwform);
+                    Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_INPUT_EVENT_SELECT");
+                    selectReturn = Function.Call<Int32>((Hash)0xC50AA39A577AF886, hackingScaleform);
                 }
                 else if ((Function.Call<bool>((Hash)0x580417101DDB492F, 2, 201) || Function.Call<bool>((Hash)0x580417101DDB492F, 2, 237)) || Function.Call<bool>((Hash)0x580417101DDB492F, 2, 201))
                 {
-                    Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_INPUT_EVENT_SELECT");
-                    uLocal_70 = Function.Call<Int32>((Hash)0xC50AA39A577AF886, hackingScalwform);
+                    Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_INPUT_EVENT_SELECT");
+                    selectReturn = Function.Call<Int32>((Hash)0xC50AA39A577AF886, hackingScaleform);
                 }
 
                 // Feedback from a select event is read only once the screen reports the returned
                 // value ready. FeedBackNumber keeps that value across ticks until a state handler
                 // consumes it and sets it back to -1.
-                if (Function.Call<bool>((Hash)0x768FF8961BA904D6, uLocal_70))
+                if (Function.Call<bool>((Hash)0x768FF8961BA904D6, selectReturn))
                 {
                     // The states below compare against FeedBackNumber. Any value a state does not
                     // handle stays set and can be acted on later by another state.
-                    int Feedback_Number = FeedBackNumber = Function.Call<int>((Hash)0x2DE7EFA66B906036, uLocal_70);
+                    FeedBackNumber = Function.Call<int>((Hash)0x2DE7EFA66B906036, selectReturn);
 
 
                 }
@@ -275,7 +275,7 @@ namespace LanviTec.Heists
                         // the result of this check. Everything else in the call is identical.
                         if (Function.Call<bool>((Hash)0x30CF4BDA4FCB1905))
                         {
-                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScalwform, "ADD_PROGRAM", 7f, 4f, -1f, -1f, -1f, "MyComputer", 0, 0, 0, 0);
+                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScaleform, "ADD_PROGRAM", 7f, 4f, -1f, -1f, -1f, "MyComputer", 0, 0, 0, 0);
 
 
 
@@ -283,7 +283,7 @@ namespace LanviTec.Heists
                         }
                         else
                         {
-                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScalwform, "ADD_PROGRAM", 8f, 4f, -1f, -1f, -1f, "MyComputer", 0, 0, 0, 0);
+                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScaleform, "ADD_PROGRAM", 8f, 4f, -1f, -1f, -1f, "MyComputer", 0, 0, 0, 0);
 
 
 
@@ -297,7 +297,7 @@ namespace LanviTec.Heists
 
 
 
-                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_BACKGROUND", 4f, -1082130432, -1082130432, -1082130432, -1082130432);
+                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_BACKGROUND", 4f, -1082130432, -1082130432, -1082130432, -1082130432);
 
                         Function.Call((Hash)0xC6796A8FFA375E53);
 
@@ -313,12 +313,12 @@ namespace LanviTec.Heists
 
                         // The word must be set before the roulette stage opens. State 500 sends it
                         // again when that stage starts.
-                        Function.Call((Hash)0x51BC1ED3CC44E8F7, hackingScalwform, "SET_ROULETTE_WORD", hackPassword, 0, 0, 0, 0);
+                        Function.Call((Hash)0x51BC1ED3CC44E8F7, hackingScaleform, "SET_ROULETTE_WORD", hackPassword, 0, 0, 0, 0);
 
 
                         // Six labels are pushed in one method call, in the order the screen
                         // expects them.
-                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_LABELS");
+                        Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_LABELS");
                         Function.Call((Hash)0x80338406F3475E55, "H_ICON_1");
                         Function.Call((Hash)0x362E2D3FE93A9959);
                         Function.Call((Hash)0x80338406F3475E55, "H_ICON_2");
@@ -336,28 +336,28 @@ namespace LanviTec.Heists
 
                         // The screen shows the current life count. Loadehacker resets it to 3
                         // before each run.
-                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
-                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_SPEED", 10f, -1082130432, -1082130432, -1082130432, -1082130432);
+                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
+                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_SPEED", 10f, -1082130432, -1082130432, -1082130432, -1082130432);
 
                         // How fast each coloumn should scroll on the countdown
 
-                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_COLUMN_SPEED", 0f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
-                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_COLUMN_SPEED", 1f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
-                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_COLUMN_SPEED", 2f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
-                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_COLUMN_SPEED", 3f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
-                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_COLUMN_SPEED", 4f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
-                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_COLUMN_SPEED", 5f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
-                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_COLUMN_SPEED", 6f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
-                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_COLUMN_SPEED", 7f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
+                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_COLUMN_SPEED", 0f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
+                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_COLUMN_SPEED", 1f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
+                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_COLUMN_SPEED", 2f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
+                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_COLUMN_SPEED", 3f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
+                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_COLUMN_SPEED", 4f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
+                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_COLUMN_SPEED", 5f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
+                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_COLUMN_SPEED", 6f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
+                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_COLUMN_SPEED", 7f, Function.Call<float>((Hash)0x313CE5879CEB6FCD, 30f, 50f), -1082130432, -1082130432, -1082130432);
 
 
                         // Open the start menu
 
-                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "OPEN_APP", 2f, -1082130432, -1082130432, -1082130432, -1082130432);
+                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "OPEN_APP", 2f, -1082130432, -1082130432, -1082130432, -1082130432);
 
                         // start the countdown
 
-                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_COUNTDOWN", 0f, 59f, 0f, -1082130432, -1082130432);
+                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_COUNTDOWN", 0f, 59f, 0f, -1082130432, -1082130432);
 
 
                         // PlayBoth chooses whether the run starts at the locate stage (100) or
@@ -384,10 +384,10 @@ namespace LanviTec.Heists
                         // Move up
                         if (Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 32) || Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 172))
                         {
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_INPUT_EVENT");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_INPUT_EVENT");
                             Function.Call((Hash)0xC3D0841A0CC546A6, 8);
                             Function.Call((Hash)0xC6796A8FFA375E53);
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "MOVE_CURSOR");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "MOVE_CURSOR");
                             Function.Call((Hash)0xD69736AAE04DB51A, 0f);
                             Function.Call((Hash)0xD69736AAE04DB51A, -10.5f);
                             Function.Call((Hash)0xC6796A8FFA375E53);
@@ -395,10 +395,10 @@ namespace LanviTec.Heists
                         // Move Down
                         if (Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 33) || Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 173))
                         {
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_INPUT_EVENT");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_INPUT_EVENT");
                             Function.Call((Hash)0xC3D0841A0CC546A6, 9);
                             Function.Call((Hash)0xC6796A8FFA375E53);
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "MOVE_CURSOR");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "MOVE_CURSOR");
                             Function.Call((Hash)0xD69736AAE04DB51A, 0f);
                             Function.Call((Hash)0xD69736AAE04DB51A, 10.5f);
                             Function.Call((Hash)0xC6796A8FFA375E53);
@@ -406,10 +406,10 @@ namespace LanviTec.Heists
                         // Move Left
                         if (Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 34) || Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 174))
                         {
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_INPUT_EVENT");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_INPUT_EVENT");
                             Function.Call((Hash)0xC3D0841A0CC546A6, 10);
                             Function.Call((Hash)0xC6796A8FFA375E53);
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "MOVE_CURSOR");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "MOVE_CURSOR");
                             Function.Call((Hash)0xD69736AAE04DB51A, -10.5f);
                             Function.Call((Hash)0xD69736AAE04DB51A, 0f);
                             Function.Call((Hash)0xC6796A8FFA375E53);
@@ -417,10 +417,10 @@ namespace LanviTec.Heists
                         //Move Right
                         if (Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 35) || Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 175))
                         {
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_INPUT_EVENT");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_INPUT_EVENT");
                             Function.Call((Hash)0xC3D0841A0CC546A6, 11);
                             Function.Call((Hash)0xC6796A8FFA375E53);
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "MOVE_CURSOR");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "MOVE_CURSOR");
                             Function.Call((Hash)0xD69736AAE04DB51A, 10.5f);
                             Function.Call((Hash)0xD69736AAE04DB51A, 0f);
                             Function.Call((Hash)0xC6796A8FFA375E53);
@@ -432,11 +432,11 @@ namespace LanviTec.Heists
                         if (FeedBackNumber == 82)
                         {
                             //This closes the minimal app
-                            Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "OPEN_APP", 0f, -1082130432, -1082130432, -1082130432, -1082130432);
+                            Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "OPEN_APP", 0f, -1082130432, -1082130432, -1082130432, -1082130432);
 
 
                             //This starts the countdown timer and removes the minimal app's timer
-                            Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_COUNTDOWN", 0f, 60f, 0f, -1082130432, -1082130432);
+                            Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_COUNTDOWN", 0f, 60f, 0f, -1082130432, -1082130432);
 
                             //Custom Timer
                             MyHackingTimer = new VariableTimer(60000);
@@ -463,7 +463,7 @@ namespace LanviTec.Heists
                         if (FeedBackNumber == 83 && !TRYDL)
                         {
                             ErrorTimer = Game.GameTime + 500;
-                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScalwform, "OPEN_ERROR_POPUP", 1f, -1f, -1f, -1f, -1f, "TRYHACK", 0, 0, 0, 0);
+                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScaleform, "OPEN_ERROR_POPUP", 1f, -1f, -1f, -1f, -1f, "TRYHACK", 0, 0, 0, 0);
                             Function.Call((Hash)0x67C540AA08E4A6F5, -1, "HACKING_CLICK_BAD", 0, true);
                             TRYDL = true;
                             FeedBackNumber = -1;
@@ -471,7 +471,7 @@ namespace LanviTec.Heists
                         if (FeedBackNumber == 80 && !TRYDL)
                         {
                             ErrorTimer = Game.GameTime + 500;
-                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScalwform, "OPEN_ERROR_POPUP", 1f, -1f, -1f, -1f, -1f, "ACCESSD", 0, 0, 0, 0);
+                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScaleform, "OPEN_ERROR_POPUP", 1f, -1f, -1f, -1f, -1f, "ACCESSD", 0, 0, 0, 0);
                             Function.Call((Hash)0x67C540AA08E4A6F5, -1, "HACKING_CLICK_BAD", 0, true);
                             TRYDL = true;
                             FeedBackNumber = -1;
@@ -481,7 +481,7 @@ namespace LanviTec.Heists
                         // the next popup.
                         if (ErrorTimer < Game.GameTime && TRYDL)
                         {
-                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScalwform, "OPEN_ERROR_POPUP", 0f, -1f, -1f, -1f, -1f, "ACCESSD", 0, 0, 0, 0);
+                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScaleform, "OPEN_ERROR_POPUP", 0f, -1f, -1f, -1f, -1f, "ACCESSD", 0, 0, 0, 0);
                             TRYDL = false;
                         }
 
@@ -522,7 +522,7 @@ namespace LanviTec.Heists
 
                             if (Hacking_Lives > 0f)
                             {
-                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
+                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
                                 Function.Call((Hash)0x67C540AA08E4A6F5, -1, "HACKING_CLICK_BAD", 0, true);
                             }
 
@@ -530,9 +530,9 @@ namespace LanviTec.Heists
                             // moves to 300, and further misses are ignored there.
                             if (Hacking_Lives == 0f)
                             {
-                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
+                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
                                 Function.Call((Hash)0x67C540AA08E4A6F5, -1, "HACKING_FAILURE", 0, true);
-                                Function.Call((Hash)0xEF662D8D57E290B1, hackingScalwform, "SET_IP_OUTCOME", 1f, -1f, -1f, -1f, -1f, "LOSTIP", 0, 0, 0, 0);
+                                Function.Call((Hash)0xEF662D8D57E290B1, hackingScaleform, "SET_IP_OUTCOME", 1f, -1f, -1f, -1f, -1f, "LOSTIP", 0, 0, 0, 0);
 
                                 IpTryFailedTimer = Game.GameTime + 1000;
 
@@ -558,7 +558,7 @@ namespace LanviTec.Heists
                         {
                             // Leg bypass or IP successfull feedbacks 
                             Function.Call((Hash)0x67C540AA08E4A6F5, -1, "HACKING_CLICK_GOOD", 0, true);
-                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScalwform, "SET_IP_OUTCOME", 1f, -1f, -1f, -1f, -1f, "WINIP", 0, 0, 0, 0);
+                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScaleform, "SET_IP_OUTCOME", 1f, -1f, -1f, -1f, -1f, "WINIP", 0, 0, 0, 0);
                             if (!Function.Call<bool>((Hash)0xFCBDCE714A7C88E5, IPSound))
                             {
                                 Function.Call((Hash)0xA3B0C41BA5CC0BB5, IPSound);
@@ -608,7 +608,7 @@ namespace LanviTec.Heists
                         // Store the value in the MyHackingTimer.Counter into a TimeSpan object to break it into its parts
                         TimeSpan t = TimeSpan.FromMilliseconds(MyHackingTimer.Counter);
 
-                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_COUNTDOWN", 0f, (float)t.Seconds, (float)t.Milliseconds, -1082130432, -1082130432);
+                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_COUNTDOWN", 0f, (float)t.Seconds, (float)t.Milliseconds, -1082130432, -1082130432);
 
 
 
@@ -616,9 +616,9 @@ namespace LanviTec.Heists
                         // but leaves the life count unchanged.
                         if (t.Seconds < 1 && t.Milliseconds <1)
                         {
-                            Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
+                            Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
                             Function.Call((Hash)0x67C540AA08E4A6F5, -1, "HACKING_FAILURE", 0, true);
-                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScalwform, "SET_IP_OUTCOME", 1f, -1f, -1f, -1f, -1f, "LOSTIP", 0, 0, 0, 0);
+                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScaleform, "SET_IP_OUTCOME", 1f, -1f, -1f, -1f, -1f, "LOSTIP", 0, 0, 0, 0);
                             IpTryFailedTimer = Game.GameTime + 1000;
 
 
@@ -645,13 +645,13 @@ namespace LanviTec.Heists
                             if (Game.IsControlJustPressed((Control)item))
                             {
 
-                                Function.Call((Hash)0xFBD96D87AC96D533, hackingScalwform, "CLOSE_APP");
-                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "OPEN_APP", 2f, -1082130432, -1082130432, -1082130432, -1082130432);
+                                Function.Call((Hash)0xFBD96D87AC96D533, hackingScaleform, "CLOSE_APP");
+                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "OPEN_APP", 2f, -1082130432, -1082130432, -1082130432, -1082130432);
                                 // After a locate failure the player returns to the locate menu
                                 // with full lives.
                                 Hacking_Index = 100;
                                 Hacking_Lives = 3f;
-                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
+                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
 
                             }
 
@@ -667,13 +667,13 @@ namespace LanviTec.Heists
                             if (Game.IsControlJustPressed((Control)item))
                             {
 
-                                Function.Call((Hash)0xFBD96D87AC96D533, hackingScalwform, "CLOSE_APP");
-                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "OPEN_APP", 2f, -1082130432, -1082130432, -1082130432, -1082130432);
+                                Function.Call((Hash)0xFBD96D87AC96D533, hackingScaleform, "CLOSE_APP");
+                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "OPEN_APP", 2f, -1082130432, -1082130432, -1082130432, -1082130432);
                                 // After a locate win the player moves on to the brute-force menu
                                 // with full lives.
                                 Hacking_Index = 500;
                                 Hacking_Lives = 3f;
-                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
+                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
 
                             }
 
@@ -690,10 +690,10 @@ namespace LanviTec.Heists
                         // Move Up
                         if (Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 32) || Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 172))
                         {
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_INPUT_EVENT");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_INPUT_EVENT");
                             Function.Call((Hash)0xC3D0841A0CC546A6, 8);
                             Function.Call((Hash)0xC6796A8FFA375E53);
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "MOVE_CURSOR");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "MOVE_CURSOR");
                             Function.Call((Hash)0xD69736AAE04DB51A, 0f);
                             Function.Call((Hash)0xD69736AAE04DB51A, -10.5f);
                             Function.Call((Hash)0xC6796A8FFA375E53);
@@ -701,10 +701,10 @@ namespace LanviTec.Heists
                         // Move Down
                         if (Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 33) || Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 173))
                         {
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_INPUT_EVENT");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_INPUT_EVENT");
                             Function.Call((Hash)0xC3D0841A0CC546A6, 9);
                             Function.Call((Hash)0xC6796A8FFA375E53);
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "MOVE_CURSOR");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "MOVE_CURSOR");
                             Function.Call((Hash)0xD69736AAE04DB51A, 0f);
                             Function.Call((Hash)0xD69736AAE04DB51A, 10.5f);
                             Function.Call((Hash)0xC6796A8FFA375E53);
@@ -712,10 +712,10 @@ namespace LanviTec.Heists
                         // Move Left
                         if (Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 34) || Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 174))
                         {
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_INPUT_EVENT");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_INPUT_EVENT");
                             Function.Call((Hash)0xC3D0841A0CC546A6, 10);
                             Function.Call((Hash)0xC6796A8FFA375E53);
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "MOVE_CURSOR");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "MOVE_CURSOR");
                             Function.Call((Hash)0xD69736AAE04DB51A, -10.5f);
                             Function.Call((Hash)0xD69736AAE04DB51A, 0f);
                             Function.Call((Hash)0xC6796A8FFA375E53);
@@ -723,10 +723,10 @@ namespace LanviTec.Heists
                         //Move Right
                         if (Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 35) || Function.Call<bool>((Hash)0xF3A21BCD95725A4A, 2, 175))
                         {
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_INPUT_EVENT");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_INPUT_EVENT");
                             Function.Call((Hash)0xC3D0841A0CC546A6, 11);
                             Function.Call((Hash)0xC6796A8FFA375E53);
-                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "MOVE_CURSOR");
+                            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "MOVE_CURSOR");
                             Function.Call((Hash)0xD69736AAE04DB51A, 10.5f);
                             Function.Call((Hash)0xD69736AAE04DB51A, 0f);
                             Function.Call((Hash)0xC6796A8FFA375E53);
@@ -742,10 +742,10 @@ namespace LanviTec.Heists
                             Scaleform loadSF2 = new Scaleform("Hacking_PC");
                             loadSF2.CallFunction("SET_ROULETTE_WORD", hackPassword);
 
-                            Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "OPEN_APP", 1f, -1082130432, -1082130432, -1082130432, -1082130432);
+                            Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "OPEN_APP", 1f, -1082130432, -1082130432, -1082130432, -1082130432);
 
                             //This starts the countdown timer and removes the minimal app's timer
-                            Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_COUNTDOWN", 0f, 60f, 0f, -1082130432, -1082130432);
+                            Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_COUNTDOWN", 0f, 60f, 0f, -1082130432, -1082130432);
                             //Custom Timer
                             MyHackingTimer = new VariableTimer(60000);
                             MyHackingTimer.Start();
@@ -770,7 +770,7 @@ namespace LanviTec.Heists
                         if (FeedBackNumber == 82 && !TRYDL)
                         {
                             ErrorTimer = Game.GameTime + 500;
-                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScalwform, "OPEN_ERROR_POPUP", 1f, -1f, -1f, -1f, -1f, "TRYBRUTE", 0, 0, 0, 0);
+                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScaleform, "OPEN_ERROR_POPUP", 1f, -1f, -1f, -1f, -1f, "TRYBRUTE", 0, 0, 0, 0);
                             Function.Call((Hash)0x67C540AA08E4A6F5, -1, "HACKING_CLICK_BAD", 0, true);
                             TRYDL = true;
                             FeedBackNumber = -1;
@@ -778,7 +778,7 @@ namespace LanviTec.Heists
                         if (FeedBackNumber == 80 && !TRYDL)
                         {
                             ErrorTimer = Game.GameTime + 500;
-                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScalwform, "OPEN_ERROR_POPUP", 1f, -1f, -1f, -1f, -1f, "ACCESSD", 0, 0, 0, 0);
+                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScaleform, "OPEN_ERROR_POPUP", 1f, -1f, -1f, -1f, -1f, "ACCESSD", 0, 0, 0, 0);
                             Function.Call((Hash)0x67C540AA08E4A6F5, -1, "HACKING_CLICK_BAD", 0, true);
                             TRYDL = true;
                             FeedBackNumber = -1;
@@ -786,7 +786,7 @@ namespace LanviTec.Heists
 
                         if (ErrorTimer < Game.GameTime && TRYDL)
                         {
-                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScalwform, "OPEN_ERROR_POPUP", 0f, -1f, -1f, -1f, -1f, "ACCESSD", 0, 0, 0, 0);
+                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScaleform, "OPEN_ERROR_POPUP", 0f, -1f, -1f, -1f, -1f, "ACCESSD", 0, 0, 0, 0);
                             TRYDL = false;
                         }
 
@@ -832,23 +832,23 @@ namespace LanviTec.Heists
                             if (Hacking_Lives > 0f)
                             {
 
-                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
+                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
 
                                 Function.Call((Hash)0x67C540AA08E4A6F5, -1, "HACKING_CLICK_BAD", 0, true);
 
 
                                 // CLEAR ROlett
-                                Function.Call((Hash)0xFBD96D87AC96D533, hackingScalwform, "RESET_ROULETTE");
+                                Function.Call((Hash)0xFBD96D87AC96D533, hackingScaleform, "RESET_ROULETTE");
 
                             }
 
                             if (Hacking_Lives == 0f)
                             {
 
-                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
+                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
 
                                 Function.Call((Hash)0x67C540AA08E4A6F5, -1, "HACKING_FAILURE", 0, true);
-                                Function.Call((Hash)0xEF662D8D57E290B1, hackingScalwform, "SET_ROULETTE_OUTCOME", 1f, -1f, -1f, -1f, -1f, "LOSEBRUTE", 0, 0, 0, 0);
+                                Function.Call((Hash)0xEF662D8D57E290B1, hackingScaleform, "SET_ROULETTE_OUTCOME", 1f, -1f, -1f, -1f, -1f, "LOSEBRUTE", 0, 0, 0, 0);
                                 IpTryFailedTimer = Game.GameTime + 1000;
 
                                 Hacking_Index = 700;
@@ -871,7 +871,7 @@ namespace LanviTec.Heists
                         //  Played correct password
                         if (FeedBackNumber == 86)
                         {
-                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScalwform, "SET_ROULETTE_OUTCOME", 1f, -1f, -1f, -1f, -1f, "WINBRUTE", 0, 0, 0, 0);
+                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScaleform, "SET_ROULETTE_OUTCOME", 1f, -1f, -1f, -1f, -1f, "WINBRUTE", 0, 0, 0, 0);
                             Function.Call((Hash)0x67C540AA08E4A6F5, -1, "Hack_Success", "DLC_GR_Steal_Railguns_Sounds", true);
 
                             Hacking_Index = 800;
@@ -916,7 +916,7 @@ namespace LanviTec.Heists
                         // Store the value in the MyHackingTimer.Counter into a TimeSpan object to break it into its parts
                         TimeSpan t2 = TimeSpan.FromMilliseconds(MyHackingTimer.Counter);
 
-                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_COUNTDOWN", 0f, (float)t2.Seconds, (float)t2.Milliseconds, -1082130432, -1082130432);
+                        Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_COUNTDOWN", 0f, (float)t2.Seconds, (float)t2.Milliseconds, -1082130432, -1082130432);
 
 
 
@@ -924,9 +924,9 @@ namespace LanviTec.Heists
                         // losing all lives.
                         if (t2.Seconds < 1 && t2.Milliseconds < 1)
                         {
-                            Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
+                            Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
                             Function.Call((Hash)0x67C540AA08E4A6F5, -1, "HACKING_FAILURE", 0, true);
-                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScalwform, "SET_ROULETTE_OUTCOME", 1f, -1f, -1f, -1f, -1f, "LOSEBRUTE", 0, 0, 0, 0);
+                            Function.Call((Hash)0xEF662D8D57E290B1, hackingScaleform, "SET_ROULETTE_OUTCOME", 1f, -1f, -1f, -1f, -1f, "LOSEBRUTE", 0, 0, 0, 0);
                             IpTryFailedTimer = Game.GameTime + 1000;
 
 
@@ -950,14 +950,14 @@ namespace LanviTec.Heists
                             if (Game.IsControlJustPressed((Control)item))
                             {
 
-                                Function.Call((Hash)0xFBD96D87AC96D533, hackingScalwform, "CLOSE_APP");
-                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "OPEN_APP", 2f, -1082130432, -1082130432, -1082130432, -1082130432);
+                                Function.Call((Hash)0xFBD96D87AC96D533, hackingScaleform, "CLOSE_APP");
+                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "OPEN_APP", 2f, -1082130432, -1082130432, -1082130432, -1082130432);
                                 // After a brute-force failure the player returns to the
                                 // brute-force menu with full lives. The locate stage is not
                                 // repeated.
                                 Hacking_Index = 500;
                                 Hacking_Lives = 3f;
-                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScalwform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
+                                Function.Call((Hash)0xD0837058AE2E4BEE, hackingScaleform, "SET_LIVES", Hacking_Lives, -1082130432, -1082130432, -1082130432, -1082130432);
 
                             }
 
@@ -981,7 +981,7 @@ namespace LanviTec.Heists
 
 
 
-                                // Resets Hacking_Index to -1 and hackingScalwform to 0. The guard
+                                // Resets Hacking_Index to -1 and hackingScaleform to 0. The guard
                                 // above then skips this method on later ticks.
                                 UnloadLoadehacker();
                             }
@@ -996,7 +996,7 @@ namespace LanviTec.Heists
                 // tick is already reflected on screen.
                 if (DrawHackScaleform)
                 {
-                    Function.Call((Hash)0x0DF606929C105BE1, hackingScalwform, 255, 255, 255, 255, 0);
+                    Function.Call((Hash)0x0DF606929C105BE1, hackingScaleform, 255, 255, 255, 255, 0);
                 }
 
             }
@@ -1026,9 +1026,9 @@ namespace LanviTec.Heists
 
             // The handle is copied into a local because the release call takes the address of a
             // variable. The static field is cleared right after.
-            int tempHackingScaleform = hackingScalwform;
+            int tempHackingScaleform = hackingScaleform;
             Function.Call((Hash)0x1D132D614DD86811, (void*)&tempHackingScaleform);
-            hackingScalwform = 0;
+            hackingScaleform = 0;
             Hacking_Index = -1;
             Game.Player.CanControlCharacter = true;
 
@@ -1055,15 +1055,15 @@ namespace LanviTec.Heists
 
             Function.Call((Hash)0x61BB1D9B3A98E542, 1);
             Function.Call((Hash)0x71A78003C8E71424, "HACK", 3);
-            hackingScalwform = Function.Call<int>((Hash)0xBD06C611BB9048C2, "Hacking_PC");
+            hackingScaleform = Function.Call<int>((Hash)0xBD06C611BB9048C2, "Hacking_PC");
             // Each of these loops waits with no timeout. If an asset never loads, this call never
             // returns.
-            while (!Function.Call<bool>((Hash)0x85F01B8D5B90570E, hackingScalwform))
+            while (!Function.Call<bool>((Hash)0x85F01B8D5B90570E, hackingScaleform))
             {
                 Script.Wait(1);
             }
 
-            Function.Call((Hash)0xF6E48914C7A8694E, hackingScalwform, "SET_CURSOR_VISIBILITY");
+            Function.Call((Hash)0xF6E48914C7A8694E, hackingScaleform, "SET_CURSOR_VISIBILITY");
             Function.Call((Hash)0xC58424BA936EB458, false);
             Function.Call((Hash)0xC6796A8FFA375E53);
             Function.Call((Hash)0xDFA2EF8E04127DD5, "HACKING_PC_desktop_0", 0);
