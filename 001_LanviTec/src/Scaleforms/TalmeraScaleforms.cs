@@ -590,19 +590,19 @@ namespace LanviTec.Scaleforms
             }
         }
 
-        public static void ScaleformINT(int uParam2)
+        public static void ScaleformINT(int value)
         {
-            Function.Call((Hash)0xC3D0841A0CC546A6, uParam2);
+            Function.Call((Hash)0xC3D0841A0CC546A6, value);
         }
         
-        public static void ScaleformFLOAT(float uParam1)
+        public static void ScaleformFLOAT(float value)
         {
-            Function.Call((Hash)0xD69736AAE04DB51A, uParam1);
+            Function.Call((Hash)0xD69736AAE04DB51A, value);
         }
         
-        public static void ScaleformBOOL(bool uParam0)
+        public static void ScaleformBOOL(bool value)
         {
-            Function.Call((Hash)0xC58424BA936EB458, uParam0);
+            Function.Call((Hash)0xC58424BA936EB458, value);
         }
         
         /// <summary>
@@ -1193,16 +1193,16 @@ namespace LanviTec.Scaleforms
         /// The BG and FG movies are drawn together as one masked pair, and the main movie is drawn
         /// full-screen on top. It must be called every frame while a wall is shown.
         /// </summary>
-        public static void MissionCelebrate(int uParam1, int uParam2, int uParam3)
+        public static void MissionCelebrate(int background, int foreground, int main)
         {
-            Function.Call((Hash)0xCF537FDE4FBD4CE5, uParam1, uParam2, 255, 255, 255, 255);
-            Function.Call((Hash)0x0DF606929C105BE1, uParam3, 255, 255, 255, 255, 0);
+            Function.Call((Hash)0xCF537FDE4FBD4CE5, background, foreground, 255, 255, 255, 255);
+            Function.Call((Hash)0x0DF606929C105BE1, main, 255, 255, 255, 255, 0);
         }
 
-        public static void HeistCelebrate(int uParam1, int uParam2, int uParam3)
+        public static void HeistCelebrate(int background, int foreground, int main)
         {
-            Function.Call((Hash)0xCF537FDE4FBD4CE5, uParam1, uParam2, 255, 255, 255, 255);
-            Function.Call((Hash)0x0DF606929C105BE1, uParam3, 255, 255, 255, 255, 0);
+            Function.Call((Hash)0xCF537FDE4FBD4CE5, background, foreground, 255, 255, 255, 255);
+            Function.Call((Hash)0x0DF606929C105BE1, main, 255, 255, 255, 255, 0);
         }
 
         /// <summary>
