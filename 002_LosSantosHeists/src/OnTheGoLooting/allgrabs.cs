@@ -27,9 +27,9 @@ namespace OnTheGoLooting
         private Prop cokeprop;
         private Prop goldprop;
         private Prop grabProp;
-        private Prop bagprop6;
-        private Prop handcashpropasd2;
-        private int avicci2;
+        private Prop grabBag;
+        private Prop handCashProp;
+        private int grabScene;
         private int extra;
         private int idlescene;
         private float setanimphaseagain;
@@ -54,7 +54,7 @@ namespace OnTheGoLooting
         private int weedint = 0;
         private int cokeint = 0;
         private int goldint = 0;
-        private int gtgrabint5 = 0;
+        private int cashint = 0;
         /// <summary>
         /// gametimer holds the game time in ms when the next 0.1 slowdown may happen.
         /// </summary>
@@ -87,8 +87,8 @@ namespace OnTheGoLooting
         /// </summary>
         private void Allgrabs_Aborted(object sender, EventArgs e)
         {
-            if (handcashpropasd2 != null) {
-                handcashpropasd2.Delete();
+            if (handCashProp != null) {
+                handCashProp.Delete();
             }
         }
         /// <summary>
@@ -102,7 +102,7 @@ namespace OnTheGoLooting
                     // The thresholds rise from 0.1 to 0.988, so the order of these cases must
                     // match the order of the phases. Reordering them, or lowering a later value
                     // below an earlier one, would make a step fire right after the one before it.
-                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(avicci2) > 0.1f)
+                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(grabScene) > 0.1f)
                         {
                         if (lootver == LootType.Cash)
                         {
@@ -118,7 +118,7 @@ namespace OnTheGoLooting
                         }
                     break;
                 case 1:
-                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(avicci2) > 0.18f)
+                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(grabScene) > 0.18f)
                     {
                         if (lootver == LootType.Cash)
                         {
@@ -132,7 +132,7 @@ namespace OnTheGoLooting
                     }
                     break;
                 case 2:
-                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(avicci2) > 0.2f)
+                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(grabScene) > 0.2f)
                     {
                         if (lootver == LootType.Cash)
                         {
@@ -146,7 +146,7 @@ namespace OnTheGoLooting
                     }
                     break;
                 case 3:
-                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(avicci2) > 0.29f)
+                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(grabScene) > 0.29f)
                     {
                         if (lootver == LootType.Cash)
                         {
@@ -160,7 +160,7 @@ namespace OnTheGoLooting
                     }
                     break;
                 case 4:
-                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(avicci2) > 0.409f)
+                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(grabScene) > 0.409f)
                     {
                         if (lootver == LootType.Cash)
                         {
@@ -174,7 +174,7 @@ namespace OnTheGoLooting
                     }
                     break;
                 case 5:
-                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(avicci2) > 0.522f)
+                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(grabScene) > 0.522f)
                     {
                         if (lootver == LootType.Cash)
                         {
@@ -188,7 +188,7 @@ namespace OnTheGoLooting
                     }
                     break;
                 case 6:
-                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(avicci2) > 0.615f)
+                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(grabScene) > 0.615f)
                     {
                         if (lootver == LootType.Cash)
                         {
@@ -202,7 +202,7 @@ namespace OnTheGoLooting
                     }
                     break;
                 case 7:
-                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(avicci2) > 0.761f)
+                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(grabScene) > 0.761f)
                     {
                         if (lootver == LootType.Cash)
                         {
@@ -216,7 +216,7 @@ namespace OnTheGoLooting
                     }
                     break;
                 case 8:
-                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(avicci2) > 0.797f)
+                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(grabScene) > 0.797f)
                     {
                         if (lootver == LootType.Cash)
                         {
@@ -230,7 +230,7 @@ namespace OnTheGoLooting
                     }
                     break;
                 case 9:
-                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(avicci2) > 0.931f)
+                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(grabScene) > 0.931f)
                     {
                         if (lootver == LootType.Cash)
                         {
@@ -247,7 +247,7 @@ namespace OnTheGoLooting
                 // the first payment. If the scene ends before 0.988, addtake keeps its position
                 // and the next grab resumes from that threshold.
                 case 10:
-                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(avicci2) > 0.988f)
+                    if (LosSantosHeists.Anims.GET_SYNCHRONIZED_SCENE_PHASE(grabScene) > 0.988f)
                     {
                         if (lootver == LootType.Cash)
                             {
@@ -287,7 +287,7 @@ namespace OnTheGoLooting
                                 // The loop repeats the model filter and calls the grab method for
                                 // every matching prop on this tick, or only for the grabbed one
                                 // while a grab runs.
-                                if (nearbyByModel1[i].Model == new Model("h4_prop_h4_cash_stack_01a") && (gtgrabint5 == 0 || grabProp == null || nearbyByModel1[i].Handle == grabProp.Handle))
+                                if (nearbyByModel1[i].Model == new Model("h4_prop_h4_cash_stack_01a") && (cashint == 0 || grabProp == null || nearbyByModel1[i].Handle == grabProp.Handle))
                                 {
                                     cashprop = nearbyByModel1[i];
                                     grabProp = nearbyByModel1[i];
@@ -301,7 +301,7 @@ namespace OnTheGoLooting
                         {
                             for (int i = 0; i < nearbyByModel2.Length; i++)
                             {
-                                if (nearbyByModel2[i].Model == new Model("h4_prop_h4_weed_stack_01a") && (gtgrabint5 == 0 || grabProp == null || nearbyByModel2[i].Handle == grabProp.Handle))
+                                if (nearbyByModel2[i].Model == new Model("h4_prop_h4_weed_stack_01a") && (cashint == 0 || grabProp == null || nearbyByModel2[i].Handle == grabProp.Handle))
                                 {
                                     weedprop = nearbyByModel2[i];
                                     grabProp = nearbyByModel2[i];
@@ -315,7 +315,7 @@ namespace OnTheGoLooting
                         {
                             for (int i = 0; i < nearbyByModel3.Length; i++)
                             {
-                                if (nearbyByModel3[i].Model == new Model("h4_prop_h4_coke_stack_01a") && (gtgrabint5 == 0 || grabProp == null || nearbyByModel3[i].Handle == grabProp.Handle))
+                                if (nearbyByModel3[i].Model == new Model("h4_prop_h4_coke_stack_01a") && (cashint == 0 || grabProp == null || nearbyByModel3[i].Handle == grabProp.Handle))
                                 {
                                     cokeprop = nearbyByModel3[i];
                                     grabProp = nearbyByModel3[i];
@@ -422,19 +422,19 @@ namespace OnTheGoLooting
         }
         /// <summary>
         /// This method runs the cash grab as a state machine and is called on every tick while a
-        /// cash stack is within range. The state is kept in gtgrabint5: 0 prompt, 10 enter, 30 wait
+        /// cash stack is within range. The state is kept in cashint: 0 prompt, 10 enter, 30 wait
         /// for enter then start the grab, 31 active grab, 32/33/34 pause and resume, 40 exit, 50
         /// cleanup, 60 camera release. The state is shared by every prop passed in, so once a grab
         /// starts, OnTick passes only the grabbed prop until it is deleted.
         /// </summary>
-        public void cashgrab(Prop gold, string type) 
+        public void cashgrab(Prop stack, string type) 
         {
-                switch (gtgrabint5) {
+                switch (cashint) {
                     case 0:
                         Vector3 player2 = Game.Player.Character.Position;
                         // The prompt appears at under 1 unit, while OnTick scans 1.5 units. The
                         // player has to step closer than the scan radius before a grab can start.
-                        if (player2.DistanceTo(new Vector3(gold.Position.X, gold.Position.Y, gold.Position.Z)) < 1)
+                        if (player2.DistanceTo(new Vector3(stack.Position.X, stack.Position.Y, stack.Position.Z)) < 1)
                         {
                             Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@cash@male@");
                             DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to take the " + type);
@@ -444,8 +444,8 @@ namespace OnTheGoLooting
                                 // false when the grab is cleaned up in case 50. The pairs have to
                                 // stay matched.
                                 Function.Call((Hash)0x8EEDA153AD141BA4, player, true);
-                                Vector3 animscene = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 0f, 2);
-                                Vector3 animrot = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 0f, 2);
+                                Vector3 animscene = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 0f, 2);
+                                Vector3 animrot = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 0f, 2);
                                 // The ped slides to the start offset of the "enter" clip so that
                                 // the synchronized scene begins without a visible snap.
                                 Game.Player.Character.Task.SlideTo(animscene, animrot.ToHeading());
@@ -464,26 +464,26 @@ namespace OnTheGoLooting
                                 if (bagProp.IsValid && bagProp.IsInCdImage)
                                 {
                                     while (!bagProp.IsLoaded) Script.Wait(50);
-                                    bagprop6 = World.CreateProp(bagProp, Game.Player.Character.Position, false, false);
-                                    bagprop6.IsCollisionEnabled = false;
-                                    gtgrabint5 = 10;
+                                    grabBag = World.CreateProp(bagProp, Game.Player.Character.Position, false, false);
+                                    grabBag.IsCollisionEnabled = false;
+                                    cashint = 10;
                                 }
                                 Model cashProp = new Model("hei_prop_heist_cash_pile");
                                 cashProp.Request(10000);
                                 if (cashProp.IsValid && cashProp.IsInCdImage)
                                 {
                                     while (!cashProp.IsLoaded) Script.Wait(50);
-                                    handcashpropasd2 = World.CreateProp(cashProp, Game.Player.Character.Position, false, false);
-                                    handcashpropasd2.IsCollisionEnabled = false;
+                                    handCashProp = World.CreateProp(cashProp, Game.Player.Character.Position, false, false);
+                                    handCashProp.IsCollisionEnabled = false;
                                     // The hand prop starts hidden and without collision so it
                                     // cannot push the ped. It is attached to a bone later in case
                                     // 30.
-                                    handcashpropasd2.IsVisible = false;
+                                    handCashProp.IsVisible = false;
                                     // Either model succeeding moves the state to 10, so a missing
                                     // hand prop does not block the grab. Later states still use
-                                    // handcashpropasd2, though.
+                                    // handCashProp, though.
                                     LeSecondBool = true;
-                                    gtgrabint5 = 10;
+                                    cashint = 10;
                                 }
                             }
                         }
@@ -510,13 +510,13 @@ namespace OnTheGoLooting
                         // Two scenes are created at the loot prop's position and rotation so that
                         // the offsets from GET_ANIM_INITIAL_OFFSET_POSITION line up with where the
                         // ped was slid to.
-                        avicci2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                        extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, avicci2, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", 4.0f, -15f, 3341, 16, 1148846080, 0);
+                        grabScene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                        extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabScene, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", 4.0f, -15f, 3341, 16, 1148846080, 0);
                         // This raw-hash call runs right after the ped is tasked in every scene
                         // change and is kept next to that task.
                         Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, avicci2, "enter_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, grabScene, "enter_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
                         // These calls request the audio bank and then release it. The grab states
                         // release it again, and releasing an unloaded bank is expected to be
                         // harmless.
@@ -524,7 +524,7 @@ namespace OnTheGoLooting
                         Function.Call(Hash.REQUEST_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
                         Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
                         Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", -1);
-                        gtgrabint5 = 30;
+                        cashint = 30;
                         break;
                     case 30:
                         // This loop blocks until the "enter" clip finishes, yielding one frame at
@@ -554,28 +554,28 @@ namespace OnTheGoLooting
                         CamRotate();
                         // The grab only starts once the enter scene has reached the end. Until
                         // then, each tick just turns the camera.
-                        if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) > 0.99f)
+                        if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) > 0.99f)
                         {
                             TimerBar = true;
                             TimerBarInt = 10;
-                            handcashpropasd2.IsCollisionEnabled = false;
-                            handcashpropasd2.IsVisible = false;
+                            handCashProp.IsCollisionEnabled = false;
+                            handCashProp.IsVisible = false;
                             // The hand prop is attached to the bone index looked up for this ped,
                             // at zero offset and rotation, with collision off.
-                            Function.Call(Hash.ATTACH_ENTITY_TO_ENTITY, handcashpropasd2, Game.Player.Character, Function.Call<int>(Hash.GET_PED_BONE_INDEX, Game.Player.Character, 60309), 0f, 0f, 0f, 0f, 0f, 0f, false, false, false, false, 0, true);
+                            Function.Call(Hash.ATTACH_ENTITY_TO_ENTITY, handCashProp, Game.Player.Character, Function.Call<int>(Hash.GET_PED_BONE_INDEX, Game.Player.Character, 60309), 0f, 0f, 0f, 0f, 0f, 0f, false, false, false, false, 0, true);
                             Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@cash@male@");
-                            avicci2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                            extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                            Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, avicci2, "anim@scripted@heist@ig1_table_grab@cash@male@", "grab", 4.0f, -15f, 3341, 16, 1148846080, 0);
+                            grabScene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                            extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                            Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabScene, "anim@scripted@heist@ig1_table_grab@cash@male@", "grab", 4.0f, -15f, 3341, 16, 1148846080, 0);
                             Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, avicci2, "grab_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
-                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, gold, extra, "grab_cash", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
+                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, grabScene, "grab_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
+                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, stack, extra, "grab_cash", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
                             Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
                             Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEIST3/HEIST_FINALE_STEAL_PAINTINGS", false);
                             // Every grab starts at the 0.5 floor, so AddCash and the pause points
                             // begin from a known rate.
                             cashspeed = 0.5f;
-                            gtgrabint5 = 31;
+                            cashint = 31;
                         }
                         break;
                     case 31:
@@ -584,7 +584,7 @@ namespace OnTheGoLooting
                         // The phase is stored on every tick so that case 34 can rebuild the scenes
                         // and carry on from the same point after a pause. Case 34 applies this
                         // value to both scenes.
-                        setanimphaseagain = Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2);
+                        setanimphaseagain = Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene);
                         setanimphaseagain2 = Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, extra);
                         if (Game.LastInputMethod == InputMethod.MouseAndKeyboard)
                         {
@@ -598,10 +598,10 @@ namespace OnTheGoLooting
                                 // to fall back to 0.5.
                                 gametimer = Game.GameTime + 400;
                                 cashspeed += 0.1f;
-                                // The ped and bag follow avicci2 while the loot prop follows
+                                // The ped and bag follow grabScene while the loot prop follows
                                 // extra. Both rates must be set together or the prop drifts out of
                                 // step with the hands.
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, cashspeed);
                             }
                             if (!Game.IsControlPressed(GTA.Control.MeleeAttackHeavy))
@@ -609,7 +609,7 @@ namespace OnTheGoLooting
                                 if (Game.GameTime > gametimer)
                                 {
                                     cashspeed -= 0.1f;
-                                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                                     Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, cashspeed);
                                     gametimer = Game.GameTime + 400;
                                 }
@@ -622,7 +622,7 @@ namespace OnTheGoLooting
                             {
                                 gametimer = Game.GameTime + 400;
                                 cashspeed += 0.1f;
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, cashspeed);
                             }
                             if (!Game.IsControlPressed(GTA.Control.Attack))
@@ -630,7 +630,7 @@ namespace OnTheGoLooting
                                 if (Game.GameTime > gametimer)
                                 {
                                     cashspeed -= 0.1f;
-                                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                                     Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, cashspeed);
                                     gametimer = Game.GameTime + 400;
                                 }
@@ -647,7 +647,7 @@ namespace OnTheGoLooting
                         // changing the floor means changing those checks too.
                         if (cashspeed <= 0.5f)
                         {
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                             Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, cashspeed);
                             cashspeed = 0.5f;
                         }
@@ -655,79 +655,79 @@ namespace OnTheGoLooting
                         // phase sits within 0.0001 of one of these fixed points. Grabbing faster
                         // than the floor therefore skips every pause. The tolerance is narrow, so
                         // a pause happens only if a tick lands inside that window.
-                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) - 0.07581061f) < 0.0001f)
+                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) - 0.07581061f) < 0.0001f)
                         {
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                             Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, 0.0f);
-                            gtgrabint5 = 32;
+                            cashint = 32;
                         }
-                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) - 0.1886026f) < 0.0001f)
+                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) - 0.1886026f) < 0.0001f)
                         {
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                             Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, 0.0f);
-                            gtgrabint5 = 32;
+                            cashint = 32;
                         }
-                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) - 0.2877125f) < 0.0001f)
+                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) - 0.2877125f) < 0.0001f)
                         {
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                             Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, 0.0f);
-                            gtgrabint5 = 32;
+                            cashint = 32;
                         }
-                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) - 0.3761532f) < 0.0001f)
+                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) - 0.3761532f) < 0.0001f)
                         {
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                             Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, 0.0f);
-                            gtgrabint5 = 32;
+                            cashint = 32;
                         }
-                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) - 0.4456724f) < 0.0001f)
+                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) - 0.4456724f) < 0.0001f)
                         {
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                             Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, 0.0f);
-                            gtgrabint5 = 32;
+                            cashint = 32;
                         }
-                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) - 0.5407974f) < 0.0001f)
+                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) - 0.5407974f) < 0.0001f)
                         {
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                             Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, 0.0f);
-                            gtgrabint5 = 32;
+                            cashint = 32;
                         }
-                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) - 0.6629107f) < 0.0001f)
+                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) - 0.6629107f) < 0.0001f)
                         {
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                             Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, 0.0f);
-                            gtgrabint5 = 32;
+                            cashint = 32;
                         }
-                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) - 0.7866768f) < 0.0001f)
+                        if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) - 0.7866768f) < 0.0001f)
                         {
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                             Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, 0.0f);
-                            gtgrabint5 = 32;
+                            cashint = 32;
                         }
                         // Above 0.99 the grab is treated as complete and the exit starts. This
                         // check runs after the pause checks, so a pause found on the same tick is
                         // overridden.
-                        if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) > 0.99f)
+                        if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) > 0.99f)
                         {
-                            gtgrabint5 = 40;
+                            cashint = 40;
                         }
                         break;
                     case 32:
                         CamRotate();
-                        setanimphaseagain = Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2);
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                        setanimphaseagain = Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                         Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@cash@male@");
-                        // The idle loop runs in its own scene so that avicci2 and extra keep their
+                        // The idle loop runs in its own scene so that grabScene and extra keep their
                         // frozen phase for case 34 to restore.
-                        idlescene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
+                        idlescene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
                         Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, idlescene, "anim@scripted@heist@ig1_table_grab@cash@male@", "grab_idle", 4.0f, -15f, 3341, 16, 1148846080, 0);
                         Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, idlescene, "grab_idle_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, idlescene, "grab_idle_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
                         Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
                         Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEIST3/HEIST_FINALE_STEAL_PAINTINGS", false);
                         // The raw-hash call here receives the idle scene handle and has no
                         // documented meaning in this code.
                         Function.Call((Hash)0xD9A897A4C6C2974F, idlescene);
-                        gtgrabint5 = 33;
+                        cashint = 33;
                         break;
                     case 33:
                         CamRotate();
@@ -741,10 +741,10 @@ namespace OnTheGoLooting
                                 // after about 1200 ms. Once back at 0.5, the next pause point can
                                 // halt the scene again.
                                 cashspeed = 0.7f;
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, cashspeed);
                                 gametimer = Game.GameTime + 800;
-                                gtgrabint5 = 34;
+                                cashint = 34;
                             }
                         }
                         else {
@@ -752,37 +752,37 @@ namespace OnTheGoLooting
                             if (Game.IsControlJustPressed(GTA.Control.Attack))
                             {
                                 cashspeed = 0.7f;
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, cashspeed);
                                 gametimer = Game.GameTime + 800;
-                                gtgrabint5 = 34;
+                                cashint = 34;
                             }
                         }
                         break;
                     case 34:
                         CamRotate();
                         Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@cash@male@");
-                        avicci2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                        extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, avicci2, "anim@scripted@heist@ig1_table_grab@cash@male@", "grab", 4.0f, -15f, 3341, 16, 1148846080, 0);
+                        grabScene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                        extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabScene, "anim@scripted@heist@ig1_table_grab@cash@male@", "grab", 4.0f, -15f, 3341, 16, 1148846080, 0);
                         Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, avicci2, "grab_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, gold, extra, "grab_cash", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, grabScene, "grab_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, stack, extra, "grab_cash", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
                         Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
                         Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEIST3/HEIST_FINALE_STEAL_PAINTINGS", false);
                         // A newly created scene starts at phase 0, so the saved phase has to be
                         // applied after the tasks are started to continue where the grab stopped.
-                        // Both scenes get the avicci2 phase, which keeps the loot prop matched to
+                        // Both scenes get the grabScene phase, which keeps the loot prop matched to
                         // the hands.
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, avicci2, setanimphaseagain);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabScene, setanimphaseagain);
                         Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, extra, setanimphaseagain);
-                        gtgrabint5 = 31;
+                        cashint = 31;
                         break;
                     case 40:
                         CamRotate();
                         // The 0.999 check waits for the grab to truly end. It is stricter than the
                         // 0.99 that led into this state.
-                        if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) > 0.999f)
+                        if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) > 0.999f)
                         {
                             // The heading difference is always 0, which centres the gameplay
                             // camera behind the ped before the blend out.
@@ -791,20 +791,20 @@ namespace OnTheGoLooting
                             // Script rendering is turned off with a 2550 ms ease, and case 60
                             // waits for that to finish before deleting the camera.
                             Function.Call(Hash.RENDER_SCRIPT_CAMS, false, true, 2550, false, false, 0);
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                             // The stack is hidden right away and deleted only in case 50, so it
                             // disappears the moment the grab ends.
-                            gold.IsVisible = false;
+                            stack.IsVisible = false;
                             TimerBar = false;
                             Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@cash@male@");
-                            avicci2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                            extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
+                            grabScene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                            extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
                             // The exit is driven by extra, and case 50 watches extra's phase, so
                             // both must refer to the same scene.
                             Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, extra, "anim@scripted@heist@ig1_table_grab@cash@male@", "exit", 4.0f, -15f, 3341, 16, 1148846080, 0);
                             Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, extra, "exit_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
-                            gtgrabint5 = 50;
+                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, extra, "exit_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
+                            cashint = 50;
                         }
                         break;
                     case 50:
@@ -813,20 +813,20 @@ namespace OnTheGoLooting
                         if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, extra) > 0.999f)
                         {
                             AddDuffel();
-                            bagprop6.Delete();
+                            grabBag.Delete();
                             // AnimsFinishInt counts completed grabs across all loot types and is
                             // public static for other code to read.
                             AnimsFinishInt++;
                             //cash stack
-                            gold.Delete();
+                            stack.Delete();
                             grabProp = null;
                             cashspeed = 0.5f;
-                            handcashpropasd2.Delete();
+                            handCashProp.Delete();
                             // ClearAll ends the synchronized scene task on the ped so that the
                             // player regains control.
                             Game.Player.Character.Task.ClearAll();
                             Function.Call((Hash)0x8EEDA153AD141BA4, player, false);
-                            gtgrabint5 = 60;
+                            cashint = 60;
                         }
                         break;
                     case 60:
@@ -841,9 +841,9 @@ namespace OnTheGoLooting
                                 CutsceneCam = null;
                             }
                             World.RenderingCamera = null;
-                            // Going back to 0 is what makes a new prompt possible. gtgrabint5 is
+                            // Going back to 0 is what makes a new prompt possible. cashint is
                             // the only gate on a new grab for this path.
-                            gtgrabint5 = 0;
+                            cashint = 0;
                         }
                         break;
                 }
@@ -853,20 +853,20 @@ namespace OnTheGoLooting
         /// This method follows the same enter, grab and exit flow as cashgrab, but walks the ped in
         /// with a nav-mesh sequence instead of a slide. It uses the weedint state.
         /// </summary>
-        public unsafe void weedgrab(Prop gold, string type2)
+        public unsafe void weedgrab(Prop stack, string type2)
         {
             switch (weedint)
             {
                 case 0:
                     Vector3 player4 = Game.Player.Character.Position;
-                    if (player4.DistanceTo(new Vector3(gold.Position.X, gold.Position.Y, gold.Position.Z)) < 1)
+                    if (player4.DistanceTo(new Vector3(stack.Position.X, stack.Position.Y, stack.Position.Z)) < 1)
                     {
                         Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@cash@male@");
                         DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to take the " + type2);
                         if (Game.IsControlJustPressed(GTA.Control.Context))
                         {
-                            Vector3 animscene = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 0f, 2);
-                            Vector3 animrot = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 0f, 2);
+                            Vector3 animscene = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 0f, 2);
+                            Vector3 animrot = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 0f, 2);
                             // The sequence handle is filled by OPEN_SEQUENCE_TASK, run once, and
                             // then cleared. A task target of 0 means the steps apply to whoever
                             // performs the sequence.
@@ -887,8 +887,8 @@ namespace OnTheGoLooting
                             if (bagProp.IsValid && bagProp.IsInCdImage)
                             {
                                 while (!bagProp.IsLoaded) Script.Wait(50);
-                                bagprop6 = World.CreateProp(bagProp, Game.Player.Character.Position, false, false);
-                                bagprop6.IsCollisionEnabled = false;
+                                grabBag = World.CreateProp(bagProp, Game.Player.Character.Position, false, false);
+                                grabBag.IsCollisionEnabled = false;
                                 weedint = 10;
                             }
                             Model cashProp = new Model("hei_prop_heist_cash_pile");
@@ -896,9 +896,9 @@ namespace OnTheGoLooting
                             if (cashProp.IsValid && cashProp.IsInCdImage)
                             {
                                 while (!cashProp.IsLoaded) Script.Wait(50);
-                                handcashpropasd2 = World.CreateProp(cashProp, Game.Player.Character.Position, false, false);
-                                handcashpropasd2.IsCollisionEnabled = false;
-                                handcashpropasd2.IsVisible = false;
+                                handCashProp = World.CreateProp(cashProp, Game.Player.Character.Position, false, false);
+                                handCashProp.IsCollisionEnabled = false;
+                                handCashProp.IsVisible = false;
                                 weedint = 10;
                             }
                         }
@@ -921,9 +921,9 @@ namespace OnTheGoLooting
                     // the head. Both point at the loot so an interpolation between them stays
                     // framed on it.
                     animcam3test = World.CreateCamera(zoomcampos, new Vector3(0, 0, 127.843369f), 50f);
-                    animcam3test.PointAt(gold, new Vector3());
+                    animcam3test.PointAt(stack, new Vector3());
                     animcam4test = World.CreateCamera(zoomcamrot, new Vector3(0, 0, 127.843369f), 50f);
-                    animcam4test.PointAt(gold, new Vector3());
+                    animcam4test.PointAt(stack, new Vector3());
                     Function.Call(Hash.SHAKE_CAM, animcam3test, "DRUNK_SHAKE", 0.5f);
                     Function.Call(Hash.RENDER_SCRIPT_CAMS, true, false, 2000, true, 0, 0);
                     World.RenderingCamera = animcam4test;
@@ -934,21 +934,21 @@ namespace OnTheGoLooting
                     animcam3test.NearDepthOfField = 100;
                     animcam4test.DepthOfFieldStrength = 100;
                     animcam3test.DepthOfFieldStrength = 100;
-                    gtgrabint5 = 2;
+                    cashint = 2;
                     break;
                 case 2:
                     // The camera blends from animcam4test to animcam3test over 2500 ms. Case 40
                     // reverses the pair for the exit.
                     Function.Call(Hash.SET_CAM_ACTIVE_WITH_INTERP, animcam3test, animcam4test, 2500, 1, -1);
-                    gtgrabint5 = 10;
+                    cashint = 10;
                     break;
                 case 10:
                     Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@cash@male@");
-                    avicci2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                    extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, avicci2, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", 4.0f, -15f, 3341, 16, 1148846080, 0);
+                    grabScene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                    extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabScene, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", 4.0f, -15f, 3341, 16, 1148846080, 0);
                     Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, avicci2, "enter_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
+                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, grabScene, "enter_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
                     Function.Call(Hash.REQUEST_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", -1);
                     Function.Call(Hash.REQUEST_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
                     Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
@@ -956,25 +956,25 @@ namespace OnTheGoLooting
                     weedint = 30;
                     break;
                 case 30:
-                    World.DrawMarker(MarkerType.VerticalCylinder, new Vector3(gold.Position.X, gold.Position.Y, gold.Position.Z), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), Color.FromArgb(0, 0, 225), false, false, false, null, null, false);
+                    World.DrawMarker(MarkerType.VerticalCylinder, new Vector3(stack.Position.X, stack.Position.Y, stack.Position.Z), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), Color.FromArgb(0, 0, 225), false, false, false, null, null, false);
                     player4 = Game.Player.Character.Position;
-                    if (player4.DistanceTo(new Vector3(gold.Position.X, gold.Position.Y, gold.Position.Z)) < 1)
+                    if (player4.DistanceTo(new Vector3(stack.Position.X, stack.Position.Y, stack.Position.Z)) < 1)
                     {
                         DisplayHelpTextThisFrame("Press ~INPUT_ATTACK~ to Take Start Grabbing The ~g~" + type2);
                         if (Game.IsControlPressed(GTA.Control.Attack))
                         {
                             TimerBar = true;
                             TimerBarInt = 10;
-                            handcashpropasd2.IsCollisionEnabled = false;
-                            handcashpropasd2.IsVisible = false;
-                            Function.Call(Hash.ATTACH_ENTITY_TO_ENTITY, handcashpropasd2, Game.Player.Character, Function.Call<int>(Hash.GET_PED_BONE_INDEX, Game.Player.Character, 60309), 0f, 0f, 0f, 0f, 0f, 0f, false, false, false, false, 0, true);
+                            handCashProp.IsCollisionEnabled = false;
+                            handCashProp.IsVisible = false;
+                            Function.Call(Hash.ATTACH_ENTITY_TO_ENTITY, handCashProp, Game.Player.Character, Function.Call<int>(Hash.GET_PED_BONE_INDEX, Game.Player.Character, 60309), 0f, 0f, 0f, 0f, 0f, 0f, false, false, false, false, 0, true);
                             Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@cash@male@");
-                            avicci2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                            extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                            Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, avicci2, "anim@scripted@heist@ig1_table_grab@cash@male@", "grab", 4.0f, -15f, 3341, 16, 1148846080, 0);
+                            grabScene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                            extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                            Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabScene, "anim@scripted@heist@ig1_table_grab@cash@male@", "grab", 4.0f, -15f, 3341, 16, 1148846080, 0);
                             Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, avicci2, "grab_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
-                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, gold, avicci2, "grab_cash", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
+                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, grabScene, "grab_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
+                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, stack, grabScene, "grab_cash", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
                             Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
                             Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEIST3/HEIST_FINALE_STEAL_PAINTINGS", false);
                             weedint = 31;
@@ -982,27 +982,27 @@ namespace OnTheGoLooting
                     }
                     break;
                 case 31:
-                    World.DrawMarker(MarkerType.VerticalCylinder, new Vector3(gold.Position.X, gold.Position.Y, gold.Position.Z), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), Color.FromArgb(0, 0, 225), false, false, false, null, null, false);
+                    World.DrawMarker(MarkerType.VerticalCylinder, new Vector3(stack.Position.X, stack.Position.Y, stack.Position.Z), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), Color.FromArgb(0, 0, 225), false, false, false, null, null, false);
                     player4 = Game.Player.Character.Position;
                     // The grab controls respond within 10 units, wider than the 1-unit start
                     // radius, so small drift during the animation does not cancel input.
-                    if (player4.DistanceTo(new Vector3(gold.Position.X, gold.Position.Y, gold.Position.Z)) < 10)
+                    if (player4.DistanceTo(new Vector3(stack.Position.X, stack.Position.Y, stack.Position.Z)) < 10)
                     {
                         DisplayHelpTextThisFrame("Click ~INPUT_ATTACK~ To Grab Faster, Stop Clicking ~INPUT_ATTACK~ To Grab Slower ");
                         if (Game.IsControlJustPressed(GTA.Control.Attack))
                         {
                             gametimer = Game.GameTime + 400;
                             cashspeed += 0.1f;
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                         }
                         if (!Game.IsControlPressed(GTA.Control.Attack))
                         {
                             if (Game.GameTime > gametimer)
                             {
                                 cashspeed -= 0.1f;
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                                 gametimer = Game.GameTime + 400;
                             }
                         }
@@ -1012,29 +1012,29 @@ namespace OnTheGoLooting
                         }
                         if (cashspeed <= 0.5f)
                         {
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                             cashspeed = 0.5f;
                         }
-                        if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) > 0.99f)
+                        if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) > 0.99f)
                         {
                             weedint = 40;
                         }
                     }
                     break;
                 case 40:
-                    if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) > 0.99f)
+                    if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) > 0.99f)
                     {
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
-                        gold.IsVisible = false;
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
+                        stack.IsVisible = false;
                         TimerBar = false;
                         Function.Call(Hash.SET_CAM_ACTIVE_WITH_INTERP, animcam4test, animcam3test, 2500, 1, -1);
                         Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@cash@male@");
-                        avicci2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                        extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
+                        grabScene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                        extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
                         Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, extra, "anim@scripted@heist@ig1_table_grab@cash@male@", "exit", 4.0f, -15f, 3341, 16, 1148846080, 0);
                         Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, extra, "exit_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, extra, "exit_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
                         weedint = 50;
                     }
                     break;
@@ -1060,12 +1060,12 @@ namespace OnTheGoLooting
                             Function.Call(Hash.DESTROY_CAM, animcam4test, 0);
                         }
                         AddDuffel();
-                        bagprop6.Delete();
+                        grabBag.Delete();
                         AnimsFinishInt++;
                         //cash stack
-                        gold.Delete();
+                        stack.Delete();
                         cashspeed = 0.5f;
-                        handcashpropasd2.Delete();
+                        handCashProp.Delete();
                         Game.Player.Character.Task.ClearAll();
                         weedint = 0;
                     }
@@ -1076,23 +1076,23 @@ namespace OnTheGoLooting
         /// This method follows the weed flow with its own cokeint state. It draws a marker at the
         /// stack until the grab state has begun.
         /// </summary>
-        public unsafe void cokegrab(Prop gold, string type3)
+        public unsafe void cokegrab(Prop stack, string type3)
         {
             switch (cokeint)
             {
                 case 0:
                     // The marker has zero size and zero alpha on all vectors and the colour, so it
                     // draws nothing visible.
-                    World.DrawMarker(MarkerType.VerticalCylinder, new Vector3(gold.Position.X, gold.Position.Y, gold.Position.Z), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), Color.FromArgb(0, 0, 225), false, false, false, null, null, false);
+                    World.DrawMarker(MarkerType.VerticalCylinder, new Vector3(stack.Position.X, stack.Position.Y, stack.Position.Z), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), Color.FromArgb(0, 0, 225), false, false, false, null, null, false);
                     Vector3 player4 = Game.Player.Character.Position;
-                    if (player4.DistanceTo(new Vector3(gold.Position.X, gold.Position.Y, gold.Position.Z)) < 1)
+                    if (player4.DistanceTo(new Vector3(stack.Position.X, stack.Position.Y, stack.Position.Z)) < 1)
                     {
                         Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@cash@male@");
                         DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to take the " + type3);
                         if (Game.IsControlJustPressed(GTA.Control.Context))
                         {
-                            Vector3 animscene = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 0f, 2);
-                            Vector3 animrot = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 0f, 2);
+                            Vector3 animscene = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_POSITION, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 0f, 2);
+                            Vector3 animrot = Function.Call<Vector3>(Hash.GET_ANIM_INITIAL_OFFSET_ROTATION, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 0f, 2);
                             int TempHandle = 0;
                             Function.Call(Hash.OPEN_SEQUENCE_TASK, &TempHandle);
                             Function.Call(Hash.TASK_FOLLOW_NAV_MESH_TO_COORD, 0, animscene.X, animscene.Y, animscene.Z, 1.0f, 20000, 0.1f, 512, animrot.Z);
@@ -1107,8 +1107,8 @@ namespace OnTheGoLooting
                             if (bagProp.IsValid && bagProp.IsInCdImage)
                             {
                                 while (!bagProp.IsLoaded) Script.Wait(50);
-                                bagprop6 = World.CreateProp(bagProp, Game.Player.Character.Position, false, false);
-                                bagprop6.IsCollisionEnabled = false;
+                                grabBag = World.CreateProp(bagProp, Game.Player.Character.Position, false, false);
+                                grabBag.IsCollisionEnabled = false;
                                 cokeint = 10;
                             }
                             Model cashProp = new Model("hei_prop_heist_cash_pile");
@@ -1116,9 +1116,9 @@ namespace OnTheGoLooting
                             if (cashProp.IsValid && cashProp.IsInCdImage)
                             {
                                 while (!cashProp.IsLoaded) Script.Wait(50);
-                                handcashpropasd2 = World.CreateProp(cashProp, Game.Player.Character.Position, false, false);
-                                handcashpropasd2.IsCollisionEnabled = false;
-                                handcashpropasd2.IsVisible = false;
+                                handCashProp = World.CreateProp(cashProp, Game.Player.Character.Position, false, false);
+                                handCashProp.IsCollisionEnabled = false;
+                                handCashProp.IsVisible = false;
                                 cokeint = 10;
                             }
                         }
@@ -1126,11 +1126,11 @@ namespace OnTheGoLooting
                     break;
                 case 10:
                     Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@cash@male@");
-                    avicci2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                    extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, avicci2, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", 4.0f, -15f, 3341, 16, 1148846080, 0);
+                    grabScene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                    extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabScene, "anim@scripted@heist@ig1_table_grab@cash@male@", "enter", 4.0f, -15f, 3341, 16, 1148846080, 0);
                     Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, avicci2, "enter_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
+                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, grabScene, "enter_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
                     Function.Call(Hash.REQUEST_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", -1);
                     Function.Call(Hash.REQUEST_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
                     Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
@@ -1138,25 +1138,25 @@ namespace OnTheGoLooting
                     cokeint = 30;
                     break;
                 case 30:
-                    World.DrawMarker(MarkerType.VerticalCylinder, new Vector3(gold.Position.X, gold.Position.Y, gold.Position.Z), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), Color.FromArgb(0, 0, 225), false, false, false, null, null, false);
+                    World.DrawMarker(MarkerType.VerticalCylinder, new Vector3(stack.Position.X, stack.Position.Y, stack.Position.Z), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), new Vector3(0.0f, 0.0f, 0.0f), Color.FromArgb(0, 0, 225), false, false, false, null, null, false);
                     player4 = Game.Player.Character.Position;
-                    if (player4.DistanceTo(new Vector3(gold.Position.X, gold.Position.Y, gold.Position.Z)) < 1)
+                    if (player4.DistanceTo(new Vector3(stack.Position.X, stack.Position.Y, stack.Position.Z)) < 1)
                     {
                         DisplayHelpTextThisFrame("Press ~INPUT_ATTACK~ to Take Start Grabbing The ~g~" + type3);
                         if (Game.IsControlPressed(GTA.Control.Attack))
                         {
                             TimerBar = true;
                             TimerBarInt = 10;
-                            handcashpropasd2.IsCollisionEnabled = false;
-                            handcashpropasd2.IsVisible = false;
-                            Function.Call(Hash.ATTACH_ENTITY_TO_ENTITY, handcashpropasd2, Game.Player.Character, Function.Call<int>(Hash.GET_PED_BONE_INDEX, Game.Player.Character, 60309), 0f, 0f, 0f, 0f, 0f, 0f, false, false, false, false, 0, true);
+                            handCashProp.IsCollisionEnabled = false;
+                            handCashProp.IsVisible = false;
+                            Function.Call(Hash.ATTACH_ENTITY_TO_ENTITY, handCashProp, Game.Player.Character, Function.Call<int>(Hash.GET_PED_BONE_INDEX, Game.Player.Character, 60309), 0f, 0f, 0f, 0f, 0f, 0f, false, false, false, false, 0, true);
                             Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@cash@male@");
-                            avicci2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                            extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                            Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, avicci2, "anim@scripted@heist@ig1_table_grab@cash@male@", "grab", 4.0f, -15f, 3341, 16, 1148846080, 0);
+                            grabScene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                            extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                            Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabScene, "anim@scripted@heist@ig1_table_grab@cash@male@", "grab", 4.0f, -15f, 3341, 16, 1148846080, 0);
                             Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, avicci2, "grab_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
-                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, gold, avicci2, "grab_cash", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
+                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, grabScene, "grab_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
+                            Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, stack, grabScene, "grab_cash", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
                             Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
                             Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEIST3/HEIST_FINALE_STEAL_PAINTINGS", false);
                             cokeint = 31;
@@ -1169,16 +1169,16 @@ namespace OnTheGoLooting
                     {
                         gametimer = Game.GameTime + 400;
                         cashspeed += 0.1f;
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                     }
                     if (!Game.IsControlPressed(GTA.Control.Attack))
                     {
                         if (Game.GameTime > gametimer)
                         {
                             cashspeed -= 0.1f;
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                             gametimer = Game.GameTime + 400;
                         }
                     }
@@ -1188,27 +1188,27 @@ namespace OnTheGoLooting
                     }
                     if (cashspeed <= 0.5f)
                     {
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                         cashspeed = 0.5f;
                     }
-                    if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) > 0.99f)
+                    if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) > 0.99f)
                     {
                         cokeint = 40;
                     }
                     break;
                 case 40:
-                    if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) > 0.99f)
+                    if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) > 0.99f)
                     {
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
-                        gold.IsVisible = false;
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
+                        stack.IsVisible = false;
                         TimerBar = false;
                         Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@cash@male@");
-                        avicci2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                        extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
+                        grabScene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
+                        extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, stack.Position.X, stack.Position.Y, stack.Position.Z, stack.Rotation.X, stack.Rotation.Y, stack.Rotation.Z, 2);
                         Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, extra, "anim@scripted@heist@ig1_table_grab@cash@male@", "exit", 4.0f, -15f, 3341, 16, 1148846080, 0);
                         Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, extra, "exit_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, extra, "exit_bag", "anim@scripted@heist@ig1_table_grab@cash@male@", 1f, -1f, 0, 1148846080);
                         cokeint = 50;
                     }
                     break;
@@ -1234,12 +1234,12 @@ namespace OnTheGoLooting
                             Function.Call(Hash.DESTROY_CAM, animcam4test, 0);
                         }
                         AddDuffel();
-                        bagprop6.Delete();
+                        grabBag.Delete();
                         AnimsFinishInt++;
                         //cash stack
-                        gold.Delete();
+                        stack.Delete();
                         cashspeed = 0.5f;
-                        handcashpropasd2.Delete();
+                        handCashProp.Delete();
                         Game.Player.Character.Task.ClearAll();
                         cokeint = 0;
                     }
@@ -1277,8 +1277,8 @@ namespace OnTheGoLooting
                             if (bagProp.IsValid && bagProp.IsInCdImage)
                             {
                                 while (!bagProp.IsLoaded) Script.Wait(50);
-                                bagprop6 = World.CreateProp(bagProp, Game.Player.Character.Position, false, false);
-                                bagprop6.IsCollisionEnabled = false;
+                                grabBag = World.CreateProp(bagProp, Game.Player.Character.Position, false, false);
+                                grabBag.IsCollisionEnabled = false;
                                 goldint = 10;
                             }
                             Model cashProp = new Model("hei_prop_heist_cash_pile");
@@ -1286,9 +1286,9 @@ namespace OnTheGoLooting
                             if (cashProp.IsValid && cashProp.IsInCdImage)
                             {
                                 while (!cashProp.IsLoaded) Script.Wait(50);
-                                handcashpropasd2 = World.CreateProp(cashProp, Game.Player.Character.Position, false, false);
-                                handcashpropasd2.IsCollisionEnabled = false;
-                                handcashpropasd2.IsVisible = false;
+                                handCashProp = World.CreateProp(cashProp, Game.Player.Character.Position, false, false);
+                                handCashProp.IsCollisionEnabled = false;
+                                handCashProp.IsVisible = false;
                                 goldint = 10;
                             }
                         }
@@ -1309,11 +1309,11 @@ namespace OnTheGoLooting
                     CamRotate();
                     this.CutsceneCam = World.RenderingCamera;
                     Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@gold@male@");
-                    avicci2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
+                    grabScene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
                     extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, avicci2, "anim@scripted@heist@ig1_table_grab@gold@male@", "enter", 4.0f, -15f, 3341, 16, 1148846080, 0);
+                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabScene, "anim@scripted@heist@ig1_table_grab@gold@male@", "enter", 4.0f, -15f, 3341, 16, 1148846080, 0);
                     Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, avicci2, "enter_bag", "anim@scripted@heist@ig1_table_grab@gold@male@", 1f, -1f, 0, 1148846080);
+                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, grabScene, "enter_bag", "anim@scripted@heist@ig1_table_grab@gold@male@", 1f, -1f, 0, 1148846080);
                     Function.Call(Hash.REQUEST_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", -1);
                     Function.Call(Hash.REQUEST_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
                     Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
@@ -1339,22 +1339,22 @@ namespace OnTheGoLooting
                         Script.Wait(0);
                     }
                     CamRotate();
-                    if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) > 0.99f)
+                    if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) > 0.99f)
                     {
                         // Gold uses TimerBar2 and TimerBarInt2, so its bar state is separate from
                         // the cash bar.
                         TimerBar2 = true;
                         TimerBarInt2 = 10;
-                        handcashpropasd2.IsCollisionEnabled = false;
-                        handcashpropasd2.IsVisible = false;
-                        Function.Call(Hash.ATTACH_ENTITY_TO_ENTITY, handcashpropasd2, Game.Player.Character, Function.Call<int>(Hash.GET_PED_BONE_INDEX, Game.Player.Character, 60309), 0f, 0f, 0f, 0f, 0f, 0f, false, false, false, false, 0, true);
+                        handCashProp.IsCollisionEnabled = false;
+                        handCashProp.IsVisible = false;
+                        Function.Call(Hash.ATTACH_ENTITY_TO_ENTITY, handCashProp, Game.Player.Character, Function.Call<int>(Hash.GET_PED_BONE_INDEX, Game.Player.Character, 60309), 0f, 0f, 0f, 0f, 0f, 0f, false, false, false, false, 0, true);
                         Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@gold@male@");
-                        avicci2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
+                        grabScene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
                         extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, avicci2, "anim@scripted@heist@ig1_table_grab@gold@male@", "grab", 4.0f, -15f, 3341, 16, 1148846080, 0);
+                        Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabScene, "anim@scripted@heist@ig1_table_grab@gold@male@", "grab", 4.0f, -15f, 3341, 16, 1148846080, 0);
                         Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, avicci2, "grab_bag", "anim@scripted@heist@ig1_table_grab@gold@male@", 1f, -1f, 0, 1148846080);
-                        // The gold stack animation runs on extra and the hands on avicci2, so
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, grabScene, "grab_bag", "anim@scripted@heist@ig1_table_grab@gold@male@", 1f, -1f, 0, 1148846080);
+                        // The gold stack animation runs on extra and the hands on grabScene, so
                         // every rate change below sets both.
                         Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, gold, extra, "grab_gold", "anim@scripted@heist@ig1_table_grab@gold@male@", 1f, -1f, 0, 1148846080);
                         Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
@@ -1365,7 +1365,7 @@ namespace OnTheGoLooting
                 case 31:
                     CamRotate();
                     AddCash(LootType.Gold);
-                    setanimphaseagain = Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2);
+                    setanimphaseagain = Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene);
                     setanimphaseagain2 = Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, extra);
                     if (Game.LastInputMethod == InputMethod.MouseAndKeyboard)
                     {
@@ -1374,7 +1374,7 @@ namespace OnTheGoLooting
                         {
                             gametimer = Game.GameTime + 400;
                             cashspeed += 0.1f;
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                             Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, cashspeed);
                         }
                         if (!Game.IsControlPressed(GTA.Control.MeleeAttackHeavy))
@@ -1382,7 +1382,7 @@ namespace OnTheGoLooting
                             if (Game.GameTime > gametimer)
                             {
                                 cashspeed -= 0.1f;
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, cashspeed);
                                 gametimer = Game.GameTime + 400;
                             }
@@ -1395,7 +1395,7 @@ namespace OnTheGoLooting
                         {
                             gametimer = Game.GameTime + 400;
                             cashspeed += 0.1f;
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                             Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, cashspeed);
                         }
                         if (!Game.IsControlPressed(GTA.Control.Attack))
@@ -1403,7 +1403,7 @@ namespace OnTheGoLooting
                             if (Game.GameTime > gametimer)
                             {
                                 cashspeed -= 0.1f;
-                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                                Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, cashspeed);
                                 gametimer = Game.GameTime + 400;
                             }
@@ -1415,63 +1415,63 @@ namespace OnTheGoLooting
                     }
                     if (cashspeed <= 0.5f)
                     {
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                         Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, cashspeed);
                         cashspeed = 0.5f;
                     }
                     // These are the pause points for gold, with the same 0.5 speed and 0.0001
                     // phase tolerance as for cash. There are six points here against eight for
                     // cash.
-                    if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) - 0.09193335f) < 0.0001f)
+                    if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) - 0.09193335f) < 0.0001f)
                     {
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                         Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, 0.0f);
                         goldint = 32;
                     }
-                    if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) - 0.2093605f) < 0.0001f)
+                    if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) - 0.2093605f) < 0.0001f)
                     {
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                         Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, 0.0f);
                         goldint = 32;
                     }
-                    if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) - 0.2971528f) < 0.0001f)
+                    if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) - 0.2971528f) < 0.0001f)
                     {
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                         Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, 0.0f);
                         goldint = 32;
                     }
-                    if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) - 0.4160088f) < 0.0001f)
+                    if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) - 0.4160088f) < 0.0001f)
                     {
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                         Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, 0.0f);
                         goldint = 32;
                     }
-                    if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) - 0.6172483f) < 0.0001f)
+                    if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) - 0.6172483f) < 0.0001f)
                     {
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                         Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, 0.0f);
                         goldint = 32;
                     }
-                    if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) - 0.8015978f) < 0.0001f)
+                    if (Math.Abs(cashspeed - 0.5f) < 0.0001f && Math.Abs(Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) - 0.8015978f) < 0.0001f)
                     {
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                         Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, 0.0f);
                         goldint = 32;
                     }
-                    if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) > 0.99f)
+                    if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) > 0.99f)
                     {
                         goldint = 40;
                     }
                     break;
                 case 32:
                     CamRotate();
-                    setanimphaseagain = Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2);
-                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                    setanimphaseagain = Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene);
+                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                     Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@gold@male@");
                     idlescene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
                     Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, idlescene, "anim@scripted@heist@ig1_table_grab@gold@male@", "grab_idle", 4.0f, -15f, 3341, 16, 1148846080, 0);
                     Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, idlescene, "grab_idle_bag", "anim@scripted@heist@ig1_table_grab@gold@male@", 1f, -1f, 0, 1148846080);
+                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, idlescene, "grab_idle_bag", "anim@scripted@heist@ig1_table_grab@gold@male@", 1f, -1f, 0, 1148846080);
                     Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
                     Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEIST3/HEIST_FINALE_STEAL_PAINTINGS", false);
                     Function.Call((Hash)0xD9A897A4C6C2974F, idlescene);
@@ -1487,7 +1487,7 @@ namespace OnTheGoLooting
                             // Gold resumes at 0.6, so it returns to the 0.5 floor after one decay
                             // step, about 800 ms after the click.
                             cashspeed = 0.6f;
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                             Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, cashspeed);
                             gametimer = Game.GameTime + 800;
                             goldint = 34;
@@ -1499,7 +1499,7 @@ namespace OnTheGoLooting
                         if (Game.IsControlJustPressed(GTA.Control.Attack))
                         {
                             cashspeed = 0.6f;
-                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, cashspeed);
+                            Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, cashspeed);
                             Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, extra, cashspeed);
                             gametimer = Game.GameTime + 800;
                             goldint = 34;
@@ -1509,25 +1509,25 @@ namespace OnTheGoLooting
                 case 34:
                     CamRotate();
                     Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@gold@male@");
-                    avicci2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
+                    grabScene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
                     extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
-                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, avicci2, "anim@scripted@heist@ig1_table_grab@gold@male@", "grab", 4.0f, -15f, 3341, 16, 1148846080, 0);
+                    Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, grabScene, "anim@scripted@heist@ig1_table_grab@gold@male@", "grab", 4.0f, -15f, 3341, 16, 1148846080, 0);
                     Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, avicci2, "grab_bag", "anim@scripted@heist@ig1_table_grab@gold@male@", 1f, -1f, 0, 1148846080);
+                    Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, grabScene, "grab_bag", "anim@scripted@heist@ig1_table_grab@gold@male@", 1f, -1f, 0, 1148846080);
                     Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, gold, extra, "grab_gold", "anim@scripted@heist@ig1_table_grab@gold@male@", 1f, -1f, 0, 1148846080);
                     Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEI4/DLCHEI4_GENERIC_01", false);
                     Function.Call(Hash.RELEASE_NAMED_SCRIPT_AUDIO_BANK, "DLC_HEIST3/HEIST_FINALE_STEAL_PAINTINGS", false);
                     // The phase restore comes after the tasks and entity animations are started,
                     // for the same reason as in the cash path.
-                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, avicci2, setanimphaseagain);
+                    Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabScene, setanimphaseagain);
                     Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, extra, setanimphaseagain);
                     goldint = 31;
                     break;
                 case 40:
                     CamRotate();
-                    if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, avicci2) > 0.999f)
+                    if (Function.Call<float>(Hash.GET_SYNCHRONIZED_SCENE_PHASE, grabScene) > 0.999f)
                     {
-                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, avicci2, 0.0f);
+                        Function.Call(Hash.SET_SYNCHRONIZED_SCENE_RATE, grabScene, 0.0f);
                         gold.IsVisible = false;
                         TimerBar2 = false;
                         // Here script cameras are released with a 2500 ms ease as the exit starts.
@@ -1535,11 +1535,11 @@ namespace OnTheGoLooting
                         // that cash uses.
                         Function.Call(Hash.RENDER_SCRIPT_CAMS, false, true, 2500, false, false, 0);
                         Function.Call(Hash.REQUEST_ANIM_DICT, "anim@scripted@heist@ig1_table_grab@gold@male@");
-                        avicci2 = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
+                        grabScene = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
                         extra = Function.Call<int>(Hash.CREATE_SYNCHRONIZED_SCENE, gold.Position.X, gold.Position.Y, gold.Position.Z, gold.Rotation.X, gold.Rotation.Y, gold.Rotation.Z, 2);
                         Function.Call(Hash.TASK_SYNCHRONIZED_SCENE, Game.Player.Character, extra, "anim@scripted@heist@ig1_table_grab@gold@male@", "exit", 4.0f, -15f, 3341, 16, 1148846080, 0);
                         Function.Call((Hash)0x40FDEDB72F8293B2, Game.Player.Character);
-                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, bagprop6, extra, "exit_bag", "anim@scripted@heist@ig1_table_grab@gold@male@", 1f, -1f, 0, 1148846080);
+                        Function.Call(Hash.PLAY_SYNCHRONIZED_ENTITY_ANIM, grabBag, extra, "exit_bag", "anim@scripted@heist@ig1_table_grab@gold@male@", 1f, -1f, 0, 1148846080);
                         goldint = 50;
                     }
                     break;
@@ -1557,12 +1557,12 @@ namespace OnTheGoLooting
                         }
                         World.RenderingCamera = null;
                         AddDuffel();
-                        bagprop6.Delete();
+                        grabBag.Delete();
                         AnimsFinishInt++;
                         //cash stack
                         gold.Delete();
                         cashspeed = 0.5f;
-                        handcashpropasd2.Delete();
+                        handCashProp.Delete();
                         Game.Player.Character.Task.ClearAll();
                         // This pairs with the raw-hash call taking true at the start of the gold
                         // grab.
