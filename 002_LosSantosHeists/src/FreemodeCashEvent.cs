@@ -56,7 +56,7 @@ namespace LosSantosHeists
         /// </summary>
         public int IdleTimer;
         /// <summary>
-        /// Game time in ms after which ClickyCrapInt starts draining by one per tick.
+        /// Game time in ms after which TapCount starts draining by one per tick.
         /// </summary>
         public int ClickTimer;
         public int grabcashanim;
@@ -76,7 +76,7 @@ namespace LosSantosHeists
         /// Tap counter for the cash grab, clamped to 0..4. Each value maps to a fixed scene phase,
         /// and 4 means the grab is complete.
         /// </summary>
-        public int ClickyCrapInt;
+        public int TapCount;
         /// <summary>
         /// Index into locations. Set from a random range of 1 to 3, so slot 0 of locations is never
         /// chosen.
@@ -143,7 +143,7 @@ namespace LosSantosHeists
             Anim_Cam = false;
             Create_CashGrab = false;
             Phase = 0f;
-            ClickyCrapInt = 0;
+            TapCount = 0;
             RNG = 0;
             CCTVIndex = -1;
             WashingMachine1Index = -1;
@@ -393,40 +393,40 @@ namespace LosSantosHeists
                         Screen.ShowHelpText("Repeatedly tap ~INPUT_ATTACK~ to quickly grab the cash.", -1, false);
                         // After ClickTimer passes, the counter drains one step per tick, so a 2.5
                         // s pause quickly returns it to 0.
-                        if (ClickyCrapInt > 0 && Game.GameTime > ClickTimer)
+                        if (TapCount > 0 && Game.GameTime > ClickTimer)
                         {
-                            ClickyCrapInt--;
+                            TapCount--;
                         }
 
                         if (Game.IsControlJustPressed(GTA.Control.Attack))
                         {
                             // Clamped at 4, the value that maps to the final phase.
-                            if (ClickyCrapInt < 4)
+                            if (TapCount < 4)
                             {
-                                ClickyCrapInt++;
+                                TapCount++;
                             }
 
                             // Example: four taps each within 2 s step the phase 0.4 → 0.5 → 0.8 →
                             // 1.0, and the completion check below then fires.
-                            if (ClickyCrapInt == 1)
+                            if (TapCount == 1)
                             {
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 0.4f);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0.4f);
                             }
 
-                            if (ClickyCrapInt == 2)
+                            if (TapCount == 2)
                             {
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 0.5f);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0.5f);
                             }
 
-                            if (ClickyCrapInt == 3)
+                            if (TapCount == 3)
                             {
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 0.8f);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0.8f);
                             }
 
-                            if (ClickyCrapInt == 4)
+                            if (TapCount == 4)
                             {
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim, 1f);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 1f);
@@ -590,37 +590,37 @@ namespace LosSantosHeists
                 case 2:
                     {
                         Screen.ShowHelpText("Repeatedly tap ~INPUT_ATTACK~ to quickly grab the cash.", -1, false);
-                        if (ClickyCrapInt > 0 && Game.GameTime > ClickTimer)
+                        if (TapCount > 0 && Game.GameTime > ClickTimer)
                         {
-                            ClickyCrapInt--;
+                            TapCount--;
                         }
 
                         if (Game.IsControlJustPressed(GTA.Control.Attack))
                         {
-                            if (ClickyCrapInt < 4)
+                            if (TapCount < 4)
                             {
-                                ClickyCrapInt++;
+                                TapCount++;
                             }
 
-                            if (ClickyCrapInt == 1)
+                            if (TapCount == 1)
                             {
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim2, 0.4f);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0.4f);
                             }
 
-                            if (ClickyCrapInt == 2)
+                            if (TapCount == 2)
                             {
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim2, 0.5f);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0.5f);
                             }
 
-                            if (ClickyCrapInt == 3)
+                            if (TapCount == 3)
                             {
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim2, 0.8f);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 0.8f);
                             }
 
-                            if (ClickyCrapInt == 4)
+                            if (TapCount == 4)
                             {
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim2, 1f);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim2, 1f);
@@ -757,37 +757,37 @@ namespace LosSantosHeists
                 case 2:
                     {
                         Screen.ShowHelpText("Repeatedly tap ~INPUT_ATTACK~ to quickly grab the cash.", -1, false);
-                        if (ClickyCrapInt > 0 && Game.GameTime > ClickTimer)
+                        if (TapCount > 0 && Game.GameTime > ClickTimer)
                         {
-                            ClickyCrapInt--;
+                            TapCount--;
                         }
 
                         if (Game.IsControlJustPressed(GTA.Control.Attack))
                         {
-                            if (ClickyCrapInt < 4)
+                            if (TapCount < 4)
                             {
-                                ClickyCrapInt++;
+                                TapCount++;
                             }
 
-                            if (ClickyCrapInt == 1)
+                            if (TapCount == 1)
                             {
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim3, 0.4f);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim3, 0.4f);
                             }
 
-                            if (ClickyCrapInt == 2)
+                            if (TapCount == 2)
                             {
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim3, 0.5f);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim3, 0.5f);
                             }
 
-                            if (ClickyCrapInt == 3)
+                            if (TapCount == 3)
                             {
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim3, 0.8f);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim3, 0.8f);
                             }
 
-                            if (ClickyCrapInt == 4)
+                            if (TapCount == 4)
                             {
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, grabcashanim3, 1f);
                                 Function.Call(Hash.SET_SYNCHRONIZED_SCENE_PHASE, sceneanim3, 1f);
