@@ -285,12 +285,10 @@ namespace OnTheGoLooting
                             for (int i = 0; i < nearbyByModel1.Length; i++)
                             {
                                 // The loop repeats the model filter and calls the grab method for
-                                // every matching prop on this tick, or only for the grabbed one
-                                // while a grab runs.
-                                if (nearbyByModel1[i].Model == new Model("h4_prop_h4_cash_stack_01a") && (cashint == 0 || grabProp == null || nearbyByModel1[i].Handle == grabProp.Handle))
+                                // every matching prop on this tick.
+                                if (nearbyByModel1[i].Model == new Model("h4_prop_h4_cash_stack_01a"))
                                 {
                                     cashprop = nearbyByModel1[i];
-                                    grabProp = nearbyByModel1[i];
                                     string type = "~g~cash";
                                     cashgrab(cashprop, type);
                                 }
@@ -301,10 +299,9 @@ namespace OnTheGoLooting
                         {
                             for (int i = 0; i < nearbyByModel2.Length; i++)
                             {
-                                if (nearbyByModel2[i].Model == new Model("h4_prop_h4_weed_stack_01a") && (cashint == 0 || grabProp == null || nearbyByModel2[i].Handle == grabProp.Handle))
+                                if (nearbyByModel2[i].Model == new Model("h4_prop_h4_weed_stack_01a"))
                                 {
                                     weedprop = nearbyByModel2[i];
-                                    grabProp = nearbyByModel2[i];
                                     string type2 = "~g~weed";
                                     cashgrab(weedprop, type2);
                                 }
@@ -315,10 +312,9 @@ namespace OnTheGoLooting
                         {
                             for (int i = 0; i < nearbyByModel3.Length; i++)
                             {
-                                if (nearbyByModel3[i].Model == new Model("h4_prop_h4_coke_stack_01a") && (cashint == 0 || grabProp == null || nearbyByModel3[i].Handle == grabProp.Handle))
+                                if (nearbyByModel3[i].Model == new Model("h4_prop_h4_coke_stack_01a"))
                                 {
                                     cokeprop = nearbyByModel3[i];
-                                    grabProp = nearbyByModel3[i];
                                     // Coke stacks are passed to cashgrab with a plain label, so
                                     // they use the cash animation and its take.
                                     string type3 = "cocaine";
@@ -425,10 +421,11 @@ namespace OnTheGoLooting
         /// cash stack is within range. The state is kept in cashint: 0 prompt, 10 enter, 30 wait
         /// for enter then start the grab, 31 active grab, 32/33/34 pause and resume, 40 exit, 50
         /// cleanup, 60 camera release. The state is shared by every prop passed in, so once a grab
-        /// starts, OnTick passes only the grabbed prop until it is deleted.
+        /// starts, only the grabbed prop drives it until it is deleted.
         /// </summary>
         public void cashgrab(Prop stack, string type) 
         {
+                if (cashint != 0 && grabProp != null && stack.Handle != grabProp.Handle) return;
                 switch (cashint) {
                     case 0:
                         Vector3 player2 = Game.Player.Character.Position;
@@ -440,6 +437,7 @@ namespace OnTheGoLooting
                             DisplayHelpTextThisFrame("Press ~INPUT_CONTEXT~ to take the " + type);
                             if (Game.IsControlJustPressed(GTA.Control.Context))
                             {
+                                grabProp = stack;
                                 // This raw-hash call takes the player and true at the start, and
                                 // false when the grab is cleaned up in case 50. The pairs have to
                                 // stay matched.
