@@ -42,7 +42,7 @@ namespace LanviTec.Heists
         /// </summary>
         public static int REMOVE_SCALEFORM_SCRIPT_HUD_MOVIE(int hudComponent)
         {
-            Function.Call<int>(Hash.REMOVE_SCALEFORM_SCRIPT_HUD_MOVIE, hudComponent);
+            Function.Call(Hash.REMOVE_SCALEFORM_SCRIPT_HUD_MOVIE, hudComponent);
             return hudComponent;
         }
     }
