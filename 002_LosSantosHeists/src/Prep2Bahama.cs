@@ -387,6 +387,7 @@ namespace LosSantosHeists
             // attempt would fail as soon as the stealth states are reached.
             SneakyPed.Alerted = false;
             Game.Player.WantedLevel = 0;
+            World.Blackout = false;
             Score.STOP_GTAO_SCORE();
             OnTheGoLooting.trollygrabs.DelDuffel();
 
@@ -1450,6 +1451,7 @@ namespace LosSantosHeists
                     Screen.ShowSubtitle("Wait for the power to go off.", 2500);
                     #endregion
                     Mission_Controller();
+                    if (MissionProgress == MissionCase.NotOnPrep2) { break; }
 
 
 
@@ -1482,6 +1484,7 @@ namespace LosSantosHeists
                     #endregion
                     #region Distance
                     Mission_Controller();
+                    if (MissionProgress == MissionCase.NotOnPrep2) { break; }
 
                     // The bag's blip and arrow appear only after the player gets within 1.5 m of
                     // it in the dark.
@@ -1520,6 +1523,7 @@ namespace LosSantosHeists
                         DrawArrow(2,PlasmaBag.Position.X,PlasmaBag.Position.Y,PlasmaBag.Position.Z+0.7f, 0,0,0,0,180,0,0.12f,0.12f,0.12f,144,238,144,255,true,true,false);
                         #endregion
                         Mission_Controller();
+                        if (MissionProgress == MissionCase.NotOnPrep2) { break; }
                     }
                     #endregion
 
@@ -1579,6 +1583,7 @@ namespace LosSantosHeists
                     Screen.ShowSubtitle("Leave the ~y~bank.", 2500);
                     #endregion
                     Mission_Controller();
+                    if (MissionProgress == MissionCase.NotOnPrep2) { break; }
 
 
                     #region Blips

@@ -151,12 +151,12 @@ namespace LosSantosHeists.Tests
             Reach(() => P2.MissionProgress == P2.MissionCase.DoVoltlabHack, 5000);
         }
 
-        /// <summary>Into the depot, takes out its guards and starts the signal box's hack.</summary>
-        void RideToTheSignalBoxAndStartItsHack()
+        /// <summary>Into the depot, takes out its guards (the first ones, with the weapon) and starts the signal box's hack.</summary>
+        void RideToTheSignalBoxAndStartItsHack(string weapon = "Pistol", int guards = 5)
         {
             RideIntoTheDepot();
             // The guards at the box see the player: all five are taken out within the 5 s before they call it in.
-            play.AttackAt("Pistol", new[] { P2.SGuard1, P2.SGuard2, P2.SGuard3, P2.SGuard4, P2.SGuard5 }.Select(g => g.handle).ToArray());
+            play.AttackAt(weapon, new[] { P2.SGuard1, P2.SGuard2, P2.SGuard3, P2.SGuard4, P2.SGuard5 }.Take(guards).Select(g => g.handle).ToArray());
             Anims.SignalBoxIndex = 0;
             play.Run("wait 100", "goto 5318.483 -5210.0 82.5186", "wait 100", "press Context", "wait 4500");
         }
@@ -211,6 +211,22 @@ namespace LosSantosHeists.Tests
             See("subtitle: Escape North Yankton.");
             Reach(() => P2.MissionProgress == P2.MissionCase.NotOnPrep2);
             Ended(11000, "Prep2");
+        }
+
+        [Fact]
+        public void Prep2FailedWhileThePowerIsOffTurnsTheLightsBackOn()
+        {
+            StartPrep2();
+            // Four guards are blown up, no shot fired: the fifth, looking away from the box, stays unaware.
+            RideToTheSignalBoxAndStartItsHack("StickyBomb", 4);
+            play.Run(Wiring[VL.RNG].Split(' ').SelectMany(c => new[] { "press Frontend" + c, "wait 33" }).ToArray());
+            Reach(() => P2.MissionProgress == P2.MissionCase.FindBag, 20000);
+            Assert.True(World.Blackout);
+            play.Run(Play.Goto(P2.SGuard5.handle.GetOffsetPosition(new Vector3(0f, 5f, 0f))), "wait 100"); // in front of the fifth
+            Reach(() => P2.MissionProgress == P2.MissionCase.NotOnPrep2, 30000);
+            See("\"You alerted the guards\"");
+            Assert.False(World.Blackout);
+            Ended(0, "Prep2");
         }
 
         // ---- Prep 3: the Bugstars van ----
