@@ -1479,8 +1479,8 @@ namespace LosSantosHeists
 
                         concarspawn();
 
-                        // vehcon1 and vehloc1 are created here and again further down. Only the
-                        // later props stay referenced; the first pair remains in the world.
+                        // vehcon1 and vehloc1 are created here and again further down, where the
+                        // first pair is deleted before the later props take their place.
                         vehcon1 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_container_01a"), new Vector3(954.84f, -3009.2f, -48.5453789f), new Vector3(-0f, -0f, 181f), false, false);
 
                         if (vehcon1 != null)
@@ -1539,6 +1539,7 @@ namespace LosSantosHeists
                         coverveh1 = World.CreateProp(LosSantosHeists.RequestModel("imp_prop_covered_vehicle_04a"), new Vector3(954.7375f, -2993.097f, -48.44494f), new Vector3(0f, 0f, 180.601f), false, false);
                         coverveh2 = World.CreateProp(LosSantosHeists.RequestModel("imp_prop_covered_vehicle_03a"), new Vector3(954.8f, -2992.97f, -48.4445f), new Vector3(0f, 0f, 179.45f), false, false);
 
+                        if (vehcon1 != null) { vehcon1.Delete(); }
                         vehcon1 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_container_01a"), new Vector3(954.84f, -3009.2f, -48.5453789f), new Vector3(-0f, -0f, 181f), false, false);
 
                         if (vehcon1 != null)
@@ -1546,6 +1547,7 @@ namespace LosSantosHeists
                             vehcon1.IsPositionFrozen = true;
                         }
 
+                        if (vehloc1 != null) { vehloc1.Delete(); }
                         vehloc1 = World.CreateProp(LosSantosHeists.RequestModel("m23_2_prop_m32_chainlock_01a"), new Vector3(vehlockpos.X, vehlockpos.Y, vehlockpos.Z), new Vector3(0f, 0f, 181f), false, false);
 
                         if (vehloc1 != null)
@@ -2518,12 +2520,12 @@ namespace LosSantosHeists
                         }
 
 
-                        // CrewCut is negative, so subtracting it adds to the payout. For example,
-                        // a take of 1,200,000 gives TotalCashEarned = 1,200,000 - (-50,000) =
-                        // 1,250,000. The results wall also prints the negative cut as it stands.
+                        // CrewCut is negative, so adding it deducts the crew's share. For example,
+                        // a take of 1,200,000 gives TotalCashEarned = 1,200,000 + (-50,000) =
+                        // 1,150,000. The results wall also prints the negative cut as it stands.
                         CrewCut = -50000;
                         ActualTake = Bar.take;
-                        TotalCashEarned = ActualTake - CrewCut;
+                        TotalCashEarned = ActualTake + CrewCut;
 
                         Cutscenes.SetPedOutfitCutscene("MP_1", Game.Player.Character);
                         Cutscenes.LoadCutscene("hs3f_all_drp3");

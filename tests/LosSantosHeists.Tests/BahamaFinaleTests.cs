@@ -66,6 +66,7 @@ namespace LosSantosHeists.Tests
                 Assert.True(play.Saw("subtitle: Go to the ~y~Bahama Mamas Nightclub."), play.Shown);
                 Assert.True(play.Saw("ADD_TEXT_COMPONENT_SUBSTRING_PLAYER_NAME \"TAKE\""), play.Shown);
                 Assert.True(play.Saw("help: Grab your stashed weapons"), play.Shown); // once no other help is on screen
+                Assert.Single(World.GetNearbyProps(new Vector3(954.84f, -3009.2f, -48.5453789f), 1f, new Model("m23_2_prop_m32_container_01a"))); // the basement's vehicle container, once
 
                 play.Run("goto -1381.83 -618 48.76", "wait 200");
                 Assert.True(play.Saw("subtitle: Throw BZ Gas in the ~g~Air Vent."), play.Shown);
@@ -112,17 +113,17 @@ namespace LosSantosHeists.Tests
                 Assert.True(Game.Player.WantedLevel == 0 && FinBahama.CopsLostVL == -1, "lost, and the FIN_LOSE_COPS line played");
 
                 play.Run("goto 1739.817 3284.7 40.14", "wait 100");
-                Assert.Equal(1050000, FinBahama.TotalCashEarned);
+                Assert.Equal(950000, FinBahama.TotalCashEarned); // the take less the crew's cut
                 Assert.True(play.Until(() => FinBahama.MissionProgress == Stage.Wall, 10000), play.Shown);
                 play.Run("wait 5000"); // the passed screen: nothing drags the player off the drop
                 Assert.True(Game.Player.Character.Position.DistanceTo(new Vector3(1739.817f, 3284.7f, 40.14f)) < 5f, "left at the drop");
                 Assert.True(play.Until(() => FinBahama.MissionProgress == Stage.CelebCut2, 60000), play.Shown);
-                Assert.Equal(bank + 1050000, MPCash.Bank);
+                Assert.Equal(bank + 950000, MPCash.Bank);
                 Assert.True(play.Until(() => FinBahama.MissionProgress == Stage.NotOnFinLoud, 60000), play.Shown);
 
                 Assert.True(play.Saw("\"ACTUAL TAKE\"") && play.Saw("ADD_TEXT_COMPONENT_FORMATTED_INTEGER 1000000"), play.Shown);
-                Assert.True(play.Saw("ADD_TEXT_COMPONENT_FORMATTED_INTEGER 1050000") && play.Saw("\"Total Cash Earned\""), play.Shown);
-                Assert.Equal(bank + 1050000, MPCash.Bank); // banked once
+                Assert.True(play.Saw("ADD_TEXT_COMPONENT_FORMATTED_INTEGER 950000") && play.Saw("\"Total Cash Earned\""), play.Shown);
+                Assert.Equal(bank + 950000, MPCash.Bank); // banked once
                 Assert.Equal(0, Bar.take);
                 Assert.Equal(0, FinBahama.TriggerBahamaFinLoud);
                 var saved = ScriptSettings.Load("scripts/LosSantosHeists.ini");
@@ -152,9 +153,9 @@ namespace LosSantosHeists.Tests
                 play.Run("goto 1739.817 3284.7 40.14", "wait 100");
                 Assert.True(play.Until(() => FinBahama.MissionProgress == Stage.NotOnFinLoud, 120000), play.Shown);
 
-                Assert.True(play.Saw("\"ELITE CHALLENGE\"") && play.Saw("ADD_TEXT_COMPONENT_FORMATTED_INTEGER 3600000"), play.Shown);
+                Assert.True(play.Saw("\"ELITE CHALLENGE\"") && play.Saw("ADD_TEXT_COMPONENT_FORMATTED_INTEGER 3500000"), play.Shown);
                 Assert.True(play.Saw("\"~g~Passed\"") && !play.Saw("\"~r~Failed\""), play.Shown);
-                Assert.Equal(bank + 3600000, MPCash.Bank);
+                Assert.Equal(bank + 3500000, MPCash.Bank);
             }
             finally
             {
