@@ -272,7 +272,8 @@ namespace LosSantosHeists
                 World.RenderingCamera = ElevCam;
                 LanviTec.Scaleforms.TalmeraScaleforms.CCTV("LOADING BAY ELEV", "CAM 1");
                 // Once the timer has expired the player is faded out, given back control above
-                // ground and set to wanted level 3, which starts the LoseCops state.
+                // ground, the cap of 5 put back, and set to wanted level 3, which starts the
+                // LoseCops state.
                 if (Game.GameTime > LosSantosHeists.Timer)
                 {
                     if (ElevBlip != null) { ElevBlip.Delete(); ElevBlip = null; }
@@ -298,6 +299,7 @@ namespace LosSantosHeists
                     Game.Player.Character.Position = new Vector3(961.0f, 60.8f, 112.5f);
                     Script.Wait(1000);
                     Screen.FadeIn(1000);
+                    Function.Call(Hash.SET_MAX_WANTED_LEVEL, 5);
                     Game.Player.WantedLevel = 3;
                     Progress = MissionProgress.LoseCops;
                 }
@@ -318,7 +320,7 @@ namespace LosSantosHeists
                     {
                         Respawn.SetRespawnStat(false);
                         // Wanted level is capped at 0 while the mission runs so police do not
-                        // interfere until the escape, where CleanUp raises it back.
+                        // interfere until the escape, where RunCCTV raises it back.
                         Function.Call(Hash.SET_MAX_WANTED_LEVEL, 0);
                         PrepStartShard = new Midsized_Shard();
                         PrepStartShard.Shard_In("PREP 1 - Bad Deeds", "Help Jennie by stealing goods from The Diamond Casino and Resort to fund the Heist.", 6, 0.3f, 1);
