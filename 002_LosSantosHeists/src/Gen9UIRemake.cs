@@ -237,9 +237,9 @@ namespace LosSantosHeists
                         LoadingPrompt.Show("Loading The Agency Heist", LoadingSpinnerType.SocialClubSaving);
                         Function.Call(Hash.TRIGGER_MUSIC_EVENT, "GTA_ONLINE_STOP_SCORE");
                         LOAD_TIMER = Game.GameTime + 5000;
-                        MISSION_TRIGGER = 2;
+                        MISSION_TRIGGER = 3;
                     }
-                    if (MISSION_TRIGGER == 2 && Game.GameTime > LOAD_TIMER)
+                    if (MISSION_TRIGGER == 3 && Game.GameTime > LOAD_TIMER)
                     {
                         if (LoadingPrompt.IsActive)
                             LoadingPrompt.Hide();
