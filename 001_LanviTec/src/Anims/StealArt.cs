@@ -189,7 +189,7 @@ namespace LanviTec.Anims
             // the prop in Art and to the cabinet in step 0.
             realROT.Add(new Vector3(0, 0, HHeading));
             Function.Call(Hash.REQUEST_ANIM_DICT, "anim_heist@hs3f@ig11_steal_painting@male@");
-            if (Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, "anim_heist@hs3f@ig11_steal_painting@male@"))
+            while (!Function.Call<bool>(Hash.HAS_ANIM_DICT_LOADED, "anim_heist@hs3f@ig11_steal_painting@male@"))
             {
                 Wait(0);
             }
