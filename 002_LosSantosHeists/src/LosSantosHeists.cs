@@ -378,25 +378,23 @@ namespace LosSantosHeists
 
         public static void SetPedMPMale(Ped ped)
         {
-            var model = new Model("mp_m_freemode_01");
-            Function.Call((Hash)0x963D27A58DF860AC, model);
+            var model = RequestModel("mp_m_freemode_01");
 
             if (Function.Call<bool>((Hash)0x98A4EB5D89A0C952, model))
             {
-                Function.Call((Hash)0x00A1CADD00108836, ped, model);
-                Function.Call((Hash)0x45EEE61580806D63, ped);
+                Function.Call((Hash)0x00A1CADD00108836, Game.Player, model);
+                Function.Call((Hash)0x45EEE61580806D63, Game.Player.Character);
             }
         }
 
         public static void SetPedMPFemale(Ped ped)
         {
-            var model = new Model("mp_f_freemode_01");
-            Function.Call((Hash)0x963D27A58DF860AC, model);
+            var model = RequestModel("mp_f_freemode_01");
 
             if (Function.Call<bool>((Hash)0x98A4EB5D89A0C952, model))
             {
-                Function.Call((Hash)0x00A1CADD00108836, ped, model);
-                Function.Call((Hash)0x45EEE61580806D63, ped);
+                Function.Call((Hash)0x00A1CADD00108836, Game.Player, model);
+                Function.Call((Hash)0x45EEE61580806D63, Game.Player.Character);
             }
         }
 
