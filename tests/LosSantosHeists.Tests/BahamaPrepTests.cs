@@ -155,7 +155,7 @@ namespace LosSantosHeists.Tests
         void RideToTheSignalBoxAndStartItsHack(string weapon = "Pistol", int guards = 5)
         {
             RideIntoTheDepot();
-            // The guards at the box see the player: all five are taken out within the 5 s before they call it in.
+            // The guards at the box see the player: those taken out fall within the 5 s before they call it in.
             play.AttackAt(weapon, new[] { P2.SGuard1, P2.SGuard2, P2.SGuard3, P2.SGuard4, P2.SGuard5 }.Take(guards).Select(g => g.handle).ToArray());
             Anims.SignalBoxIndex = 0;
             play.Run("wait 100", "goto 5318.483 -5210.0 82.5186", "wait 100", "press Context", "wait 4500");
@@ -199,7 +199,7 @@ namespace LosSantosHeists.Tests
         {
             StartPrep2();
             RideToTheSignalBoxAndStartItsHack();
-            play.Run(Wiring[VL.RNG].Split(' ').SelectMany(c => new[] { "press Frontend" + c, "wait 33" }).ToArray());
+            WireToTheTarget();
             Reach(() => P2.MissionProgress == P2.MissionCase.FindBag, 20000); // the power goes off 10 s after the hack
             Vector3 bag = P2.PlasmaBag.Position;
             play.Run(Play.Goto(bag), "wait 100", "press Context", "wait 100");
@@ -219,7 +219,7 @@ namespace LosSantosHeists.Tests
             StartPrep2();
             // Four guards are blown up, no shot fired: the fifth, looking away from the box, stays unaware.
             RideToTheSignalBoxAndStartItsHack("StickyBomb", 4);
-            play.Run(Wiring[VL.RNG].Split(' ').SelectMany(c => new[] { "press Frontend" + c, "wait 33" }).ToArray());
+            WireToTheTarget();
             Reach(() => P2.MissionProgress == P2.MissionCase.FindBag, 20000);
             Assert.True(World.Blackout);
             play.Run(Play.Goto(P2.SGuard5.handle.GetOffsetPosition(new Vector3(0f, 5f, 0f))), "wait 100"); // in front of the fifth
@@ -345,6 +345,9 @@ namespace LosSantosHeists.Tests
             [3] = "Down Accept Down Accept Up Up Accept", // 2x2 + 1x10 + 5x1 = 19
         };
 
+        /// <summary>Presses the wiring that meets the target the Voltlab drew, one press a frame.</summary>
+        void WireToTheTarget() => play.Run(Wiring[VL.RNG].Split(' ').SelectMany(c => new[] { "press Frontend" + c, "wait 33" }).ToArray());
+
         [Fact]
         public void VoltlabConnectsWhenTheWiresMatchTheTarget()
         {
@@ -352,7 +355,7 @@ namespace LosSantosHeists.Tests
             play.Run("wait 33");
             Assert.Equal(1, VL.VoltlabSwitch);
             See("\"TARGET " + new[] { 0, 31, 96, 19 }[VL.RNG].ToString("000") + "\"");
-            play.Run(Wiring[VL.RNG].Split(' ').SelectMany(c => new[] { "press Frontend" + c, "wait 33" }).ToArray());
+            WireToTheTarget();
             Assert.Equal(5, VL.VoltlabSwitch);
             See("\"CONNECTED\"");
         }
